@@ -3,9 +3,8 @@ using GTEXT;
 
 public partial class gameSystem
 {
-	private byte touch_mode;
+	// Fields first used in this file (their declarations were missing).
 	private int[] item_grp_tbl;
-	private int[][] item_dat_tbl;
 
 	private void menu_stat_skill_ctrl(GameLib app)
 	{

@@ -1,26 +1,18 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Gallop;
-using miniJSON;
-using jp.co.privaza.brivivia.morimori;
-using jp.co.privaza.brivivia.morimori.btl;
-using jp.co.privaza.brivivia.morimori_data;
 using UnityEngine.Rendering;
 
 
 public partial class gameSystem {
 	private float[][] monster_rotate_hosei;
-	private short[][] skill_data_tbl;
 	private float[,] btl_atk_snd_req_tbl;
 	private short[] revival_item_tbl;
 	private short[] revival_skl_tbl;
 	private short[] zen_revival_skl_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
 	//-------------------------------.
 	//バトルオブジェクト用.
-	private void btl_chr_fbx_road_idx( GameLib app , int idx , int read_mode ) {
+	private void btl_chr_fbx_road_idx( GameLib app , int idx , int read_mode = 0 ) {
 
 		// A value of -1 means the slot is empty and nothing is done. The character id also serves
 		// as the object slot.

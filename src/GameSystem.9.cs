@@ -1,11 +1,15 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	int[] map_str;
+	int[][] map_str_sub;
+	int screen_shot_timer;
+	int screen_shot_timer2;
 	private short [][] map_monster_group_tbl;
 	private short [] map_mayose_dat_tbl;
 	private short [][] map_area_name_tbl;
 	private short [] item_base_tbl;
-	private int[][] item_dat_tbl;
 	private int[] map_item_max_tbl;
 	private void encounter_chk(GameLib app) {
 		int iKeyRot	=0;

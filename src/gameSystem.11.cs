@@ -9,6 +9,9 @@ using UnityEngine.iOS;
 #endif
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	int msg_bust_clr_flg;
+	int msg_show_flg;
 
 
 
@@ -57,7 +60,6 @@ public partial class gameSystem {
 		}
 	}
 
-	SHARED_DATA shared_data;
 	string[] quest_name_tbl;
 	string[][] quest_setumei_tbl;
 	short[] quest_narabi_tbl;

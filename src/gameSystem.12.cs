@@ -1,10 +1,12 @@
 using System;
 using System.Text;
 using UnityEngine;
-using Velroren;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int[] map_escape_ex_idx_tbl;
+	short[][] map_escape_ex_tbl;
 
 	/// <summary>
 	/// Interprets menustr from index start: plain text is drawn, '%' starts an embedded command,

@@ -7,7 +7,6 @@ using UnityEngine.Networking;
 using System.IO.Compression;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
-using DownloadSystem;
 using UnityEngine.Experimental.Rendering;
 using UnityEngine.Profiling;
 using UnityEngine.SocialPlatforms;
@@ -15,8 +14,10 @@ using UnityEngine.SocialPlatforms.Impl;
 
 
 public partial class gameSystem{
+	// Fields first used in this file (their declarations were missing).
+	int draw_cut_bai_flg;
+	static int draw_pos_bai_flg;
 	public gameSystem.GameLib gameLibWork;
-	private gameSystem.SHARED_DATA shared_data;
 
 	
 	private int all_wep_sell_chk(gameSystem.GameLib app){

@@ -5,14 +5,15 @@ using UnityEngine.UI;
 using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using UnityEngine.Rendering;
-using Util;
-using SaveData;
 
 public partial class gameSystem
 {
+// Fields first used in this file (their declarations were missing).
+int disp_size_ofs;
+static string[] sftKeyTbl = new string[42];
+bool share_req_flg;
+int twitter_req_stat;
 private int gchr_rinsetu_idx;
-private SHARED_DATA shared_data;
-private int[] touch_pos_x;
 private short[][] map_escape_tbl;
 private string[] num_str_large;
 private string[][] menu_sel_str_tbl;

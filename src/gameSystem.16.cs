@@ -8,6 +8,11 @@ using UnityEngine.UI;
 /* --- Drawing --- */
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int flick_end_flg;
+	sbyte menu_stat_img_set_flg;
+	static int zoom_tx;
+	static int zoom_ty;
 	//カーソルボタンを処理に合わせて移動して描画
 	int draw_win_cur_area(GameLib app,int x, int y, int wh, int ht, int mode, int col, int rgb_alpha, int alpha, int key_req)
 	{
@@ -79,18 +84,12 @@ partial class gameSystem
 /* --- sousa_touch --- */
 partial class gameSystem
 {
-	public float[] layer_zoom = new float[2];
-	int[] flick_start_x;
-	int[] touch_pos_x;
-	int[] touch_pos_y;
-	int[] last_touch_pos_x;
-	int[] last_touch_pos_y;
+	public float[] layer_zoom = new float[8];
 }
 
 /* --- system --- */
 partial class gameSystem
 {
-	SHARED_DATA shared_data = null;
 	/// <summary>
 	/// Returns the lowest table index whose bit is set in key, or -1 if none.
 	/// </summary>

@@ -4,6 +4,17 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    public Vector3 _cam;
+    public Quaternion _rot;
+    public int cam_layer;
+    static int chr_draw_scale_half_flg;
+    public float field_of_view;
+    GameObject gcam;
+    int[] special_shougou_tbl;
+    int[] stat_bup_start_tbl;
+    public Vector3 def_cam_pos;
+    public Quaternion def_cam_rot;
     
 
     //名前入力画面

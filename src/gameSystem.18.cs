@@ -2,11 +2,11 @@ using System;
 
 // = SYSTEM =  ***************************************************************
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	string[] ask_str = new string[2];
 	
 	/*----- 共通変数 ------------------*/
-	SHARED_DATA         shared_data;
 	
-	byte	touch_mode;
     int[] drag_start_y=new int[7];		// 指を移動した距離
     int[] drag_wait=new int[7];	        // ドラッグ時くっつくまでの判定用
 

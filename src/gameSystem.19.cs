@@ -1,13 +1,22 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GText = GTEXT;
 using System.Security.Cryptography;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using DeviceScreenOrientation = Utils.DeviceScreenOrientation;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    public int cam_shake_set_id;
+    public int cam_shake_time;
+    int[,] gatya_category_tbl;
+    string[] gatya_efe_names;
+    int gatya_item_draw_cnt;
+    short gatya_item_page;
+    Gatya.Object GatyaObject;
+    public int req_efe_idx;
+    int req_efe_idx2;
+    bool req_star3_efe_delete;
     private void kakin_chk_ctrl(GameLib app)
     {
         int i;

@@ -5,13 +5,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private SHARED_DATA shared_data;
+	// Fields first used in this file (their declarations were missing).
+	static string[] chr_name_tbl = new string[4];
+	static int selNumMemEula;
 	private short[][] ini_ply_data;
 	private sbyte[][] ini_zoku_data;
 	private short[] zoku_lv_idx;
 	private int[] rainbow_col_tbl;
 	private string[] ptk_text;
-	private int[][] item_dat_tbl;
 	private short[] default_sinraido;
 	private int drawDialog(GameLib app)
 	{
@@ -130,7 +131,7 @@ public partial class gameSystem
 		}
 		return drawn;
 	}
-	private string PeriodDelete(string str)
+	private static string PeriodDelete(string str)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		StringBuilder stringBuilder2 = new StringBuilder();
@@ -200,13 +201,13 @@ public partial class gameSystem
 		// without an extra frame.
 		if (app.ticket_num <= 0)
 		{
-			if (this.selNumMemEula == 6)
+			if (selNumMemEula == 6)
 			{
 				app.gamPha = 6;
 			}
 			else
 			{
-				changeNextPhasePhaTit(app, this.selNumMemEula, false);
+				changeNextPhasePhaTit(app, selNumMemEula, false);
 			}
 			return;
 		}

@@ -1,13 +1,16 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GalleVik;
-using Meiro;
 
 public partial class gameSystem
 {
-  public float[] layer_zoom;
-  private gameSystem.SHARED_DATA shared_data;
+  // Fields first used in this file (their declarations were missing).
+  int back_draw_cnt;
+  int[] gatya_start_effect = new int[2];
+  int kakin_point_add_req;
+  static string pack_name;
+  bool ticket_zero;
+  int zoom_normal_flg;
   private int[,] top_obj_make_tbl;
   private short[][] top_obj_make_area_tbl;
   private int[] kumo2_col_tbl;

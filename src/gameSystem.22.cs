@@ -6,7 +6,13 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 public partial class gameSystem{
-	private gameSystem.SHARED_DATA shared_data;
+	// Fields first used in this file (their declarations were missing).
+	static int back_sys_key_mode;
+	bool kakin_point_henkou;
+	string mem_path;
+	int twitter_req_mode;
+	int twitter_req_time;
+	int twitter_sel_idx;
 	private short[] world_ride_map_flg_idx_tbl;
 	private short[] world_ride_pos_idx_tbl;
 	private short[][] face_pos_tbl;
@@ -15,8 +21,6 @@ public partial class gameSystem{
 	private int[][] top_half_area_tbl;
 	private string[][] map_ptn_file_tbl;
 	private string[] gatya_rare_str_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
 	private short[,] item_icon_idx_tbl;
 	private short[][] item_tokubetu_icon_tbl;
 	private void map_top_obj_draw2(gameSystem.GameLib app)
@@ -423,7 +427,7 @@ public partial class gameSystem{
 			}
 			this.load_set(app, true);
 		}
-		this.game_q_save_flg = 1L;
+		game_q_save_flg = 1L;
 		app.bk_layer_zoom = 0f;
 		app.game_load_flg = 1;
 		this.quest_clear_reset(app);
@@ -502,7 +506,7 @@ public partial class gameSystem{
 			this.snd_req_sub(app, 24, 1);
 			this.ply_next_pos_init(app);
 			this.GSYS.route_ctrl_init(1);
-			this.zoom_tx = (this.zoom_ty = -1);
+			zoom_tx = (zoom_ty = -1);
 			// Values 0-1 switch to sys_save[42] + 2. Larger values switch back to sys_save[62].
 			// pad_chg_wait then blocks another toggle for 5 frames.
 			if (app.sys_save[28] <= 1)

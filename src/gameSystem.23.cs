@@ -2,11 +2,12 @@ using UnityEngine;
 
 //システム処理系ファンクションを集める
 public partial class gameSystem {
-	int gchr_rinsetu_idx;
-	public float[] layer_zoom = new float[2];
+	// Fields first used in this file (their declarations were missing).
+	int cntPlayMoveStop;
+	int mini_map_posi;
+	int mini_map_posi_w;
 
 	//ゲームシステム内で使用するすべてのデータをまとめた構造体（このデータは保存されません）
-	SHARED_DATA	shared_data;
 
 	//隠しゆかの上書きパレットを管理するテーブル
 	//index:描画パーツ画像,params:上書きパレット

@@ -1,12 +1,7 @@
 using System;
-using Teldero.Ys8.UI;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Teldero.Base;
-using Teldero.Ys8.Debug;
-using FMOD;
-using Teldero.Ys8.UI.Battle;
 using Random = UnityEngine.Random;
 
 public partial class gameSystem {

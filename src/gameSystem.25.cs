@@ -1,9 +1,12 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	int move_time_cnter;
+	int move_time_cnter_w;
+	int[][][] nuru_chk_tbl;
+	int player_move_flg;
 
-	int fairy_rechk_distance;
-	int fairy_rechk_dir;
 
 	/// <summary>
 	/// Moves character num one step in direction code and commits it when the target is free,
@@ -801,7 +804,7 @@ public partial class gameSystem {
 	/// <summary>
 	/// Returns speed with the sign of r; r of zero gives +speed.
 	/// </summary>
-	short ply_mov_add_get( GameLib app, int r, int speed ) {
+	short ply_mov_step_get( GameLib app, int r, int speed ) {
 		int ret = 0;
 		ret = r < 0 ? -speed : speed;
 		return (short)ret;

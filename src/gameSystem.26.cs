@@ -6,7 +6,8 @@ using UnityEngine.Events;
 
 public partial class gameSystem
 {
-	gameSystem.SHARED_DATA shared_data = new gameSystem.SHARED_DATA();
+	// Fields first used in this file (their declarations were missing).
+	int player_old_mov;
 	/// <summary>
 	/// Each row is 1,2,4,8 rotated by the facing (gchr_muki &amp; 3). land_hit_chk uses the value
 	/// to pick a probe corner and also to index gchr_height[num], so the values must stay within
@@ -1019,7 +1020,7 @@ public partial class gameSystem
 
 				app.ply_act_flg = act;
 				deg = sub_deg_get(app, (int)app.gchr_x[num], (int)app.gchr_y[num], (int)app.chr_eve_pos_x, (int)app.chr_eve_pos_y);
-				chr_spd_set(app, num, (int)deg, 60 / cel_move_cnt * KEY_DIR_18);
+				chr_spd_set(app, num, (short)deg, 60 / cel_move_cnt * KEY_DIR_18);
 				app.draw_chr_zoom_fall[1] = 100;
 				app.draw_chr_zoom_fall[0] = 100;
 				app.draw_chr_zoom = 100;

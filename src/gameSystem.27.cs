@@ -1,8 +1,17 @@
-using Atsg;
 using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	static long game_q_save_flg;
+	long game_q_save_wait;
+	long game_synch_timer;
+	long game_synch_timer_old;
+	int mag_trg_cnt;
+	int mag_trg_flg;
+	int[,] map_dmg_ptn_tbl;
+	int old_select_out_flg;
+	int pinch_flg;
 	/// <summary>
 	/// Per-frame update of the lead character on the field map. It returns 10 on the frame the lead
 	/// is switched by key, otherwise 0. Many branches return early, so later steps are skipped on
@@ -189,9 +198,9 @@ public partial class gameSystem
 			app.mnuFlg = KEY_DIR_SHARP;
 			app.sftKeyChg2 = 0;
 			app.scr_hensu[258] = 1;
-			app.scr_hensu[455] = (int)app.gchr_object_x[app.plyIdx];
-			app.scr_hensu[456] = (int)app.gchr_object_y[app.plyIdx];
-			app.scr_hensu[1271] = (int)app.gchr_muki[app.plyIdx];
+			app.scr_hensu[455] = (short)app.gchr_object_x[app.plyIdx];
+			app.scr_hensu[456] = (short)app.gchr_object_y[app.plyIdx];
+			app.scr_hensu[1271] = (short)app.gchr_muki[app.plyIdx];
 			app.selMnu = 9;
 			app.player_max = (sbyte)player_num_get(app);
 			app.map_name_pha = 0;
@@ -329,8 +338,8 @@ public partial class gameSystem
 						{
 							app.scr_hensu[254] = KEY_DIR_15;
 							app.scr_hensu[251] = 1;
-							app.scr_hensu[405] = (int)(app.gchr_x[2] = app.gchr_x[app.plyIdx]);
-							app.scr_hensu[406] = (int)(app.gchr_y[2] = app.gchr_y[app.plyIdx]);
+							app.scr_hensu[405] = (short)(app.gchr_x[2] = app.gchr_x[app.plyIdx]);
+							app.scr_hensu[406] = (short)(app.gchr_y[2] = app.gchr_y[app.plyIdx]);
 							world_ride_pos_set(app, 1, 0, app.scr_hensu[405]);
 							world_ride_pos_set(app, 1, 1, app.scr_hensu[406]);
 							map_bgm_req_set(app);
@@ -406,7 +415,7 @@ public partial class gameSystem
 							if (app.fairy_vec_log[i + 1] >= 0)
 							{
 								app.fairy_muki[i] = (sbyte)app.fairy_vec_log[i + 1];
-								app.fairy_disp_muki[i] = (int)app.fairy_muki[i];
+								app.fairy_disp_muki[i] = (sbyte)app.fairy_muki[i];
 							}
 						}
 						app.fairy_end_flg = 3;
@@ -468,7 +477,7 @@ public partial class gameSystem
 										app.fairy_obj_x[i] = app.fairy_obj_x[i - 1];
 										app.fairy_obj_y[i] = app.fairy_obj_y[i - 1];
 										app.fairy_muki[i] = app.fairy_muki[i - 1];
-										app.fairy_disp_muki[i] = (int)app.fairy_muki[i];
+										app.fairy_disp_muki[i] = (sbyte)app.fairy_muki[i];
 									}
 								}
 							}
@@ -565,8 +574,8 @@ public partial class gameSystem
 			app.next_key_trg = -1L;
 			if (app.scr_hensu[460] <= 0)
 			{
-				app.scr_hensu[412] = (int)app.gchr_x[app.plyIdx];
-				app.scr_hensu[413] = (int)app.gchr_y[app.plyIdx];
+				app.scr_hensu[412] = (short)app.gchr_x[app.plyIdx];
+				app.scr_hensu[413] = (short)app.gchr_y[app.plyIdx];
 			}
 			if (app.ply_efe_cnt < 0)
 			{
@@ -736,10 +745,10 @@ public partial class gameSystem
 					}
 					else
 					{
-						app.scr_hensu[262] = (int)app.plyIdx;
+						app.scr_hensu[262] = (short)app.plyIdx;
 						if (app.gchr_move_type[talkIdx] == KEY_DIR_2)
 						{
-							app.scr_hensu[261] = talkIdx;
+							app.scr_hensu[261] = (short)talkIdx;
 							app.scr_hensu[254] = 58;
 							app.scr_hensu[251] = 1;
 						}
@@ -808,8 +817,8 @@ public partial class gameSystem
 			}
 			else if (eveWalkFlg != 0)
 			{
-				app.chr_eve_pos_x = (int)app.gchr_x[app.plyIdx];
-				app.chr_eve_pos_y = (int)app.gchr_y[app.plyIdx];
+				app.chr_eve_pos_x = (short)app.gchr_x[app.plyIdx];
+				app.chr_eve_pos_y = (short)app.gchr_y[app.plyIdx];
 				ply_act_init(app, app.plyIdx, 11);
 			}
 			else if (talkIdx == -1 && app.map_effect_mode == 0)
@@ -1045,9 +1054,9 @@ public partial class gameSystem
 								app.selMnu = 8;
 								draw_2d_req_init(app);
 								sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 2, 1);
-								app.scr_hensu[455] = (int)app.gchr_object_x[app.plyIdx];
-								app.scr_hensu[456] = (int)app.gchr_object_y[app.plyIdx];
-								app.scr_hensu[1271] = (int)app.gchr_muki[app.plyIdx];
+								app.scr_hensu[455] = (short)app.gchr_object_x[app.plyIdx];
+								app.scr_hensu[456] = (short)app.gchr_object_y[app.plyIdx];
+								app.scr_hensu[1271] = (short)app.gchr_muki[app.plyIdx];
 								app.cur_col = 0;
 								app.menu_soubi_jump = false;
 								app.show_stat_sel = 0;
@@ -1117,9 +1126,9 @@ public partial class gameSystem
 								app.mnuFlg = KEY_DIR_SHARP;
 								app.sftKeyChg2 = 0;
 								app.scr_hensu[258] = 1;
-								app.scr_hensu[455] = (int)app.gchr_object_x[app.plyIdx];
-								app.scr_hensu[456] = (int)app.gchr_object_y[app.plyIdx];
-								app.scr_hensu[1271] = (int)app.gchr_muki[app.plyIdx];
+								app.scr_hensu[455] = (short)app.gchr_object_x[app.plyIdx];
+								app.scr_hensu[456] = (short)app.gchr_object_y[app.plyIdx];
+								app.scr_hensu[1271] = (short)app.gchr_muki[app.plyIdx];
 								app.selMnu = 10;
 								app.selSys = 0;
 								app.player_max = (sbyte)player_num_get(app);
@@ -1195,9 +1204,9 @@ public partial class gameSystem
 								app.mnuFlg = KEY_DIR_SHARP;
 								app.sftKeyChg2 = 0;
 								app.scr_hensu[258] = 1;
-								app.scr_hensu[455] = (int)app.gchr_object_x[app.plyIdx];
-								app.scr_hensu[456] = (int)app.gchr_object_y[app.plyIdx];
-								app.scr_hensu[1271] = (int)app.gchr_muki[app.plyIdx];
+								app.scr_hensu[455] = (short)app.gchr_object_x[app.plyIdx];
+								app.scr_hensu[456] = (short)app.gchr_object_y[app.plyIdx];
+								app.scr_hensu[1271] = (short)app.gchr_muki[app.plyIdx];
 								app.selMnu = 9;
 								app.player_max = (sbyte)player_num_get(app);
 								app.map_name_pha = 0;
@@ -1388,7 +1397,7 @@ public partial class gameSystem
 											}
 											gchr_rinsetu_idx = -1;
 										}
-										app.scr_hensu[262] = (int)app.plyIdx;
+										app.scr_hensu[262] = (short)app.plyIdx;
 										eventStarted = Scr_event_go_chk(app, (short)talkIdx);
 										if (eventStarted)
 										{
@@ -1441,8 +1450,8 @@ public partial class gameSystem
 											{
 												app.scr_hensu[254] = KEY_DIR_13;
 												app.scr_hensu[251] = 1;
-												app.scr_hensu[414] = (int)(app.gchr_x[1] = app.gchr_x[app.plyIdx]);
-												app.scr_hensu[415] = (int)(app.gchr_y[1] = app.gchr_y[app.plyIdx]);
+												app.scr_hensu[414] = (short)(app.gchr_x[1] = app.gchr_x[app.plyIdx]);
+												app.scr_hensu[415] = (short)(app.gchr_y[1] = app.gchr_y[app.plyIdx]);
 												world_ride_pos_set(app, 0, 0, app.scr_hensu[414]);
 												world_ride_pos_set(app, 0, 1, app.scr_hensu[415]);
 												app.jidou_muki = -1;
@@ -1832,7 +1841,7 @@ public partial class gameSystem
 							// has opposite (1+2)&3 = 3.
 							if (app.movKey == 1 || (srpFlg != 0 && app.ply_srp_cnt > 0) || pushFlg != 0)
 							{
-								app.gchr_flg[app.plyIdx] |= 192L;
+								app.gchr_flg[app.plyIdx] |= 192;
 								srpDone = 1;
 								if (srpFlg != 0)
 								{
@@ -1860,7 +1869,7 @@ public partial class gameSystem
 							app.gchr_stp_cnt[app.plyIdx] = 0;
 							app.ply_jmp_cnt = 0;
 						}
-						app.scr_hensu[404] = (int)app.gchr_muki[app.plyIdx];
+						app.scr_hensu[404] = (short)app.gchr_muki[app.plyIdx];
 						if (moveDir >= 0)
 						{
 							app.player_walk_end_flg = 1;
@@ -2119,17 +2128,17 @@ public partial class gameSystem
 			// when its partner (the other of slots 0 and 1) has bit 8, and facing is copied.
 			if ((app.scr_hensu[4084] & 6) == 0)
 			{
-				app.gchr_flg[app.ply_sub_num] &= -193L;
+				app.gchr_flg[app.ply_sub_num] &= -193;
 				int subIdx = (int)(app.ply_sub_num & 1);
 				int pairIdx = subIdx + 1 & 1;
 				if ((app.gchr_flg[pairIdx] & 8) != 0)
 				{
-					app.gchr_flg[subIdx] |= 192L;
+					app.gchr_flg[subIdx] |= 192;
 					app.gchr_muki[subIdx] = app.gchr_muki[pairIdx];
 				}
 				if (app.ply_srp_cnt > 0 || pushFlg != 0)
 				{
-					app.gchr_flg[app.ply_sub_num] |= 192L;
+					app.gchr_flg[app.ply_sub_num] |= 192;
 				}
 			}
 		}

@@ -5,6 +5,10 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int indexAutoSaveKakinShop;
+	bool isKoukokuClear;
+	string[] kakinShopMessageTable = new string[3];
 	// リストのソート関数
 	private void wep_sort_list(GameLib app, short[] list, int start_idx, int sort_max) {
 		// Reorders list[start_idx..sort_max) in place. Entries are grouped by kind, the low byte

@@ -3,6 +3,10 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    int eula_wait;
+    int keyButtonEula;
+    int menu_func_exec_idx;
     private void menu_save_ret(gameSystem.GameLib app)
     {
         this.kakin_point_henkou = false;
@@ -762,13 +766,9 @@ public partial class gameSystem
         this.initButtonEula(app);
     }
 
-    public float[] layer_zoom;
 
-    private gameSystem.SHARED_DATA shared_data;
 
-    private byte touch_mode;
 
-    private string[][] menu_sel_ans_str_tbl;
 
     private string[] eula_pp_str;
 

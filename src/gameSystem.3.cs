@@ -4,11 +4,9 @@ using UnityEngine.UI;
 
 public partial class gameSystem{
 	
-	public float[] layer_zoom;
 	
 	
 	//	ユニット兼キャラ扱いの足元リンセツ情報
-	private int gchr_rinsetu_idx;
 	
 	
 	private SHARED_DATA shared_data = new SHARED_DATA();		//	バックアップする必要が無い情報
@@ -23,7 +21,6 @@ public partial class gameSystem{
 	
 	
 	//	キャラクター別のジャンプ速度テーブル
-	private int[][] pyon_spd_tbl;
 	
 	
 	//--------------------------------------------------------

@@ -6,16 +6,16 @@ using UnityEngine.SceneManagement;
 
 public partial class gameSystem
 {
+// Fields first used in this file (their declarations were missing).
+string[][] help;
+static string[] help_head = new string[10];
 
 /***********/
 /* オプション */
 /***********/
 //　他のwindowと共存しないので、tmp領域を使わず、bitmap直接情報を格納する
-private  SHARED_DATA  shared_data = new SHARED_DATA();
 
-private byte touch_mode; // 0:オフ、 1:ドラッグ中  2:ボタン押した後
 
-private int[] drag_start_y = {0};
 
 private short[] help_ptn = new short[6];
 /// <summary>

@@ -3,6 +3,16 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	string codeNotifySaveNow;
+	string codeThanksDialog;
+	int idxSaveCharHyo;
+	bool isCheckKakinPoint;
+	bool isDrawButtonKakinPointShop;
+	string[] monster_name_tbl;
+	int phaThanksDialog;
+	float timerNotifySaveNow;
+	float timerThanksDialog;
 	private LayoutItem[][] layoutItemButtonKakinPointShop = new LayoutItem[][]
 	{
 		new LayoutItem[]
@@ -38,8 +48,6 @@ public partial class gameSystem
 	private float[,]	zukan_cam_tbl;
 	private float[,]	zukan_mon_cam_tbl;
 	private float[,]	mon_zukan_scale_tbl;
-	private short[][]	skill_data_tbl;
-	private string[]	emy_anime_name_tbl;
 	private string[]	seisoku_point_name;
 	private string[]	fukidasiShopMessageTable;
 	private string[]	shopPointInMessageTable;

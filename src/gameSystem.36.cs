@@ -3,6 +3,13 @@ using System;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	MenuChartData[][] MenuChart;
+	int[] mon_zukan_kaihou_tbl;
+	sbyte page_window_touch_id;
+	sbyte page_window_touch_idx;
+	int[] tougijyou_senyou_monster;
+	int[] trophy_housyuu_get_hen_tbl;
 	
 	void skill_data_draw(GameLib app, int x, int y, int show_chr, int skill_no, int skill_idx, int rgb_col, int option, int str_mode, int sel_grp)
 	{

@@ -4,9 +4,7 @@ public partial class gameSystem
 {
 	private float[][] btl_mon_kage_scale_tbl;
 	private float[][] monster_pos_hosei;
-	public string[] anime_name_tbl;
 	public byte[] anime_type_tbl;
-	private string[] emy_anime_name_tbl;
 	public byte[] emy_anime_type_tbl;
 	public float[,] btl_mon_pos_dat;
 	private float[][] btl_d_light_tbl;

@@ -3,13 +3,7 @@ using UnityEngine;
 
 public partial class gameSystem {
     public byte[] cobj_ani_type;
-    private gameSystem.SHARED_DATA shared_data;
     private string[] btl_mon_cen_bone_tbl;
-    public string[] anime_name_tbl;
-    public byte[] anime_type_tbl;
-    private string[] emy_anime_name_tbl;
-    public byte[] emy_anime_type_tbl;
-    private float[][] btl_nakama_pos_dat_sub;
     private float[,] btl_cam_dat;
     private int[][] chart_chk_tbl;
     private short[] non_center_mov_efe_tbl;
@@ -219,7 +213,7 @@ public partial class gameSystem {
         return key;
     }
 
-    private void btl_obj_animation_req(int obj_idx, string ani_name, float fade_time, int mode) {
+    private void btl_obj_animation_req(int obj_idx, string ani_name, float fade_time = 0f, int mode = 0) {
         if (GSYS.cobj_data_obj[obj_idx] != null) {
             int idx;
             // Objects below 8 and companions from KEY_DIR_1 up use the character tables; objects 8
@@ -299,7 +293,7 @@ public partial class gameSystem {
         }
     }
 
-    private void btl_emy_animation_req(int chr, int ani_idx, float fade_time, int mode) {
+    private void btl_emy_animation_req(int chr, int ani_idx, float fade_time = 0f, int mode = 0) {
         btl_obj_animation_req(8 + chr, emy_anime_name_tbl[ani_idx], fade_time, mode);
         if (GSYS.cobj_data_obj[8 + chr] != null) {
             if (emy_anime_type_tbl[ani_idx] == 1 && ani_idx != 6) cobj_ani_type[8 + chr] = (byte)ani_idx;

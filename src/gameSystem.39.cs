@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem {
 	public Texture2D[] tex_tbl;
-	short[][] skill_data_tbl;
 	float[][] btl_nakama_scale_sub;
 	float[][] btl_nakama_kage_scale_sub;
 	/// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private short[][] skill_data_tbl;
 
 	private void stat_chg_draw(GameLib app, int idx, long damage, int dm_wait)
 	{
@@ -362,7 +361,7 @@ public partial class gameSystem
 			// order.
 			objNo = 8 + (chr_idx - app.btl_ply_max);
 		}
-		Vector3 position = gameSystem.GSYS.cobj_data_obj[objNo].transform.position;
+		Vector3 position = GSYS.cobj_data_obj[objNo].transform.position;
 		position.x -= (float)app.kp_add_mini_ofs_x[chr_idx];
 		this.M_postTranslate2(objNo, position.x, position.y, position.z);
 	}

@@ -1,5 +1,7 @@
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    int[][] item_heal_hmp_add_tbl = new int[1][];
     /// <summary>
     /// Draws the effect step for target idx. btl_effect 14 applies a used item and 13 or 20
     /// resolves a normal attack. Setting btl_pha to KEY_DIR_18 moves the battle on.

@@ -1,5 +1,4 @@
 public partial class gameSystem {
-    private short[][] skill_data_tbl;
 
     private int[] stat_taisei_darw_list;
 
@@ -20,7 +19,7 @@ public partial class gameSystem {
         {
             if (this.soubi_kouka_chk_sub(app, idx, 84, 1) != 0)
             {
-                num = 3 + gameSystem.srnd(app) % 3;
+                num = 3 + srnd(app) % 3;
                 if (mode != 0)
                 {
                     if (app.btl_retry_flg == 0 && (!app.mayose_btl_retry_flg || (int)app.mayose_btl_chk_keep < (int)app.mayose_btl_chk))
@@ -57,7 +56,7 @@ public partial class gameSystem {
             }
             if ((app.btl_chr_flg2[idx] & -2147483648) != 0)
             {
-                num = 2 + gameSystem.srnd(app) % 2;
+                num = 2 + srnd(app) % 2;
                 if (mode != 0)
                 {
                     if (app.btl_retry_flg == 0 && (!app.mayose_btl_retry_flg || (int)app.mayose_btl_chk_keep < (int)app.mayose_btl_chk))
@@ -77,8 +76,8 @@ public partial class gameSystem {
                 {
                     int[] array = new int[2];
                     int length = this.stat_taisei_darw_list.Length;
-                    array[0] = gameSystem.srnd(app) % length;
-                    array[1] = gameSystem.srnd(app) % length;
+                    array[0] = srnd(app) % length;
+                    array[1] = srnd(app) % length;
                     num = 0;
                     while (num < 2)
                     {
@@ -187,7 +186,7 @@ public partial class gameSystem {
                             return num6;
                         }
                         num4 = 1;
-                        if (gameSystem.srnd(app) % 100 < 70)
+                        if (srnd(app) % 100 < 70)
                         {
                             app.attack_hit_flg = false;
                             num4 = 0;
@@ -208,7 +207,7 @@ public partial class gameSystem {
         else if (app.btl_chr_def[target_idx] == -1 && this.soubi_kouka_chk(app, use_idx, 112) == 0 && !app.atk_critical_flg)
         {
             num4 = 1;
-            if (gameSystem.srnd(app) % 100 < 70)
+            if (srnd(app) % 100 < 70)
             {
                 app.attack_hit_flg = false;
                 num4 = 0;
@@ -300,7 +299,7 @@ public partial class gameSystem {
                 return (long)(99999 / num10);
             }
         }
-        if ((int)this.skill_data_tbl[app.skillIdxSta][8] == 70 && gameSystem.srnd(app) % 100 < (int)this.skill_data_tbl[app.skillIdxSta][11] && (app.btl_esc_flg || target_idx < app.btl_ply_max))
+        if ((int)this.skill_data_tbl[app.skillIdxSta][8] == 70 && srnd(app) % 100 < (int)this.skill_data_tbl[app.skillIdxSta][11] && (app.btl_esc_flg || target_idx < app.btl_ply_max))
         {
             app.dam_limit_flg = true;
             app.hinshi_hit_flg = true;
@@ -354,7 +353,7 @@ public partial class gameSystem {
             {
                 num6 += num6 * (long)(gameSystem.KEY_DIR_ANA_ALL + num12) / 100L;
             }
-            num6 += gameSystem.srnd(app) % (num6 / 10L * 2L + 1L) - num6 / 10L;
+            num6 += srnd(app) % (num6 / 10L * 2L + 1L) - num6 / 10L;
             if (app.btl_com_dat == 1 || ((int)this.skill_data_tbl[app.skillIdxSta][3] != gameSystem.KEY_DIR_SC_DN && (int)this.skill_data_tbl[app.skillIdxSta][3] != gameSystem.KEY_DIR_1 && (int)this.skill_data_tbl[app.skillIdxSta][3] != 11 && (int)this.skill_data_tbl[app.skillIdxSta][3] != 8 && (int)this.skill_data_tbl[app.skillIdxSta][3] != 6 && (int)this.skill_data_tbl[app.skillIdxSta][2] != 2 && (int)this.skill_data_tbl[app.skillIdxSta][2] != 1))
             {
                 this.dam_draw_req(app, target_idx, 0L, 3, 8, 0);
@@ -362,7 +361,7 @@ public partial class gameSystem {
         }
         else
         {
-            num6 += gameSystem.srnd(app) % (num6 / 10L * 2L + 1L) - num6 / 10L;
+            num6 += srnd(app) % (num6 / 10L * 2L + 1L) - num6 / 10L;
         }
         if ((app.btl_chr_flg[target_idx] & 1) != 0 && target_idx < app.btl_ply_max)
         {
@@ -436,7 +435,7 @@ public partial class gameSystem {
         {
             if (mode != 0 || (this.act_chr_chk(app, i) == 0 && this.btl_chr_hp_get(app, i) > 0 && this.btl_stat_chk(app, i, 9216) == 0 && this.soubi_kouka_chk(app, i, 79) != 0 && this.btl_flg_chk(app, i, 1107296256, 2) == 0 && (app.btl_chr_flg2[i] & 524288) == 0 && tag != i && this.btl_vector_flg_chk(app, i) == 0 && (app.btl_chr_flg[i] & 17432580) == 0))
             {
-                if (mode != 0 || gameSystem.srnd(app) % 100 < gameSystem.KEY_DIR_ANA_ALL || this.soubi_kouka_chk(app, i, 108) != 0)
+                if (mode != 0 || srnd(app) % 100 < gameSystem.KEY_DIR_ANA_ALL || this.soubi_kouka_chk(app, i, 108) != 0)
                 {
                     app.btl_chr_flg2[i] |= 524288;
                     app.other_flg &= -257;
@@ -509,7 +508,7 @@ public partial class gameSystem {
         {
             num += (int)this.skill_data_tbl[app.skillIdxSta][gameSystem.KEY_DIR_SC_UP];
         }
-        if (gameSystem.srnd(app) % 100 < num)
+        if (srnd(app) % 100 < num)
         {
             app.atk_critical_flg = true;
             this.vib_time_set(app, 6);
@@ -558,11 +557,11 @@ public partial class gameSystem {
         {
             return;
         }
-        if (gameSystem.srnd(app) % 100 < num2)
+        if (srnd(app) % 100 < num2)
         {
             app.attack_hit_flg = false;
         }
-        else if (gameSystem.srnd(app) % 100 < num)
+        else if (srnd(app) % 100 < num)
         {
             app.other_flg |= (short)gameSystem.SYS_KEY_BUTTON_ON;
         }
@@ -661,7 +660,7 @@ public partial class gameSystem {
                         if (app.btl_chr_hp[num] > 0 && (app.btl_chr_flg[num] & 16777216) == 0)
                         {
                             num6++;
-                            if (gameSystem.srnd(app) % 100 < gameSystem.KEY_DIR_ANA_ALL)
+                            if (srnd(app) % 100 < gameSystem.KEY_DIR_ANA_ALL)
                             {
                                 idx = num;
                                 break;

@@ -4,7 +4,6 @@ public partial class gameSystem
 {
 	//============================================================
 	// データテーブル
-	private short[][] skill_data_tbl;
 	//============================================================
 
 	private long dam_draw_req(GameLib app, int idx, long damage, int flg, int time, int wait)

@@ -1,14 +1,12 @@
 using UnityEngine;
 
 public partial class gameSystem {
-	private short[][] skill_data_tbl;
 	
 	private int[] stat_up_flg_list;
 	private int[] stat_down_flg_list;
 	private int[] stat_icon_list;
 	private int[] stat_darw_list;
 	private short[] stat_darw_icon_tbl;
-	private int[] stat_taisei_darw_list;
 	private short[] stat_taisei_darw_icon_tbl;
 	
 	private long add_para_hosei_dam_get(GameLib app, int use_idx, int target_idx, long dam, int mode)

@@ -3,8 +3,6 @@
 
 public partial class gameSystem
 {
-    private short[][] skill_data_tbl;
-    private int[][] item_dat_tbl;
 
     private int zen_tag_chk(GameLib app, int idx, int target)
     {

@@ -1,8 +1,6 @@
 public partial class gameSystem
 {
-    private int gchr_rinsetu_idx;
 
-    private gameSystem.SHARED_DATA shared_data;
     private void gchr_move(global::gameSystem.GameLib app, int num, sbyte code, short movesize, int flg, int speed, int chrSiz)
     {
         int weponWalk = 0;
@@ -466,7 +464,7 @@ public partial class gameSystem
         return ((int)app.map_data[(int)x][(int)y] & 0xff);
     }
 
-    private int hit_chk(global::gameSystem.GameLib app, short x, short y, sbyte muki, short chrDis)
+    private int hit_chk(global::gameSystem.GameLib app, int x, int y, int muki, int chrDis)
     {
         int atr;
 
@@ -831,7 +829,7 @@ public partial class gameSystem
         return -1;
     }
 
-    private short muki_pos_get(global::gameSystem.GameLib app, int cod, short pos, sbyte muki, int size)
+    private short muki_pos_get(global::gameSystem.GameLib app, int cod, short pos, int muki, int size)
     {
         if ((muki & 1) == cod)
         {

@@ -1,13 +1,9 @@
 using UnityEngine;
 
 public partial class gameSystem{
-    private SHARED_DATA shared_data;
 	
     private short[][] btl_mon_tap_aera_ofs_tbl;
     
-    private short[][]  skill_data_tbl;
-    private int[][] item_dat_tbl;
-    private int[][] item_effect_no_tbl;
     
     private void fast_tag_set_sub(GameLib app, int mode, int sel_mode, int target){
         int chr = btl_area_chr_get(app, 0);

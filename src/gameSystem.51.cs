@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem : MonoBehaviour
 {
-    private short[][] skill_data_tbl;
 
     //----------------------------------------------
     // スキル使用回数の増加

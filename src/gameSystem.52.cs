@@ -3,7 +3,12 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private SHARED_DATA shared_data;
+	// Fields first used in this file (their declarations were missing).
+	public GameObject now_act_ply_obj;
+	byte now_act_ply_obj_idx;
+	public Vector3 now_act_ply_pos;
+	Vector3 now_act_ply_scale;
+	string now_ply_motion_name;
 
 	/// <summary>
 	/// Rows are levels. Columns: 0 hp, 1 str, 2 def, 3 mnd, 4 mdef, 5 agl.
@@ -23,14 +28,12 @@ public partial class gameSystem
 	/// <summary>
 	/// Per image number: [0] and [1] shadow scale, [2] and [3] X/Z offset.
 	/// </summary>
-	private float[][] btl_mon_kage_scale_tbl;
 
 	/// <summary>
 	/// Packed as colour &lt;&lt; 8 | image number.
 	/// </summary>
 	private short[] boss_tex_chg_monster;
 
-	private string[] emy_anime_name_tbl;
 
 	private void btl_init(GameLib app)
 	{

@@ -373,7 +373,7 @@ public partial class gameSystem
 			}
 			this.set_font_type2(20);
 		}
-		if (this.GSYS.gobj3d_tbl[68] != null)
+		if (GSYS.gobj3d_tbl[68] != null)
 		{
 			this.draw_2d_req_draw_sub(app, 3);
 		}
@@ -833,7 +833,6 @@ public partial class gameSystem
 		}
 	}
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	private short[][] monster_skill_tbl;
 

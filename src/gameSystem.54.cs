@@ -2,14 +2,12 @@
 public partial class gameSystem
 {
 	// 共有メモリ(c++ではunion共用体)
-	private SHARED_DATA shared_data;
 
 	// 定数
 	private short[][] btl_mon_thk_tbl;      // モンスター動き方テーブル
 	private sbyte[][] btl_mon_tag_thk_tbl;  // モンスター動き方テーブル
 	private int[] emy_lv_late;
 
-	private short[] amr_def_tbl;
 	private void pha_btl_ini2( GameLib app )
 	{
 		// バトル初期化処理、ゲームシステムバトル用

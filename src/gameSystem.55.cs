@@ -2,6 +2,16 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    string[] ask_str2 = new string[2];
+    int[,] btl_bgm_bos_tbl;
+    int[][] btl_fog_tbl;
+    Color[] cam_flush_col = new Color[3];
+    bool[] cam_flush_flg = new bool[3];
+    int[] cam_flush_num = new int[3];
+    int[] cam_flush_tim = new int[3];
+    Transform camPosTrans;
+    public ItweenCamera iCamera;
     /// <summary>
     /// Sets up the battle scene on entry. Party members jump in, then camera, lights, fog, music
     /// and downed members are set before the phase switches to drawing.

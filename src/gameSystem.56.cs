@@ -4,15 +4,13 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	public Shader cutoutShader;
+	public Shader standardShader;
 
-	public gameSystem.GameLib gameLibWork;
 
 	short[][] monster_group_tbl;
 	short[][] btl_com_tbl;
-	short[][] skill_data_tbl;
-	public string[] anime_name_tbl;
-	private string[] emy_anime_name_tbl;
-	float[][] btl_nakama_pos_dat_sub;
 	int[] game_lv_late;
 	int[] slv_late;
 	int[] game_lv_def_late;

@@ -4,6 +4,39 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class gameSystem{
+	// Fields first used in this file (their declarations were missing).
+	int[][] anime_link_tbl;
+	sbyte[] efe_buff_data_act_mode = new sbyte[200];
+	short[] efe_buff_data_efe_file_no = new short[200];
+	short[] efe_buff_data_mk_wait = new short[200];
+	sbyte[] efe_buff_data_mo_flg = new sbyte[200];
+	sbyte[] efe_buff_data_mode = new sbyte[200];
+	float[] efe_buff_data_size = new float[200];
+	Vector3[] efe_buff_hatudou_pos = new Vector3[200];
+	Vector3[] efe_buff_target_pos = new Vector3[200];
+	int efe_cam_idx;
+	bool efe_cam_idx_off_flg;
+	int efe_cam_time;
+	int[] eng_efe_chgtbl;
+	int[] jpn_efe_chgtbl;
+	GameObject[] kp_now_act_ply_obj = new GameObject[200];
+	byte[] kp_now_act_ply_obj_idx = new byte[200];
+	Vector3[] kp_now_act_ply_pos = new Vector3[200];
+	Vector3[] kp_now_act_ply_scale = new Vector3[200];
+	string[] kp_now_ply_motion_name = new string[200];
+	int[] liteParticleTbl;
+	int[][] mov_efe_tbl;
+	GameObject now_act_ply_obj2;
+	byte now_act_ply_obj_idx2;
+	Vector3 now_act_ply_pos2;
+	string now_ply_motion_name2;
+	GameObject now_tag_obj;
+	Vector3 now_tag_pos;
+	int old_font_size;
+	ParticleScript2 particleReqObj;
+	public float req_efe_delay;
+	float req_efe_size;
+	int[] sin90_tbl;
 
 	/// <summary>
 	/// Takes the first free slot (efe_no == -1) out of 200, starting at efe_req_idx_start. Returns
@@ -1276,7 +1309,7 @@ public partial class gameSystem{
 
 
 
-	void snd_req_sub( GameLib	app,int	no,int ch ){
+	void snd_req_sub( GameLib	app,int	no,int ch = 1 ){
 		int		snd_ch;
 		
 		snd_ch = 2;

@@ -4,10 +4,12 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public Texture2D[] tex_tbl;
+    // Fields first used in this file (their declarations were missing).
+    int[] num_keta_tbl;
+    float pofs;
+    string sdcard_path;
+    int storage_mode;
 
-    public GameLib gameLibWork;
-    SHARED_DATA shared_data;
 
     public string nums;
 

@@ -1,12 +1,54 @@
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
 
 using System;
 using System.Text;
 
-using Priritec.Logger;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	int analytics_item_cnt;
+	int[] analytics_item_req_idx = new int[95];
+	int[] analytics_item_req_val = new int[95];
+	int[][] analytics_item_send_idx_tbl;
+	sbyte[][] analytics_option_mem;
+	string[][] analytics_send_str;
+	public Camera camera;
+	float draw_pofs;
+	int n_icon_w;
+	int n_icon_x;
+	bool network_act;
+	int news_flg;
+	int notify_draw_idx;
+	string notify_draw_mes;
+	string notify_draw_tit;
+	int notify_dy;
+	int notify_h;
+	bool[] notify_lok = new bool[10];
+	string[] notify_mes = new string[10];
+	int notify_mh;
+	bool notify_pause;
+	int notify_pha;
+	int notify_req_cnt;
+	int notify_req_idx;
+	int notify_spd;
+	int notify_th;
+	string[] notify_tit = new string[10];
+	int notify_w;
+	int notify_wait;
+	int notify_x;
+	int notify_y;
+	int[][] opt_chg_chk_tbl;
+	System.Collections.Generic.Dictionary<int, char> uni = new System.Collections.Generic.Dictionary<int, char>();
+	int web_view_ctrl_pha;
+	int web_view_md;
+	int web_view_ml;
+	int web_view_mr;
+	int web_view_mt;
+	string web_view_url;
+	int web_view_window_h;
+	int web_view_window_w;
+	int web_view_window_x;
+	int web_view_window_y;
 
 	/// <summary>
 	/// Builds the uni lookup from the "sjis" file: tokens split by tab, newline or KEY_DIR_SC_DN

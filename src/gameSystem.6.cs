@@ -1,19 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
-using XrossUR;
 
 public partial class gameSystem
 {
-	public float[] layer_zoom;
-	private gameSystem.SHARED_DATA shared_data;
 	private short[] nsys00_ptn;
 	private short[] sys02_ptn;
 	private short[] sys06_ptn;
 	private short[] kumo00_ptn;
 	private short[] kumo01_ptn;
 	private short[] kumo02_ptn;
-	private short[][] chr_ptn_idx_tbl;
-	private short[][] top_obj_make_area_tbl;
 	/// <summary>
 	/// Returns true when the object box at (x, y), widened by ofs plus a fixed 60-unit margin,
 	/// overlaps any screen area. With zoom or zoom_normal_flg, each area first grows by half a

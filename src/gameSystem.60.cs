@@ -8,9 +8,31 @@ using Better;
 ///</summary>
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    bool clip_enable_flg;
+    int disp_height;
+    int disp_width;
+    float draw_ofx;
+    float draw_ofy;
+    Dictionary<int, string> dynamic_font_tex_dict;
+    int font_render_flg;
+    int font_reset_flg;
+    Dictionary<int, FontStrReqPos> font_str_req_dict;
+    int g3d_req_cnt;
+    GameObject gobj2d;
+    Dictionary<long, int> mtl_dict;
+    int mtl_idx;
+    int req_cnt;
+    int save_clip_idx;
+    int screen_rotate;
+    int tex_font_ed;
+    int tex_font_st;
+    int text_font_start_flg;
+    float view_scale;
+    float view_x;
+    float view_y;
     GameObject[] gcam_tbl;
     GameObject[] gobj2d_tbl;
-    public Texture2D[] tex_tbl;
     public int[] tex_width;
     public int[] tex_height;
     Material[] mtl_tbl;
@@ -26,12 +48,10 @@ public partial class gameSystem
     int[] req_flg;
     int[] req_mtl;
     public string[] keep_read_tex_name;	//テクスチャ作成時に同じテクスチャを作らない処理用
-    public float[] layer_zoom;
     private Font[] tex_font_res;
     private int[][] save_clip;
     public bool[] cobj_data_del_flg;
     public bool[] cobj_tex_del_flg;
-    public GameLib gameLibWork;
     
     ///<summary>
     ///描画関係の変数等の初期化。
@@ -683,7 +703,7 @@ public partial class gameSystem
     ///<summary>
     ///ダイナミック作成のみで使用
     ///</summary>
-    int makeTexture_png(int no, string name, int type)
+    int makeTexture_png(int no, string name, int type = 1)
     {
         int rt = -1;
         try

@@ -1,27 +1,21 @@
 using System;
 using UnityEngine;
 
-using Better;
-using KeyAction = InputManager.KeyAction;
 
 
 public partial class gameSystem{
-	GameObject[] gcam_tbl;
-	GameObject[] gobj2d_tbl;
-	public int[] tex_width;		// 外部読み取り用
-	public int[] tex_height;
-	int[] req_tno;
-	Vector3[][] req_vert;
-	Vector2[][] req_uv;
-	Color[][] req_col;
-	int[] req_vcnt;
-	int[] req_flg;
-	Font[] tex_font_res;
+	// Fields first used in this file (their declarations were missing).
+	public bool cam_shake_flg;
+	int cam_shake_time2;
+	int clip_h;
+	int clip_w;
+	int clip_x;
+	int clip_y;
+	int end_cam_layer;
+	int font_size;
+	Color req_col2;
 
-	int[][] save_clip;
-	public GameLib gameLibWork;
 
-	SHARED_DATA shared_data;
 	
 	void drawLine(float x0, float y0, float x1, float y1, Color col, float h, int flg){
 		x0 = x0;

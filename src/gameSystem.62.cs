@@ -3,6 +3,54 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	string ama_key_str_back;
+	long backKeyChk;
+	int backKeyOnFlg;
+	byte backKeyPadFlg;
+	long backKeyTrg;
+	int calac_key_x;
+	int calac_key_y;
+	float canvas_rotate;
+	int canvas_scale;
+	int[] first_touch_pos_x = new int[3];
+	int[] first_touch_pos_y = new int[3];
+	GameWork gameWork;
+	int kakin_ans_flg;
+	int kakin_cancel_flg;
+	int kakin_req_flg;
+	int[] key_flgp = new int[3];
+	int[] key_newidx = new int[3];
+	int[] key_newx = new int[3];
+	int[] key_newy = new int[3];
+	int last_mv_timer;
+	int last_mv_x;
+	int last_mv_y;
+	int last_tap_x;
+	int last_tap_y;
+	long menuKeyTrg;
+	string model_name;
+	int not_render_flg;
+	long old_ev_time;
+	float pinch_dist;
+	float pinch_old_dist;
+	int screen_height;
+	int screen_width;
+	int star_efe_destroy;
+	int sys_height;
+	long sys_key_old_cnt;
+	int[,,] sys_touch_on_buff = new int[2, SYS_TOUCH_MAX, 3];
+	int[] sys_touch_on_cnt = new int[2];
+	int sys_touch_swap;
+	int sys_width;
+	int taiken_item_buy_chk;
+	int touch_offheight;
+	int touch_offwidth;
+	int touch_screen_height;
+	int touch_screen_width;
+	long touch_time;
+	int xplay_chk_cnt;
+	int xplay_flg;
 	private void M_postScale(int cobj_num, float x, float y, float z)
 	{
 		UnityEngine.Vector3 scale = new UnityEngine.Vector3(x, y, z);

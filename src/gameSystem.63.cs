@@ -2,9 +2,33 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    int[] ama_key;
+    string ama_key_str;
+    long end_off_key;
+    int in_key_work;
+    int[] key_idx_flg_tbl = new int[120];
+    int l2r2_flg;
+    int[] last_sys_key_buff = new int[2];
+    int[,] sys_buton_old_posi = new int[TOUCH_CTRL_MAX, 3];
+    int[] sys_button_set_idx = new int[120];
+    int[,,] sys_button_set_move = new int[120, 3, 2];
+    int[,] sys_key_ana = new int[120, 2];
+    int sys_key_buff_idx;
+    int sys_key_clr_time;
+    int[] sys_key_draw_proc = new int[120];
+    long sys_key_old_cnt_w;
+    int[] sys_key_proc = new int[120];
+    int sys_key_spd_x;
+    int sys_key_spd_y;
+    int[] sys_off_key_buff = new int[2];
+    long[] sys_on_key_buff = new long[2];
+    int[] sys_req_release_req = new int[KEY_ALL_WORK_IDX];
+    int SysScreenSizeX;
+    int SysScreenSizeY;
+    int[,] touch_posi_work = new int[TOUCH_CTRL_MAX, 5];
+    int[] up_sys_key_buff = new int[2];
 
-    public GameLib gameLibWork = null;
-    private SHARED_DATA shared_data = new SHARED_DATA();
 
     private int[] flick_start_x = new int[4];
     private int[] flick_start_y = new int[4];

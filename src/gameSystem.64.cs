@@ -1,6 +1,21 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	KATAMUKI_KEY _katamuki_key_work;
+	KATAMUKI _sys_katamuki;
+	KATAMUKI _sys_now_katamuki;
+	static int back_enable_flg;
+	int[] drag_reset_flg = new int[7];
+	int[] drag_time = new int[7];
+	int key_ctrl_move_flg;
+	int key_reset_buff_idx;
+	int key_up_down_flg;
+	long old_key;
+	int out_key_work;
+	int sensor_data_in;
+	int sys_touch_now_idx;
+	int[] sys_touch_off_cnt = new int[2];
 	public void sys_key_button_off(int x, int y, int mode) {
 		int i, j, k, hit_no, hit_pri_no;
 		int idx = touch_posi_idx_chk(x, y, mode);

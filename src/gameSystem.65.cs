@@ -1,5 +1,32 @@
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    int[] drag_area_ht = new int[7];
+    int[] drag_area_ht2 = new int[7];
+    int[] drag_area_wh = new int[7];
+    int[] drag_area_wh2 = new int[7];
+    int[] drag_area_x = new int[7];
+    int[] drag_area_x2 = new int[7];
+    int[] drag_area_y = new int[7];
+    int[] drag_area_y2 = new int[7];
+    int[] drag_end_x = new int[7];
+    int[] drag_end_y = new int[7];
+    int[] drag_idx = new int[7];
+    int[] drag_key_area_addx = new int[7];
+    int[] drag_key_area_addy = new int[7];
+    int[] drag_key_area_height = new int[7];
+    int[] drag_key_area_max = new int[7];
+    int[] drag_key_area_ofx = new int[7];
+    int[] drag_key_area_ofy = new int[7];
+    int[] drag_key_area_width = new int[7];
+    int[] drag_key_area_xlen = new int[7];
+    int[] drag_sub_dist_x = new int[7];
+    int[] drag_sub_dist_y = new int[7];
+    short[] dram_roll_height = new short[7];
+    short[][] dram_roll_icon_list = new short[7][];
+    short[][] dram_roll_list = new short[7][];
+    string[][] dram_roll_str_list = new string[7][];
+    short[] dram_roll_width = new short[7];
     // ドラッグ座標をＸＹ補正して始点座標に設定
     public void drag_ctrl_start_pos_set(int drag_id, int ofx, int ofy)
     {
@@ -57,10 +84,10 @@ public partial class gameSystem
 
     // ドラッグ範囲を設定
     public void drag_area_set(int drag_id, int x, int y, int wh, int ht,
-    int key_area_ofx, int key_area_ofy,
-    int key_area_max, int key_area_xlen,
-    int key_area_width, int key_area_height,
-    int key_area_addx, int key_area_addy)
+    int key_area_ofx = 0, int key_area_ofy = 0,
+    int key_area_max = 0, int key_area_xlen = 0,
+    int key_area_width = 0, int key_area_height = 0,
+    int key_area_addx = 0, int key_area_addy = 0)
     {
         // The same rectangle serves as both start area and continue area.
         drag_area_set_sub(drag_id, x, y, wh, ht, x, y, wh, ht, key_area_ofx, key_area_ofy,

@@ -3,11 +3,29 @@ using UnityEngine.SceneManagement;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int check_dim_key_csr_num;
+	int check_dim_key_csr_num_chg_wait;
+	int check_key_dim_min_x;
+	int check_key_dim_min_y;
+	int check_key_dim_sx;
+	int check_key_dim_sy;
+	int dim_key_flg;
+	bool double_touch_chk_flg;
+	int icade_cur_loop_typ;
+	int icade_cur_snd_ok;
+	int menu_ok_wait;
+	int sys_key_flg;
+	int sys_key_wait;
+	int sys_menu_csr_add_x;
+	int sys_menu_csr_add_x_old;
+	int sys_menu_csr_add_y;
+	int sys_menu_csr_add_y_old;
+	int sys_menu_csr_select;
 	//CheckKeyDimMode
 	private int[][]  check_key_dim_tbl;
 	
 //---------------------------------------------
-	public GameLib gameLibWork;
 
 	public volatile int[] old_mv_x = new int[3];
 	public volatile int[] old_mv_y = new int[3];
@@ -15,19 +33,15 @@ public partial class gameSystem
 	public volatile int[] old_mv_x2 = new int[3];
 	public volatile int[] old_mv_y2 = new int[3];
 	
-	private SHARED_DATA shared_data;
 	
 	//flick_chk
-	private int[] flick_start_x = new int[2];
-	private int[] flick_start_y = new int[2];
-	private int[] flick_time = new int[2];
 	
 	//touch_ctrl
-	private int[] touch_pos_x;		//[3];
-	private int[] touch_pos_y;		//[3];
+	private int[] touch_pos_x = new int[3];		//[3];
+	private int[] touch_pos_y = new int[3];		//[3];
 	
-	private int[] last_touch_pos_x;		//[3];
-	private int[] last_touch_pos_y;		//[3];
+	private int[] last_touch_pos_x = new int[3];		//[3];
+	private int[] last_touch_pos_y = new int[3];		//[3];
 	private float[] double_touch_chk_time;	//[3];
 	private byte[] double_touch_stat;		//[3];
 
@@ -35,7 +49,6 @@ public partial class gameSystem
 	//
 	private int[] drag_set_flg;		//[DRAG_BTN_ALL_MAX];
 	private int[] drag_start_x;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_start_y;		//[DRAG_BTN_ALL_MAX];
 	private int[] drag_mode;		//[DRAG_BTN_ALL_MAX];
 	private int[] drag_btn_mode;	//[DRAG_BTN_ALL_MAX];
 	private int[] drag_btn_stat;	//[DRAG_BTN_ALL_MAX];

@@ -1,5 +1,56 @@
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	long battle_auto_cancel;
+	long battle_auto_trg;
+	long battle_auto_wait;
+	long battle_semi_auto_trg;
+	long battle_waza_trg;
+	int check_dim_key_csr_x;
+	int check_dim_key_csr_y;
+	int check_key_dim_min_idx;
+	int check_key_dim_x;
+	int check_key_dim_x_max;
+	int check_key_dim_y;
+	int check_key_dim_y_max;
+	bool code_escape_on;
+	bool code_menu_on;
+	long global_joy;
+	long global_trg;
+	int icade_btn_num_trg;
+	sbyte[] icade_joy_act = new sbyte[12];
+	sbyte[] icade_joy_act_chk = new sbyte[12];
+	sbyte[] icade_joy_data_idx = new sbyte[12];
+	long icade_joy_mem;
+	int[][] icade_joy_tbl;
+	int icade_not_flip_flg;
+	int icade_opt_chg_btn;
+	int icade_opt_chg_num;
+	int icade_page_over;
+	int icade_page_over_x;
+	int icade_page_over_y;
+	int ios_btag_scut_flg;
+	int ios_save_scut_flg;
+	bool l_code_escape_on;
+	long map_trb_button_ret;
+	long new_gpad_key;
+	int not_game_pad_time;
+	long old_gpad_key;
+	long real_ana_key;
+	long real_ana_key_old;
+	long real_ana_key_trg;
+	long reset_gpad_key;
+	long st_select_key;
+	long[,] sys_button_key;
+	int sys_key_req_num;
+	int sys_key_req_tag;
+	int sys_menu_csr_select_idx;
+	int sys_move_key_timer;
+	int tag_typ_flg;
+	long trb_button_ret;
+	int zoom_down_flg;
+	long zoom_up_down_flg_old;
+	int zoom_up_flg;
 	/// <summary>
 	/// Per-frame input step. It reads the stick and keys, fires cursor presses and releases, merges
 	/// button bits into gameLibWork, then moves the cursor with repeat.

@@ -2,6 +2,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	long chk_real_ana_key;
+	long chk_real_ana_key_old;
+	long chk_real_ana_key_trg;
+	static bool icade_active;
+	int icade_btn_num;
+	short icade_button_type_now;
+	static short[][] icade_key_code_tbl;
 	private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl)
 	{
 		if (this.icade_btn_num_trg != -1)
@@ -273,7 +281,7 @@ public partial class gameSystem
 		}
 		// The first icade_key_event_chk call sets icade_active only after dispatching, so a button
 		// event from that first call is dropped.
-		if (num >= 0 && this.icade_active)
+		if (num >= 0 && icade_active)
 		{
 			if (this.icade_button_type_now != -1)
 			{
@@ -694,9 +702,9 @@ public partial class gameSystem
 		{
 			this.icade_key_err_release_chk();
 		}
-		if (!this.icade_active)
+		if (!icade_active)
 		{
-			this.icade_active = true;
+			icade_active = true;
 		}
 	}
 
@@ -747,7 +755,5 @@ public partial class gameSystem
 
 	private short[] icade_button_type;
 
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
 }

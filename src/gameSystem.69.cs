@@ -418,6 +418,27 @@ public partial class gameSystem
 			cols = 0;
 			this.key = key;
 		}
+
+		/// <summary>
+		/// A named image (str) at x,y, type 5; scale, alpha and rgb are 100.
+		/// </summary>
+		public LayoutItem(int x, int y, string name)
+		{
+			type = 5;
+			ptn = 0;
+			str = name;
+			this.x = x;
+			this.y = y;
+			scax = 100;
+			scay = 100;
+			alp = 100;
+			rgb = 100;
+			fsize = 0;
+			col = 0;
+			dtype = 0;
+			cols = 0;
+			key = 0;
+		}
 	}
 
 	public class VersionData

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GTEXT;
 
 public partial class gameSystem {
 
@@ -122,6 +121,8 @@ public partial class gameSystem {
     public class Twirl : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.Twirl effect {get; set;}
+        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
+        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
 
         public Twirl()
         {
@@ -202,6 +203,8 @@ public partial class gameSystem {
     public class SepiaTone : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.SepiaTone effect {get; set;}
+        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
+        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
 
         public SepiaTone()
         {
@@ -260,6 +263,10 @@ public partial class gameSystem {
     public class Vortex : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.Vortex effect {get; set;}
+        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
+        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
+        // Twist angle of the wrapped effect; ResetVortex sets it back to 0.
+        public float angle { get { return effect != null ? effect.angle : 0f; } set { if (effect != null) effect.angle = value; } }
 
         public Vortex()
         {

@@ -3,7 +3,6 @@ using System;
 
 public partial class gameSystem
 {
-	private short[,] sel_btn_pos_tbl;
 
 	/// <summary>
 	/// Draws a choice dialog: prompt lines, then sel_max buttons or portrait cards. It also

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	short[][] bup_num_tbl = new short[][] { new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5] };
+	int[] bup_pos_tbl;
 	private void ctl_img_free(GameLib app)
 	{
 		int i;

@@ -3,6 +3,28 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int coroutine_pha;
+	static int daily_bonus_flg;
+	int dialog_draw_out;
+	static long dialog_trg;
+	static string[] e_eula_qes_msg_str;
+	static string[] e_eula_qes_str;
+	static string[] eula_qes_msg_str;
+	static string[] eula_qes_str;
+	static long game_q_save_data;
+	static int[][] get_res_mode_tbl;
+	static int[] logo_cnt_tim;
+	static int[] logo_pha_chg;
+	static float movie_loop_cnt;
+	static string[] nannido_setumei;
+	bool nowTapMoveCancelArea;
+	int[][][] nuru_chk_tbl_base;
+	int[][][] nuru_chk_tbl_world;
+	static int otoiawase_wait;
+	static string[][] prologue2_str;
+	static short[] title_new_ptn;
+	static string ver_str2;
 	/// <summary>
 	/// Runs one frame of the whole game: shared pre-work (message timers, first-frame init,
 	/// blackout frames, key polling, dialog), then an optional resource-loading gauge, then one
@@ -52,7 +74,7 @@ public partial class gameSystem
 		}
 		// Cleared every frame so zoom-normal drawing has to be re-requested by whichever phase
 		// needs it.
-		gameSystem.zoom_normal_flg = 0;
+		zoom_normal_flg = 0;
 		// With dialog_draw_out zero the dialog is drawn before the phase, and a dialog that
 		// consumes the frame returns early. With it set, the dialog is drawn at the end instead,
 		// so every joypad field is zeroed here to keep the phase below from reacting to keys meant
@@ -145,7 +167,7 @@ public partial class gameSystem
 				this._fillRect(0, 0, 960, 640);
 				if (app.scr_flg[101] == 0)
 				{
-					this.draw_now_loading(app, app.curTim, gameSystem.icade_col_par_get_sub(1, app.curTim));
+					this.draw_now_loading(app, app.curTim, icade_col_par_get_sub(1, app.curTim));
 				}
 			}
 			// Finishing waits until sysTim and curTim agree modulo 8, so the loading animation
@@ -178,7 +200,7 @@ public partial class gameSystem
 		}
 		else if (nowTapMoveCancelArea)
 		{
-			if (gameSystem.touch_pos_x[0] == -1)
+			if (touch_pos_x[0] == -1)
 			{
 				nowTapMoveCancelArea = false;
 			}
@@ -189,7 +211,7 @@ public partial class gameSystem
 		// whose sys_save flag is still zero and whose scr_flg trigger is set. The trigger
 		// scr_flg[227] is consumed either way. While a request is active, twitter_ctrl drives it
 		// instead.
-		if (gameSystem.twitter_req_stat == 0 && !Scr_lock_chk(app) && app.scr_msg_wait == 0 && app.scr_flg[227] == 1)
+		if (twitter_req_stat == 0 && !Scr_lock_chk(app) && app.scr_msg_wait == 0 && app.scr_flg[227] == 1)
 		{
 			if (app.sys_save[77] == 0 && app.scr_flg[223] == 1)
 			{
@@ -209,7 +231,7 @@ public partial class gameSystem
 			}
 			app.scr_flg[227] = 0;
 		}
-		else if (gameSystem.twitter_req_stat != 0)
+		else if (twitter_req_stat != 0)
 		{
 			this.twitter_ctrl(app);
 		}
@@ -355,7 +377,7 @@ public partial class gameSystem
 				{
 					gameSystem.icade_active = false;
 				}
-				gameSystem.icade_key_csr_init();
+				icade_key_csr_init();
 				break;
 			}
 			break;
@@ -476,13 +498,13 @@ public partial class gameSystem
 			string str = GSYS.eulaVer();
 			if (gameSystem.japan)
 			{
-				this.drawString_sub_key(app, gameSystem.eula_pp_str[0], winX + winW / 2, winY + winH / 2 - (this.font_size + ppMargin), strFlg, keyTag);
-				this.drawString_sub_key(app, string.Format(gameSystem.eula_pp_str[1], str), winX + winW / 2, winY + winH / 2 + ppMargin, strFlg, keyTag);
+				this.drawString_sub_key(app, eula_pp_str[0], winX + winW / 2, winY + winH / 2 - (this.font_size + ppMargin), strFlg, keyTag);
+				this.drawString_sub_key(app, string.Format(eula_pp_str[1], str), winX + winW / 2, winY + winH / 2 + ppMargin, strFlg, keyTag);
 			}
 			else
 			{
-				this.drawString_sub_key(app, gameSystem.e_eula_pp_str[0], winX + winW / 2, winY + winH / 2 - (this.font_size + ppMargin), strFlg, keyTag);
-				this.drawString_sub_key(app, string.Format(gameSystem.e_eula_pp_str[1], str), winX + winW / 2, winY + winH / 2 + ppMargin, strFlg, keyTag);
+				this.drawString_sub_key(app, e_eula_pp_str[0], winX + winW / 2, winY + winH / 2 - (this.font_size + ppMargin), strFlg, keyTag);
+				this.drawString_sub_key(app, string.Format(e_eula_pp_str[1], str), winX + winW / 2, winY + winH / 2 + ppMargin, strFlg, keyTag);
 			}
 			if (app.genCnt == 0)
 			{
@@ -633,7 +655,7 @@ public partial class gameSystem
 				this.file_down_init(app);
 				if (app.sys_save[143] == 0)
 				{
-					if (gameSystem.network_act_chk(0))
+					if (network_act_chk(0))
 					{
 						this.file_down_set(app, "ver.txt");
 						gameSystem.version_data_clear();
@@ -662,7 +684,7 @@ public partial class gameSystem
 					{
 						if (app.download_text != null)
 						{
-							gameSystem.ver_text_chk(app.download_text);
+							ver_text_chk(app.download_text);
 						}
 					}
 					this.file_down_init(app);
@@ -755,7 +777,7 @@ public partial class gameSystem
 				gameSystem.ver_str2 = "100g";
 			}
 			gameSystem.ver_str2 = gameSystem.PeriodDelete(gameSystem.ver_str2);
-			gameSystem.init_start_end();
+			init_start_end();
 			goto case 3;
 		}
 		case 3:
@@ -857,7 +879,7 @@ public partial class gameSystem
 			}
 			break;
 		case 100:
-			gameSystem.news_window_release();
+			news_window_release();
 			app.gamPha = 102;
 			goto case 102;
 		case 101:
@@ -1001,7 +1023,7 @@ public partial class gameSystem
 			}
 			break;
 		case 106:
-			gameSystem.news_window_release();
+			news_window_release();
 			app.gamPha = 107;
 			goto case 107;
 		case 107:
@@ -1043,7 +1065,7 @@ public partial class gameSystem
 					app.btl_shouhi_agp_num = 0;
 				}
 				image_ptn_set_name_png(app, "set1", KEY_DIR_25, null, -1, KEY_DIR_11, KEY_ALL_WORK_IDX);
-				image_ptn_set_name_png(app, "set", KEY_DIR_31, gameSystem.sys02_ptn, 496, KEY_DIR_4, KEY_ALL_WORK_IDX);
+				image_ptn_set_name_png(app, "set", KEY_DIR_31, sys02_ptn, 496, KEY_DIR_4, KEY_ALL_WORK_IDX);
 				image_ptn_set_name_png(app, "set", 8, null, -1, KEY_DIR_SC_UP, KEY_ALL_WORK_IDX);
 				this.app_image_load();
 				FogControl.FogEnd();
@@ -1054,7 +1076,7 @@ public partial class gameSystem
 				app.d_light.enabled = false;
 				map_chr_img_set(app, 0);
 			}
-			gameSystem.ply_speed = 1f;
+			ply_speed = 1f;
 			if (app.kakin_img_read)
 			{
 				image_delete(app, 57);
@@ -1114,7 +1136,7 @@ public partial class gameSystem
 			app.fade_cnt = 5;
 			for (int i = 1; i < 8; i++)
 			{
-				gameSystem.layer_zoom[i] = 1f;
+				layer_zoom[i] = 1f;
 			}
 			app.bk_layer_zoom = 0f;
 			app.game_load_flg = 0;
@@ -1190,7 +1212,7 @@ public partial class gameSystem
 			{
 				gameSystem.icade_active = false;
 			}
-			gameSystem.icade_key_csr_init();
+			icade_key_csr_init();
 			app.genFlg = 0;
 			app.genCnt = 0;
 			app.sftKeyChg = 0;
@@ -1264,7 +1286,7 @@ public partial class gameSystem
 			app.kakin_jump_flg = 0;
 			app.sync_time = 90;
 			bgm_req(app, 0);
-			app.selNum = gameSystem.icade_key_csr_get(app.selNum);
+			app.selNum = icade_key_csr_get(app.selNum);
 			this.draw_title(app);
 			__setColor(app, 16776960);
 			setHutiColor(app, 0);
@@ -1427,13 +1449,13 @@ public partial class gameSystem
 						decision = 2;
 					}
 				}
-				if (gameSystem.touch_mode != 0 && decision == 1)
+				if (touch_mode != 0 && decision == 1)
 				{
 					decision = 0;
 				}
 				if (decision == 0)
 				{
-					gameSystem.news_window_release();
+					news_window_release();
 					_setSoftLabel(app, 1, string.Empty);
 					app.sftKeyChg2 = -1;
 					app.sftKeyNum2 = 0;
@@ -1507,7 +1529,7 @@ public partial class gameSystem
 		}
 		case 57:
 			bgm_req(app, 0);
-			app.selNum = gameSystem.icade_key_csr_get(app.selNum);
+			app.selNum = icade_key_csr_get(app.selNum);
 			this.draw_title(app);
 			this.window_draw(app, 0, 289, 960, 92, 8, 0, 100, 100);
 			this.window_draw(app, 0, 385, 960, 135, KEY_DIR_18, 0, 100, 100);
@@ -1682,7 +1704,7 @@ public partial class gameSystem
 					if (line + app.pro_str_idx >= 0 && line + app.pro_str_idx < gameSystem.prologue2_str.Length)
 					{
 						int colIdx = int.Parse(gameSystem.prologue2_str[line + app.pro_str_idx][0]);
-						__setColor(app, gameSystem.col_tbl[colIdx]);
+						__setColor(app, col_tbl[colIdx]);
 						this.drawString_sub(app, gameSystem.prologue2_str[line + app.pro_str_idx][1], 480, (USER_KEY_BUTTON_MAX + line * KEY_DIR_12 - app.genCnt % KEY_DIR_12) * 2, 1);
 					}
 				}
@@ -1864,7 +1886,7 @@ public partial class gameSystem
 			this.shared_data.key_spr_not_draw = 0;
 			app.sub_cock_draw_cancel_flg = 0;
 			app.game_load_flg = 0;
-			gameSystem.layer_zoom[1] = 1f;
+			layer_zoom[1] = 1f;
 			GSYS.res_unload_req_flg = 1;
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
@@ -1883,7 +1905,7 @@ public partial class gameSystem
 			this.coroutine_make_flg = 1;
 			break;
 		case 12:
-			gameSystem.layer_zoom[1] = 1f;
+			layer_zoom[1] = 1f;
 			if (app.scr_flg[101] == 2)
 			{
 				__setColor(app, 16777215);
@@ -1895,7 +1917,7 @@ public partial class gameSystem
 			this._fillRect(0, 0, 960, 640);
 			if (app.scr_flg[101] == 0)
 			{
-				this.draw_now_loading(app, app.sysTim, gameSystem.icade_col_par_get());
+				this.draw_now_loading(app, app.sysTim, icade_col_par_get());
 			}
 			// The map starts only after the coroutine finishes. The move step is 4 on the base map
 			// or when world travel is off (scr_hensu[460] / sys_save[146]), and 6 on the world
@@ -1912,18 +1934,18 @@ public partial class gameSystem
 				{
 					if (app.scr_flg[KEY_DIR_23] == 2)
 					{
-						this.cel_move_cnt = 4;
+						cel_move_cnt = 4;
 						this.nuru_chk_tbl = this.nuru_chk_tbl_base;
 					}
 					else
 					{
-						this.cel_move_cnt = 6;
+						cel_move_cnt = 6;
 						this.nuru_chk_tbl = this.nuru_chk_tbl_world;
 					}
 				}
 				else
 				{
-					this.cel_move_cnt = 4;
+					cel_move_cnt = 4;
 					this.nuru_chk_tbl = this.nuru_chk_tbl_base;
 				}
 				map_bgm_req_set(app);
@@ -1963,7 +1985,7 @@ public partial class gameSystem
 			char_font_set(app, KEY_DIR_2);
 			__setColor(app, 0);
 			this._fillRect(0, 0, 960, 640);
-			this.draw_now_loading(app, app.sysTim, gameSystem.icade_col_par_get());
+			this.draw_now_loading(app, app.sysTim, icade_col_par_get());
 			// Skips player slots whose model id is -1; loading finishes after slot 6.
 			if (app.ply_fbx_load_idx < 6)
 			{
@@ -1994,12 +2016,12 @@ public partial class gameSystem
 			this.pha_btl(app);
 			break;
 		case 13:
-			this.back_sys_key_mode = -1;
+			back_sys_key_mode = -1;
 			// The back key mode is forced on for this visit and the previous value is kept in
 			// back_sys_key_mode.
 			if (app.mnuFlg == 0 && app.scr_flg[KEY_DIR_23] == 2 && app.sys_save[KEY_DIR_14] == 0)
 			{
-				this.back_sys_key_mode = app.sys_save[KEY_DIR_14];
+				back_sys_key_mode = app.sys_save[KEY_DIR_14];
 				app.sys_save[KEY_DIR_14] = 1;
 			}
 			this.player_move_flg = 0;
@@ -2103,7 +2125,7 @@ public partial class gameSystem
 			if (app.genCnt > 0)
 			{
 				app.genCnt--;
-				this.draw_now_loading(app, app.sysTim, gameSystem.icade_col_par_get());
+				this.draw_now_loading(app, app.sysTim, icade_col_par_get());
 				break;
 			}
 			if (app.map_op_del_flg)
@@ -2116,7 +2138,7 @@ public partial class gameSystem
 				{
 					char_font_set(app, USER_KEY_BUTTON_MAX);
 				}
-				gameSystem.ply_speed = 1f;
+				ply_speed = 1f;
 				app.map_op_del_flg = false;
 				app.d_light.enabled = false;
 				map_chr_img_set(app, app.scr_hensu[460]);
@@ -2137,7 +2159,7 @@ public partial class gameSystem
 			this.shared_data.key_spr_not_draw = 0;
 			if (app.bk_layer_zoom != 0f)
 			{
-				gameSystem.layer_zoom[1] = app.bk_layer_zoom;
+				layer_zoom[1] = app.bk_layer_zoom;
 				app.bk_layer_zoom = 0f;
 			}
 			key_buf_clear();

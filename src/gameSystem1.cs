@@ -2,8 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int sys_msg_key_wait_req;
 	short[] msgDrw;
-	short[] item_base_tbl;
 	void scr_init(GameLib app, int datIdx, int scr_size)
 	{
 		int i, j, work;

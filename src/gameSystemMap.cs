@@ -1,8 +1,22 @@
 using UnityEngine;
-using QUtilities;
-using Tags;
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	int[] def_face_chr;
+	int[] def_face_mouth;
+	int[] def_face_mouth_sub_type;
+	int[] def_face_name = new int[50];
+	int[] def_face_posi;
+	int[] def_face_sub_type;
+	int[] def_face_tere;
+	int[] def_face_type;
+	int kumo_stop;
+	int[][] map_atr_file_table;
+	int[][] map_file_chg_tbl;
+	int[] map_pla_cnt_tbl;
+	int mini_map_wait;
+	int[][] shake_pos_tbl;
+	int[] worp_data_get_tbl = new int[11];
 	/*****************************************************************
 	 * マップ関連
 	 * 

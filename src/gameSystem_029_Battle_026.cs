@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-    private short[][] skill_data_tbl;
 
     private int target_zoku_get(GameLib app, int idx)
     {

@@ -1,8 +1,11 @@
 using UnityEngine;
-using LibOrb;
 
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    static short cel_move_cnt;
+    int fairy_last_jump_flg;
+    int route_move;
     //================================================================================
     // キャラクター情報
     //================================================================================
@@ -13,7 +16,6 @@ public partial class gameSystem
     /// </summary>
     private int fairy_rechk_dir;
 
-    private gameSystem.SHARED_DATA shared_data;
 
     /// <summary>
     /// Four entries per pattern, indexed by pattern times 4.
@@ -49,7 +51,7 @@ public partial class gameSystem
         // ply_fmov holds 16.16 fixed point: x 120 becomes 7864320.
         app.ply_fmov_x[num] = (int)app.gchr_x[num] * 65536;
         app.ply_fmov_y[num] = (int)app.gchr_y[num] * 65536;
-        app.ply_fmov_muki[num] = (int)app.gchr_muki[num];
+        app.ply_fmov_muki[num] = (sbyte)app.gchr_muki[num];
         // Packs the low 6 bits of [460] above [461]. For example, 5 and 3 give 23. [461] stays
         // separable only while it is 0 to 3.
         int num4 = ((int)app.scr_hensu[460] & 63) << 2 | (int)app.scr_hensu[461];
@@ -74,7 +76,7 @@ public partial class gameSystem
     {
         if (num < 2)
         {
-            app.ply_fmov_muki[num] = (int)app.gchr_muki[num];
+            app.ply_fmov_muki[num] = (sbyte)app.gchr_muki[num];
         }
     }
 
@@ -837,7 +839,7 @@ public partial class gameSystem
                                 app.gchr_talk_flg[num] = -1;
                                 if (num < 2)
                                 {
-                                    app.ply_fmov_muki[num] = (int)app.gchr_move_muki[num];
+                                    app.ply_fmov_muki[num] = (sbyte)app.gchr_move_muki[num];
                                 }
                             }
                         }
@@ -855,7 +857,7 @@ public partial class gameSystem
                             }
                             if (num < 2)
                             {
-                                app.ply_fmov_muki[num] = (int)app.gchr_move_muki[num];
+                                app.ply_fmov_muki[num] = (sbyte)app.gchr_move_muki[num];
                             }
                         }
                     }

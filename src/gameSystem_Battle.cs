@@ -7,6 +7,8 @@ using UnityEngine.SceneManagement;
 
 
 public partial class gameSystem {
+	// Fields first used in this file (their declarations were missing).
+	public float ply_speed;
 	
 	void btl_death_set(
 		gameSystem.GameLib app,

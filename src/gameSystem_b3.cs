@@ -5,11 +5,19 @@ using System.Runtime.CompilerServices;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	static string[] item_nam_tbl = new string[371];
+	static string[] item_setumei_tbl;
+	public static bool japan;
+	static long[] sc_key_tbl;
+	int screen_ofx;
+	int screen_ofy;
+	static string[] skill_name_tbl;
+	static string[] skill_setumei_tbl;
 	private byte touch_mode;
 	private int[] soubi_idx_tbl;
 	private int[] soubi_type_tbl;
 	private int[] item_type_tbl;
-	private short[][] skill_data_tbl;
 	private short[][][] hard_key_tbl;
 	private int[][] item_dat_tbl;
 	private byte[] wep_tex_chg_tbl;
@@ -46,11 +54,11 @@ public partial class gameSystem
 			{
 				text = "weapon_low";
 			}
-			gameSystem.deleteTexture2(idx);
+			deleteTexture2(idx);
 			// -1 means nothing is equipped, so the "p0" texture is loaded.
 			if (app.scr_hensu[675 + chr] != -1)
 			{
-				gameSystem.makeTexture_png(idx + objIdx, string.Concat(new object[]
+				makeTexture_png(idx + objIdx, string.Concat(new object[]
 				{
 					text,
 					"/w0",
@@ -61,7 +69,7 @@ public partial class gameSystem
 			}
 			else
 			{
-				gameSystem.makeTexture_png(idx + objIdx, string.Concat(new object[]
+				makeTexture_png(idx + objIdx, string.Concat(new object[]
 				{
 					text,
 					"/w0",
@@ -83,10 +91,10 @@ public partial class gameSystem
 			{
 				text2 = "weapon_low";
 			}
-			gameSystem.deleteTexture2(108);
+			deleteTexture2(108);
 			if (app.scr_hensu[985 + chr] != -1)
 			{
-				gameSystem.makeTexture_png(108 + objIdx, string.Concat(new object[]
+				makeTexture_png(108 + objIdx, string.Concat(new object[]
 				{
 					text2,
 					"/w0",
@@ -97,7 +105,7 @@ public partial class gameSystem
 			}
 			else
 			{
-				gameSystem.makeTexture_png(108 + objIdx, string.Concat(new object[]
+				makeTexture_png(108 + objIdx, string.Concat(new object[]
 				{
 					text2,
 					"/w0",
@@ -127,7 +135,7 @@ public partial class gameSystem
 				}
 				if (app.scr_hensu[683 + chr] >= 170)
 				{
-					gameSystem.makeTexture_png(116 + objIdx, string.Concat(new object[]
+					makeTexture_png(116 + objIdx, string.Concat(new object[]
 					{
 						text3,
 						"/leg00p",
@@ -136,7 +144,7 @@ public partial class gameSystem
 				}
 				else
 				{
-					gameSystem.makeTexture_png(116 + objIdx, text3 + GTEXT.TEXT.no5341, 1);
+					makeTexture_png(116 + objIdx, text3 + GTEXT.TEXT.no5341, 1);
 				}
 				tex_info[num++] = 116 + objIdx;
 			}
@@ -149,7 +157,7 @@ public partial class gameSystem
 				}
 				if (app.scr_hensu[683 + chr] >= 170)
 				{
-					gameSystem.makeTexture_png(100 + objIdx, string.Concat(new object[]
+					makeTexture_png(100 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/cha0",
@@ -157,7 +165,7 @@ public partial class gameSystem
 						"p",
 						this.amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170]
 					}), 1);
-					gameSystem.makeTexture_png(116 + objIdx, string.Concat(new object[]
+					makeTexture_png(116 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/a0",
@@ -165,7 +173,7 @@ public partial class gameSystem
 						"p",
 						this.amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170]
 					}), 1);
-					gameSystem.makeTexture_png(124 + objIdx, string.Concat(new object[]
+					makeTexture_png(124 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/b0",
@@ -176,21 +184,21 @@ public partial class gameSystem
 				}
 				else
 				{
-					gameSystem.makeTexture_png(100 + objIdx, string.Concat(new object[]
+					makeTexture_png(100 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/cha0",
 						chr,
 						"p0"
 					}), 1);
-					gameSystem.makeTexture_png(116 + objIdx, string.Concat(new object[]
+					makeTexture_png(116 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/a0",
 						chr,
 						"p0"
 					}), 1);
-					gameSystem.makeTexture_png(124 + objIdx, string.Concat(new object[]
+					makeTexture_png(124 + objIdx, string.Concat(new object[]
 					{
 						text4,
 						"/b0",
@@ -606,7 +614,7 @@ public partial class gameSystem
 			{
 				this.hard_key_init(app, 22, 0, 0, 0, 0);
 			}
-			if (app.scr_hensu[1219] != 0 || this.GSYS.cobj_data_obj[4] == null)
+			if (app.scr_hensu[1219] != 0 || GSYS.cobj_data_obj[4] == null)
 			{
 				this.btl_chr_fbx_road_idx(app, 0, 3);
 			}

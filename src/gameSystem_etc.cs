@@ -6,6 +6,38 @@ using System.Text;
 
 public partial class gameSystem
 {
+// Fields first used in this file (their declarations were missing).
+short[] bup04_ptn;
+short[] bup05_ptn;
+short[] bup06_ptn;
+short[] bup07_ptn;
+short[] bup08_ptn;
+short[] bup09_ptn;
+short[] bup10_ptn;
+int coroutine_make_flg;
+int data_download_end_flg;
+int data_download_hash_chk_flg;
+int data_download_idx;
+int data_download_max;
+int data_download_progress;
+int data_download_progress_add;
+int data_download_progress_keep;
+int data_download_progress_time_out;
+int data_download_retry_cnt;
+string[] eng_icade_opt_btn_str;
+string[] eng_icade_opt_str = new string[3];
+int final_gage_len;
+string[] icade_opt_btn_str;
+sbyte[] icade_opt_idx_cnt = new sbyte[3];
+string[] icade_opt_str = new string[3];
+sbyte[] icade_opt_syssave_idx = new sbyte[3];
+sbyte[] icade_opt_typ_tbl = new sbyte[3];
+static int iphoneX;
+bool kakin_taiken_flg;
+int map_img_set_cnt;
+short[] sys01_ptn;
+static short[] sys03_ptn;
+VersionData[] ver_data;
 
 // ver 情報の抽出
 private void ver_text_chk( string text ){
@@ -239,7 +271,7 @@ private int kakin_dat_get(GameLib app)
     w = sint_get(app, app.kakin_hensu, 0) ^ 273;
     return w;
 }
-private void kakin_dat_add(GameLib app, int num, int save_flg)
+private void kakin_dat_add(GameLib app, int num, int save_flg = 1)
 {
     int i, pre_cnt;
 

@@ -3,6 +3,13 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int delegate_idx;
+	int[] item_heal_hp_add_tbl;
+	static int menu_ret_cancel_flg;
+	int menu_ret_req_flg;
+	int menu_ret_snd_cancel_flg;
+	int twitter_button_flg;
 	/// <summary>
 	/// Runs once per frame for the pause menu. mnuFlg picks the mode, tested in this order: a
 	/// running close timer, item use (0x10000080), skill use (0x2000), an open sub-menu

@@ -1,7 +1,10 @@
 public partial class gameSystem {
-    private gameSystem.SHARED_DATA shared_data;
+    // Fields first used in this file (their declarations were missing).
+    bool isDisableMessageSound;
+    bool isGetItemTbox;
+    short[,] kakin_item_para;
+    int msg_skip_wait;
     private short[] item_guild_shop_tbl;
-    private int[][] item_dat_tbl;
     private int[] item_shop_tbl;
     private int[] item_price_tbl;
 

@@ -1,6 +1,12 @@
 using System;
 public partial class gameSystem
 {
+    // Fields first used in this file (their declarations were missing).
+    int[] col_idx_tbl = new int[1];
+    int[] param_up_next_exp;
+    int[][] soubi_wep_chk_tbl = new int[][] { new int[3], new int[3], new int[3], new int[3] };
+    int[] wep_add_exp_rate;
+    int[] wep_str_tbl;
     /// <summary>
     /// List indices 0..179 address the owned list at 1865, 180..184 the first equipped weapon of a
     /// character, and 185 and above the second. An equipped code outside 90..169 becomes code 0

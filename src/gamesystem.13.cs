@@ -1,6 +1,8 @@
 using UnityEngine;
 public partial class gameSystem
 {
+	// Fields first used in this file (their declarations were missing).
+	int memoPhaseKakinShop;
 	/// <summary>
 	/// Per-frame input handler for the shop list. shop_sel_flg is the state: 0 browses the list, 1
 	/// to 10 pick a quantity on the drum, 11 and up ask for confirmation, KEY_DIR_7 asks whether to
@@ -507,7 +509,7 @@ public partial class gameSystem
 													// not advance.
 													if (app.scr_flg[720 + idx] != 0 && (this.item_dat_tbl[idx][0] & 1) == 0)
 													{
-														app.menu_one_page_data[(int)app.mnuMax] = this.item_nam_tbl[idx];
+														app.menu_one_page_data[(int)app.mnuMax] = item_nam_tbl[idx];
 														app.shop_item_list[(int)app.mnuMax] = (short)idx;
 														if (this.item_price_tbl[idx] >= 0)
 														{
@@ -526,7 +528,7 @@ public partial class gameSystem
 														// Items 330 to 391 are tracked by scr_flg[600 + n]
 														// instead of the 720 block.
 														app.shop_item_list[(int)app.mnuMax] = (short)(idx + 330);
-														app.menu_one_page_data[(int)app.mnuMax] = this.item_nam_tbl[(int)app.shop_item_list[(int)app.mnuMax]];
+														app.menu_one_page_data[(int)app.mnuMax] = item_nam_tbl[(int)app.shop_item_list[(int)app.mnuMax]];
 														if (this.item_price_tbl[(int)app.shop_item_list[(int)app.mnuMax]] >= 0)
 														{
 															app.shop_price_list[(int)app.mnuMax] = (short)(this.item_price_tbl[(int)app.shop_item_list[(int)app.mnuMax]] / 2);

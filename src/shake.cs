@@ -31,7 +31,7 @@ public class shake : MonoBehaviour
 			if (!shake_dat_end_set_flg && act_time - shake_wait >= shake_time)
 			{
 				Glb.Wk.game_system.cam_shake_flg = false;
-				Glb.Wk.game_system.cam_shake_time = 0.0f;
+				Glb.Wk.game_system.cam_shake_time = 0;
 				shake_dat_end_set_flg = true;
 			}
 

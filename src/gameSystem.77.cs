@@ -1,0 +1,512 @@
+using UnityEngine;
+
+// Missing methods: map/field, characters and movement.
+// Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
+public partial class gameSystem {
+
+	void fairy_move_chk(GameLib app, int speed, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool gchr_chk_life(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int monster_group_get(GameLib app, int cx, int cy, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_narabi_idx_get(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void fairy_narabi_reset(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int gctrl_chr_idx_search(GameLib app, int chr, int x, int y, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ice_yuka_mov_chk(GameLib app, int dir = 0)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int spc_key_info(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void char_view_change(GameLib app, int map_no)
+	{
+		gctrl_char_view_change(app, map_no);
+	}
+
+	int chk_ply_move_dir(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void chr_height_set(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void encounter_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void fairy_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void spc_key_set(GameLib app, long dir, int count, int kind)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool spike_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void boots_ctrl(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int mov_yuka_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int mov_yuka_ctrl_idx_get(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ship_btn_ctrl(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void srip_spc_key_set(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	// put_x/put_y are in tiles; the dot sizes are tiles * 60, as in mini_map_write.
+	void v2_scr_data_set(GameLib app, int idx, int chr, int ofs_x, int ofs_y, int put_x, int put_y)
+	{
+		gctrl_v2_scr_data_set(app, idx, chr, ofs_x, ofs_y, put_x, put_y, put_x * 60, put_y * 60);
+	}
+
+	bool char_atr_chk(GameLib app, int chr, int idx, int to)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chk_ply_spc(GameLib app, int chr, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_hit_chk(GameLib app, int chr, short x, short y, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_hit_chk2(GameLib app, int chr, short x, short y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int gctrl_ex_worp_hit_chk(GameLib app, int chr, short x, short y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int gctrl_map_png_idx_get(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int gctrl_worp_idx_search(GameLib app, int chr, short x, short y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int map_fal_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int map_ptn_no_get(GameLib app, int x, int y, int layer)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mini_map_draw(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int mov_flo_dis_chk(GameLib app, int chr, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool move_play_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int party_dmg(GameLib app, int chr, int kind)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ply_main_chg(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool ply_status_chk(GameLib app, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int sea_monster_group_get(GameLib app, int cx, int cy)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int select_btn_typ_get(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int sub_dis_get(GameLib app, int x1, int y1, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int talk_dir_chk(GameLib app, int chr, int target)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int v2_chr_view_chk(GameLib app, int chr)
+	{
+		return gctrl_v2_chr_view_chk(app, chr);
+	}
+
+	void v2_scr_cnt_set(GameLib app, int split)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void v2_scr_pop(GameLib app, int idx)
+	{
+		gctrl_v2_scr_pop(app, idx);
+	}
+
+	void v2_scr_push(GameLib app, int idx)
+	{
+		gctrl_v2_scr_push(app, idx);
+	}
+
+	void world_map_ctrl(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void world_map_show_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int blk_hit_chk(GameLib app, int hit, sbyte pt, int x, int y, int w, int h, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_narabi_idx_get2(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void chk_ply_spc_ctrl(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_box_hit_chk(GameLib app, int chr, short x, short y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_mov_spd_get(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int chr_touch_chk(GameLib app, int chr, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void fairy_ctrl(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void fairy_draw(GameLib app, int fairy)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void gchr_hig_get(GameLib app, int chr, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void gchr_Reset(GameLib app, int lvl)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int gctrl_chr_idx_search_sub(GameLib app, int chr, int x, int y, int mode, int opt)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int get_map_item_cnt(GameLib app, short map, short sub)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int get_map_item_num2(GameLib app, short map, short sub, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int hedge_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ice_yuka_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool isEnableChangeFrontCharacter()
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void jidou_yuka_mov_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int kotei_flo_chk(GameLib app, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int L_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int map_floor_chk(GameLib app, int chr, int x, int y, int muki, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool map_over_chk(GameLib app, int chr, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mini_map_obj_pos_draw(GameLib app, int px, int py, int step)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mini_map_point_set(GameLib app, short x, short y, int kind, int col, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int monster_lv_chk(GameLib app, int group)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_flor_flg_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_flor_hit_chk(GameLib app, int chr, short x, short y, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_flor_think(GameLib app, int chr, short x, short y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int mov_srp_chk(GameLib app, int chr, int speed, int muki_type)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_yuka_chk_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_yuka_ctrl_chr_clr(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_yuka_ctrl_chr_set(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	sbyte move_muki_get(GameLib app, int x1, int y1, int x2, int y2)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ply_act_go(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ply_jump_chk(GameLib app, short x, short y, sbyte muki)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ply_npc_get(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ply_npc_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ply_pos_correct(GameLib app, int chr, int speed)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ply_status_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	bool psh_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ptn_sub_deg_get(GameLib app, short x1, short y1, short x2, short y2, sbyte muki)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void route_search_loop(GameLib app, int target, int speed)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int scroll_area_chk(GameLib app, int x, int y)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void scroll_base_pos_get(GameLib app, short x, short y)
+	{
+		gctrl_scroll_base_pos_get(app, x, y);
+	}
+
+	void spc_key_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int speed_max_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void switch_on_chr_chk(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int swt_on_off_chr_chk(GameLib app, int chr, int prev_chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void tbox_tmp_think(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void v2_scr_stop_set(GameLib app, int idx, int min_x, int min_y, int max_x, int max_y)
+	{
+		gctrl_v2_scr_stop_set(app, idx, min_x, min_y, max_x, max_y);
+	}
+
+	void view_scrl_ctrl(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void world_map_show(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,391 @@
+using UnityEngine;
+
+// Missing methods: battle, 3D objects and effects.
+// Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
+public partial class gameSystem {
+
+	void btl_stat_flg_set(GameLib app, int idx, int flg, int clear)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	long dam_draw_req_sub(GameLib app, int target, long damage, int wait, int type)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int area_chr_chk(GameLib app, int area, int mode, int except)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int have_item_list_idx_get(GameLib app, int item)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	long damage_counter_stop(GameLib app, long damage, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_chr_flg_set3(GameLib app, int idx, int flg)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int living_chr_get(GameLib app, int side)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_tairetu_idx_get(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void act_time_ini(GameLib app, int group)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int emy_draw_rate_get(GameLib app, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_attack_dat_set(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_chr_img_init(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	string GetSkillSyutokuName(GameLib app, int chr, int skill_idx, string skill_name)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void monster_set(GameLib app, int group)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int nor_atk_tag_set(GameLib app, int chr, int target)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void para_all_up_set(GameLib app, int idx, int amount, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void revival_set(GameLib app, int idx, int rate)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int st_icon_draw_num_get(GameLib app, int stat, int mode, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int ace_shade_chk(GameLib app, int target, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int area_chr_idx_get(GameLib app, int area)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int area_emy_idx_get(GameLib app, int area)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_atk_chk(GameLib app, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_moji_disp(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_skill_use_dat_set(GameLib app, int skill, int target)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void hako_break_chk(GameLib app, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int jyogai_chk(GameLib app, int side)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int reflect_chk(GameLib app, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int tairetu_num_get(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int atk_hani_chg_soubi_chk(GameLib app, int chr, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void bad_stat_del(GameLib app, int idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int bskill_pw_get(GameLib app, int chr, int skill, int base_pw, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_char_disp(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_chr_flg_set(GameLib app, int idx, int flg)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_chr_flg_set2(GameLib app, int idx, int flg)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_cock_draw(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_data_ini(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_item_list_set(GameLib app, int start, int mode, int max)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_item_use_dat_set(GameLib app, int item_idx, int mode, int target)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void btl_main(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_nor_atk_efe_set(GameLib app, int atk_chr, int tag, int mode, UnityEngine.Vector3 pos, int wait)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int btl_tairetu_idx_get2(GameLib app, int slot)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void dam_draw(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int damage_bunkai_set(GameLib app, int idx, long damage)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	long damage_counter_stop2(GameLib app, long damage, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int datk_rand_get(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	float EmyScaleOfsGet(GameLib app, int chr, float scale, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int get_item_draw_height(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void get_skill_tbl_clear(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void jinkei_set(GameLib app, int formation)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void mov_rol_req_reset(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void narabi_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void nor_atk_flg_reset(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int now_get_skill_max(GameLib app, int chr)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void now_monster_set(GameLib app, int group)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	int para_all_down_set(GameLib app, int target, int rate, int max, int wait, int mode, int opt)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void pha_btl_ini(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void pha_btl_ini_map(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void pha_btl_ini_map2(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void pha_btl_retry_ini(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void q_select(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void que_tbl_move_draw(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void semi_auto_com_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void semi_auto_dat_set(GameLib app, int chr, int kind, short item)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void skl_target_set_sub(GameLib app, int idx, int tag, int mode)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void tag_req_wait_reset(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void tairetu_koritu_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void tairetu_tandoku_chk(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void efe_all_reset(int mode, int keep)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void efe_draw(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void LoadPlayerModelLayerEnable(GameLib app, int enable)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void menuTopObjRelease(GameLib app)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void efe_init(int slot)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void yousei_obj_animation_req(GameLib app, int anim, int fairy)
+	{
+		throw new System.NotImplementedException();
+	}
+
+	void yousei_ani_end_set(GameLib app, int mode, int fairy)
+	{
+		throw new System.NotImplementedException();
+	}
+}
