@@ -1,7 +1,7 @@
 // GSYS: the engine-side system component that CHK_GSYS adds to the main camera. It holds the 3D
 // object slots (model, renderers, animator, colour) that gameSystem fills and draws, and does the
 // engine work gameSystem asks of it: loading models and materials, the tap-to-move route search,
-// the licence (EULA) screens, the web view and the frame rate. The work is not written yet.
+// the licence (EULA) screens, the web view and the frame rate. It starts the game and runs its frames.
 using UnityEngine;
 
 public class GSYS : MonoBehaviour
@@ -24,6 +24,22 @@ public class GSYS : MonoBehaviour
 	public static bool btl_release_tex_flg;
 	public static bool btl_release_tex_flg2;
 	public static bool emy_tex_png_flg;
+
+	gameSystem game_system;
+
+	// The game component goes on the same camera object; its set-up runs once, then one game
+	// frame each Update.
+	void Start()
+	{
+		Glb.Wk.main_camear = GetComponent<Camera>();
+		game_system = gameObject.AddComponent<gameSystem>();
+		game_system.system_start(this);
+	}
+
+	void Update()
+	{
+		game_system.system_frame();
+	}
 
 	// Loads model resource name into object slot obj_idx.
 	public void fbx_data_read(int obj_idx, string name)

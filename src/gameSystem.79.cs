@@ -633,8 +633,16 @@ public partial class gameSystem {
 		return System.Math.Abs(v);
 	}
 
+	/// <summary>
+	/// One frame of drawing: the requests are reset and the 2D camera of layer 1 started, the
+	/// phase runs (moving up a layer at each req_flush), and the last layer is flushed and noted.
+	/// </summary>
 	void paint(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		req_init();
+		g2d_req_init(layer_zoom[cam_layer]);
+		paint_sub(app);
+		req_flush(0);
+		req_end();
 	}
 }

@@ -116,6 +116,11 @@ namespace UnityEngine
 			}
 		}
 
+		public int[] GetTriangles(int submesh)
+		{
+			return (int[])m_Triangles[submesh].Clone();
+		}
+
 		// A sub-mesh index outside subMeshCount is ignored (Unity logs an error).
 		public void SetTriangles(int[] triangles, int submesh)
 		{

@@ -163,6 +163,24 @@ namespace UnityEngine
 			return true;
 		}
 
+		// The character whose atlas cell holds the uv point, as a renderer would sample it: lets a
+		// console host read back the text that a mesh shows.
+		public bool CharAt(Vector2 uv, out char ch)
+		{
+			int perRow = AtlasSize / Cell;
+			int s = (int)((1f - uv.y) * AtlasSize / Cell) * perRow + (int)(uv.x * AtlasSize / Cell);
+			foreach (KeyValuePair<char, int> slot in m_Slots)
+			{
+				if (slot.Value % (perRow * perRow) == s)
+				{
+					ch = slot.Key;
+					return true;
+				}
+			}
+			ch = ' ';
+			return false;
+		}
+
 		static bool IsFullWidth(char c)
 		{
 			if (c >= 0x1100 && c <= 0x115F) return true;
