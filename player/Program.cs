@@ -25,7 +25,15 @@ static class Program
 		GameObject main_camera = new GameObject("MainCamera");
 		main_camera.AddComponent<Camera>();
 		main_camera.AddComponent<CHK_GSYS>();
-		new GameObject("camera 1").AddComponent<Camera>();
+		// Camera 1 carries the screen effects the game switches (gameSystem.GetCamera).
+		GameObject camera1 = new GameObject("camera 1");
+		camera1.AddComponent<Camera>();
+		camera1.AddComponent<WaveFog>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Twirl>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Vortex>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.SepiaTone>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
 		run(60);
 		report();
 		string line;

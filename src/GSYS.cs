@@ -61,7 +61,7 @@ public class GSYS : MonoBehaviour
 
 	public void set_fps(int fps)
 	{
-		throw new System.NotImplementedException();
+		Application.targetFrameRate = fps;
 	}
 
 	// Tap-to-move route search.

@@ -1,6 +1,7 @@
 // GTEXT.TEXT: the game's table of display texts. Each text reads as its own name until it is set:
 // XmlUtil.LoadTextFromJsonObject sets them by reflection from a language file, and
-// SetLanguageJp/SetLanguageEn are to switch the language (not written yet).
+// SetLanguageJp/SetLanguageEn switch the language (gameSystem.japan) and load that file when the
+// data folder has one (text_jp.json / text_en.json in Resources.RootPath).
 
 namespace GTEXT
 {
@@ -8,12 +9,28 @@ namespace GTEXT
 	{
 		public static void SetLanguageJp()
 		{
-			throw new System.NotImplementedException();
+			gameSystem.japan = true;
+			load("text_jp.json");
 		}
 
 		public static void SetLanguageEn()
 		{
-			throw new System.NotImplementedException();
+			gameSystem.japan = false;
+			load("text_en.json");
+		}
+
+		// Every text goes back to its own name, then the language file, if present, sets its texts.
+		static void load(string file)
+		{
+			foreach (System.Reflection.PropertyInfo p in typeof(TEXT).GetProperties())
+			{
+				p.SetValue(null, p.Name);
+			}
+			string root = UnityEngine.Resources.RootPath;
+			if (root != null && System.IO.File.Exists(System.IO.Path.Combine(root, file)))
+			{
+				XmlUtil.LoadTextFromJsonObject(System.IO.Path.Combine(root, file));
+			}
 		}
 
 		public static string no81 { get; set; } = "no81";

@@ -15,7 +15,8 @@ bool share_req_flg;
 int twitter_req_stat;
 private int gchr_rinsetu_idx;
 private short[][] map_escape_tbl;
-private string[] num_str_large;
+// The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
+private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
 private string[][] menu_sel_str_tbl;
 private string[][] menu_sel_ans_str_tbl;
 

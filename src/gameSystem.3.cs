@@ -13,7 +13,9 @@ public partial class gameSystem{
 	
 	//	キャラクター別のＰＴＮ情報のテーブル
 	private short[][] chr_ptn_tbl;
-	private short[][] chr_ptn_idx_tbl;
+	// Per character type {image pattern base, talk pattern}; the game's rows are not in the
+	// sources, so only type 0 stands here.
+	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 } };
 	
 	
 	//	ふきだし

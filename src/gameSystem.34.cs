@@ -4,7 +4,7 @@ using UnityEngine;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	string codeNotifySaveNow;
+	string codeNotifySaveNow = string.Empty;
 	string codeThanksDialog;
 	int idxSaveCharHyo;
 	bool isCheckKakinPoint;

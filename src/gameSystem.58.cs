@@ -402,7 +402,7 @@ public partial class gameSystem
         y += shared_data.sys_2d_ofs_y;
         drawRect(x, y, sx, sy);
     }
-    sbyte[] img_load_type;
+    sbyte[] img_load_type = new sbyte[256];	// one for each image slot of all_img
 
     private void Iimage_free(int num)
     {
@@ -1062,8 +1062,10 @@ public partial class gameSystem
         drawString(str, x, y);
     }
 
-    string[] texture_tbl;
-    string[] e_texture_tbl;
+    // The seven image-font textures (slots 70 to 76), Japanese and English. The game's file names
+    // are not in the sources: these name the slots, and absent art loads as a blank placeholder.
+    string[] texture_tbl = { "font_tex0", "font_tex1", "font_tex2", "font_tex3", "font_tex4", "font_tex5", "font_tex6" };
+    string[] e_texture_tbl = { "efont_tex0", "efont_tex1", "efont_tex2", "efont_tex3", "efont_tex4", "efont_tex5", "efont_tex6" };
 
     public void image_set_tbl(int idx)
     {

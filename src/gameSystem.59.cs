@@ -1192,13 +1192,13 @@ public partial class gameSystem {
 	/* 渦を戻す */
 	/* ---------------- */
 	public void ResetVortex() {
-		Twirl twirl = GetCamera<Twirl>();
+		UnityStandardAssets.ImageEffects.Twirl twirl = GetCamera<UnityStandardAssets.ImageEffects.Twirl>();
 		twirl.enabled = false;
 
-		SepiaTone sepia = GetCamera<SepiaTone>();
+		UnityStandardAssets.ImageEffects.SepiaTone sepia = GetCamera<UnityStandardAssets.ImageEffects.SepiaTone>();
 		sepia.enabled = false;
 
-		Vortex vortex = GetCamera<Vortex>();
+		UnityStandardAssets.ImageEffects.Vortex vortex = GetCamera<UnityStandardAssets.ImageEffects.Vortex>();
 		// The angle is set back so the next time the effect is on it starts from no twist.
 		vortex.angle = 0;
 		vortex.enabled = false;

@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class gameSystem
 {
     // Fields first used in this file (their declarations were missing).
-    int[] ama_key;
+    int[] ama_key = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };	// Input Manager name suffix of logical key no (read for 4..12 as ama_key_str + ama_key[no]); the names are not in the sources, so the key number itself
     string ama_key_str;
     long end_off_key;
     int in_key_work;

@@ -2,9 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem {
 	// Fields first used in this file (their declarations were missing).
-	KATAMUKI_KEY _katamuki_key_work;
-	KATAMUKI _sys_katamuki;
-	KATAMUKI _sys_now_katamuki;
+	KATAMUKI_KEY _katamuki_key_work = new KATAMUKI_KEY();
+	KATAMUKI _sys_katamuki = new KATAMUKI();
+	KATAMUKI _sys_now_katamuki = new KATAMUKI();
 	static int back_enable_flg;
 	int[] drag_reset_flg = new int[7];
 	int[] drag_time = new int[7];

@@ -23,7 +23,7 @@ public partial class gameSystem
 	int sys_menu_csr_add_y_old;
 	int sys_menu_csr_select;
 	//CheckKeyDimMode
-	private int[][]  check_key_dim_tbl;
+	private int[][]  check_key_dim_tbl = new int[10][];	// [x 0..9][y]: the 10-column cursor grid; dim_key_work_init gives each column its int[10]
 	
 //---------------------------------------------
 
@@ -42,48 +42,48 @@ public partial class gameSystem
 	
 	private int[] last_touch_pos_x = new int[3];		//[3];
 	private int[] last_touch_pos_y = new int[3];		//[3];
-	private float[] double_touch_chk_time;	//[3];
-	private byte[] double_touch_stat;		//[3];
+	private float[] double_touch_chk_time = new float[3];	//[3];
+	private byte[] double_touch_stat = new byte[3];		//[3];
 
 	
 	//
-	private int[] drag_set_flg;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_start_x;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_mode;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_mode;	//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_stat;	//[DRAG_BTN_ALL_MAX];
+	private int[] drag_set_flg = new int[7];		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_start_x = new int[7];		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_mode = new int[7];		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_mode = new int[7];	//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_stat = new int[7];	//[DRAG_BTN_ALL_MAX];
 	
-	private int[] drag_btn_width;			//[DRAG_BTN_ALL_MAX];	//幅
-	private int[] drag_btn_height;			//[DRAG_BTN_ALL_MAX];	//高さ
-	private int[] drag_btn_list_all_num;	//[DRAG_BTN_ALL_MAX];	//合計要素
-	private int[] drag_btn_retu;			//[DRAG_BTN_ALL_MAX];	//表示可能枠 列
-	private int[] drag_btn_gyo;				//[DRAG_BTN_ALL_MAX];	//表示可能枠 行
+	private int[] drag_btn_width = new int[7];			//[DRAG_BTN_ALL_MAX];	//幅
+	private int[] drag_btn_height = new int[7];			//[DRAG_BTN_ALL_MAX];	//高さ
+	private int[] drag_btn_list_all_num = new int[7];	//[DRAG_BTN_ALL_MAX];	//合計要素
+	private int[] drag_btn_retu = new int[7];			//[DRAG_BTN_ALL_MAX];	//表示可能枠 列
+	private int[] drag_btn_gyo = new int[7];				//[DRAG_BTN_ALL_MAX];	//表示可能枠 行
 	
-	private int[] drag_btn_idx;				//[DRAG_BTN_ALL_MAX];	//現在の座標idx
-	private int[] drag_btn_add_idx;			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_idx = new int[7];				//[DRAG_BTN_ALL_MAX];	//現在の座標idx
+	private int[] drag_btn_add_idx = new int[7];			//[DRAG_BTN_ALL_MAX];
 	
 	//慣性計算
-	private int[] drag_btn_spdx;			//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_spdy;			//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_addx;			//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_addy;			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_spdx = new int[7];			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_spdy = new int[7];			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_addx = new int[7];			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_addy = new int[7];			//[DRAG_BTN_ALL_MAX];
 	
 	//ドラッグ補正
-	private int[] drag_btn_hoseix;			//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_hoseiy;			//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_hosei_addx;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_hosei_addy;		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_hoseix = new int[7];			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_hoseiy = new int[7];			//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_hosei_addx = new int[7];		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_hosei_addy = new int[7];		//[DRAG_BTN_ALL_MAX];
 
 	//
-	private int[] drag_btn_add_posx;		//[DRAG_BTN_ALL_MAX];
-	private int[] drag_btn_add_posy;		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_add_posx = new int[7];		//[DRAG_BTN_ALL_MAX];
+	private int[] drag_btn_add_posy = new int[7];		//[DRAG_BTN_ALL_MAX];
 	
 	//リストの選択項目
-	private int[] drag_btn_select_idx;		//[DRAG_BTN_ALL_MAX];				//リストでドラッグ無しで選択されている項目
-	private int[] drag_btn_select_roll_cnt;	//[DRAG_BTN_ALL_MAX];		//リストでドラッグ無しで選択された場合のスクロール量 dihosei 系を使ってしまうと加減速の計算の致命的なエラーが発生する
+	private int[] drag_btn_select_idx = new int[7];		//[DRAG_BTN_ALL_MAX];				//リストでドラッグ無しで選択されている項目
+	private int[] drag_btn_select_roll_cnt = new int[7];	//[DRAG_BTN_ALL_MAX];		//リストでドラッグ無しで選択された場合のスクロール量 dihosei 系を使ってしまうと加減速の計算の致命的なエラーが発生する
 
 	//リストのループなし
-	private sbyte[] dram_roll_move_flg;		//[DRAG_BTN_ALL_MAX];	//慣性移動中もスクロールできないように
+	private sbyte[] dram_roll_move_flg = new sbyte[7];		//[DRAG_BTN_ALL_MAX];	//慣性移動中もスクロールできないように
 
     //ボタン カーソル管理
     //二つまで

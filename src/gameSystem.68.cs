@@ -9,7 +9,29 @@ public partial class gameSystem
 	static bool icade_active;
 	int icade_btn_num;
 	short icade_button_type_now;
-	static short[][] icade_key_code_tbl;
+	// Rows {code, 0 down / 1 up, button (0-3 up/right/down/left) or 4096 + sys_save index of the button, 0 down edge / 1 up edge, input type}, ended by -1.
+	// Codes are the cases of key_code_event_*_chk: 24-27 the chk_real_ana_key bits 1/64/8/128 (type 0), 28-33 pad A/X/Y/B/L/R (type 1), 34 Return and 35-40 F1-F6 (type 2).
+	// Return is the decide button of sys_save[102] and F1-F6 the buttons of sys_save[103..108]; pad A decides, B is sys_save[103] (back), X/Y/L/R are 104-107.
+	static short[][] icade_key_code_tbl = {
+		new short[] { 24, 0, 0, 0, 0 }, new short[] { 24, 1, 0, 1, 0 },
+		new short[] { 25, 0, 1, 0, 0 }, new short[] { 25, 1, 1, 1, 0 },
+		new short[] { 26, 0, 2, 0, 0 }, new short[] { 26, 1, 2, 1, 0 },
+		new short[] { 27, 0, 3, 0, 0 }, new short[] { 27, 1, 3, 1, 0 },
+		new short[] { 28, 0, 4096 + 102, 0, 1 }, new short[] { 28, 1, 4096 + 102, 1, 1 },
+		new short[] { 31, 0, 4096 + 103, 0, 1 }, new short[] { 31, 1, 4096 + 103, 1, 1 },
+		new short[] { 29, 0, 4096 + 104, 0, 1 }, new short[] { 29, 1, 4096 + 104, 1, 1 },
+		new short[] { 30, 0, 4096 + 105, 0, 1 }, new short[] { 30, 1, 4096 + 105, 1, 1 },
+		new short[] { 32, 0, 4096 + 106, 0, 1 }, new short[] { 32, 1, 4096 + 106, 1, 1 },
+		new short[] { 33, 0, 4096 + 107, 0, 1 }, new short[] { 33, 1, 4096 + 107, 1, 1 },
+		new short[] { 34, 0, 4096 + 102, 0, 2 }, new short[] { 34, 1, 4096 + 102, 1, 2 },
+		new short[] { 35, 0, 4096 + 103, 0, 2 }, new short[] { 35, 1, 4096 + 103, 1, 2 },
+		new short[] { 36, 0, 4096 + 104, 0, 2 }, new short[] { 36, 1, 4096 + 104, 1, 2 },
+		new short[] { 37, 0, 4096 + 105, 0, 2 }, new short[] { 37, 1, 4096 + 105, 1, 2 },
+		new short[] { 38, 0, 4096 + 106, 0, 2 }, new short[] { 38, 1, 4096 + 106, 1, 2 },
+		new short[] { 39, 0, 4096 + 107, 0, 2 }, new short[] { 39, 1, 4096 + 107, 1, 2 },
+		new short[] { 40, 0, 4096 + 108, 0, 2 }, new short[] { 40, 1, 4096 + 108, 1, 2 },
+		new short[] { -1, 0, 0, 0, 0 }
+	};
 	private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl)
 	{
 		if (this.icade_btn_num_trg != -1)
@@ -747,13 +769,13 @@ public partial class gameSystem
 		return result;
 	}
 
-	private int[] b_col_par_tbl;
+	private int[] b_col_par_tbl = { 99, 87, 75, 62, 51, 51, 62, 75, 87, 99, -1 };	// loading-gauge alpha pulse (percent, -1 ends), the table of icade_col_par_get_sub
 
-	private int[] b_up_col_par_tbl;
+	private int[] b_up_col_par_tbl = { 99, 87, 75, 62, 51, 51, 62, 75, 87, 99, -1 };	// same pulse; b_up_icade_col_par_get_sub has no caller
 
-	private bool[] icade_button_selected;
+	private bool[] icade_button_selected = new bool[12];	// buttons 0-11 of icade_setState
 
-	private short[] icade_button_type;
+	private short[] icade_button_type = new short[12];	// per button, bits 1 << input type of the pressing rows
 
 
 }

@@ -121,8 +121,6 @@ public partial class gameSystem {
     public class Twirl : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.Twirl effect {get; set;}
-        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
-        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
 
         public Twirl()
         {
@@ -203,8 +201,6 @@ public partial class gameSystem {
     public class SepiaTone : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.SepiaTone effect {get; set;}
-        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
-        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
 
         public SepiaTone()
         {
@@ -263,10 +259,6 @@ public partial class gameSystem {
     public class Vortex : ImageEffect
     {
         public UnityStandardAssets.ImageEffects.Vortex effect {get; set;}
-        // Turns the wrapped camera effect on or off (ResetVortex sets it on the wrapper).
-        public bool enabled { get { return effect != null && effect.enabled; } set { if (effect != null) effect.enabled = value; } }
-        // Twist angle of the wrapped effect; ResetVortex sets it back to 0.
-        public float angle { get { return effect != null ? effect.angle : 0f; } set { if (effect != null) effect.angle = value; } }
 
         public Vortex()
         {

@@ -60,11 +60,18 @@ public partial class gameSystem : MonoBehaviour
     public const int SYS_KEY_BUTTON_MOVE_END = 1024;
 
     // Key masks of the 64-bit key words (joy, joyTrg, joyCnt ...): 1L << bit.
-    public const long DEF_KEY_MOVE = 201;  // _KEY_DIR_DOWN | _KEY_DIR_UP | _KEY_DIR_LEFT | _KEY_DIR_RIGHT
-    public const long _KEY_DIR_DOWN = 1L << 0;
-    public const long _KEY_DIR_UP = 1L << 3;
-    public const long _KEY_DIR_LEFT = 1L << 6;
-    public const long _KEY_DIR_RIGHT = 1L << 7;
+    public const long DEF_KEY_MOVE = 201;  // _KEY_DIR_UP | _KEY_DIR_DOWN | _KEY_DIR_RIGHT | _KEY_DIR_LEFT
+    // Directions as the game's code reads the key bits: 1 is -y (up), 8 +y (down), 64 +x (right),
+    // 128 -x (left). ply_next_pos_key_get (gameSystem.16.cs) turns ofs_y < 0 into 1, ofs_y > 0 into 8,
+    // ofs_x > 0 into 64 and ofs_x < 0 into 128; gctrl_player_main (gameSystem.27.cs) makes 64/1/128/8
+    // moves 0/1/2/3, which gctrl_gchr_move (gameSystem.25.cs) applies as x+, y-, x-, y+; hard_key_ctrl
+    // (gameSystem.36.cs) moves the cursor x-1 on 128, x+1 on 64, y-1 on 1, y+1 on 8; gameSystem.66.cs
+    // marks (key & 1) "上" (up). The stick sectors of dim_key_move_ctrl (gameSystem.67.cs) go round
+    // 64, 72, 8, 136, 128, 129, 1, 65 like RIGHT, RIGHT|DOWN, DOWN ... of key_on_proc_ana (gameSystem.64.cs).
+    public const long _KEY_DIR_UP = 1L << 0;
+    public const long _KEY_DIR_DOWN = 1L << 3;
+    public const long _KEY_DIR_RIGHT = 1L << 6;
+    public const long _KEY_DIR_LEFT = 1L << 7;
     public const long _KEY_DIR_SOFT1 = 1L << 8;
     public const long _KEY_DIR_SELECT = 1L << 10;
     public const long _KEY_DIR_SC_UP = 1L << KEY_DIR_SC_UP;
@@ -139,16 +146,20 @@ public partial class gameSystem : MonoBehaviour
     public const int _IF_MODE_PLAY = 1;
 
     /// <summary>
-    /// Logical pad keys of Input_GetButton / Input_GetButtonDown (gameSystem.63.cs:14): 0 up, 1 down,
-    /// 2 right, 3 left, 4 and above buttons. Int constants, not an enum: gameSystem.67.cs:142-158
+    /// Logical pad keys of Input_GetButton / Input_GetButtonDown (gameSystem.63.cs:42): 0 up, 1 down,
+    /// 2 right, 3 left, 4 and above buttons. Int constants, not an enum: gameSystem.67.cs:193-209
     /// passes them to Input_GetButton(int) without a cast. Not the gameSystem.KEY_DIR_* values.
+    /// dim_key_move_ctrl sets real_ana_key 1 for KEY_DIR_2, 8 for KEY_DIR_8, 64 for KEY_DIR_4 and 128
+    /// for KEY_DIR_6, and its stick code gives 1 up, 8 down, 64 right, 128 left (the key bits above),
+    /// so the names are not numpad directions: KEY_DIR_2 must read up, KEY_DIR_8 down, KEY_DIR_4 right
+    /// and KEY_DIR_6 left for the arrow keys to agree with the stick and the game.
     /// </summary>
     public static class KEY_DIR
     {
-        public const int KEY_DIR_8 = 0;
-        public const int KEY_DIR_2 = 1;
-        public const int KEY_DIR_6 = 2;
-        public const int KEY_DIR_4 = 3;
+        public const int KEY_DIR_2 = 0;
+        public const int KEY_DIR_8 = 1;
+        public const int KEY_DIR_4 = 2;
+        public const int KEY_DIR_6 = 3;
         // Value unknown (a button, >= 4). 12 (keyboard H) is the only plain button slot no other
         // caller reads (gameSystem.68.cs reads 4-9; 10 and 11 are special), and it equals the
         // key-table index gameSystem.KEY_DIR_SC_UP.

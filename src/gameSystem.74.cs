@@ -12,11 +12,13 @@ public partial class gameSystem
 	//==================================================================
 
 	/// <summary>
-	/// Sets the current 2D draw colour from 0xRRGGBB. Same job as setColor(int).
+	/// Sets the current 2D draw colour from 0xRRGGBB. Same job as setColor(int); the colour is also
+	/// kept in now_col, which callers save and restore (drawStringRight_sub, _code_drawString2).
 	/// </summary>
 	void __setColor(GameLib app, int rgb)
 	{
 		setColor(rgb);
+		shared_data.now_col = rgb;
 	}
 
 	/// <summary>
@@ -45,19 +47,52 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Draws a string at (x,y). Bit 1 of align centres it on x (drawStringCenter); otherwise it is
-	/// drawn from x (drawString). The other bits seen (4 with setHutiColor, 8 with setShadowColor)
-	/// ask for an outline or a shadow, which these draw calls do not produce.
+	/// Draws a string at (x,y) in the current colour. align bit 1 centres it on x, bit 2 ends it at x, else it
+	/// starts at x. Bit 4 first draws an outline in huti_col (one pixel around), bit 8 a drop
+	/// shadow in shadow_col one pixel down and right, as drawStringRight_sub does. Other bits (64,
+	/// 512) change nothing here.
 	/// </summary>
 	void drawString_sub(GameLib app, string str, int x, int y, int align = 0)
+	{
+		if (str == null)
+		{
+			return;
+		}
+		Color col = req_col2;
+		int[] ofs = { -1, 0, 1, 0, 0, -1, 0, 1 };
+		if ((align & 4) != 0)
+		{
+			_setColor(app.huti_col);
+			for (int i = 0; i < 8; i += 2)
+			{
+				drawString_align(str, x + ofs[i], y + ofs[i + 1], align);
+			}
+		}
+		if ((align & 8) != 0)
+		{
+			_setColor(app.shadow_col);
+			drawString_align(str, x + 1, y + 1, align);
+		}
+		req_col2 = col;
+		drawString_align(str, x, y, align);
+	}
+
+	/// <summary>
+	/// One draw of str in the current colour, placed by align bits 1 (centre) and 2 (right end).
+	/// </summary>
+	void drawString_align(string str, int x, int y, int align)
 	{
 		if ((align & 1) != 0)
 		{
 			drawStringCenter(str, x, y);
 		}
+		else if ((align & 2) != 0)
+		{
+			_drawStringRight(str, x, y);
+		}
 		else
 		{
-			drawString(str, x, y, 0, 0);
+			_drawString(str, x, y);
 		}
 	}
 
@@ -78,34 +113,76 @@ public partial class gameSystem
 		java__drawImageNum(img, x, y);
 	}
 
+	/// <summary>
+	/// Sets the drop-shadow colour that drawString_sub (bit 8) and drawStringRight_sub use.
+	/// </summary>
 	void setShadowColor(GameLib app, int rgb)
 	{
-		throw new System.NotImplementedException();
+		app.shadow_col = rgb;
 	}
 
+	/// <summary>
+	/// drawString_sub, then the rectangle the string covers (placed by the same align bits, one
+	/// line high) is registered as touch key key_tag.
+	/// </summary>
 	void drawString_sub_key(GameLib app, string str, int x, int y, int align, int key_tag)
 	{
-		throw new System.NotImplementedException();
+		drawString_sub(app, str, x, y, align);
+		int w = str_getWidth(str);
+		int left = ((align & 1) != 0) ? x - w / 2 : ((align & 2) != 0) ? x - w : x;
+		sys_key_req(key_tag, left, y, w, str_getHeight(), 1, 2);
 	}
 
+	/// <summary>
+	/// Sets the outline (fuchi) colour that drawString_sub (bit 4) uses.
+	/// </summary>
 	void setHutiColor(GameLib app, int rgb)
 	{
-		throw new System.NotImplementedException();
+		app.huti_col = rgb;
 	}
 
+	// Rows of draw_2d_req_efe_tbl in use (the 2D request queue).
+	int draw_2d_req_cnt;
+
+	/// <summary>
+	/// Queues 2D effect efe_no at (x,y) after wait frames in group grp as the next row of
+	/// draw_2d_req_efe_tbl (efe_no, x, y, wait, grp). A full table drops the request.
+	/// </summary>
 	void draw_2d_req(GameLib app, int efe_no, int x, int y, int wait, int grp)
 	{
-		throw new System.NotImplementedException();
+		if (draw_2d_req_cnt < app.draw_2d_req_efe_tbl.Length)
+		{
+			int[] req = app.draw_2d_req_efe_tbl[draw_2d_req_cnt++];
+			req[0] = efe_no;
+			req[1] = x;
+			req[2] = y;
+			req[3] = wait;
+			req[4] = grp;
+		}
 	}
 
+	/// <summary>
+	/// Empties the 2D request queue.
+	/// </summary>
 	void draw_2d_req_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		draw_2d_req_cnt = 0;
 	}
 
+	// ImgCtrl tweens by name code (reqImgCtrl / getClassImgCtrl / offImgCtrl / execImgCtrl).
+	System.Collections.Generic.Dictionary<string, ImgCtrl> img_ctrl_dict = new System.Collections.Generic.Dictionary<string, ImgCtrl>();
+
+	/// <summary>
+	/// Starts (or retargets) the tween registered under code; ImgCtrl.Req does the tween.
+	/// </summary>
 	void reqImgCtrl(string code, Pos2Int pos, Pos2Int sca, int alpha, int rgb, float time, string ease)
 	{
-		throw new System.NotImplementedException();
+		ImgCtrl ictrl = getClassImgCtrl(code);
+		if (ictrl == null)
+		{
+			img_ctrl_dict[code] = ictrl = new ImgCtrl();
+		}
+		ictrl.Req(code, pos, sca, alpha, rgb, time, ease);
 	}
 
 	int chr_pat_get(GameLib app, int chr_type, int muki, int frame)
@@ -128,14 +205,22 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
-	void draw_ptn_key(GameLib app, string label, int x, int y, int ptn, int key, int sel, int disabled)
+	/// <summary>
+	/// Title menu button: caption label on a 222 x KEY_DIR_ANA_ALL button at (x,y) that is touch key
+	/// key (a bit number) and menu entry idx. Same as draw_ptn_key2, disabled greys it.
+	/// </summary>
+	void draw_ptn_key(GameLib app, string label, int x, int y, int key, int idx, int sel, int disabled)
 	{
-		throw new System.NotImplementedException();
+		draw_ptn_key2(app, label, x, y, key, idx, sel, disabled);
 	}
 
+	/// <summary>
+	/// Keeps the size of texture slot no where tex_getWidth/tex_getHeight read it.
+	/// </summary>
 	void image_size_set(int no)
 	{
-		throw new System.NotImplementedException();
+		tex_width[no] = tex_tbl[no].width;
+		tex_height[no] = tex_tbl[no].height;
 	}
 
 	void draw_2d_req_draw_sub(GameLib app, int mode, int grp = 0)
@@ -143,19 +228,43 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
-	void draw_ptn_key_haba(GameLib app, string label, int x, int y, int w, int ptn, int key, int idx, int sel, int mode = 0)
+	/// <summary>
+	/// Button of width w (haba) and height h with caption in the caller's colour and shadow; mode 1
+	/// greys it (name input with an invalid name).
+	/// </summary>
+	void draw_ptn_key_haba(GameLib app, string label, int x, int y, int w, int h, int key, int idx, int sel, int mode = 0)
 	{
-		throw new System.NotImplementedException();
+		draw_ptn_key_btn(app, label, x, y, w, h, key, idx, sel, 0, 0, 0, 0, 9, mode);
 	}
 
-	void draw_ptn_key_sub(GameLib app, string label, int x, int y, int w, int ptn, int key, int idx, int sel, int ofx, int ofy, int sx, int sy, int mode)
+	/// <summary>
+	/// Full-form button: w x h at (x,y), touch key key whose area is moved by kx,ky and grown by
+	/// kw,kh (as draw_win_cur_area takes them), entry idx of selection sel. The caption is white,
+	/// yellow on the key cursor's entry, with a drop shadow when mode is non-zero; now_col is kept.
+	/// </summary>
+	void draw_ptn_key_sub(GameLib app, string label, int x, int y, int w, int h, int key, int idx, int sel, int kx, int ky, int kw, int kh, int mode)
 	{
-		throw new System.NotImplementedException();
+		int col = shared_data.now_col;
+		__setColor(app, (idx == sel && app.sys_save[KEY_DIR_17] != 0) ? 0xffff00 : 0xffffff);
+		draw_ptn_key_btn(app, label, x, y, w, h, key, idx, sel, kx, ky, kw, kh, (mode != 0) ? 9 : 1, 0);
+		__setColor(app, col);
 	}
 
-	void drawString_sub_font(GameLib app, string str, int x, int y, int align, int font)
+	/// <summary>
+	/// Button caption at brightness bright percent of now_col (100 as is; callers pass a lower
+	/// value for a dimmed button); now_col is kept.
+	/// </summary>
+	void drawString_sub_font(GameLib app, string str, int x, int y, int align, int bright)
 	{
-		throw new System.NotImplementedException();
+		int col = shared_data.now_col;
+		int dim = 0;
+		for (int s = 0; s < 24; s += 8)
+		{
+			dim |= Math.Min(255, (col >> s & 0xff) * bright / 100) << s;
+		}
+		__setColor(app, dim);
+		drawString_sub(app, str, x, y, align);
+		__setColor(app, col);
 	}
 
 	void drawLayoutItem(GameLib app, LayoutItem[] items, bool enable, int x, int y, int alpha, int bright, int key, int col_type, bool press_pos, bool center)
@@ -163,9 +272,13 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The tween registered under code, or null.
+	/// </summary>
 	ImgCtrl getClassImgCtrl(string code)
 	{
-		throw new System.NotImplementedException();
+		ImgCtrl ictrl;
+		return img_ctrl_dict.TryGetValue(code, out ictrl) ? ictrl : null;
 	}
 
 	void image_set_png(GameLib app, int file_no, int slot)
@@ -173,9 +286,17 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Ends and forgets the tween registered under code.
+	/// </summary>
 	void offImgCtrl(string code)
 	{
-		throw new System.NotImplementedException();
+		ImgCtrl ictrl = getClassImgCtrl(code);
+		if (ictrl != null)
+		{
+			ictrl.Exit();
+			img_ctrl_dict.Remove(code);
+		}
 	}
 
 	void draw_kazu_img_sub(GameLib app, int num, int digits, int x, int y, int ptn, int w, int space, int align, int scale, int alpha, int rgb)
@@ -183,9 +304,39 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
-	void draw_ptn_key2(GameLib app, string label, int x, int y, int ptn, int key, int sel, int grey)
+	/// <summary>
+	/// Title menu button with a greyed state (grey 1: entry unavailable). The three title columns at
+	/// x 89, 369, 649 leave 222 px buttons with equal margins. The caption is white, yellow when
+	/// idx is the key cursor's entry, grey when greyed, outlined in huti_col; now_col is kept.
+	/// </summary>
+	void draw_ptn_key2(GameLib app, string label, int x, int y, int key, int idx, int sel, int grey)
 	{
-		throw new System.NotImplementedException();
+		int col = shared_data.now_col;
+		__setColor(app, (grey != 0) ? 0x949494 : (idx == sel && app.sys_save[KEY_DIR_17] != 0) ? 0xffff00 : 0xffffff);
+		draw_ptn_key_btn(app, label, x, y, 222, KEY_DIR_ANA_ALL, key, idx, sel, 0, 0, 0, 0, 5, grey);
+		__setColor(app, col);
+	}
+
+	/// <summary>
+	/// Button body and caption shared by the draw_ptn_key family. The body is the
+	/// SYS_KEY_BUTTON_OFF window, lit (0x100000) when idx == sel while the key cursor is shown
+	/// (sys_save[KEY_DIR_17]) and dimmed (0x200000) when grey. draw_win_cur_area registers touch key
+	/// key (none for 0) over the button widened by the key offsets, and returns the 3 px press
+	/// offset. The caption is centred in the current colour with drawString_sub flags str_flg.
+	/// </summary>
+	void draw_ptn_key_btn(GameLib app, string label, int x, int y, int w, int h, int key, int idx, int sel, int kx, int ky, int kw, int kh, int str_flg, int grey)
+	{
+		int flg = SYS_KEY_BUTTON_OFF;
+		if (idx == sel && app.sys_save[KEY_DIR_17] != 0)
+		{
+			flg |= 0x100000;
+		}
+		if (grey != 0)
+		{
+			flg |= 0x200000;
+		}
+		int ofs = draw_win_cur_area(app, x, y, w, h, flg, 0, 100, key, kx, ky, kw, kh);
+		drawString_sub(app, label, x + w / 2 + ofs, y + (h - font_size) / 2 + ofs, str_flg);
 	}
 
 	void select_btn_draw(GameLib app, int type, int x, int y, int alpha)
@@ -203,9 +354,14 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Sets the touch canvas that onTouchEventSub maps touches into: upright (not turned 180°) and
+	/// at scale 1, so a touch inside the touch area is a canvas point as is.
+	/// </summary>
 	void appCanvas(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		canvas_rotate = 0f;
+		canvas_scale = 1;
 	}
 
 	int chr_pat_get_sub(GameLib app, int base_ptn, int muki, int frame)
@@ -218,14 +374,29 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Phase-0 dialog: loading gauge, len of 360 (the get_res_mode steps go 0, 90 ... 360), as a
+	/// grey 360 px track centred under the text with the filled part in white. The colour is left
+	/// for the caller, which sets it next.
+	/// </summary>
 	void draw_gage(GameLib app, int len)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0x404040);
+		_fillRect(300, 400, 360, 8);
+		__setColor(app, 0xffffff);
+		_fillRect(300, 400, Math.Min(len, 360), 8);
 	}
 
+	/// <summary>
+	/// End of paint_sub: reads every tween's current values back (ImgCtrl.MoveCalc). Their owners
+	/// (ctrlNotifySaveNow, ctrlThanksDialog) draw them from those values.
+	/// </summary>
 	void execImgCtrl()
 	{
-		throw new System.NotImplementedException();
+		foreach (ImgCtrl ictrl in img_ctrl_dict.Values)
+		{
+			ictrl.MoveCalc();
+		}
 	}
 
 	void stat_gauge_draw_sub(GameLib app, int value, int max, int x, int y, int mode, int back_col, int bar_col)
@@ -261,14 +432,43 @@ public partial class gameSystem
 		return get_num_keta(app, value > int.MaxValue ? int.MaxValue : (int)value);
 	}
 
-	int str_num_get(GameLib app, string text, int idx, string delims, int mode = 0)
+	/// <summary>
+	/// Reads the integer in text from idx up to the first of the delimiters, leaves that delimiter
+	/// in str_end_cod (')' at the end of the text) and str_num_idx just past it. An empty or
+	/// unreadable field gives def (the callers pass 0, -1 or -9999 for "not given").
+	/// </summary>
+	int str_num_get(GameLib app, string text, int idx, string delims, int def = 0)
 	{
-		throw new System.NotImplementedException();
+		int end = idx;
+		while (end < text.Length && delims.IndexOf(text[end]) < 0)
+		{
+			end++;
+		}
+		app.str_end_cod = (end < text.Length) ? text[end] : ')';
+		app.str_num_idx = end + 1;
+		int num;
+		return int.TryParse(text.Substring(idx, end - idx).Trim(), out num) ? num : def;
 	}
 
+	/// <summary>
+	/// Draws num as text right to left: the ones digit at x, each higher digit digit_w further left,
+	/// zero-padded to digits places (2 for the play time). Each character goes through
+	/// drawString_sub with align (8: shadow, 1: centred in its cell).
+	/// </summary>
 	void draw_kazu_str_sub(GameLib app, long num, int digits, int x, int y, int col, int align, int digit_w, int mode = 0)
 	{
-		throw new System.NotImplementedException();
+		draw_kazu_chars(app, num.ToString().PadLeft(digits, '0'), x, y, align, digit_w);
+	}
+
+	/// <summary>
+	/// Characters of str laid out right to left from x (last character at x), digit_w apart.
+	/// </summary>
+	void draw_kazu_chars(GameLib app, string str, int x, int y, int align, int digit_w)
+	{
+		for (int i = 0; i < str.Length; i++)
+		{
+			drawString_sub(app, str.Substring(str.Length - 1 - i, 1), x - i * digit_w, y, align);
+		}
 	}
 
 	string get_pname_chg(GameLib app, string text)
@@ -281,9 +481,13 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Draws kind dashes where draw_kazu_str_sub would put that many digits ("--" for an unknown
+	/// play time, a row of dashes for no price).
+	/// </summary>
 	void minus_draw_str(GameLib app, int x, int y, int kind, int col, int align, int digit_w)
 	{
-		throw new System.NotImplementedException();
+		draw_kazu_chars(app, new string('-', kind), x, y, align, digit_w);
 	}
 
 	void del_com_str(GameLib app, StringBuilder plain, StringBuilder a, StringBuilder b)
@@ -291,9 +495,14 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Number with its caption centred on x: caption before the number ("HP 120", "Lv 5"), or after
+	/// it with mode 1 (the combo count).
+	/// </summary>
 	void draw_kazu_msg_str_center(GameLib app, long num, int digits, int x, int y, int col, int align, int font, string caption, int mode = 0)
 	{
-		throw new System.NotImplementedException();
+		string n = num.ToString().PadLeft(digits, '0');
+		drawString_sub(app, (mode == 1) ? n + caption : caption + n, x, y, align | 1);
 	}
 
 	string get_wep_name_code(GameLib app, int code, int param, int slots, int mode)
@@ -305,9 +514,12 @@ public partial class gameSystem
 	// Sound and vibration
 	//==================================================================
 
+	/// <summary>
+	/// Vibrates on the next frames frames (vib_ctrl consumes vib_cnt); 99 stops it.
+	/// </summary>
 	void vib_time_set(GameLib app, int frames)
 	{
-		throw new System.NotImplementedException();
+		app.vib_cnt = (frames == 99) ? 0 : frames;
 	}
 
 	void map_bgm_req_set(GameLib app)
@@ -315,14 +527,28 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
-	void scr_snd_req(GameLib app, int snd, int val)
+	/// <summary>
+	/// Script/move sound command: sound val on channel ch, where channel CH_BGM (kind 0) is the BGM.
+	/// </summary>
+	void scr_snd_req(GameLib app, int ch, int val)
 	{
-		throw new System.NotImplementedException();
+		if (ch == Velroren.AudioTable.CH_BGM)
+		{
+			bgm_req(app, val);
+		}
+		else
+		{
+			snd_req_sub(app, val, ch);
+		}
 	}
 
+	/// <summary>
+	/// True when this frame put out new message characters (scr_msg_put_cnt moved past put_cnt) and
+	/// the message has not turned the typing sound off (isDisableMessageSound).
+	/// </summary>
 	bool isPlayMessageSound(int put_cnt)
 	{
-		throw new System.NotImplementedException();
+		return !isDisableMessageSound && gameLibWork.scr_msg_put_cnt > put_cnt;
 	}
 
 	void checkDisableMessageSound()

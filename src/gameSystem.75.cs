@@ -2,32 +2,79 @@ using System;
 using UnityEngine;
 
 // Missing methods of gameSystem: input, keys and touch; save/load, data index and protected ints
-// (sint_*). The joins forward to the existing method that does the same job; every other body is
-// a placeholder that a later issue fills.
+// (sint_*). The joins forward to the existing method that does the same job. The bodies still
+// throwing (hp_history_btn_chk, q_save, clear_save_make, save_item_draw, file_cash_*) need facts
+// the sources do not give; a later issue fills them.
 public partial class gameSystem
 {
+	// Fields first used in this file.
+	int joy_rep_cnt;
+	System.Collections.Generic.List<int[]> tap_move_cancel_area = new System.Collections.Generic.List<int[]>();
+
 	//==================================================================
 	// Input, keys and touch
 	//==================================================================
 
 	void sel_ctrl_init(GameLib app, int mode, int sel, int max)
 	{
-		throw new System.NotImplementedException();
+		sel_ctrl_sub_init(app, mode, sel, max, 1, 1);
 	}
 
 	void sel_ctrl_sub_init(GameLib app, int mode, int sel, int max, int xlen, int loop)
 	{
-		throw new System.NotImplementedException();
+		app.selVec = mode;
+		app.selNum = sel;
+		app.selMax = max;
+		app.selXlen = xlen;
+		app.selLoopMode = loop;
 	}
 
 	int sel_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		// selVec 0 moves with up/down, 1 with left/right, 2 with both (up/down by a row of selXlen).
+		// Past an end the cursor wraps when selLoopMode is set (a row step to the same column at
+		// the other end), else it stays.
+		int xlen = Math.Max(app.selXlen, 1);
+		int step = 0;
+		if (app.selVec != 1 && (app.joyCnt & (_KEY_DIR_UP | _KEY_DIR_DOWN)) != 0L)
+		{
+			step = ((app.joyCnt & _KEY_DIR_UP) != 0L ? -1 : 1) * (app.selVec == 2 ? xlen : 1);
+		}
+		else if (app.selVec != 0 && (app.joyCnt & (_KEY_DIR_LEFT | _KEY_DIR_RIGHT)) != 0L)
+		{
+			step = (app.joyCnt & _KEY_DIR_LEFT) != 0L ? -1 : 1;
+		}
+		int sel = app.selNum + step;
+		if (sel < 0 || sel >= app.selMax)
+		{
+			if (app.selLoopMode == 0)
+			{
+				sel = app.selNum;
+			}
+			else if (step == 1 || step == -1)
+			{
+				sel = (sel + app.selMax) % app.selMax;
+			}
+			else
+			{
+				sel = step < 0 ? app.selNum + (app.selMax - 1 - app.selNum) / xlen * xlen : app.selNum % xlen;
+			}
+		}
+		if (sel != app.selNum)
+		{
+			snd_req_sub(app, KEY_DIR_9, 1);
+			app.selNum = sel;
+		}
+		return app.selNum;
 	}
 
 	int key_vect_get(long joy)
 	{
-		throw new System.NotImplementedException();
+		// Facing 0-3 for one direction key and 4-7 for the diagonal between facings n-4 and n-3
+		// (mod 4), -1 for none or any other mix. ply_next_pos_key_get gives 64 for +x, 1 for -y,
+		// 128 for -x and 8 for +y, the facings of muki_pos_get; the pad sprites of gameSystem.15.cs
+		// go round in the same order, 64, 65, 1, 129, 128, 136, 8, 72.
+		return Array.IndexOf(new long[] { 64, 1, 128, 8, 65, 129, 136, 72 }, joy & DEF_KEY_MOVE);
 	}
 
 	/// <summary>
@@ -40,12 +87,12 @@ public partial class gameSystem
 
 	void setTapMoveCancelArea(int x, int y, int w, int h)
 	{
-		throw new System.NotImplementedException();
+		tap_move_cancel_area.Add(new int[] { x, y, w, h });
 	}
 
 	void clearTapMoveCancelArea()
 	{
-		throw new System.NotImplementedException();
+		tap_move_cancel_area.Clear();
 	}
 
 	bool hp_history_btn_chk(int btn)
@@ -55,27 +102,57 @@ public partial class gameSystem
 
 	void initTapMoveCancelArea()
 	{
-		throw new System.NotImplementedException();
+		tap_move_cancel_area.Clear();
+		nowTapMoveCancelArea = false;
 	}
 
 	bool isKeyOnLayoutItem(long joy_off, LayoutItem[] items)
 	{
-		throw new System.NotImplementedException();
+		// An item's key is the touch tag it registers, so its release is bit key of joy_off.
+		foreach (LayoutItem item in items)
+		{
+			if (item.key != 0 && (joy_off & (1L << item.key)) != 0L)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	bool isTapMoveCancelArea(int x, int y)
 	{
-		throw new System.NotImplementedException();
+		foreach (int[] area in tap_move_cancel_area)
+		{
+			if (x >= area[0] && x < area[0] + area[2] && y >= area[1] && y < area[1] + area[3])
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	void key_proc(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		// Key repeat, with the repeat times scr_go declares: joyCnt has a key on the frame it is
+		// pressed (joyNowTrg) and, while joy stays as it was on the last frame (joy_mem), again
+		// REPEAT_INITIAL_TIME frames later and then every REPEAT_INTERVAL frames. The pad fields
+		// (joyPad, joyCntPad) are made by dim_key_move_ctrl.
+		const int REPEAT_INITIAL_TIME = 10;
+		const int REPEAT_INTERVAL = 2;
+		joy_rep_cnt = (app.joy != 0L && app.joy == app.joy_mem) ? joy_rep_cnt + 1 : 0;
+		app.joyCnt = app.joyNowTrg;
+		if (joy_rep_cnt >= REPEAT_INITIAL_TIME && (joy_rep_cnt - REPEAT_INITIAL_TIME) % REPEAT_INTERVAL == 0)
+		{
+			app.joyCnt |= app.joy;
+		}
+		app.joy_mem = app.joy;
 	}
 
 	void sys_dialog_ctrl_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.dialogFlg = 0;
+		app.dialog_disp_flg = 0;
+		this.dialog_draw_out = 0;
 	}
 
 	//==================================================================
@@ -133,62 +210,101 @@ public partial class gameSystem
 
 	int sint_get(GameLib app, short[] arr, int idx)
 	{
-		throw new System.NotImplementedException();
+		return sint_get2(app, arr, idx, idx + 1);
 	}
 
 	int sint_get2(GameLib app, short[] arr, int idx_lo, int idx_hi, int mode = 0)
 	{
-		throw new System.NotImplementedException();
+		// The low half is unsigned and the high half signed: [lo] 2 and [hi] 1 give 65538. The one
+		// caller with a third slot (1240, 1241, 1242: the total damage slong_get reads) gets that
+		// wider value, held at int.MaxValue.
+		if (mode != 0)
+		{
+			return (int)Math.Min(slong_get(app, arr, idx_lo), int.MaxValue);
+		}
+		return (arr[idx_lo] & 65535) | (arr[idx_hi] << 16);
 	}
 
 	void sint_set(GameLib app, short[] arr, int idx, int value)
 	{
-		throw new System.NotImplementedException();
+		sint_set2(app, arr, idx, idx + 1, value);
 	}
 
 	void sint_add(GameLib app, short[] arr, int idx, int add)
 	{
-		throw new System.NotImplementedException();
+		sint_set(app, arr, idx, sint_get(app, arr, idx) + add);
 	}
 
 	void sint_set2(GameLib app, short[] arr, int idx_lo, int idx_hi, int value)
 	{
-		throw new System.NotImplementedException();
+		arr[idx_lo] = (short)value;
+		arr[idx_hi] = (short)(value >> 16);
 	}
 
 	int sint_cmp(GameLib app, short[] arr, int idx, int value)
 	{
-		throw new System.NotImplementedException();
+		// As kakin_dat_cmp: positive above value, 0 equal, negative below.
+		return sint_get(app, arr, idx) - value;
 	}
 
 	void bdat_set(GameLib app, sbyte[] buf, int ofs, int value, int size)
 	{
-		throw new System.NotImplementedException();
+		// Little-endian, as phase 0 reads the pad position at sys_save[200..203].
+		for (int i = 0; i < size; i++)
+		{
+			buf[ofs + i] = (sbyte)(value >> (i * 8));
+		}
 	}
 
 	int bdat_get(GameLib app, sbyte[] buf, int ofs, int size)
 	{
-		throw new System.NotImplementedException();
+		// Unsigned little-endian: 2 bytes give 0..65535 (callers cast to short where signed).
+		int value = 0;
+		for (int i = 0; i < size; i++)
+		{
+			value |= (buf[ofs + i] & 255) << (i * 8);
+		}
+		return value;
 	}
 
 	long now_get_game_time(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		// Play time in ms: the time game_save stored in scr_hensu[441..444] (16-bit words, low
+		// first) plus the time since startGameTime, which game_save, loads and new games reset.
+		long time = 0L;
+		for (int i = 3; i >= 0; i--)
+		{
+			time = (time << 16) | (app.scr_hensu[441 + i] & 65535L);
+		}
+		return time + currentTimeMillis() - app.startGameTime - app.suspendTime;
 	}
 
 	int sint_bit_get(GameLib app, short[] arr, int idx, int size, int bit)
 	{
-		throw new System.NotImplementedException();
+		// Bit n of size shorts from arr[idx], lowest bit of arr[idx] first; 0 outside the field.
+		if (bit < 0 || bit >= size * 16)
+		{
+			return 0;
+		}
+		return (arr[idx + bit / 16] >> (bit % 16)) & 1;
 	}
 
 	void sint_bit_set(GameLib app, short[] arr, int idx, int size, int bit, int v)
 	{
-		throw new System.NotImplementedException();
+		if (bit >= 0 && bit < size * 16)
+		{
+			arr[idx + bit / 16] = (short)(v != 0 ? arr[idx + bit / 16] | (1 << (bit % 16)) : arr[idx + bit / 16] & ~(1 << (bit % 16)));
+		}
 	}
 
 	int byte_bit_get(GameLib app, sbyte[] buf, int ofs, int size, int bit)
 	{
-		throw new System.NotImplementedException();
+		// As sint_bit_get over size bytes from buf[ofs].
+		if (bit < 0 || bit >= size * 8)
+		{
+			return 0;
+		}
+		return (buf[ofs + bit / 8] >> (bit % 8)) & 1;
 	}
 
 	void q_save(GameLib app, int x, int y, int muki)
@@ -198,7 +314,10 @@ public partial class gameSystem
 
 	void byte_bit_set(GameLib app, sbyte[] buf, int ofs, int size, int bit, int v)
 	{
-		throw new System.NotImplementedException();
+		if (bit >= 0 && bit < size * 8)
+		{
+			buf[ofs + bit / 8] = (sbyte)(v != 0 ? buf[ofs + bit / 8] | (1 << (bit % 8)) : buf[ofs + bit / 8] & ~(1 << (bit % 8)));
+		}
 	}
 
 	void clear_save_make(GameLib app)
@@ -213,17 +332,31 @@ public partial class gameSystem
 
 	void sint_add2(GameLib app, short[] arr, int idx_lo, int idx_hi, int add)
 	{
-		throw new System.NotImplementedException();
+		sint_set2(app, arr, idx_lo, idx_hi, sint_get2(app, arr, idx_lo, idx_hi) + add);
 	}
 
 	long slong_get(GameLib app, short[] arr, int idx)
 	{
-		throw new System.NotImplementedException();
+		// Three slots, low first, the top one signed: the total damage at 1240..1242 (1243 is the
+		// floor damage). 1264 is written by sint_set and its third slot 1266 is used by nothing.
+		return (arr[idx] & 65535L) | ((arr[idx + 1] & 65535L) << 16) | ((long)arr[idx + 2] << 32);
 	}
 
 	void _initRecordStore(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		// The records are the files mem_path + "savedata" + idx (setRecord, getRecord,
+		// quick_save_chk), so mem_path is the persistent folder with its separator. A folder that
+		// cannot be made leaves err_code set, and phase 0 tries again next frame.
+		this.mem_path = Application.persistentDataPath + "/";
+		try
+		{
+			System.IO.Directory.CreateDirectory(this.mem_path);
+			this.shared_data.err_code = 0;
+		}
+		catch (Exception)
+		{
+			this.shared_data.err_code = 1;
+		}
 	}
 
 	sbyte[] file_cash_buff_get(int handle)

@@ -101,7 +101,14 @@ public partial class gameSystem {
 
 	int mov_yuka_ctrl_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			if (app.mov_yuka_chk_chr[i] == chr)
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	void ship_btn_ctrl(GameLib app, int chr)
@@ -395,19 +402,35 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Moving floors: two slots, each the character riding (-1 none) and its x,y step.
 	void mov_yuka_chk_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			app.mov_yuka_chk_chr[i] = -1;
+			app.mov_yuka_x[i] = 0;
+			app.mov_yuka_y[i] = 0;
+		}
 	}
 
 	void mov_yuka_ctrl_chr_clr(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = mov_yuka_ctrl_idx_get(app, chr);
+		if (i != -1)
+		{
+			app.mov_yuka_chk_chr[i] = -1;
+			app.mov_yuka_x[i] = 0;
+			app.mov_yuka_y[i] = 0;
+		}
 	}
 
 	void mov_yuka_ctrl_chr_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = mov_yuka_ctrl_idx_get(app, -1);
+		if (i != -1)
+		{
+			app.mov_yuka_chk_chr[i] = (short)chr;
+		}
 	}
 
 	sbyte move_muki_get(GameLib app, int x1, int y1, int x2, int y2)

@@ -349,9 +349,17 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Frees every effect slot and clears the request counters.
+	/// </summary>
 	void efe_all_reset(int mode, int keep)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 200; i++)
+		{
+			efe_init(i);
+		}
+		shared_data.effect_req_cnt = 0;
+		shared_data.efe_req_idx_start = 0;
 	}
 
 	void efe_draw(GameLib app)
@@ -374,9 +382,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Frees effect slot i: efe_no -1 marks it free for efe_req.
+	/// </summary>
 	void efe_init(int slot)
 	{
-		throw new System.NotImplementedException();
+		shared_data.efe_buff_data_efe_no[slot] = -1;
+		shared_data.efe_buff_data_x[slot] = 0;
+		shared_data.efe_buff_data_y[slot] = 0;
+		shared_data.efe_buff_data_z[slot] = 0;
+		shared_data.efe_buff_data_flg[slot] = 0;
+		efe_buff_data_mode[slot] = 0;
+		efe_buff_data_mk_wait[slot] = 0;
 	}
 
 	void yousei_obj_animation_req(GameLib app, int anim, int fairy)

@@ -29,14 +29,26 @@ public partial class gameSystem {
 		return get_party_cnt(app);
 	}
 
+	// The menu stack: each open screen's ctrl, draw and ret, the top one last. delegate_idx is
+	// the number of open screens.
+	Delegate[] menu_ctrl_tbl = new Delegate[8];
+	Delegate[] menu_draw_tbl = new Delegate[8];
+	Delegate[] menu_ret_tbl = new Delegate[8];
+
 	void add_menu(Delegate ctrl, Delegate draw, Delegate ret)
 	{
-		throw new System.NotImplementedException();
+		menu_ctrl_tbl[delegate_idx] = ctrl;
+		menu_draw_tbl[delegate_idx] = draw;
+		menu_ret_tbl[delegate_idx] = ret;
+		delegate_idx++;
 	}
 
 	void kill_menu()
 	{
-		throw new System.NotImplementedException();
+		if (delegate_idx > 0)
+		{
+			delegate_idx--;
+		}
 	}
 
 	void item_soubi(GameLib app, int slot, int remove_item, int chr, int item, int mode)
@@ -124,9 +136,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Closes every open screen through its ret callback, the top one first.
+	/// </summary>
 	void kill_menu_ret_all(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		while (delegate_idx > 0)
+		{
+			int idx = delegate_idx;
+			menu_exec(app, 2);
+			if (delegate_idx == idx)
+			{
+				kill_menu();
+			}
+		}
 	}
 
 	void lvup_dat_set(GameLib app, int chr, int mode)
@@ -149,9 +172,28 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Runs the top screen: mode 0 its ctrl and then the draw of whichever screen is on top,
+	/// mode 2 its ret. menu_func_exec_idx is the running screen's place in the stack.
+	/// </summary>
 	void menu_exec(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (delegate_idx == 0)
+		{
+			return;
+		}
+		menu_func_exec_idx = delegate_idx - 1;
+		if (mode == 2)
+		{
+			menu_ret_tbl[menu_func_exec_idx](app);
+			return;
+		}
+		menu_ctrl_tbl[menu_func_exec_idx](app);
+		if (delegate_idx > 0)
+		{
+			menu_func_exec_idx = delegate_idx - 1;
+			menu_draw_tbl[menu_func_exec_idx](app);
+		}
 	}
 
 	void party_stat_draw(GameLib app, int from, int to, int x, int y, int ofx, int ofy, int mode)
@@ -209,9 +251,13 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Leaves the menus: every screen closed and the menu flag cleared.
+	/// </summary>
 	void menu_work_init()
 	{
-		throw new System.NotImplementedException();
+		kill_menu_all();
+		gameLibWork.mnuFlg = 0;
 	}
 
 	void rireki_trophy_housyuu_init(GameLib app)
@@ -311,7 +357,7 @@ public partial class gameSystem {
 
 	void kill_menu_all()
 	{
-		throw new System.NotImplementedException();
+		delegate_idx = 0;
 	}
 
 	int main_menu_lock_chk(GameLib app, int menu)
@@ -336,7 +382,7 @@ public partial class gameSystem {
 
 	void menu_init()
 	{
-		throw new System.NotImplementedException();
+		kill_menu_all();
 	}
 
 	void menu_item_ctrl(GameLib app)

@@ -13,7 +13,9 @@ public partial class gameSystem
 	static string[] eula_qes_msg_str;
 	static string[] eula_qes_str;
 	static long game_q_save_data;
-	static int[][] get_res_mode_tbl;
+	// Loading steps, one row for each get_res_mode, in the order paint_sub's goto chain runs them
+	// and ended by 4: 1 start-up (gauge, fonts and art), 2 map load (waits on the coroutine).
+	static int[][] get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 }, new int[] { 11, 8, 4 } };
 	static int[] logo_cnt_tim;
 	static int[] logo_pha_chg;
 	static float movie_loop_cnt;

@@ -39,6 +39,9 @@ namespace UnityEngine
 	{
 		static string s_persistentDataPath;
 
+		/// <summary>Frames a second the runner steps Time by (0 leaves SceneRunner.FrameSeconds).</summary>
+		public static int targetFrameRate { get; set; }
+
 		/// <summary>Default: a folder under the system temp folder, made on first use. Settable.</summary>
 		public static string persistentDataPath
 		{

@@ -47,7 +47,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Input.NextFrame();
-			Time.Advance(FrameSeconds);
+			Time.Advance(Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : FrameSeconds);
 
 			for (int pass = 0; pass < 100; pass++)
 			{
