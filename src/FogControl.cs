@@ -1,17 +1,28 @@
-// FogControl: the game's battle fog (colour, start and end distance, density). The work is not
-// written yet.
+// FogControl: the game's battle fog over the scene's fog settings: linear fog from a start to an
+// end distance in one colour (gameSystem.55.cs passes btl_fog_tbl rows: start, end, then red,
+// green and blue in 0..255).
+using UnityEngine;
 
 public static class FogControl
 {
-	public static float FogEndDistance;
-
-	public static void FogInit(int col, int mode, float start, float end, float density)
+	// The battle waves the end distance each frame (gameSystem.55.cs).
+	public static float FogEndDistance
 	{
-		throw new System.NotImplementedException();
+		get { return RenderSettings.fogEndDistance; }
+		set { RenderSettings.fogEndDistance = value; }
+	}
+
+	public static void FogInit(int start, int end, float r, float g, float b)
+	{
+		RenderSettings.fogMode = FogMode.Linear;
+		RenderSettings.fogStartDistance = start;
+		RenderSettings.fogEndDistance = end;
+		RenderSettings.fogColor = new Color(r, g, b);
+		RenderSettings.fog = true;
 	}
 
 	public static void FogEnd()
 	{
-		throw new System.NotImplementedException();
+		RenderSettings.fog = false;
 	}
 }

@@ -11,9 +11,14 @@ public partial class gameSystem
 	// Script/event engine and messages
 	//==================================================================
 
+	/// <summary>
+	/// True while a script message holds the field: the first half of the test scr_go_sub makes
+	/// for "in a conversation command" (scr_msg_idx != -1 || scr_msg_wait != 0), whose second
+	/// half every caller adds itself.
+	/// </summary>
 	bool Scr_lock_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.scr_msg_idx != -1;
 	}
 
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
@@ -76,9 +81,12 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	// The event field-map table that make_eve_field_map_tbl builds (null while there is none).
+	short[] eve_field_map_tbl;
+
 	void delete_eve_field_map_tbl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		eve_field_map_tbl = null;
 	}
 
 	void efe_wait_set(GameLib app, int mode)

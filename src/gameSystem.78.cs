@@ -64,9 +64,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Forgets the battle characters' model numbers, as a fresh GameLib has them, when a battle
+	/// ends or the title or a map is rebuilt.
+	/// </summary>
 	void btl_chr_img_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_chr_img_no.Length; i++)
+		{
+			app.btl_chr_img_no[i] = 0;
+		}
 	}
 
 	string GetSkillSyutokuName(GameLib app, int chr, int skill_idx, string skill_name)

@@ -101,9 +101,19 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Sets the held count of a system-kept item (368 tickets, 387 stamps). Counts live where
+	/// have_item_list_reset reads them: scr_flg[720 + item] below 90, scr_flg[600 + item - 330]
+	/// from 330; a newly held item joins the held list.
+	/// </summary>
 	void item_dat_set2(GameLib app, int item, int count)
 	{
-		throw new System.NotImplementedException();
+		int idx = (item < 90) ? 720 + item : 600 + (item - 330);
+		if (app.scr_flg[idx] == 0 && count > 0)
+		{
+			have_item_list_add(app, item);
+		}
+		app.scr_flg[idx] = (sbyte)count;
 	}
 
 	void name_data_set(GameLib app, string name, int chr)
@@ -615,9 +625,25 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The daily bonus: on the first title of a day one more daily stamp (daily_stamp_add keeps
+	/// the count in sys_save[193]). The day, as yyyymmdd, is kept in save record 1, which no other
+	/// record uses.
+	/// </summary>
 	void reward_daily_bonus_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		sbyte[] day = new sbyte[4];
+		System.DateTime now = System.DateTime.Now;
+		int today = now.Year * 10000 + now.Month * 100 + now.Day;
+		data_idx_load(app, day, 1, 4);
+		if (bdat_get(app, day, 0, 4) == today)
+		{
+			return;
+		}
+		bdat_set(app, day, 0, today, 4);
+		data_idx_save(app, day, 1, 0, 4);
+		daily_stamp_add(app);
+		data_idx_save(app, app.sys_save, 0, 0, 356);
 	}
 
 	void tropy_data_analytics_achivement_exec(GameLib app)

@@ -144,3 +144,23 @@ namespace UnityEngine
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	}
 }
+
+namespace UnityEngine
+{
+	// Scene fog settings: kept, not drawn.
+	public static class RenderSettings
+	{
+		public static bool fog { get; set; }
+		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+		public static Color fogColor { get; set; }
+		public static float fogStartDistance { get; set; }
+		public static float fogEndDistance { get; set; } = 300f;
+	}
+
+	public enum FogMode
+	{
+		Linear = 1,
+		Exponential = 2,
+		ExponentialSquared = 3,
+	}
+}
