@@ -1,6 +1,7 @@
 using GTEXT;
 using Xunit;
 
+[Collection("persistent data")]
 public class XmlUtilTests
 {
 	public class Record

@@ -1,0 +1,106 @@
+// The scene the game expects, as the player loads it: "MainCamera" with its Camera and CHK_GSYS,
+// and "camera 1" with the screen effects. Frames run through the Unity stand-in's SceneRunner.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class GameScene
+{
+	public static void Load(string save_folder)
+	{
+		// A launch starts from an empty scene and empty engine-side globals.
+		SceneRunner.Reset();
+		Glb.Wk = new Glb.WkT();
+		System.IO.Directory.CreateDirectory(save_folder);
+		Application.persistentDataPath = save_folder;
+		GameObject main_camera = new GameObject("MainCamera");
+		main_camera.AddComponent<Camera>();
+		main_camera.AddComponent<CHK_GSYS>();
+		// Camera 1 carries the screen effects the game switches (gameSystem.GetCamera).
+		GameObject camera1 = new GameObject("camera 1");
+		camera1.AddComponent<Camera>();
+		camera1.AddComponent<WaveFog>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Twirl>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Vortex>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.SepiaTone>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+		camera1.AddComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
+	}
+
+	/// <summary>Runs frames; returns the errors the game's components threw meanwhile.</summary>
+	public static List<Exception> Run(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			SceneRunner.Frame();
+		}
+		List<Exception> errors = new List<Exception>(SceneRunner.Exceptions);
+		SceneRunner.Exceptions.Clear();
+		return errors;
+	}
+
+	/// <summary>A key held for one frame, then the frames the screen takes to answer.</summary>
+	public static List<Exception> Press(KeyCode key, int settle_frames = 10)
+	{
+		Input.PressKey(key);
+		return Run(settle_frames);
+	}
+
+	/// <summary>A touch (mouse press) at screen point x, y (y from the top) for two frames.</summary>
+	public static List<Exception> Tap(int x, int y, int settle_frames = 10)
+	{
+		// Screen y counts up from the bottom in Unity.
+		Input.SetMousePosition(new Vector3(x, Screen.height - y, 0));
+		Input.SetMouseButton(0, true);
+		List<Exception> errors = Run(2);
+		Input.SetMouseButton(0, false);
+		errors.AddRange(Run(settle_frames));
+		return errors;
+	}
+
+	public static gameSystem.GameLib App
+	{
+		get { return Glb.Wk.game_system == null ? null : Glb.Wk.game_system.gameLibWork; }
+	}
+
+	/// <summary>
+	/// The text the last frame drew: the glyph quads of the font atlas in the 2D layer meshes,
+	/// read back through the font, one line for each row, left to right.
+	/// </summary>
+	public static List<string> DrawnText()
+	{
+		Font font = Resources.Load("font/PixelMplusRegular_0") as Font;
+		SortedDictionary<int, SortedDictionary<float, char>> rows = new SortedDictionary<int, SortedDictionary<float, char>>();
+		foreach (GameObject obj in SceneRunner.Objects)
+		{
+			MeshFilter filter = obj.GetComponent<MeshFilter>();
+			if (filter == null || !obj.activeInHierarchy || !obj.name.StartsWith("mesh ")) continue;
+			Mesh mesh = filter.mesh;
+			Material[] materials = obj.GetComponent<MeshRenderer>().materials;
+			Vector3[] vert = mesh.vertices;
+			Vector2[] uv = mesh.uv;
+			for (int m = 0; m < mesh.subMeshCount && m < materials.Length; m++)
+			{
+				if (materials[m] == null || materials[m].mainTexture != font.material.mainTexture) continue;
+				int[] tri = mesh.GetTriangles(m);
+				for (int i = 0; i + 5 < tri.Length; i += 6)
+				{
+					Vector2 centre = new Vector2((uv[tri[i]].x + uv[tri[i + 2]].x) / 2, (uv[tri[i]].y + uv[tri[i + 2]].y) / 2);
+					if (!font.CharAt(centre, out char ch)) continue;
+					int row = (int)Math.Round(Math.Min(vert[tri[i]].y, vert[tri[i + 2]].y) / 4);
+					if (!rows.TryGetValue(row, out SortedDictionary<float, char> line))
+					{
+						rows[row] = line = new SortedDictionary<float, char>();
+					}
+					line[Math.Min(vert[tri[i]].x, vert[tri[i + 2]].x)] = ch;
+				}
+			}
+		}
+		List<string> lines = new List<string>();
+		foreach (SortedDictionary<float, char> line in rows.Values)
+		{
+			lines.Add(string.Concat(line.Values));
+		}
+		return lines;
+	}
+}
