@@ -65,12 +65,14 @@ public static class GameScene
 
 	/// <summary>
 	/// The text the last frame drew: the glyph quads of the font atlas in the 2D layer meshes,
-	/// read back through the font, one line for each row, left to right.
+	/// read back through the font. Glyphs a few pixels apart in y share a row; in a row, the
+	/// copies a string's outline and shadow draw (a pixel or two off) count once, and a gap wider
+	/// than two glyphs separates strings.
 	/// </summary>
 	public static List<string> DrawnText()
 	{
 		Font font = Resources.Load("font/PixelMplusRegular_0") as Font;
-		SortedDictionary<int, SortedDictionary<float, char>> rows = new SortedDictionary<int, SortedDictionary<float, char>>();
+		List<(float x, float y, char ch)> glyphs = new List<(float x, float y, char ch)>();
 		foreach (GameObject obj in SceneRunner.Objects)
 		{
 			MeshFilter filter = obj.GetComponent<MeshFilter>();
@@ -86,20 +88,34 @@ public static class GameScene
 				for (int i = 0; i + 5 < tri.Length; i += 6)
 				{
 					Vector2 centre = new Vector2((uv[tri[i]].x + uv[tri[i + 2]].x) / 2, (uv[tri[i]].y + uv[tri[i + 2]].y) / 2);
-					if (!font.CharAt(centre, out char ch)) continue;
-					int row = (int)Math.Round(Math.Min(vert[tri[i]].y, vert[tri[i + 2]].y) / 4);
-					if (!rows.TryGetValue(row, out SortedDictionary<float, char> line))
+					if (font.CharAt(centre, out char ch))
 					{
-						rows[row] = line = new SortedDictionary<float, char>();
+						glyphs.Add((Math.Min(vert[tri[i]].x, vert[tri[i + 2]].x), Math.Min(vert[tri[i]].y, vert[tri[i + 2]].y), ch));
 					}
-					line[Math.Min(vert[tri[i]].x, vert[tri[i + 2]].x)] = ch;
 				}
 			}
 		}
+		glyphs.Sort((a, b) => a.y.CompareTo(b.y));
 		List<string> lines = new List<string>();
-		foreach (SortedDictionary<float, char> line in rows.Values)
+		for (int start = 0; start < glyphs.Count; )
 		{
-			lines.Add(string.Concat(line.Values));
+			int end = start + 1;
+			while (end < glyphs.Count && glyphs[end].y - glyphs[end - 1].y <= 3) end++;
+			List<(float x, float y, char ch)> row = glyphs.GetRange(start, end - start);
+			row.Sort((a, b) => a.x.CompareTo(b.x));
+			System.Text.StringBuilder text = new System.Text.StringBuilder();
+			float last_x = float.MinValue;
+			char last_ch = '\0';
+			foreach ((float x, float y, char ch) g in row)
+			{
+				if (g.ch == last_ch && g.x - last_x <= 2.5f) continue;
+				if (text.Length > 0 && g.x - last_x > 40) text.Append("  ");
+				text.Append(g.ch);
+				last_x = g.x;
+				last_ch = g.ch;
+			}
+			lines.Add(text.ToString());
+			start = end;
 		}
 		return lines;
 	}
