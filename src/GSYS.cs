@@ -25,6 +25,18 @@ public class GSYS : MonoBehaviour
 	public static bool btl_release_tex_flg2;
 	public static bool emy_tex_png_flg;
 
+	// The licence terms' version (chosen here: the sources name none) and the file in
+	// persistentDataPath that keeps the version the player accepted.
+	const string EULA_VER = "1.0";
+	const string EULA_FILE = "/eula";
+
+	// The web view request (webViewReq) and the terms views asked for (eulaView). The stand-in
+	// shows no page.
+	public string web_view_url;
+	public int[] web_view_margin;
+	public int web_view_page;
+	public int eula_view_cnt;
+
 	gameSystem game_system;
 
 	// The game component goes on the same camera object; its set-up runs once, then one game
@@ -36,27 +48,126 @@ public class GSYS : MonoBehaviour
 		game_system.system_start(this);
 	}
 
+	// After the frame: the loads the frame asked for (coroutine_make_flg) start, the objects and
+	// textures flagged by deleteGameObjectRec/deleteTexRec are freed, and unused resources are
+	// unloaded once res_unload_req_flg allows it.
 	void Update()
 	{
 		game_system.system_frame();
+		System.Collections.IEnumerator co = game_system.coroutine_req_get();
+		if (co != null)
+		{
+			StartCoroutine(co);
+		}
+		for (int i = 0; i < game_system.cobj_data_del_flg.Length; i++)
+		{
+			if (game_system.cobj_data_del_flg[i])
+			{
+				Destroy(cobj_data_obj[i]);
+				cobj_data_obj[i] = null;
+				obj_animator[i] = null;
+				obj_renderer[i] = null;
+				keep_read_fbx_name[i] = "\0";
+				game_system.cobj_data_del_flg[i] = false;
+			}
+		}
+		for (int i = 0; i < game_system.cobj_tex_del_flg.Length; i++)
+		{
+			if (game_system.cobj_tex_del_flg[i])
+			{
+				game_system.deleteTexture2(i);
+				game_system.cobj_tex_del_flg[i] = false;
+			}
+		}
+		if (res_unload_req_flg != 0)
+		{
+			res_unload_req_flg = 0;
+			Resources.UnloadUnusedAssets();
+		}
 	}
 
-	// Loads model resource name into object slot obj_idx.
+	// Loads model resource name into object slot obj_idx. A slot that already holds that model
+	// keeps it (every release sets keep_read_fbx_name to "\0"); another model there is destroyed
+	// first. The copy starts on layer 20, which no 3D camera draws, until g3d_req moves it.
 	public void fbx_data_read(int obj_idx, string name)
 	{
-		throw new System.NotImplementedException();
+		if (cobj_data_obj[obj_idx] == null || keep_read_fbx_name[obj_idx] != name)
+		{
+			if (cobj_data_obj[obj_idx] != null)
+			{
+				Destroy(cobj_data_obj[obj_idx]);
+			}
+			GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>(name));
+			foreach (Transform t in obj.GetComponentsInChildren<Transform>(true))
+			{
+				t.gameObject.layer = 20;
+			}
+			// The game takes an Animator from every model; a blank placeholder gets one.
+			if (obj.GetComponentsInChildren<Animator>(true).Length == 0)
+			{
+				obj.AddComponent<Animator>();
+			}
+			cobj_data_obj[obj_idx] = obj;
+			keep_read_fbx_name[obj_idx] = name;
+			obj_color[obj_idx] = Color.black;
+		}
+		obj_renderer[obj_idx] = cobj_data_obj[obj_idx].GetComponentsInChildren<Renderer>(true);
+		obj_animator[obj_idx] = cobj_data_obj[obj_idx].GetComponentsInChildren<Animator>(true)[0];
 	}
 
-	// Builds the materials of object slot obj_idx.
+	// Puts textures of gameSystem.tex_tbl on the materials of object slot obj_idx. mat_idx >= 0:
+	// that texture on every material (monsters 140+, garden fairies 146+). mat_idx -2: a
+	// character, whose textures sit at 100, 108, 116, 124 and 132 + tex_obj_idx (obj_idx when
+	// -1), or only the tex_count numbers in tex_info; each goes on the materials whose texture has
+	// the same name up to the last 'p' (cha01p0 -> cha01p3). Blend and flg set nothing here.
 	public void set_material(int obj_idx, int mat_idx, int blend, int flg, int tex_obj_idx, int[] tex_info, int tex_count)
 	{
-		throw new System.NotImplementedException();
+		if (cobj_data_obj[obj_idx] == null)
+		{
+			return;
+		}
+		int b = tex_obj_idx >= 0 ? tex_obj_idx : obj_idx;
+		int[] tno = mat_idx >= 0 ? new int[] { mat_idx } : tex_info != null ? tex_info : new int[] { 100 + b, 108 + b, 116 + b, 124 + b, 132 + b };
+		int n = mat_idx < 0 && tex_info != null ? tex_count : tno.Length;
+		foreach (Renderer r in cobj_data_obj[obj_idx].GetComponentsInChildren<Renderer>(true))
+		{
+			Material[] mats = r.materials;
+			foreach (Material m in mats)
+			{
+				for (int i = 0; i < n; i++)
+				{
+					Texture2D tex = game_system.tex_tbl[tno[i]];
+					if (m != null && tex != null && (mat_idx >= 0 || m.mainTexture != null && tex_base(m.mainTexture.name) == tex_base(tex.name)))
+					{
+						m.mainTexture = tex;
+					}
+				}
+			}
+			r.materials = mats;
+		}
+	}
+
+	static string tex_base(string name)
+	{
+		return name.LastIndexOf('p') > 0 ? name.Substring(0, name.LastIndexOf('p')) : name;
 	}
 
 	// Releases the textures held by the materials of object slot obj_idx.
 	public void material_del_tex(int obj_idx)
 	{
-		throw new System.NotImplementedException();
+		if (cobj_data_obj[obj_idx] != null)
+		{
+			foreach (Renderer r in cobj_data_obj[obj_idx].GetComponentsInChildren<Renderer>(true))
+			{
+				foreach (Material m in r.materials)
+				{
+					if (m != null)
+					{
+						m.mainTexture = null;
+					}
+				}
+			}
+		}
 	}
 
 	public void set_fps(int fps)
@@ -95,46 +206,57 @@ public class GSYS : MonoBehaviour
 		throw new System.NotImplementedException();
 	}
 
-	// Licence (EULA) screens.
+	// Licence (EULA) screens. Consent is due (true) until the player accepts the current terms'
+	// version; the game keeps the accept or refuse answer itself in sys_save[199].
 	public bool eulaCheck()
 	{
-		throw new System.NotImplementedException();
+		string path = Application.persistentDataPath + EULA_FILE;
+		return !System.IO.File.Exists(path) || System.IO.File.ReadAllText(path) != EULA_VER;
 	}
 
 	public void eulaCheckOK()
 	{
-		throw new System.NotImplementedException();
+		try
+		{
+			System.IO.File.WriteAllText(Application.persistentDataPath + EULA_FILE, EULA_VER);
+		}
+		catch (System.Exception)
+		{
+		}
 	}
 
 	public string eulaVer()
 	{
-		throw new System.NotImplementedException();
+		return EULA_VER;
 	}
 
+	// The sources name no page for the terms: the request is counted and nothing is opened.
 	public void eulaView()
 	{
-		throw new System.NotImplementedException();
+		eula_view_cnt++;
 	}
 
-	// Web view.
+	// Web view: the page and its margins from the screen edges (pixels); the stand-in shows nothing.
 	public void webViewReq(string url, int left, int top, int right, int bottom)
 	{
-		throw new System.NotImplementedException();
+		web_view_url = url;
+		web_view_margin = new int[] { left, top, right, bottom };
+		web_view_page = 0;
 	}
 
 	public void webViewExit()
 	{
-		throw new System.NotImplementedException();
+		web_view_url = null;
 	}
 
 	public void webViewPageUp()
 	{
-		throw new System.NotImplementedException();
+		web_view_page--;
 	}
 
 	public void webViewPageDown()
 	{
-		throw new System.NotImplementedException();
+		web_view_page++;
 	}
 }
 
@@ -143,4 +265,43 @@ public partial class gameSystem
 	// The GSYS component; GSYS.x in gameSystem reaches its static tables by type and its methods
 	// through this field.
 	public GSYS GSYS;
+
+	// The load the frame asked for through coroutine_make_flg, taken once for GSYS to run:
+	// 1 the map, 5 the download of app.download_file_name; else null.
+	public System.Collections.IEnumerator coroutine_req_get()
+	{
+		int flg = coroutine_make_flg;
+		coroutine_make_flg = 0;
+		return flg == 1 ? map_read_coroutine(gameLibWork) : flg == 5 ? file_down_coroutine(gameLibWork) : null;
+	}
+
+	// Phase 11 -> 12: the files of map scr_hensu[460], place scr_hensu[461] (attributes and tile
+	// art, tiles, scroll stops, warps, heights). coroutine_pha is 1 meanwhile, which holds the
+	// loading gauge and phase 12.
+	System.Collections.IEnumerator map_read_coroutine(GameLib app)
+	{
+		coroutine_pha = 1;
+		yield return null;
+		try
+		{
+			gctrl_map_png_set(app, app.scr_hensu[460], app.scr_hensu[461]);
+			gctrl_map_ptn_tbl_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+			gctrl_map_stop_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+			gctrl_map_worp_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+			gctrl_map_height_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+		}
+		finally
+		{
+			coroutine_pha = 0;
+		}
+	}
+
+	// There is no server here: after a frame the download ends failed (data_download_end_flg 2),
+	// and file_down_get_state retries it and gives up after the fourth failure.
+	System.Collections.IEnumerator file_down_coroutine(GameLib app)
+	{
+		yield return null;
+		app.download_text = null;
+		data_download_end_flg = 2;
+	}
 }

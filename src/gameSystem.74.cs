@@ -122,15 +122,15 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// drawString_sub, then the rectangle the string covers (placed by the same align bits, one
-	/// line high) is registered as touch key key_tag.
+	/// Caption of a button that the caller registered as touch key key_tag (every caller first calls
+	/// draw_win_cur_area with that key): drawn 3 px lower-right while the key is held past its
+	/// trigger frame, as draw_win_cur_area moves the window. It registers nothing, so the button's
+	/// area and cursor number (sys_key_req_num_tag) stay as the caller set them.
 	/// </summary>
 	void drawString_sub_key(GameLib app, string str, int x, int y, int align, int key_tag)
 	{
-		drawString_sub(app, str, x, y, align);
-		int w = str_getWidth(str);
-		int left = ((align & 1) != 0) ? x - w / 2 : ((align & 2) != 0) ? x - w : x;
-		sys_key_req(key_tag, left, y, w, str_getHeight(), 1, 2);
+		int ofs = (key_tag != 0 && (app.joyTrg & (1L << key_tag)) == 0 && (app.joy & (1L << key_tag)) != 0) ? 3 : 0;
+		drawString_sub(app, str, x + ofs, y + ofs, align);
 	}
 
 	/// <summary>
@@ -185,24 +185,50 @@ public partial class gameSystem
 		ictrl.Req(code, pos, sca, alpha, rgb, time, ease);
 	}
 
+	/// <summary>
+	/// Pattern of character type chr_type facing muki at animation count frame: the row of
+	/// chr_ptn_tbl that image_ptn gives the type.
+	/// </summary>
 	int chr_pat_get(GameLib app, int chr_type, int muki, int frame)
 	{
-		throw new System.NotImplementedException();
+		return chr_pat_get_sub(app, app.image_ptn[chr_type], muki, frame);
 	}
 
+	/// <summary>
+	/// Field character pattern ptn of chr_ptn (source x, y, width, height in 2-pixel units, as
+	/// get_chr_ptn_width reads them) cut from image slot img and drawn at (x,y) with alpha and scale
+	/// percent. As IdrawImageNumCut takes them, the low two bits of trans_mode turn it in quarter
+	/// turns about its middle and chr_draw_scale_half_flg draws it at 0.5 (0.3 for 2); bit 4 of
+	/// trans_mode (set for facing 0) mirrors it. md_flg and atr change nothing here.
+	/// </summary>
 	void gchr_draw_chr(GameLib app, int img, int x, int y, int ptn, int alpha, int scale, int md_flg, int atr)
 	{
-		throw new System.NotImplementedException();
+		int p = ptn * 4;
+		float size = scale / 100f * ((chr_draw_scale_half_flg == 0) ? 1f : (chr_draw_scale_half_flg == 2) ? 0.3f : 0.5f);
+		shared_data.sprite_hanten_flg = (sbyte)((app.trans_mode >> 2) & 1);
+		SprReqSubF(shared_data.all_img[img], x, y, chr_ptn[p] * 2, chr_ptn[p + 1] * 2, chr_ptn[p + 2] * 2, chr_ptn[p + 3] * 2, 0, 0, size, size, (app.trans_mode & 3) * 90, 0, 0, alpha, 100);
+		shared_data.sprite_hanten_flg = 0;
 	}
 
+	/// <summary>
+	/// Width an inline item icon (%C7) takes in a message line: _code_drawString draws it and moves
+	/// the text on by KEY_DIR_16.
+	/// </summary>
 	int getItemIconSize()
 	{
-		throw new System.NotImplementedException();
+		return KEY_DIR_16;
 	}
 
+	/// <summary>
+	/// One run of message text for _code_drawString: colour number color is the col_tbl entry of
+	/// the %C code (a number past the table keeps the current colour), grey while the message is a
+	/// quest that cannot be cleared (quest_gray_flg). center centres it on x; a font type other
+	/// than 0 (the %B code, the selected %@ option) outlines it in huti_col.
+	/// </summary>
 	void code_string_draw(GameLib app, string text, int x, int y, int color, int center, int font_type)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, app.quest_gray_flg ? 0x808080 : (color < col_tbl.Length) ? col_tbl[color] : shared_data.now_col);
+		drawString_sub(app, text, x, y, ((center != 0) ? 1 : 0) | ((font_type != 0) ? 4 : 0));
 	}
 
 	/// <summary>
@@ -335,6 +361,10 @@ public partial class gameSystem
 		{
 			flg |= 0x200000;
 		}
+		if (key != 0)
+		{
+			sys_key_req_num_tag(idx, 1);	// entry idx joins the key-cursor grid (as gameSystem.cs 1348 and 59.cs 211 do before their keys)
+		}
 		int ofs = draw_win_cur_area(app, x, y, w, h, flg, 0, 100, key, kx, ky, kw, kh);
 		drawString_sub(app, label, x + w / 2 + ofs, y + (h - font_size) / 2 + ofs, str_flg);
 	}
@@ -344,9 +374,18 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	// Characters queued for the top layer: img, x, y, ptn, alpha, scale, md_flg, mode.
+	System.Collections.Generic.List<int[]> top_draw_chr_que = new System.Collections.Generic.List<int[]>();
+
+	/// <summary>
+	/// Queues a sprite to be drawn over the map's foreground by top_draw_chr_disp. Mode 1 is a
+	/// pattern of all_ptn (the airship's shadow, drawn so by draw_ptn_sub2 otherwise); else it is a
+	/// gchr_draw_chr character, mode 2 at full size and 0 at half size (the caller passes 2 when
+	/// chr_draw_scale_half_flg is 0).
+	/// </summary>
 	void top_draw_chr_req(GameLib app, int img, int x, int y, int ptn, int alpha, int scale, int md_flg, int mode)
 	{
-		throw new System.NotImplementedException();
+		top_draw_chr_que.Add(new int[] { img, x, y, ptn, alpha, scale, md_flg, mode });
 	}
 
 	void vol_gage_draw(GameLib app, int value, int max, int x, int y, int w)
@@ -364,9 +403,15 @@ public partial class gameSystem
 		canvas_scale = 1;
 	}
 
+	/// <summary>
+	/// Entry muki * 4 + frame / 10 of row base_ptn of chr_ptn_tbl (four frames a facing over the 40
+	/// counts gchr_ptn_add runs through). An entry of -1 ends the loop, so it gives the facing's
+	/// first frame.
+	/// </summary>
 	int chr_pat_get_sub(GameLib app, int base_ptn, int muki, int frame)
 	{
-		throw new System.NotImplementedException();
+		short[] row = chr_ptn_tbl[base_ptn];
+		return (row[muki * 4 + frame / 10] == -1) ? row[muki * 4] : row[muki * 4 + frame / 10];
 	}
 
 	int cock_wrt(GameLib app, int flags)
@@ -404,14 +449,33 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Draws the sprites queued by top_draw_chr_req in order and empties the queue, so a second
+	/// view of a split screen draws only its own.
+	/// </summary>
 	void top_draw_chr_disp(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		foreach (int[] q in top_draw_chr_que)
+		{
+			if (q[7] == 1)
+			{
+				draw_ptn_sub2(app, q[3], q[1], q[2], q[5], q[5], 0, q[4], 100, 0, 0, 0, 0, 0, 0);
+				continue;
+			}
+			int half = chr_draw_scale_half_flg;
+			chr_draw_scale_half_flg = (q[7] == 2) ? 0 : 1;
+			gchr_draw_chr(app, q[0], q[1], q[2], q[3], q[4], q[5], q[6], 0);
+			chr_draw_scale_half_flg = half;
+		}
+		top_draw_chr_que.Clear();
 	}
 
+	/// <summary>
+	/// Empties the top-layer queue at the start of the map draw.
+	/// </summary>
 	void top_draw_chr_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		top_draw_chr_que.Clear();
 	}
 
 	void top_msg_draw(GameLib app)

@@ -3,8 +3,8 @@ using UnityEngine;
 
 // Missing methods of gameSystem: input, keys and touch; save/load, data index and protected ints
 // (sint_*). The joins forward to the existing method that does the same job. The bodies still
-// throwing (hp_history_btn_chk, q_save, clear_save_make, save_item_draw, file_cash_*) need facts
-// the sources do not give; a later issue fills them.
+// throwing (hp_history_btn_chk, clear_save_make, save_item_draw) need facts the sources do not
+// give; a later issue fills them.
 public partial class gameSystem
 {
 	// Fields first used in this file.
@@ -307,9 +307,13 @@ public partial class gameSystem
 		return (buf[ofs + bit / 8] >> (bit % 8)) & 1;
 	}
 
+	// Keeps the player's position and facing as the one a save records (scr_hensu 455, 456, 1271,
+	// as game_save and the menu write them for the quick save).
 	void q_save(GameLib app, int x, int y, int muki)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[455] = (short)x;
+		app.scr_hensu[456] = (short)y;
+		app.scr_hensu[1271] = (short)muki;
 	}
 
 	void byte_bit_set(GameLib app, sbyte[] buf, int ofs, int size, int bit, int v)
@@ -359,18 +363,33 @@ public partial class gameSystem
 		}
 	}
 
+	// Files read by number and kept; the number is the handle. The sources give no table from
+	// number to name, so the number itself is taken as the data file's name.
+	System.Collections.Generic.Dictionary<int, sbyte[]> file_cash = new System.Collections.Generic.Dictionary<int, sbyte[]>();
+
 	sbyte[] file_cash_buff_get(int handle)
 	{
-		throw new System.NotImplementedException();
+		return file_cash[handle];
 	}
 
+	// The handle, or -1 when the file is absent.
 	int file_cash_set(int file_no)
 	{
-		throw new System.NotImplementedException();
+		if (!file_cash.ContainsKey(file_no))
+		{
+			int size;
+			byte[] buf = sysFile.fread_buff(file_no.ToString(), out size, japan, 0);
+			if (size == 0)
+			{
+				return -1;
+			}
+			file_cash[file_no] = (sbyte[])(Array)buf;
+		}
+		return file_no;
 	}
 
 	int file_cash_size_get(int handle)
 	{
-		throw new System.NotImplementedException();
+		return file_cash[handle].Length;
 	}
 }

@@ -610,9 +610,22 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The ver.txt entry with that label (ver_text_chk fills them), or null when there is none.
+	/// </summary>
 	VersionData get_VersionData(string label)
 	{
-		throw new System.NotImplementedException();
+		if (ver_data != null)
+		{
+			foreach (VersionData data in ver_data)
+			{
+				if (data.label == label)
+				{
+					return data;
+				}
+			}
+		}
+		return null;
 	}
 
 	void menu_koukoku_clear_init(GameLib app)
@@ -620,9 +633,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Empties the ver.txt entries before a new download is read into them.
+	/// </summary>
 	static void version_data_clear()
 	{
-		throw new System.NotImplementedException();
+		ver_data = new VersionData[32];
+		for (int i = 0; i < ver_data.Length; i++)
+		{
+			ver_data[i] = new VersionData();
+		}
 	}
 
 	/// <summary>
@@ -683,14 +703,24 @@ public partial class gameSystem {
 		timer -= Time.deltaTime;
 	}
 
+	// End of a field or battle frame: a back press (game_end_flg 1) opens the quit / return-to-title
+	// dialog, which draw_end_dialog then runs over the frame (2 set-up, 3 open, 5 leaving; 4 closed).
 	void game_end_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.game_end_flg == 1)
+		{
+			app.game_end_flg = 2;
+		}
+		if (app.game_end_flg >= 2 && app.game_end_flg != 4)
+		{
+			draw_end_dialog(app);
+		}
 	}
 
+	// 16.16 fixed-point product (the unit is 65536, as in the field movement code).
 	int mulFX(GameLib app, int a, int b)
 	{
-		throw new System.NotImplementedException();
+		return (int)((long)a * b / 65536);
 	}
 
 	// 0..4095 for a full turn, 0 = right, growing towards down (screen y), as the analog-key code expects.

@@ -20,7 +20,7 @@ public partial class gameSystem
     /// <summary>
     /// Four entries per pattern, indexed by pattern times 4.
     /// </summary>
-    private short[] chr_ptn;
+    private short[] chr_ptn = new short[4 * 512];	// the game's cuts are not in the sources: every pattern is an empty cut
 
     //========================================
     //  キャラクター移動関連

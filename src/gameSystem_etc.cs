@@ -37,7 +37,7 @@ bool kakin_taiken_flg;
 int map_img_set_cnt;
 short[] sys01_ptn;
 static short[] sys03_ptn;
-VersionData[] ver_data;
+static VersionData[] ver_data;
 
 // ver 情報の抽出
 private void ver_text_chk( string text ){
