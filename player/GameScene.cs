@@ -46,14 +46,23 @@ public static class GameScene
 		return Run(settle_frames);
 	}
 
-	/// <summary>A touch (mouse press) at screen point x, y (y from the top) for two frames.</summary>
+	/// <summary>
+	/// A touch at screen point x, y (y from the top) for two frames: finger 0 Began, Stationary,
+	/// then Ended, with the mouse pressed alongside. onTouchEvent reads touches only (its mouse
+	/// branch sits behind `num != 0`, and num is always 0), as on the phone.
+	/// </summary>
 	public static List<Exception> Tap(int x, int y, int settle_frames = 10)
 	{
 		// Screen y counts up from the bottom in Unity.
-		Input.SetMousePosition(new Vector3(x, Screen.height - y, 0));
+		Vector2 pos = new Vector2(x, Screen.height - y);
+		Input.SetMousePosition(new Vector3(pos.x, pos.y, 0));
 		Input.SetMouseButton(0, true);
-		List<Exception> errors = Run(2);
+		Input.SetTouches(new Touch { fingerId = 0, position = pos, phase = TouchPhase.Began });
+		List<Exception> errors = Run(1);
+		Input.SetTouches(new Touch { fingerId = 0, position = pos, phase = TouchPhase.Stationary });
+		errors.AddRange(Run(1));
 		Input.SetMouseButton(0, false);
+		Input.SetTouches(new Touch { fingerId = 0, position = pos, phase = TouchPhase.Ended });
 		errors.AddRange(Run(settle_frames));
 		return errors;
 	}

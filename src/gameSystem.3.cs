@@ -12,7 +12,7 @@ public partial class gameSystem{
 	private SHARED_DATA shared_data = new SHARED_DATA();		//	バックアップする必要が無い情報
 	
 	//	キャラクター別のＰＴＮ情報のテーブル
-	private short[][] chr_ptn_tbl = System.Linq.Enumerable.Repeat(new short[16], 128).ToArray();	// the game's rows are not in the sources: every row is pattern 0, which never ends a loop
+	private short[][] chr_ptn_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[16], 128));	// the game's rows are not in the sources: every row is pattern 0, which never ends a loop
 	// Per character type {image pattern base, talk pattern}; the game's rows are not in the
 	// sources, so only type 0 stands here.
 	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 } };

@@ -293,9 +293,74 @@ public partial class gameSystem
 		__setColor(app, col);
 	}
 
-	void drawLayoutItem(GameLib app, LayoutItem[] items, bool enable, int x, int y, int alpha, int bright, int key, int col_type, bool press_pos, bool center)
+	/// <summary>
+	/// Draws a LayoutItem list. sca_x and sca_y scale the images (percent), alpha scales each
+	/// item's alpha, rgb tints the images (0xffffff as is, yellow when selected, grey when off).
+	/// Type 1 is a filled rgb rectangle (scax x scay), 2 a pattern, 3 text (font size fsize, col_tbl
+	/// colour col, or cols when col_type has bit 4, drawString_sub flags dtype), 4 a window of mode
+	/// ptn, 5 the named image (loaded once into a free texture slot, found again by name in
+	/// keep_read_tex_name). press_pos moves it 3 px as a held button; center places an image by
+	/// its middle. When enable, an item with a key registers its area as that touch key (the key
+	/// argument is added to it).
+	/// </summary>
+	void drawLayoutItem(GameLib app, LayoutItem[] items, bool enable, int sca_x, int sca_y, int alpha, int rgb, int key, int col_type, bool press_pos, bool center)
 	{
-		throw new System.NotImplementedException();
+		int ofs = press_pos ? 3 : 0;
+		foreach (LayoutItem item in items)
+		{
+			int a = item.alp * alpha / 100;
+			int zx = item.scax * sca_x / 100;
+			int zy = item.scay * sca_y / 100;
+			int no = -1, cx = 0, cy = 0, w = item.scax, h = item.scay;
+			if (item.type == 2 && shared_data.all_img[app.all_idx[item.ptn]] != -1)
+			{
+				no = shared_data.all_img[app.all_idx[item.ptn]];
+				cx = app.all_ptn[item.ptn * 4];
+				cy = app.all_ptn[item.ptn * 4 + 1];
+				w = app.all_ptn[item.ptn * 4 + 2];
+				h = app.all_ptn[item.ptn * 4 + 3];
+			}
+			else if (item.type == 5)
+			{
+				no = Array.IndexOf(keep_read_tex_name, item.str);
+				if (no < 0 && (no = makeTexture_png(Array.LastIndexOf(tex_tbl, null), item.str)) >= 0)
+				{
+					keep_read_tex_name[no] = item.str;
+				}
+				cx = -1;
+				w = tex_getWidth(no);
+				h = tex_getHeight(no);
+			}
+			int x = item.x + ofs - (center ? w * zx / 200 : 0);
+			int y = item.y + ofs - (center ? h * zy / 200 : 0);
+			if (item.type == 1)
+			{
+				fillRectRGB(x, y, w, h, (a * 255 / 100) << 24 | (rgb & 0xffffff), 0, 1);
+			}
+			else if (item.type == 3)
+			{
+				int fs = setFont(0, (item.fsize > 0) ? item.fsize : 999);
+				__setColor(app, col_tbl[((col_type & 4) != 0) ? item.cols : item.col]);
+				drawString_sub(app, item.str, x, y, item.dtype);
+				w = str_getWidth(item.str);
+				h = str_getHeight();
+				setFont(0, fs);
+			}
+			else if (item.type == 4)
+			{
+				window_draw(app, x, y, w, h, item.ptn, ((col_type & 4) != 0) ? item.cols : item.col, item.rgb, a);
+			}
+			else if (no >= 0)
+			{
+				SprReqSubRGB(no, x, y, cx, cy, w, h, 0, 0, zx / 100f, zy / 100f, 0, 0, 0, a, rgb);
+				w = w * zx / 100;
+				h = h * zy / 100;
+			}
+			if (enable && item.key != 0)
+			{
+				sys_key_req(item.key + key, x, y, w, h, 1, 2);
+			}
+		}
 	}
 
 	/// <summary>
@@ -307,9 +372,13 @@ public partial class gameSystem
 		return img_ctrl_dict.TryGetValue(code, out ictrl) ? ictrl : null;
 	}
 
+	/// <summary>
+	/// Loads map image file number file_no (named by its number, as file_cash_set names the map
+	/// files) into image slot slot, without a pattern table.
+	/// </summary>
 	void image_set_png(GameLib app, int file_no, int slot)
 	{
-		throw new System.NotImplementedException();
+		image_ptn_set_name_png(app, file_no.ToString(), slot, null, -1, 0, 0);
 	}
 
 	/// <summary>
@@ -325,9 +394,20 @@ public partial class gameSystem
 		}
 	}
 
-	void draw_kazu_img_sub(GameLib app, int num, int digits, int x, int y, int ptn, int w, int space, int align, int scale, int alpha, int rgb)
+	/// <summary>
+	/// Draws num, zero-padded to digits places, as digit patterns: digit d is pattern ptn + d (the
+	/// battle turn counter passes 167 for both ptn and zero_ptn, the pattern of its 0), steps step +
+	/// space px apart, centred on x when align is 1, else starting at x. mode and mode2 (0 at both
+	/// calls) change nothing.
+	/// </summary>
+	void draw_kazu_img_sub(GameLib app, int num, int digits, int x, int y, int ptn, int zero_ptn, int space, int align, int step, int mode, int mode2)
 	{
-		throw new System.NotImplementedException();
+		string s = num.ToString().PadLeft(digits, '0');
+		int left = (align == 1) ? x - s.Length * (step + space) / 2 : x;
+		for (int i = 0; i < s.Length; i++)
+		{
+			draw_ptn(app, ((s[i] == '0') ? zero_ptn : ptn + s[i] - '0'), left + i * (step + space), y);
+		}
 	}
 
 	/// <summary>
@@ -369,9 +449,13 @@ public partial class gameSystem
 		drawString_sub(app, label, x + w / 2 + ofs, y + (h - font_size) / 2 + ofs, str_flg);
 	}
 
+	/// <summary>
+	/// Field select button at (x,y) with alpha: system image 0 (the size the touch key over it is
+	/// given) for type 1, the talk/check button; system image 1 for the other types.
+	/// </summary>
 	void select_btn_draw(GameLib app, int type, int x, int y, int alpha)
 	{
-		throw new System.NotImplementedException();
+		SprReqSub(shared_data.sys_tex_font[(type == 1) ? 0 : 1], x, y, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0, alpha, 100);
 	}
 
 	// Characters queued for the top layer: img, x, y, ptn, alpha, scale, md_flg, mode.
@@ -388,9 +472,15 @@ public partial class gameSystem
 		top_draw_chr_que.Add(new int[] { img, x, y, ptn, alpha, scale, md_flg, mode });
 	}
 
+	/// <summary>
+	/// Options volume gauge: a grey w px track at (x,y) with value/max of it filled in white.
+	/// </summary>
 	void vol_gage_draw(GameLib app, int value, int max, int x, int y, int w)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0x404040);
+		_fillRect(x, y, w, 16);
+		__setColor(app, 0xffffff);
+		_fillRect(x, y, w * Math.Min(value, max) / max, 16);
 	}
 
 	/// <summary>
@@ -444,9 +534,17 @@ public partial class gameSystem
 		}
 	}
 
+	/// <summary>
+	/// Enemy HP gauge at (x,y): 2 * KEY_DIR_MENU px wide (emy_hp_bar_draw centres it by
+	/// KEY_DIR_MENU), a black track (black at any back_col brightness) and the value/max part in
+	/// green at bar_col percent brightness (100 at the call). mode (0) changes nothing.
+	/// </summary>
 	void stat_gauge_draw_sub(GameLib app, int value, int max, int x, int y, int mode, int back_col, int bar_col)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0x000000);
+		_fillRect(x, y, KEY_DIR_MENU * 2, 6);
+		__setColor(app, (0xff * bar_col / 100) << 8);
+		_fillRect(x, y, (max > 0) ? KEY_DIR_MENU * 2 * Math.Max(0, Math.Min(value, max)) / max : 0, 6);
 	}
 
 	/// <summary>
@@ -478,9 +576,29 @@ public partial class gameSystem
 		top_draw_chr_que.Clear();
 	}
 
+	/// <summary>
+	/// Telop messages set by the %T code: each live row of top_msg_tbl (column 0 not 9999) shows
+	/// its text top_msg at (column 3, column 4), centred, while its timer (column 6) runs down; a row
+	/// whose timer runs out is freed. top_msg_tbl_cnt is left as the number of live rows (the
+	/// script end frees rows without counting them down).
+	/// </summary>
 	void top_msg_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.top_msg_tbl_cnt = 0;
+		for (int i = 0; i < app.top_msg_tbl.Length; i++)
+		{
+			short[] t = app.top_msg_tbl[i];
+			if (t[0] != 9999 && --t[6] <= 0)
+			{
+				t[0] = 9999;
+				app.top_msg[i] = string.Empty;
+			}
+			if (t[0] != 9999)
+			{
+				app.top_msg_tbl_cnt++;
+				drawString_sub(app, app.top_msg[i], t[3], t[4], 9);
+			}
+		}
 	}
 
 	//==================================================================
@@ -535,14 +653,28 @@ public partial class gameSystem
 		}
 	}
 
+	/// <summary>
+	/// Replaces the name codes of text with the names, as the script's &amp;n code does: "&amp;nNL&amp;"
+	/// is name N (0-7) of ply_name_tbl cut to L characters (A for 10).
+	/// </summary>
 	string get_pname_chg(GameLib app, string text)
 	{
-		throw new System.NotImplementedException();
+		return System.Text.RegularExpressions.Regex.Replace(text, "&n([0-7])([0-9A])&", m =>
+		{
+			string name = app.ply_name_tbl[m.Groups[1].Value[0] - '0'] ?? string.Empty;
+			return name.Substring(0, Math.Min(name.Length, (m.Groups[2].Value == "A") ? 10 : m.Groups[2].Value[0] - '0'));
+		});
 	}
 
+	/// <summary>
+	/// A description line as plain text for drawString_sub: names put in (get_pname_chg) and the
+	/// message codes taken out (del_com_str).
+	/// </summary>
 	string get_quest_setumei_chg(GameLib app, string text)
 	{
-		throw new System.NotImplementedException();
+		StringBuilder plain = new StringBuilder();
+		del_com_str(app, plain, new StringBuilder(), new StringBuilder(get_pname_chg(app, text)));
+		return plain.ToString();
 	}
 
 	/// <summary>
@@ -554,9 +686,39 @@ public partial class gameSystem
 		draw_kazu_chars(app, new string('-', kind), x, y, align, digit_w);
 	}
 
+	/// <summary>
+	/// From the coded string b: a gets the string to interpret (_code_drawString), plain the text
+	/// it shows, for measuring. As _code_drawString reads them, a '%' command is its letter and
+	/// then a parenthesised argument list or one character (none for v and @, two for ~), and a
+	/// backslash takes the next
+	/// character literally ("\n" is a line break and is dropped).
+	/// </summary>
 	void del_com_str(GameLib app, StringBuilder plain, StringBuilder a, StringBuilder b)
 	{
-		throw new System.NotImplementedException();
+		string src = b.ToString();
+		a.Append(src);
+		for (int i = 0; i < src.Length; i++)
+		{
+			if (src[i] == '%' && i + 2 < src.Length && src[i + 2] == '(')
+			{
+				i = (src.IndexOf(')', i) < 0) ? src.Length : src.IndexOf(')', i);
+			}
+			else if (src[i] == '%' && i + 1 < src.Length)
+			{
+				i += (src[i + 1] == 'v' || src[i + 1] == '@') ? 1 : (src[i + 1] == '~') ? 3 : 2;
+			}
+			else if (src[i] == '\\' && i + 1 < src.Length)
+			{
+				if (src[++i] != 'n')
+				{
+					plain.Append(src[i]);
+				}
+			}
+			else
+			{
+				plain.Append(src[i]);
+			}
+		}
 	}
 
 	/// <summary>
@@ -569,9 +731,16 @@ public partial class gameSystem
 		drawString_sub(app, (mode == 1) ? n + caption : caption + n, x, y, align | 1);
 	}
 
+	/// <summary>
+	/// Weapon code's name as wep_name_draw shows it: with a level (param above 0) in the no5151
+	/// form followed by the level in large digits. Except in mode 1 (a message's %w word, which
+	/// the message colours itself with item_col_idx) it starts with the %C code of its slot colour
+	/// col_idx_tbl[slots], for _code_drawString.
+	/// </summary>
 	string get_wep_name_code(GameLib app, int code, int param, int slots, int mode)
 	{
-		throw new System.NotImplementedException();
+		string name = (param <= 0) ? item_nam_tbl[code] : string.Format(GTEXT.TEXT.no5151, item_nam_tbl[code]) + get_str_large_num(app, param, 1);
+		return (mode == 1) ? name : "%C" + col_idx_tbl[slots] + name;
 	}
 
 	//==================================================================
@@ -586,9 +755,13 @@ public partial class gameSystem
 		app.vib_cnt = (frames == 99) ? 0 : frames;
 	}
 
+	/// <summary>
+	/// Plays the map's BGM again: bk_bgm2, the BGM that was on when the battle started (no table
+	/// of a BGM per map is in the sources).
+	/// </summary>
 	void map_bgm_req_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		bgm_req(app, app.bk_bgm2);
 	}
 
 	/// <summary>
@@ -615,13 +788,26 @@ public partial class gameSystem
 		return !isDisableMessageSound && gameLibWork.scr_msg_put_cnt > put_cnt;
 	}
 
+	/// <summary>
+	/// Turns the typing sound off when the message code at scr_msg_idx is the silent one: 'M'
+	/// followed by 'L', the test the &amp;M code makes while the message is read.
+	/// </summary>
 	void checkDisableMessageSound()
 	{
-		throw new System.NotImplementedException();
+		GameLib app = gameLibWork;
+		int i = app.scr_msg_idx;
+		if (i >= 0 && i + 1 < app.scr_data.Length && (app.scr_data[i] & 0xff) == 'M' && (app.scr_data[i + 1] & 0xff) == 'L')
+		{
+			isDisableMessageSound = true;
+		}
 	}
 
+	/// <summary>
+	/// Starts the sound effects requested so far this frame (snd_req_sub queues them in the sound
+	/// driver) while the battle runs.
+	/// </summary>
 	void snd_req_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		Velroren.SndDrv.snd_drv_ctrl();
 	}
 }
