@@ -80,7 +80,6 @@ public static class GameScene
 	/// </summary>
 	public static List<string> DrawnText()
 	{
-		Font font = Resources.Load("font/PixelMplusRegular_0") as Font;
 		List<(float x, float y, char ch)> glyphs = new List<(float x, float y, char ch)>();
 		foreach (GameObject obj in SceneRunner.Objects)
 		{
@@ -92,7 +91,8 @@ public static class GameScene
 			Vector2[] uv = mesh.uv;
 			for (int m = 0; m < mesh.subMeshCount && m < materials.Length; m++)
 			{
-				if (materials[m] == null || materials[m].mainTexture != font.material.mainTexture) continue;
+				Font font = materials[m] == null ? null : Font.OfAtlas(materials[m].mainTexture);
+				if (font == null) continue;
 				int[] tri = mesh.GetTriangles(m);
 				for (int i = 0; i + 5 < tri.Length; i += 6)
 				{

@@ -3,7 +3,8 @@ using System;
 // = SYSTEM =  ***************************************************************
 public partial class gameSystem {
 	// Fields first used in this file (their declarations were missing).
-	string[] ask_str = new string[2];
+	// The two answers of the yes/no choices; entry 1 is the one that goes ahead (the quit button).
+	string[] ask_str = { "No", "Yes" };
 	
 	/*----- 共通変数 ------------------*/
 	
@@ -11,7 +12,10 @@ public partial class gameSystem {
     int[] drag_wait=new int[7];	        // ドラッグ時くっつくまでの判定用
 
     int[,]   tougijyou_info_tbl;
-    short[,] sel_btn_pos_tbl;
+    // Choice-button rows {left offset, width, step} inside the 944-wide dialog window (x 8). The
+    // game's numbers are not in the sources: row r holds r + 1 buttons, centred, the two-button
+    // row as the quit and yes/no dialogs use it.
+    short[,] sel_btn_pos_tbl = { { 372, 200, 0 }, { 132, 300, 380 }, { 142, 200, 230 }, { 27, 200, 230 } };
     string[] tougijyou_emy_grp_name;
     short[]  tougijyou_syouhin_coin_num;
     string[] tougijyou_jyouken_list;

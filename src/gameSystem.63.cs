@@ -6,10 +6,10 @@ public partial class gameSystem
     int[] ama_key = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };	// Input Manager name suffix of logical key no (read for 4..12 as ama_key_str + ama_key[no]); the names are not in the sources, so the key number itself
     string ama_key_str;
     long end_off_key;
-    int in_key_work;
-    int[] key_idx_flg_tbl = new int[120];
+    long in_key_work;
+    long[] key_idx_flg_tbl = new System.Func<long[]>(() => { long[] t = new long[120]; for (int i = 0; i < 64; i++) t[i] = 1L << i; return t; })();	// touch-key slot i (sys_key_req key_dir) -> its bit 1L << i in the 64-bit key words (joy, joyOffTrg); slots 64+ have no bit
     int l2r2_flg;
-    int[] last_sys_key_buff = new int[2];
+    long[] last_sys_key_buff = new long[2];
     int[,] sys_buton_old_posi = new int[TOUCH_CTRL_MAX, 3];
     int[] sys_button_set_idx = new int[120];
     int[,,] sys_button_set_move = new int[120, 3, 2];
@@ -21,13 +21,13 @@ public partial class gameSystem
     int[] sys_key_proc = new int[120];
     int sys_key_spd_x;
     int sys_key_spd_y;
-    int[] sys_off_key_buff = new int[2];
+    long[] sys_off_key_buff = new long[2];
     long[] sys_on_key_buff = new long[2];
     int[] sys_req_release_req = new int[KEY_ALL_WORK_IDX];
     int SysScreenSizeX;
     int SysScreenSizeY;
     int[,] touch_posi_work = new int[TOUCH_CTRL_MAX, 5];
-    int[] up_sys_key_buff = new int[2];
+    long[] up_sys_key_buff = new long[2];
 
 
     private int[] flick_start_x = new int[4];

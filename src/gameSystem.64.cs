@@ -12,7 +12,7 @@ public partial class gameSystem {
 	int key_reset_buff_idx;
 	int key_up_down_flg;
 	long old_key;
-	int out_key_work;
+	long out_key_work;
 	int sensor_data_in;
 	int sys_touch_now_idx;
 	int[] sys_touch_off_cnt = new int[2];

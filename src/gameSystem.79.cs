@@ -738,12 +738,21 @@ public partial class gameSystem {
 	/// <summary>
 	/// One frame of drawing: the requests are reset and the 2D camera of layer 1 started, the
 	/// phase runs (moving up a layer at each req_flush), and the last layer is flushed and noted.
+	/// On the title screens (5, 6, 7) a quit request takes the frame instead: the dialog shares the
+	/// title's key tags; the field and the battle run game_end_chk themselves.
 	/// </summary>
 	void paint(GameLib app)
 	{
 		req_init();
 		g2d_req_init(layer_zoom[cam_layer]);
-		paint_sub(app);
+		if (app.game_end_flg != 0 && app.gamPha >= 5 && app.gamPha <= 7)
+		{
+			game_end_chk(app);
+		}
+		else
+		{
+			paint_sub(app);
+		}
 		req_flush(0);
 		req_end();
 	}

@@ -44,3 +44,50 @@ public class StartTests
 		Assert.Equal(1, stamps);
 	}
 }
+
+[Collection("persistent data")]
+public class TitleTests
+{
+	// The title menu after the press-to-start screen: the first decide press switches the game to
+	// key control, the second starts.
+	static gameSystem.GameLib title_menu()
+	{
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "title-" + System.Guid.NewGuid().ToString("N")));
+		GameScene.Run(200);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(-1, GameScene.App.logo_cnt);
+		return GameScene.App;
+	}
+
+	[Fact]
+	public void cursor_moves_over_the_title_menu_with_the_keys()
+	{
+		gameSystem.GameLib app = title_menu();
+		Assert.Contains("no97  no98  no99", GameScene.DrawnText());
+		Assert.Equal(0, app.selNum);
+		GameScene.Press(KeyCode.DownArrow);
+		int below = app.selNum;
+		Assert.NotEqual(0, below);
+		GameScene.Press(KeyCode.RightArrow);
+		Assert.NotEqual(below, app.selNum);
+		GameScene.Press(KeyCode.LeftArrow);
+		Assert.Equal(below, app.selNum);
+		Assert.Equal(7, app.gamPha);
+	}
+
+	[Fact]
+	public void back_opens_the_quit_dialog_and_back_again_closes_it()
+	{
+		gameSystem.GameLib app = title_menu();
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Contains("End game?", GameScene.DrawnText());
+		Assert.Contains("No  Yes", GameScene.DrawnText());
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Equal(0, app.game_end_flg);
+		Assert.Contains("no97  no98  no99", GameScene.DrawnText());
+		Assert.False(Application.QuitRequested);
+	}
+}

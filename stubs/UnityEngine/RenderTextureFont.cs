@@ -122,6 +122,16 @@ namespace UnityEngine
 			Texture2D atlas = new Texture2D(AtlasSize, AtlasSize, TextureFormat.ARGB32, false);
 			material = new Material(Shader.Find("GUI/Text Shader"));
 			material.mainTexture = atlas;
+			s_Atlases[atlas] = this;
+		}
+
+		static readonly Dictionary<Texture, Font> s_Atlases = new Dictionary<Texture, Font>();
+
+		// The font whose glyph atlas a texture is, or null: lets a console host read text back.
+		public static Font OfAtlas(Texture texture)
+		{
+			Font font;
+			return texture != null && s_Atlases.TryGetValue(texture, out font) ? font : null;
 		}
 
 		public Font(string name) : this()
