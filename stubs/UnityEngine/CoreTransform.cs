@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine: Transform, Space (not Unity's code).
 //
 // A Transform stores its local position, rotation and scale; world values are computed through the
-// parent chain. The quaternion arithmetic is done here on the x, y, z, w fields so that it depends
-// only on the Quaternion/Vector3 constructors and Quaternion.Euler.
+// parent chain.
 using System;
 using System.Collections.Generic;
 
