@@ -2,9 +2,8 @@ using System;
 using UnityEngine;
 
 // Missing methods of gameSystem: input, keys and touch; save/load, data index and protected ints
-// (sint_*). The joins forward to the existing method that does the same job. The bodies still
-// throwing (hp_history_btn_chk, clear_save_make, save_item_draw) need facts the sources do not
-// give; a later issue fills them.
+// (sint_*). The joins forward to the existing method that does the same job. The body still
+// throwing (hp_history_btn_chk) needs facts the sources do not give; a later issue fills it.
 public partial class gameSystem
 {
 	// Fields first used in this file.
@@ -324,14 +323,57 @@ public partial class gameSystem
 		}
 	}
 
+	/// <summary>
+	/// Makes the clear save after the ending: the script's CLRSAV has copied scr_flg and scr_hensu
+	/// into mem_flg and mem_hensu and set the clear state there (members healed, start position
+	/// 780, 4920, scr_hensu[371] 1 or 2). This puts that copy back as the game state, so that the
+	/// save screen that follows (phase 24 with clr_save_flg set) writes it through game_save.
+	/// </summary>
 	void clear_save_make(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		Array.Copy(app.mem_flg, app.scr_flg, app.scr_flg.Length);
+		Array.Copy(app.mem_hensu, app.scr_hensu, app.scr_hensu.Length);
 	}
 
+	/// <summary>
+	/// One page of the load and save screens, in their 860x440 box at (x, y): the slot's title
+	/// (menu_one_page_data, "File N"), and for a used slot the play time and gold bar
+	/// (menu_time_gold_draw in mode slot + 2) and a plate for each member of the saved party
+	/// (sav_tmp_dat [113 + j]) with name, level and HP / max HP, as save_item_make keeps them. An
+	/// empty slot shows only its title. page is the same number as slot.
+	/// </summary>
 	void save_item_draw(GameLib app, int slot, int x, int y, int page)
 	{
-		throw new System.NotImplementedException();
+		int n = app.sav_tmp_dat.Length;
+		slot = (slot % n + n) % n;
+		short[] dat = app.sav_tmp_dat[slot];
+		int font = setFont(0, KEY_DIR_6);
+		__setColor(app, 0xffffff);
+		drawString_sub(app, app.menu_one_page_data[slot], x + 430, y + 16, 1);
+		if (dat[0] != 0)
+		{
+			menu_time_gold_draw(app, x + 175, y + 48, slot + 2);
+			int cnt = 0;
+			for (int j = 0; j < 6; j++)
+			{
+				int chr = dat[113 + j];
+				if (chr < 0 || chr >= 8)
+				{
+					continue;
+				}
+				int px = x + 24 + cnt % 2 * 410;
+				int py = y + 96 + cnt / 2 * 80;
+				int hp = sint_get2(app, dat, 24 + j, 89 + j);
+				cnt++;
+				window_draw(app, px, py, 402, 72, SYS_KEY_BUTTON_ON, 0, 100, 100);
+				__setColor(app, hp <= 0 ? 0x949494 : 0xffffff);
+				drawString_sub(app, app.sav_tmp_dat_name[slot][chr], px + 14, py + 8, 0);
+				draw_kazu_msg_str_center(app, dat[16 + j] + 1, 1, px + 330, py + 8, 0, 0, 0, GTEXT.TEXT.no1438);
+				drawString_sub(app, GTEXT.TEXT.no1437 + " " + hp + "/" + sint_get2(app, dat, 48 + j, 97 + j), px + 14, py + 40, 0);
+			}
+		}
+		__setColor(app, 0xffffff);
+		setFont(0, font);
 	}
 
 	void sint_add2(GameLib app, short[] arr, int idx_lo, int idx_hi, int add)
