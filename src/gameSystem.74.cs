@@ -249,9 +249,37 @@ public partial class gameSystem
 		tex_height[no] = tex_tbl[no].height;
 	}
 
+	/// <summary>
+	/// Draws the queued 2D effects on camera layer mode (3 is the 2D layer in front of the battle's
+	/// 3D layer, after draw3d_end's flush; 2 with no 3D layer). A row still waiting counts its wait
+	/// down; a due row is started as the particle prefab efe/efNNN by efe_particle_set_sub, placed
+	/// at its x,y in the 2D camera's pixel space ("2D" keeps it off the 3D z shift), with its sound
+	/// only for group 1 (the first level-up effect of a frame), and leaves the queue. Numbers from
+	/// 5100 are anime links: every (effect, timing) pair of their anime_link_tbl row starts, the
+	/// timing a delay as ani_link_req takes it (hundredths of a second, negative in frames).
+	/// grp (0 at every call) takes every group.
+	/// </summary>
 	void draw_2d_req_draw_sub(GameLib app, int mode, int grp = 0)
 	{
-		throw new System.NotImplementedException();
+		int layer = cam_layer;
+		cam_layer = mode;	// make_particle2 puts the effect on cam_layer
+		for (int i = draw_2d_req_cnt - 1; i >= 0; i--)
+		{
+			int[] req = app.draw_2d_req_efe_tbl[i];
+			if (req[3]-- > 0)
+			{
+				continue;
+			}
+			int[] link = (req[0] >= 5100) ? anime_link_tbl[req[0] - 5100] : new int[] { req[0], 0, -1 };
+			for (int j = 0; link[j * 2] != -1; j++)
+			{
+				int t = link[j * 2 + 1];
+				efe_particle_set_sub(Math.Abs(link[j * 2]) & 8191, req[1], req[2], 0, 0, 1, 1, (t < 0) ? -t / 60f : t / 100f, Vector3.zero, Vector3.zero, "2D", 0, req[4] != 0);
+			}
+			Array.Copy(app.draw_2d_req_efe_tbl, i + 1, app.draw_2d_req_efe_tbl, i, --draw_2d_req_cnt - i);
+			app.draw_2d_req_efe_tbl[draw_2d_req_cnt] = req;
+		}
+		cam_layer = layer;
 	}
 
 	/// <summary>
@@ -504,9 +532,34 @@ public partial class gameSystem
 		return (row[muki * 4 + frame / 10] == -1) ? row[muki * 4] : row[muki * 4 + frame / 10];
 	}
 
+	/// <summary>
+	/// Field cockpit writer: draws the one-frame requests of cptDrw (flags, the value saved by
+	/// cock_disp) and returns the bits it consumed. SYS_KEY_BUTTON_OFF (0x200, set by bup_set and
+	/// cptDraw_clr) draws the bust-up slots with msg_bup_draw from the bup* work, then bit 8 (set
+	/// with msgFlg each message frame, cleared with 0x208 during effects) the message window,
+	/// scr_msg_draw's text and scr_name_draw's name plate. Bits 1 (map rewrite, read by
+	/// gctrl_scr_map_write this frame) and 2 are requests that nothing else clears. Mode bits
+	/// (mnuFlg copies, 0x1000, 0x10000, 0x04000000 ...) are not returned, so they are kept.
+	/// </summary>
 	int cock_wrt(GameLib app, int flags)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 3 && (flags & SYS_KEY_BUTTON_OFF) != 0; i++)
+		{
+			if (app.bupNum[i] != 0)
+			{
+				msg_bup_draw(app, app.bupPosX[i], app.bupPosY[i], app.bupChr[i], app.bupNum[i], app.face_type[i], app.mouth_type[i], app.tere_type[i], app.bupCnt[i], 100);
+			}
+		}
+		if ((flags & 8) != 0)
+		{
+			if (app.scr_tbox_msg_flg == 0)
+			{
+				msg_window_draw(app, -screen_ofx, 490 + screen_ofy, 0);
+			}
+			scr_msg_draw(app);
+			scr_name_draw(app);
+		}
+		return 1 | 2 | 8 | SYS_KEY_BUTTON_OFF;
 	}
 
 	/// <summary>

@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 
 // Missing methods of gameSystem: input, keys and touch; save/load, data index and protected ints
-// (sint_*). The joins forward to the existing method that does the same job. The body still
-// throwing (hp_history_btn_chk) needs facts the sources do not give; a later issue fills it.
+// (sint_*). The joins forward to the existing method that does the same job.
 public partial class gameSystem
 {
 	// Fields first used in this file.
@@ -94,9 +93,15 @@ public partial class gameSystem
 		tap_move_cancel_area.Clear();
 	}
 
+	/// <summary>
+	/// Pad button btn (Unity's JoystickButton0 + btn) went down this frame. The message history's
+	/// touch button is touch key 9 (menu_ckpt_item_draw registers it for soft key 41), which the
+	/// caller reads as joyTrg 0x200; this is the controller's way in beside it, as
+	/// IsButtonDownSoftKey is beside the key bits (memo's history jump 106).
+	/// </summary>
 	bool hp_history_btn_chk(int btn)
 	{
-		throw new System.NotImplementedException();
+		return Input.GetKeyDown(KeyCode.JoystickButton0 + btn);
 	}
 
 	void initTapMoveCancelArea()
