@@ -44,6 +44,7 @@ public class GSYS : MonoBehaviour
 	void Start()
 	{
 		Glb.Wk.main_camear = GetComponent<Camera>();
+		Glb.Wk.touch_particle = gameObject.AddComponent<Glb.TouchParticle>();
 		game_system = gameObject.AddComponent<gameSystem>();
 		game_system.system_start(this);
 	}

@@ -31,12 +31,33 @@ public static class Glb
 		public const int IMG_MAP_SET_HIJYOU2 = 3;
 	}
 
-	// The effect shown where the screen is touched.
+	// The sparkle shown where the screen is touched (when the option is on): an instance of the
+	// touch effect at the 2D point, removed after a second. GSYS puts this on the main camera.
 	public class TouchParticle : MonoBehaviour
 	{
+		const string effect_name = "efe/touch";
+		readonly System.Collections.Generic.List<GameObject> sparks = new System.Collections.Generic.List<GameObject>();
+		readonly System.Collections.Generic.List<float> ends = new System.Collections.Generic.List<float>();
+
 		public void make_particle(int x, int y)
 		{
-			throw new System.NotImplementedException();
+			GameObject spark = (GameObject)Object.Instantiate(Resources.Load(effect_name));
+			spark.transform.position = new Vector3(x, y, 0);
+			sparks.Add(spark);
+			ends.Add(Time.time + 1f);
+		}
+
+		void Update()
+		{
+			for (int i = sparks.Count - 1; i >= 0; i--)
+			{
+				if (Time.time >= ends[i])
+				{
+					Object.Destroy(sparks[i]);
+					sparks.RemoveAt(i);
+					ends.RemoveAt(i);
+				}
+			}
 		}
 	}
 }
