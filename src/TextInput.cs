@@ -1,5 +1,10 @@
-// TextInput: the game's UI helper for the text field of the name-entry screen. The work is not
-// written yet.
+// TextInput: the game's UI helper for the text field of the name-entry screen. Init builds the
+// field's GameObject (Object) under its own Canvas root, which name_input_draw1 points at the
+// camera on the first frame and then sets InitFlag; Delete destroys that root. Unity's UI is not
+// here, so nothing is typed: InputText keeps the text last set, by Init, by DefaultText (the
+// name the field is filled with) or by anyone assigning InputText, such as a console host.
+// CheckString accepts a non-empty name with no control characters (gameSystem.CheckString adds
+// the game's own word check).
 using UnityEngine;
 
 public static class TextInput
@@ -8,36 +13,67 @@ public static class TextInput
 	public static bool InitFlag;
 	public static bool Active;
 	public static int Mode;
-	public static string DefaultText;
 	public static string InputText;
+	// True while the field takes typing: from OnInputField (while Active) to OffInputField.
+	public static bool Editing;
+	static string defaultText;
 
-	public static void Init(string text)
+	// Setting it also fills the field, as name_input_ctrl0 expects when a character is chosen.
+	public static string DefaultText
 	{
-		throw new System.NotImplementedException();
+		get { return defaultText; }
+		set { defaultText = InputText = value; }
 	}
 
+	// The screen starts with the field selected.
+	public static void Init(string text)
+	{
+		GameObject canvas = new GameObject("TextInputCanvas");
+		canvas.AddComponent<Canvas>();
+		Object = new GameObject("TextInput");
+		Object.transform.SetParent(canvas.transform, false);
+		DefaultText = text;
+		InitFlag = Editing = false;
+		Active = true;
+		SetEventSystem();
+	}
+
+	// InitFlag is left as it is (Init clears it), so a draw after Delete does not reach for the
+	// destroyed Object.
 	public static void Delete()
 	{
-		throw new System.NotImplementedException();
+		if (Object != null)
+			GameObject.Destroy(Object.transform.root.gameObject);
+		Object = null;
+		Active = Editing = false;
 	}
 
 	public static bool CheckString(string str)
 	{
-		throw new System.NotImplementedException();
+		if (string.IsNullOrEmpty(str))
+			return false;
+		foreach (char c in str)
+		{
+			if (char.IsControl(c))
+				return false;
+		}
+		return true;
 	}
 
 	public static void OnInputField()
 	{
-		throw new System.NotImplementedException();
+		if (Object != null && Active)
+			Editing = true;
 	}
 
 	public static void OffInputField()
 	{
-		throw new System.NotImplementedException();
+		Editing = false;
 	}
 
+	// Selects the field in Unity's EventSystem; the one selection is kept in DropDown.Selected.
 	public static void SetEventSystem()
 	{
-		throw new System.NotImplementedException();
+		DropDown.Selected = -1;
 	}
 }
