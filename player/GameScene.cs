@@ -10,6 +10,7 @@ public static class GameScene
 	{
 		// A launch starts from an empty scene and empty engine-side globals.
 		SceneRunner.Reset();
+		Application.QuitRequested = false;
 		Glb.Wk = new Glb.WkT();
 		System.IO.Directory.CreateDirectory(save_folder);
 		Application.persistentDataPath = save_folder;

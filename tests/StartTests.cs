@@ -90,4 +90,16 @@ public class TitleTests
 		Assert.Contains("no97  no98  no99", GameScene.DrawnText());
 		Assert.False(Application.QuitRequested);
 	}
+
+	[Fact]
+	public void yes_in_the_quit_dialog_ends_the_game()
+	{
+		title_menu();
+		GameScene.Press(KeyCode.Escape);
+		// The cursor starts on "No"; right moves it to "Yes", where the decide key quits.
+		GameScene.Press(KeyCode.RightArrow);
+		Assert.False(Application.QuitRequested);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.True(Application.QuitRequested);
+	}
 }
