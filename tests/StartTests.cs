@@ -102,4 +102,18 @@ public class TitleTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(Application.QuitRequested);
 	}
+
+	[Fact]
+	public void taps_start_the_title_and_select_the_button_under_them()
+	{
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tap-" + System.Guid.NewGuid().ToString("N")));
+		GameScene.Run(200);
+		Assert.Empty(GameScene.Tap(480, 300));
+		Assert.Equal(-1, GameScene.App.logo_cnt);
+		// The middle button of the lower row (Options, no93); a first tap only selects it.
+		Assert.Empty(GameScene.Tap(480, 539));
+		Assert.Equal(3, GameScene.App.selNum);
+		Assert.Equal(7, GameScene.App.gamPha);
+	}
 }
