@@ -5,7 +5,7 @@ using Xunit;
 [Collection("persistent data")]
 public class StartTests
 {
-	static string fresh_folder()
+	internal static string fresh_folder()
 	{
 		return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-" + System.Guid.NewGuid().ToString("N"));
 	}
@@ -53,7 +53,7 @@ public class TitleTests
 	static gameSystem.GameLib title_menu()
 	{
 		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "title-" + System.Guid.NewGuid().ToString("N")));
+		GameScene.Load(StartTests.fresh_folder());
 		GameScene.Run(200);
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);
@@ -107,7 +107,7 @@ public class TitleTests
 	public void taps_start_the_title_and_select_the_button_under_them()
 	{
 		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tap-" + System.Guid.NewGuid().ToString("N")));
+		GameScene.Load(StartTests.fresh_folder());
 		GameScene.Run(200);
 		Assert.Empty(GameScene.Tap(480, 300));
 		Assert.Equal(-1, GameScene.App.logo_cnt);
