@@ -3,8 +3,7 @@ using System.Text;
 using UnityEngine;
 
 // Missing methods of gameSystem: 2D drawing, colours and fonts; text and number formatting; sound
-// and vibration. The joins forward to the existing method that does the same job; every other
-// body is a placeholder that a later issue fills.
+// and vibration. The joins forward to the existing method that does the same job.
 public partial class gameSystem
 {
 	//==================================================================
