@@ -176,35 +176,106 @@ public class GSYS : MonoBehaviour
 		Application.targetFrameRate = fps;
 	}
 
-	// Tap-to-move route search.
+	// Tap-to-move route search over the map's 60-pixel cells. next_map_posi_get asks for a route
+	// from the player to a cell, route_ctrl_exec searches it (breadth first, through the cells
+	// map_hit_get lets the leader walk), and next_map_posi_ctrl gives the cell after the player's
+	// on it. route_cell holds the route's cells, first the player's; route_goal_x is -1 when no
+	// search is asked for.
+	System.Collections.Generic.List<(int x, int y)> route_cell = new System.Collections.Generic.List<(int x, int y)>();
+	int route_start_x, route_start_y, route_goal_x = -1, route_goal_y;
+
+	// Mode 0 and 1 drop the route and the search asked for; mode 3 only tells whether a route is
+	// being followed (1) or not (0).
 	public int route_ctrl_init(int mode)
 	{
-		throw new System.NotImplementedException();
+		int active = route_cell.Count > 0 || route_goal_x != -1 ? 1 : 0;
+		if (mode != 3)
+		{
+			route_cell.Clear();
+			route_goal_x = -1;
+		}
+		return active;
 	}
 
 	public void route_ctrl_exec()
 	{
-		throw new System.NotImplementedException();
+		if (route_goal_x == -1)
+		{
+			return;
+		}
+		gameSystem.GameLib app = game_system.gameLibWork;
+		(int x, int y) goal = (route_goal_x, route_goal_y);
+		System.Collections.Generic.Dictionary<(int x, int y), (int x, int y)> from = new System.Collections.Generic.Dictionary<(int x, int y), (int x, int y)>();
+		System.Collections.Generic.Queue<(int x, int y)> queue = new System.Collections.Generic.Queue<(int x, int y)>();
+		(int x, int y) start = (route_start_x, route_start_y);
+		from[start] = start;
+		queue.Enqueue(start);
+		while (queue.Count > 0 && !from.ContainsKey(goal))
+		{
+			(int x, int y) c = queue.Dequeue();
+			foreach ((int x, int y) n in new (int x, int y)[] { (c.x - 1, c.y), (c.x + 1, c.y), (c.x, c.y - 1), (c.x, c.y + 1) })
+			{
+				if (n.x >= 0 && n.y >= 0 && n.x < app.map_size_x && n.y < app.map_size_y && !from.ContainsKey(n) && (n == goal || game_system.map_hit_get(app, app.plyIdx, n.x, n.y, 0) < app.atrWlk[1]))
+				{
+					from[n] = c;
+					queue.Enqueue(n);
+				}
+			}
+		}
+		route_cell.Clear();
+		route_goal_x = -1;
+		for ((int x, int y) c = goal; from.ContainsKey(c); c = from[c])
+		{
+			route_cell.Insert(0, c);
+			if (c == start)
+			{
+				break;
+			}
+		}
 	}
 
+	// The pixel position of the route's cell after the one at x, y; -1, -1 off the route or at
+	// its end.
 	public Pnt.Point2D next_map_posi_ctrl(short x, short y)
 	{
-		throw new System.NotImplementedException();
+		int i = route_cell.IndexOf((x / 60, y / 60));
+		if (i < 0 || i + 1 >= route_cell.Count)
+		{
+			return new Pnt.Point2D(-1, -1);
+		}
+		return new Pnt.Point2D(route_cell[i + 1].x * 60, route_cell[i + 1].y * 60);
 	}
 
+	// Asks for a route from x, y to the cell at cx, cy (pixels) and gives that cell, or -1, -1
+	// when it is off the map or the tap fell on nothing to walk to (warp_no 9999).
 	public Pnt.Point2D next_map_posi_get(short x, short y, int cx, int cy, int warp_no)
 	{
-		throw new System.NotImplementedException();
+		gameSystem.GameLib app = game_system.gameLibWork;
+		if (cx < 0 || cy < 0 || cx / 60 >= app.map_size_x || cy / 60 >= app.map_size_y || warp_no == 9999)
+		{
+			return new Pnt.Point2D(-1, -1);
+		}
+		next_map_old_set(x, y);
+		route_goal_x = cx / 60;
+		route_goal_y = cy / 60;
+		return new Pnt.Point2D(cx / 60 * 60, cy / 60 * 60);
 	}
 
+	// Where the next search starts: the player's cell at pixel x, y.
 	public void next_map_old_set(short x, short y)
 	{
-		throw new System.NotImplementedException();
+		route_start_x = x / 60;
+		route_start_y = y / 60;
 	}
 
+	// The player stands on half-cell cx, cy (30 pixels): cells of the route behind it are left.
 	public void next_map_posi_set_old(int cx, int cy)
 	{
-		throw new System.NotImplementedException();
+		int i = route_cell.IndexOf((cx / 2, cy / 2));
+		if (i > 0)
+		{
+			route_cell.RemoveRange(0, i);
+		}
 	}
 
 	// Licence (EULA) screens. Consent is due (true) until the player accepts the current terms'

@@ -190,6 +190,10 @@ public partial class gameSystem{
 			app.map_ex_data[i] = new short[SYS_KEY_BUTTON_ON];
 			app.map_ex2_data[i] = new short[SYS_KEY_BUTTON_ON];
 			app.map_ex_data_hit[i] = new short[SYS_KEY_BUTTON_ON];
+			app.map_data[i] = new int[SYS_KEY_BUTTON_ON];
+			app.map_data_put[i] = new int[SYS_KEY_BUTTON_ON];
+			app.map_atr_cnt[i] = new sbyte[SYS_KEY_BUTTON_ON];
+			app.map_dat_height[i] = new sbyte[SYS_KEY_BUTTON_ON];
 		}
 		
 		for(i = 0;i < 50;i = 1 + i){

@@ -140,7 +140,9 @@ partial class gameSystem
 		return idx;
 	}
 	
-	int[] image_file_size;
+	// Width and height of the system images 0-2 (sys_tex_font): the select button, its pressed
+	// form, and the pad.
+	int[] image_file_size = { 96, 96, 96, 96, 300, 400 };
 	
 	int get_sys_image_size(int idx, int size_flg)
 	{

@@ -6,14 +6,25 @@ using UnityEngine;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	static string[] chr_name_tbl = new string[4];
+	// The start data of the four heroes (game_data_init). The names are not in the sources: each
+	// reads as its own name.
+	static string[] chr_name_tbl = { "chr_name0", "chr_name1", "chr_name2", "chr_name3" };
 	static int selNumMemEula;
-	private short[][] ini_ply_data;
-	private sbyte[][] ini_zoku_data;
-	private short[] zoku_lv_idx;
+	// A row a hero: 0 level, 1-3 its elements (-1 none), 4-9 equipment of slots 0, 1, 2, 3, 4, 5
+	// (-1 none), 10-18 skills it knows (-1 none).
+	private short[][] ini_ply_data = {
+		new short[] { 0, 1, -1, -1, 90, -1, -1, -1, -1, -1, 0, -1, -1, -1, -1, -1, -1, -1, -1 },
+		new short[] { 0, 2, -1, -1, -1, -1, -1, -1, -1, -1, 2, -1, -1, -1, -1, -1, -1, -1, -1 },
+		new short[] { 0, 3, -1, -1, -1, -1, -1, -1, -1, -1, 12, -1, -1, -1, -1, -1, -1, -1, -1 },
+		new short[] { 0, 4, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 },
+	};
+	// The levels of the four element slots of each hero, stored at zoku_lv_idx[slot] + chr.
+	private sbyte[][] ini_zoku_data = { new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 } };
+	private short[] zoku_lv_idx = { 1001, 1009, 1017, 993 };
 	private int[] rainbow_col_tbl;
 	private string[] ptk_text;
-	private short[] default_sinraido;
+	// The starting trust of each hero (scr_hensu[19 + chr]).
+	private short[] default_sinraido = { 0, 0, 0, 0 };
 	private int drawDialog(GameLib app)
 	{
 		int work;

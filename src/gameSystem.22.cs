@@ -19,7 +19,12 @@ public partial class gameSystem{
 	private short[] face_ptn_ofs_tbl;
 	private short[] rwep_icon_tbl;
 	private int[][] top_half_area_tbl;
-	private string[][] map_ptn_file_tbl;
+	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
+	// 4 warps, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map, map 1.
+	private string[][] map_ptn_file_tbl = {
+		new string[] { "", "", "", "", "", "", "", "" },
+		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
+	};
 	private string[] gatya_rare_str_tbl;
 	private short[,] item_icon_idx_tbl;
 	private short[][] item_tokubetu_icon_tbl;

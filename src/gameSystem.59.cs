@@ -11,7 +11,9 @@ public partial class gameSystem {
 	int[] analytics_item_req_val = new int[95];
 	int[][] analytics_item_send_idx_tbl;
 	sbyte[][] analytics_option_mem;
-	string[][] analytics_send_str;
+	// Category, action and label of the 95 analytics events; the strings are not in the sources,
+	// so each reads as its own name.
+	string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 95), i => new string[] { "analytics_send_str" + i + "_0", "analytics_send_str" + i + "_1", "analytics_send_str" + i + "_2" }));
 	public Camera camera;
 	float draw_pofs;
 	int n_icon_w;

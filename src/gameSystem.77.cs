@@ -207,9 +207,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The on-screen select button the field shows: 0 none (off the field or in a menu), 2 when
+	// someone or something is in front of the leader to talk to or check, else 1.
 	int select_btn_typ_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.gamPha != 13 || app.mnuFlg != 0)
+		{
+			return 0;
+		}
+		return talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_move_muki[app.plyIdx], 1) != -1 ? 2 : 1;
 	}
 
 	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)

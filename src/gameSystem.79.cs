@@ -4,24 +4,97 @@ using UnityEngine;
 // Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
+	// How many of item the party holds: weapons (90-169) from the weapon list, with mode 0 also
+	// counting the equipped ones; key items (330 up) and the rest from their count flags.
 	int get_have_item_num(GameLib app, int item, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (item >= 90 && item < 170)
+		{
+			return get_have_wep_num(app, item, mode);
+		}
+		return item >= 330 ? app.scr_flg[600 + item - 330] : app.scr_flg[720 + item];
 	}
 
+	// 6 the member's HP, 8 its maximum HP (base + equipment + bonus); other numbers the stat of
+	// get_stat with equipment.
 	int chr_para_get(GameLib app, int chr, int para)
 	{
-		throw new System.NotImplementedException();
+		if (para == 6)
+		{
+			return sint_get2(app, app.scr_hensu, 555 + chr, 1276 + chr);
+		}
+		return get_stat(app, chr, para == 8 ? 0 : para, 2);
 	}
 
+	// Gives (mode 1 and 3; mode 2 a treasure weapon with tbox_wep_param) or takes (mode 0)
+	// item_chk_cnt of item, at least one; 1 when done, 0 when the bag is full or lacks them.
 	int item_chk(GameLib app, int item, int mode)
 	{
-		throw new System.NotImplementedException();
+		int cnt = System.Math.Max(1, app.item_chk_cnt);
+		if (item >= 90 && item < 170)
+		{
+			for (int i = 0; i < cnt; i++)
+			{
+				int idx = mode == 0 ? get_have_wep_list_idx_code(app, item) : mode == 2 ? add_have_wep_item(app, item, 0, app.tbox_wep_param) : add_have_wep_item(app, item, 0);
+				if (idx < 0)
+				{
+					return 0;
+				}
+				if (mode == 0)
+				{
+					del_have_wep_item(app, idx, 0);
+				}
+			}
+			return 1;
+		}
+		int have = get_have_item_num(app, item, 0);
+		if (mode == 0 ? have < cnt : have + cnt > 99)
+		{
+			return 0;
+		}
+		item_dat_set2(app, item, mode == 0 ? have - cnt : have + cnt);
+		return 1;
 	}
 
+	// The first owned weapon of code item, or -1.
+	int get_have_wep_list_idx_code(GameLib app, int item)
+	{
+		for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		{
+			if ((app.scr_hensu[1865 + i] & 0xff) == item - 90)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	// Where the stats 1-5 of get_stat keep their base, equipment and bonus parts (+ chr); stat 0,
+	// the maximum HP, is two words each (563/1284, 707/1292, 883/1300).
+	int[][] stat_idx_tbl = { null, new int[] { 579, 715, 891 }, new int[] { 635, 723, 1097 }, new int[] { 651, 731, 1105 }, new int[] { 659, 747, 1121 }, new int[] { 667, 739, 1113 } };
+	// Per hero: each stat of get_stat at level 0 and its gain a level (HP, SP, attack, defence,
+	// hit, steps).
+	short[][] lvup_dat_tbl = {
+		new short[] { 40, 8, 10, 2, 8, 2, 6, 1, 10, 1, 3, 0 },
+		new short[] { 34, 6, 16, 3, 6, 1, 5, 1, 12, 1, 3, 0 },
+		new short[] { 46, 9, 6, 1, 10, 2, 8, 2, 8, 1, 2, 0 },
+		new short[] { 30, 5, 20, 4, 5, 1, 4, 1, 14, 2, 4, 0 },
+	};
+	// Per hero: the battle skills it learns, as pairs of skill number and level.
+	short[][] bskill_lv_tbl = { new short[] { 1, 4 }, new short[] { 3, 5 }, new short[] { 13, 6 }, new short[] { 5, 3 } };
+
+	// Stat para of member chr (0 max HP, 1 max SP, 2 attack, 3 defence, 4 hit, 5 steps): mode 0
+	// the base the level gives, 1 the bonus of items and status-ups, 2 base + equipment + bonus.
 	int get_stat(GameLib app, int chr, int para, int mode)
 	{
-		throw new System.NotImplementedException();
+		int base_val = para == 0 ? sint_get2(app, app.scr_hensu, 563 + chr, 1284 + chr) : app.scr_hensu[stat_idx_tbl[para][0] + chr];
+		int bonus = para == 0 ? sint_get2(app, app.scr_hensu, 883 + chr, 1300 + chr) : app.scr_hensu[stat_idx_tbl[para][2] + chr];
+		if (mode != 2)
+		{
+			return mode == 0 ? base_val : bonus;
+		}
+		int equ = para == 0 ? sint_get2(app, app.scr_hensu, 707 + chr, 1292 + chr) : app.scr_hensu[stat_idx_tbl[para][1] + chr];
+		return base_val + equ + bonus;
 	}
 
 	int player_num_get(GameLib app)
@@ -51,19 +124,72 @@ public partial class gameSystem {
 		}
 	}
 
+	// Equips member chr's slot: with remove_item, the piece taken from the bag (9999 takes the
+	// slot's piece off into the bag; a weapon packs its trait record in bits 16-23); with item, a
+	// new piece not from the bag. The piece it replaces goes back to the bag.
 	void item_soubi(GameLib app, int slot, int remove_item, int chr, int item, int mode)
 	{
-		throw new System.NotImplementedException();
+		int idx = soubi_idx_tbl[slot] + chr;
+		int rec_idx = slot == 0 ? 1855 + chr : 1860 + chr;
+		bool wep = item_type_tbl[slot] == 1;
+		int put = remove_item != -1 ? remove_item : item;
+		int old = app.scr_hensu[idx];
+		if (old >= 0)
+		{
+			if (wep)
+			{
+				add_have_wep_item(app, (app.scr_hensu[rec_idx] << 16) | old, 1);
+			}
+			else
+			{
+				item_dat_set2(app, old, get_have_item_num(app, old, 0) + 1);
+			}
+		}
+		app.scr_hensu[idx] = -1;
+		if (wep)
+		{
+			app.scr_hensu[rec_idx] = 0;
+		}
+		if (put == 9999 || put < 0)
+		{
+			return;
+		}
+		if (remove_item != -1)
+		{
+			if (wep)
+			{
+				del_have_wep_item(app, get_have_wep_list_idx(app, ((put >> 16) << 8) | ((put & 0xffff) - 90)), 1);
+			}
+			else
+			{
+				item_dat_set2(app, put, get_have_item_num(app, put, 0) - 1);
+			}
+		}
+		app.scr_hensu[idx] = (short)(put & 0xffff);
+		if (wep)
+		{
+			app.scr_hensu[rec_idx] = (short)(put >> 16);
+		}
 	}
 
+	// Adds amount to stat para of member chr: mode 1 to its bonus (items, status-ups), else to
+	// its base.
 	void stat_add_set(GameLib app, int chr, int para, int amount, int mode)
 	{
-		throw new System.NotImplementedException();
+		int col = mode == 1 ? 2 : 0;
+		if (para == 0)
+		{
+			int hp = get_stat(app, chr, 0, col / 2) + amount;
+			sint_set2(app, app.scr_hensu, (mode == 1 ? 883 : 563) + chr, (mode == 1 ? 1300 : 1284) + chr, hp);
+			return;
+		}
+		app.scr_hensu[stat_idx_tbl[para][col] + chr] += (short)amount;
 	}
 
+	// The character at the head of the party.
 	int leader_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.scr_hensu[430];
 	}
 
 	bool SubQuestClearCheck(GameLib app, int quest_idx = -1)
@@ -88,7 +214,7 @@ public partial class gameSystem {
 
 	string get_chr_name(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.ply_name_tbl[chr];
 	}
 
 	void menu_bup_draw_sub(GameLib app, int x, int y, int bup, int ofs, int anim, int flip, int mode, int pri, int key = 0, int sel = 0, int p11 = 0, int p12 = 0)
@@ -116,14 +242,28 @@ public partial class gameSystem {
 		app.scr_flg[idx] = (sbyte)count;
 	}
 
+	// Stores name for the save: a length byte and up to 19 UTF-8 bytes at scr_flg[1272 + chr * 20],
+	// as the save summaries read them.
 	void name_data_set(GameLib app, string name, int chr)
 	{
-		throw new System.NotImplementedException();
+		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(name ?? string.Empty);
+		int len = System.Math.Min(bytes.Length, 19);
+		app.scr_flg[1272 + chr * 20] = (sbyte)len;
+		for (int i = 0; i < len; i++)
+		{
+			app.scr_flg[1272 + chr * 20 + 1 + i] = (sbyte)bytes[i];
+		}
 	}
 
+	// The display name of chr from its stored bytes (name_data_set).
 	void name_str_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		byte[] bytes = new byte[app.scr_flg[1272 + chr * 20] & 0xff];
+		for (int i = 0; i < bytes.Length; i++)
+		{
+			bytes[i] = (byte)app.scr_flg[1272 + chr * 20 + 1 + i];
+		}
+		app.ply_name_tbl[chr] = System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
 	void set_quest_list(GameLib app, int page)
@@ -136,9 +276,31 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Learns the battle skills of bskill_lv_tbl that chr's level has reached: sets skill bit
+	// (skill + 1) of its field at 763 + chr * 15. Mode 0 (battle result) gives chr as a battle
+	// slot, and records the last skill learnt in get_bskill_num.
 	void bskill_master_chk(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (mode == 0)
+		{
+			chr = app.scr_hensu[1211 + chr];
+		}
+		if (chr < 0 || chr >= bskill_lv_tbl.Length)
+		{
+			return;
+		}
+		for (int i = 0; i + 1 < bskill_lv_tbl[chr].Length; i += 2)
+		{
+			int skill = bskill_lv_tbl[chr][i];
+			if (bskill_lv_tbl[chr][i + 1] <= app.scr_hensu[899 + chr] && sint_bit_get(app, app.scr_hensu, 763 + chr * 15, 15, skill + 1) == 0)
+			{
+				sint_bit_set(app, app.scr_hensu, 763 + chr * 15, 15, skill + 1, 1);
+				if (mode == 0)
+				{
+					app.get_bskill_num = skill;
+				}
+			}
+		}
 	}
 
 	void item_csr_ctrl3(GameLib app, int kind, int max, int cols, ref int idx, ref int top)
@@ -162,9 +324,25 @@ public partial class gameSystem {
 		}
 	}
 
+	// The base stats of member chr at its level scr_hensu[899 + chr] from its row of
+	// lvup_dat_tbl (each stat: value at level 0, gain a level); mode 1 (a level gained in battle)
+	// also gives the gained HP and SP.
 	void lvup_dat_set(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		int lv = app.scr_hensu[899 + chr];
+		short[] tbl = lvup_dat_tbl[chr];
+		int hp_old = get_stat(app, chr, 0, 0);
+		int sp_old = app.scr_hensu[579 + chr];
+		sint_set2(app, app.scr_hensu, 563 + chr, 1284 + chr, tbl[0] + tbl[1] * lv);
+		for (int para = 1; para < 6; para++)
+		{
+			app.scr_hensu[stat_idx_tbl[para][0] + chr] = (short)(tbl[para * 2] + tbl[para * 2 + 1] * lv);
+		}
+		if (mode == 1)
+		{
+			sint_set2(app, app.scr_hensu, 555 + chr, 1276 + chr, chr_para_get(app, chr, 6) + get_stat(app, chr, 0, 0) - hp_old);
+			app.scr_hensu[571 + chr] += (short)(app.scr_hensu[579 + chr] - sp_old);
+		}
 	}
 
 	void saikyou_soubi_set(GameLib app, int chr, int mode)
@@ -211,9 +389,26 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Frees the owned trait records that no owned or equipped weapon refers to any more.
 	void wep_work_err_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		bool[] used = new bool[151];
+		for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		{
+			used[System.Math.Min((app.scr_hensu[1865 + i] >> 8) & 0xff, 150)] = true;
+		}
+		for (int i = 0; i < 10; i++)
+		{
+			used[System.Math.Clamp((int)app.scr_hensu[1855 + i], 0, 150)] = true;
+		}
+		for (int i = 0; i < 150; i++)
+		{
+			if (!used[i + 1] && app.scr_hensu[2045 + i * 8] != -1)
+			{
+				app.scr_hensu[2045 + i * 8] = -1;
+				System.Array.Clear(app.scr_hensu, 2045 + i * 8 + 1, 7);
+			}
+		}
 	}
 
 	void zukan_mon_img_del(GameLib app, int mode)
@@ -270,9 +465,11 @@ public partial class gameSystem {
 		gameLibWork.mnuFlg = 0;
 	}
 
+	// The counters the trophy ranks scr_flg[160 + i] are earned on (trophy_data_chk), which
+	// trophy_housyuu_hen_get gives for reward i.
 	void rireki_trophy_housyuu_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		trophy_housyuu_get_hen_tbl = new int[] { 1258, 1267, 1173, 1264, 1239, 1210 };
 	}
 
 	int skill_tab_num_get(GameLib app, int chr)
@@ -325,9 +522,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Before the frame: the equipment of the eight members, which ijyou_soubi_chk checks after it.
+	int[] soubi_keep = new int[6 * 8];
+
 	void chr_soubi_keep(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < soubi_keep.Length; i++)
+		{
+			soubi_keep[i] = app.scr_hensu[soubi_idx_tbl[i / 8] + i % 8];
+		}
 	}
 
 	bool FreeWepChk(GameLib app)
@@ -335,9 +538,17 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The first free owned trait record (0-based), -1 when all 150 are taken.
 	int get_empty_wep_work(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 150; i++)
+		{
+			if (app.scr_hensu[2045 + i * 8] == -1)
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
@@ -350,9 +561,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// After the frame: a slot left holding no item number (-1 for none, else 0-391) gets back the
+	// piece it held before the frame.
 	void ijyou_soubi_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < soubi_keep.Length; i++)
+		{
+			int idx = soubi_idx_tbl[i / 8] + i % 8;
+			if (app.scr_hensu[idx] < -1 || app.scr_hensu[idx] >= 392)
+			{
+				app.scr_hensu[idx] = (short)soubi_keep[i];
+			}
+		}
 	}
 
 	void item_list_draw(GameLib app, int x, int y, int w, int h, int mode, int line_h, short[] list, string[] names, ref int top, int kind, int max, int cols, int sel, int j, int opt, int grey)
@@ -470,9 +690,22 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// An empty weapon list (-1 entries), no trait records on the equipped weapons, and every
+	// trait record free (word 0 -1, the rest 0): 150 owned and 30 shop records.
 	void wep_work_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 150; i++)
+		{
+			app.scr_hensu[1865 + i] = -1;
+		}
+		for (int i = 0; i < 10; i++)
+		{
+			app.scr_hensu[1855 + i] = 0;
+		}
+		for (int i = 0; i < 180 * 8; i++)
+		{
+			app.scr_hensu[2045 + i] = (short)(i % 8 == 0 ? -1 : 0);
+		}
 	}
 
 	void yousei_list_init(GameLib app)

@@ -19,7 +19,8 @@ public partial class gameSystem
 	static int[] logo_cnt_tim;
 	static int[] logo_pha_chg;
 	static float movie_loop_cnt;
-	static string[] nannido_setumei;
+	// The difficulty descriptions, two lines a level; the texts are not in the sources, so each reads as its own name.
+	static string[] nannido_setumei = { "nannido_setumei0", "nannido_setumei1", "nannido_setumei2", "nannido_setumei3", "nannido_setumei4", "nannido_setumei5", "nannido_setumei6", "nannido_setumei7" };
 	bool nowTapMoveCancelArea;
 	int[][][] nuru_chk_tbl_base;
 	int[][][] nuru_chk_tbl_world;

@@ -15,9 +15,11 @@ public partial class gameSystem
 	static string[] skill_name_tbl = new string[214];	// one name for each row of skill_data_tbl; the names are not in the sources
 	static string[] skill_setumei_tbl;
 	private byte touch_mode;
-	private int[] soubi_idx_tbl;
+	// Where each equipment slot keeps its piece (+ chr): 0 right weapon, 1 armour, 2-4 the others, 5
+	// left weapon; item_type_tbl 1 marks the weapon slots.
+	private int[] soubi_idx_tbl = { 675, 683, 691, 627, 755, 985 };
 	private int[] soubi_type_tbl;
-	private int[] item_type_tbl;
+	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
 	private short[][][] hard_key_tbl;
 	private int[][] item_dat_tbl;
 	private byte[] wep_tex_chg_tbl;

@@ -5,7 +5,8 @@ public partial class gameSystem {
     short[,] kakin_item_para;
     int msg_skip_wait;
     private short[] item_guild_shop_tbl;
-    private int[] item_shop_tbl;
+    // The shops (bit i for shop i) that sell each item: the first weapon, 90, in all eight.
+    private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : 0));
     private int[] item_price_tbl;
 
     void msg_game_set(GameLib app) {	// シナリオからの命令を処理
