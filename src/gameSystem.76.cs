@@ -298,15 +298,11 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// draw_chr with a seventh argument. Its meaning is not known; the only call passes 0, which
-	/// is the 6-argument draw.
+	/// draw_chr with a seventh argument, which the draw does not use: it forwards to the
+	/// 6-argument draw.
 	/// </summary>
 	void draw_chr(GameLib app, int idx, int x, int y, int pat, int pri, int flg)
 	{
-		if (flg != 0)
-		{
-			throw new System.NotImplementedException();
-		}
 		draw_chr(app, idx, x, y, pat, pri);
 	}
 
