@@ -82,6 +82,7 @@ static class Program
 			return;
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
+		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

@@ -10,7 +10,8 @@ public partial class gameSystem {
 	private short [] map_mayose_dat_tbl;
 	private short [][] map_area_name_tbl;
 	private short [] item_base_tbl;
-	private int[] map_item_max_tbl;
+	// The treasure chests of each map place (gctrl_map_idx_get): none on map 0 or the first map.
+	private int[] map_item_max_tbl = { 0, 0 };
 	private void encounter_chk(GameLib app) {
 		int iKeyRot	=0;
 		int msgSkipFlg	=1;

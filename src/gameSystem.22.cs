@@ -18,7 +18,9 @@ public partial class gameSystem{
 	private short[][] face_pos_tbl;
 	private short[] face_ptn_ofs_tbl;
 	private short[] rwep_icon_tbl;
-	private int[][] top_half_area_tbl;
+	// Areas whose upper half is drawn over the characters (flag, map, ..., stop areas from 5 on):
+	// none on the first map.
+	private int[][] top_half_area_tbl = { };
 	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
 	// 4 warps, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map, map 1.
 	private string[][] map_ptn_file_tbl = {

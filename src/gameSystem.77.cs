@@ -4,14 +4,40 @@ using UnityEngine;
 // Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
+	// The leader sets off from its cell: the followers' trail (fairy_log, newest first) takes
+	// that cell and the way it leaves it, and each follower f makes for trail point f, facing the
+	// way the leader left the point behind it. speed and mode (the push speed) are the leader's.
 	void fairy_move_chk(GameLib app, int speed, int mode)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 3; i > 0; i--)
+		{
+			app.fairy_log_x[i] = app.fairy_log_x[i - 1];
+			app.fairy_log_y[i] = app.fairy_log_y[i - 1];
+			app.fairy_vec_log[i] = app.fairy_vec_log[i - 1];
+			app.fairy_vec_dis[i] = app.fairy_vec_dis[i - 1];
+		}
+		app.fairy_log_x[0] = app.gchr_x[app.plyIdx];
+		app.fairy_log_y[0] = app.gchr_y[app.plyIdx];
+		app.fairy_vec_log[0] = app.gchr_move_muki[app.plyIdx];
+		app.fairy_vec_dis[0] = System.Math.Max(speed, mode);
+		for (int f = 0; f < 3; f++)
+		{
+			if (app.fairy_log_x[f] != -1)
+			{
+				app.fairy_obj_x[f] = (short)app.fairy_log_x[f];
+				app.fairy_obj_y[f] = (short)app.fairy_log_y[f];
+			}
+			if (app.fairy_vec_log[f + 1] >= 0)
+			{
+				app.fairy_muki[f] = app.fairy_disp_muki[f] = app.fairy_vec_log[f + 1];
+			}
+		}
 	}
 
+	// Whether map character chr is on the map (made and not removed).
 	bool gchr_chk_life(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_flg[chr] != 0;
 	}
 
 	int monster_group_get(GameLib app, int cx, int cy, int mode)
@@ -29,9 +55,13 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The followers are the party members after the leader, in party order (-1 none).
 	void fairy_narabi_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int f = 0; f < 3; f++)
+		{
+			app.fairy_narabi[f] = app.scr_hensu[431 + f];
+		}
 	}
 
 	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
@@ -74,9 +104,23 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The followers stand on the leader's cell facing its way, with no trail yet.
 	void fairy_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int f = 0; f < 3; f++)
+		{
+			app.fairy_x[f] = app.fairy_obj_x[f] = app.gchr_x[app.plyIdx];
+			app.fairy_y[f] = app.fairy_obj_y[f] = app.gchr_y[app.plyIdx];
+			app.fairy_muki[f] = app.fairy_disp_muki[f] = app.gchr_muki[app.plyIdx];
+		}
+		for (int i = 0; i < 4; i++)
+		{
+			app.fairy_log_x[i] = app.fairy_log_y[i] = -1;
+			app.fairy_vec_log[i] = -1;
+			app.fairy_vec_dis[i] = 0;
+		}
+		app.fairy_end_flg = 0;
+		fairy_narabi_reset(app);
 	}
 
 	void spc_key_set(GameLib app, long dir, int count, int kind)
@@ -152,9 +196,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The tile-art index of the loaded map (map_file_tbl_idx_get, kept by gctrl_map_png_set).
 	int gctrl_map_png_idx_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.map_png_num;
 	}
 
 	int gctrl_worp_idx_search(GameLib app, int chr, short x, short y)
@@ -298,9 +343,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt).
 	void fairy_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int step = 60 / cel_move_cnt;
+		for (int f = 0; f < 3; f++)
+		{
+			if (app.fairy_narabi[f] >= 0)
+			{
+				app.fairy_x[f] += (short)System.Math.Clamp(app.fairy_obj_x[f] - app.fairy_x[f], -step, step);
+				app.fairy_y[f] += (short)System.Math.Clamp(app.fairy_obj_y[f] - app.fairy_y[f], -step, step);
+			}
+		}
 	}
 
 	void fairy_draw(GameLib app, int fairy)
@@ -323,14 +377,23 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The number of treasure chests of map place map, sub (map_item_max_tbl).
 	int get_map_item_cnt(GameLib app, short map, short sub)
 	{
-		throw new System.NotImplementedException();
+		return map_item_max_tbl[gctrl_map_idx_get(app, map, sub)];
 	}
 
+	// The number of the first chest of map place map, sub among all the maps' chests: the chests
+	// of the places before it; mode 1 counts its own chests too (the number after its last).
 	int get_map_item_num2(GameLib app, short map, short sub, int mode)
 	{
-		throw new System.NotImplementedException();
+		int idx = gctrl_map_idx_get(app, map, sub) + (mode == 1 ? 1 : 0);
+		int num = 0;
+		for (int i = 0; i < idx; i++)
+		{
+			num += map_item_max_tbl[i];
+		}
+		return num;
 	}
 
 	int hedge_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
@@ -454,14 +517,24 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The map character standing in for the leader in events: the first after it drawn with the
+	// leader's image; -1 when there is none.
 	int ply_npc_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = app.plyIdx + 1; i < app.eveChrCnt; i++)
+		{
+			if (app.gchr_flg[i] != 0 && app.gchr_image_num[i] == app.gchr_image_num[app.plyIdx])
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
+	// A new map: no stand-in has turned yet.
 	void ply_npc_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.ply_npc_muki = -1;
 	}
 
 	void ply_pos_correct(GameLib app, int chr, int speed)
@@ -529,9 +602,17 @@ public partial class gameSystem {
 		gctrl_v2_scr_stop_set(app, idx, min_x, min_y, max_x, max_y);
 	}
 
+	// While the view is locked off the leader (scr_flg[13], VLOCK), it moves a step a frame
+	// (60 / cel_move_cnt, as scripted moves) towards its target view_object_x, _y.
 	void view_scrl_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.scr_flg[KEY_DIR_SC_DN] == 0)
+		{
+			return;
+		}
+		int step = 60 / cel_move_cnt;
+		app.view_x += System.Math.Clamp(app.view_object_x - app.view_x, -step, step);
+		app.view_y += System.Math.Clamp(app.view_object_y - app.view_y, -step, step);
 	}
 
 	void world_map_show(GameLib app)

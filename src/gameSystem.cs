@@ -1951,6 +1951,7 @@ public partial class gameSystem
 					cel_move_cnt = 4;
 					this.nuru_chk_tbl = this.nuru_chk_tbl_base;
 				}
+				gctrl_party_make(app);
 				map_bgm_req_set(app);
 				wep_work_err_chk(app);
 				if (app.map_warp_fade_in_req != 0)

@@ -17,6 +17,8 @@ public partial class gameSystem {
 	int[][] map_file_chg_tbl = { new int[] { -1, 0 } };
 	// The number of places of each map: map 0 and map 1, one each.
 	int[] map_pla_cnt_tbl = { 1, 1 };
+	// The cell a new game's leader starts on, for each map place (gctrl_map_idx_get).
+	int[][] map_start_pos_tbl = { new int[] { 0, 0 }, new int[] { 2, 2 } };
 	int mini_map_wait;
 	int[][] shake_pos_tbl;
 	int[] worp_data_get_tbl = new int[11];
@@ -405,6 +407,26 @@ public partial class gameSystem {
         idx += pla_no;
 
         return idx;
+    }
+
+    // The party on the loaded map: every character cleared, then the leader made at the warp
+    // point (chr_make_pos_typ 1), at the cell it was saved on when that is on this map, else at the
+    // map's start cell. The script's characters (char_make_ctrl) follow it.
+    private void gctrl_party_make(GameLib app) {
+        int        map = (app.scr_hensu[460] & 63) << 2 | app.scr_hensu[461];
+        int        idx = gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+
+        gctrl_gchr_init(app);
+        if (app.scr_hensu[3890 + app.plyIdx] == map) {
+            app.gchr_x[app.plyIdx] = app.scr_hensu[3892 + app.plyIdx];
+            app.gchr_y[app.plyIdx] = app.scr_hensu[3894 + app.plyIdx];
+        }else {
+            app.gchr_x[app.plyIdx] = (short)(map_start_pos_tbl[idx][0] * 60);
+            app.gchr_y[app.plyIdx] = (short)(map_start_pos_tbl[idx][1] * 60);
+        }
+        app.gchr_flg[app.plyIdx] = 1;
+        gctrl_play_make(app, app.plyIdx);
+        app.eveChrCnt = app.plyIdx + 1;
     }
 
     private void gctrl_map_stop_get(GameLib app, int map_no, int pla_no) {
