@@ -290,6 +290,7 @@ public partial class gameSystem
 			gctrl_map_stop_get(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_worp_get(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_height_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+			scr_data_read(app, (app.scr_hensu[460] << 2) + app.scr_hensu[461]);
 		}
 		finally
 		{

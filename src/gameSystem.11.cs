@@ -65,7 +65,7 @@ public partial class gameSystem {
 	short[] quest_narabi_tbl;
 	int[] chr_name_col;
 	string[,] shop_sel_msg_tbl;
-	short[] hensu_min_max_chk_tbl;
+	short[] hensu_min_max_chk_tbl = { };	// (variable, min, max) rows; no variable has a range yet
 
 	void scr_msg_draw(GameLib app) {
 		int x, y;		//表示座標
@@ -378,7 +378,9 @@ public partial class gameSystem {
 		}
 
 		int all_end_check;
-		all_end_check = app.scr_msg_put_cnt / KEY_DIR_6;
+		// Characters put so far: scr_go_sub counts 6 a character (KEY_DIR_6 is 20 and left the page
+		// never seen as fully out).
+		all_end_check = app.scr_msg_put_cnt / 6;
 		int k_scr_msg_cnt;
 		int sum = 0;
         app.scr_keep_msg_idx2 = 1;
@@ -432,7 +434,7 @@ public partial class gameSystem {
 
                 app.quest_gray_flg = false;
                 sum += app.scr_msg_cnt [idx];
-				all_end_check = app.scr_msg_put_cnt / KEY_DIR_6;
+				all_end_check = app.scr_msg_put_cnt / 6;
                 app.scr_keep_msg_idx2++;
             }
 			if (app.scr_msg_put_cnt >= app.scr_msg_cnt_max) {

@@ -31,19 +31,49 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Ends the scripted move of character chr: its slot is freed, it stays where it stands and gets its
+	/// speed back; a loop or an after-move event of chr ends with it.
+	/// </summary>
 	void move_chr_kill(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int slot = move_chr_chk(app, chr);
+		if (slot < 0)
+		{
+			return;
+		}
+		move_chr_tbl[slot] = -1;
+		app.move_chr_cnt--;
+		if (chr < 190)
+		{
+			app.gchr_object_x[chr] = app.gchr_x[chr];
+			app.gchr_object_y[chr] = app.gchr_y[chr];
+			app.gchr_spd[chr] = app.move_chr_spd_mem[slot];
+		}
+		if (app.move_lop_chr == chr)
+		{
+			app.move_lop_chr = -1;
+		}
+		if (app.move_aft_eve == chr)
+		{
+			app.move_aft_eve = -1;
+		}
 	}
 
+	/// <summary>
+	/// Before a message compares variable idx, brings it back inside its range (hensu_min_max_chk_tbl).
+	/// </summary>
 	void hen_calc_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[idx] = (short)hensu_min_max_chk(idx, app.scr_hensu[idx]);
 	}
 
+	/// <summary>
+	/// Starts the event of character chr_idx (see Scr_event_go_chk_sub); true when it started.
+	/// </summary>
 	bool Scr_event_go_chk(GameLib app, int chr_idx)
 	{
-		throw new System.NotImplementedException();
+		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
 	void sp_chr_save(GameLib app, int map, int sub)
@@ -51,35 +81,101 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Makes the field characters of the script's make list (scr_hensu[252]): an entry whose conditions
+	/// hold (makFlgIdx non-zero) stands on its make cell, the others leave the field.
+	/// </summary>
 	void char_make_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (scr_action_chk(app, app.scr_hensu[252], tbl_make_base[0], 1) < 0)
+		{
+			return;
+		}
+		for (int i = 0; i < app.makFlgCnt; i++)
+		{
+			int chr = i + 1;
+			if (app.makFlgIdx[i] == 0)
+			{
+				app.gchr_flg[chr] = 0;
+			}
+			else if (app.gchr_flg[chr] == 0)
+			{
+				app.gchr_flg[chr] = 1;
+				app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
+				app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
+				app.gchr_muki[chr] = app.gchr_make_muki[chr];
+			}
+		}
+		app.eveChrCnt = System.Math.Max(app.eveChrCnt, app.makFlgCnt + 1);
 	}
 
+	/// <summary>
+	/// The scripted-move slot of character chr, -1 when it has none.
+	/// </summary>
 	int move_chr_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(move_chr_tbl, chr);
 	}
 
+	/// <summary>
+	/// Message speed from the option sys_save[6] (0 slow, 1 normal; 2 puts the page out at once):
+	/// the step of scr_msg_put_cnt a frame, where a character counts 6.
+	/// </summary>
 	void txt_spd_chg(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.scr_msg_cnt_add = 2 + app.sys_save[6];
 	}
 
+	/// <summary>
+	/// Reads the %h / %l argument at pos: the slot digit (0-2, 3 all, 4-6 the slot with the blush) into
+	/// num and the two-digit bust-up number into val. A bust-up already standing in another slot moves:
+	/// that slot is emptied.
+	/// </summary>
 	void changeBustupPosition(GameLib app, string cmd, int pos, ref int num, ref int val)
 	{
-		throw new System.NotImplementedException();
+		if (pos + 3 > cmd.Length || !int.TryParse(cmd.Substring(pos, 1), out num) || !int.TryParse(cmd.Substring(pos + 1, 2), out val))
+		{
+			num = val = -1;
+			return;
+		}
+		int slot = (num > 3) ? (num - 4) % 3 : num;
+		for (int i = 0; i < 3 && slot < 3 && val != 0; i++)
+		{
+			if (i != slot && app.bupOldNum[i] == val)
+			{
+				bup_set(app, 0, i);
+				bup_pos_moved[i] = true;
+			}
+		}
 	}
 
+	/// <summary>
+	/// The event of eve_field_map_tbl for mode and pos (entries mode, pos, event), 9999 when none.
+	/// </summary>
 	short chk_event(GameLib app, int mode, int pos)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; eve_field_map_tbl != null && i + 2 < eve_field_map_tbl.Length; i += 3)
+		{
+			if (eve_field_map_tbl[i] == mode && eve_field_map_tbl[i + 1] == pos)
+			{
+				return eve_field_map_tbl[i + 2];
+			}
+		}
+		return 9999;
 	}
 
+	/// <summary>
+	/// The script ended: the slots emptied by a bust-up that moved count as free again.
+	/// </summary>
 	void clearUpdateBustupPosition()
 	{
-		throw new System.NotImplementedException();
+		System.Array.Clear(bup_pos_moved, 0, bup_pos_moved.Length);
 	}
+
+	// The character of each scripted-move slot (-1 free), and the bust-up slots a moving bust-up left.
+	int[] move_chr_tbl = { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
+	bool[] bup_pos_moved = new bool[3];
+	int sp_chr_save_req;
 
 	// The event field-map table that make_eve_field_map_tbl builds (null while there is none).
 	short[] eve_field_map_tbl;
@@ -94,24 +190,48 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The event block of the place (chk_event mode 0 for scr_hensu[1251]) becomes the current one.
+	/// </summary>
 	void eve_msg_go_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		eve_msg_go_chk_sub(app, chk_event(app, 0, app.scr_hensu[1251]));
 	}
 
+	/// <summary>
+	/// Makes event block eve current (scr_hensu[436], map_msg_eve) while it is not done yet; otherwise no
+	/// event (9999) is current.
+	/// </summary>
 	void eve_msg_go_chk_sub(GameLib app, int eve)
 	{
-		throw new System.NotImplementedException();
+		if (flg_eve_sys_set_chk(app, eve))
+		{
+			app.scr_hensu[436] = (short)eve;
+			app.map_msg_eve = (short)eve;
+		}
+		else
+		{
+			app.scr_hensu[436] = 9999;
+		}
 	}
 
+	/// <summary>
+	/// Marks event block eve done: its flag 230 + eve.
+	/// </summary>
 	void flg_eve_sys_set(GameLib app, int eve)
 	{
-		throw new System.NotImplementedException();
+		if (flg_eve_sys_set_chk(app, eve))
+		{
+			app.scr_flg[230 + eve] = 1;
+		}
 	}
 
+	/// <summary>
+	/// Whether the flag of event block eve (230 + eve, blocks 0-169) may be set: only while it is clear.
+	/// </summary>
 	bool flg_eve_sys_set_chk(GameLib app, int eve)
 	{
-		throw new System.NotImplementedException();
+		return eve >= 0 && eve < 170 && app.scr_flg[230 + eve] == 0;
 	}
 
 	int get_item_group(GameLib app, int item)
@@ -124,19 +244,68 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Characters the message's flags changed are made as soon as the page is fully out, as CEND does.
+	/// </summary>
 	void mes_chr_make_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.chrMakChk && app.scr_hensu[252] != 0 && app.scr_msg_put_cnt == app.scr_msg_cnt_max)
+		{
+			char_make_ctrl(app);
+			app.chrMakChk = false;
+		}
 	}
 
+	/// <summary>
+	/// The scripted-move slot for character chr: the one it has, else a free one (counted in
+	/// move_chr_cnt); -1 when all 16 are taken.
+	/// </summary>
 	int move_chr_make_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int slot = move_chr_chk(app, chr);
+		if (slot < 0)
+		{
+			slot = System.Array.IndexOf(move_chr_tbl, -1);
+			if (slot >= 0)
+			{
+				move_chr_tbl[slot] = chr;
+				app.move_chr_cnt++;
+			}
+		}
+		return slot;
 	}
 
+	/// <summary>
+	/// Reads one message command from text at idx up to a delimiter: its word (letters and '_') into
+	/// msg_cmd_str, then the numbers after it (any other character separates them) into msg_num, counted
+	/// with the word in msg_num_cnt. The delimiter goes to str_end_cod (')' at the end of the text) and
+	/// str_num_idx past it.
+	/// </summary>
 	void msg_cmd_get(GameLib app, string text, int idx, string delims)
 	{
-		throw new System.NotImplementedException();
+		int end = idx;
+		while (end < text.Length && delims.IndexOf(text[end]) < 0)
+		{
+			end++;
+		}
+		string field = text.Substring(idx, end - idx).Trim();
+		app.str_end_cod = (end < text.Length) ? text[end] : ')';
+		app.str_num_idx = end + 1;
+		int word = 0;
+		while (word < field.Length && (char.IsLetter(field[word]) || field[word] == '_'))
+		{
+			word++;
+		}
+		app.msg_cmd_str = field.Substring(0, word);
+		app.msg_num_cnt = (field.Length > 0) ? 1 : 0;
+		System.Array.Clear(app.msg_num, 0, app.msg_num.Length);
+		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(field.Substring(word), "-?[0-9]+"))
+		{
+			if (app.msg_num_cnt <= app.msg_num.Length)
+			{
+				app.msg_num[app.msg_num_cnt++ - 1] = int.Parse(m.Value);
+			}
+		}
 	}
 
 	void checkGetItemTbox()
@@ -144,49 +313,122 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The move the talk-move command (chr_mov_ctrl) asked of character chr, handed once to run_scr's
+	/// move: true with chr_mov_cod / dis / spd set, chr_mov_x/y left -1 for a walk.
+	/// </summary>
 	bool chr_mov_code_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		if (app.chr_mov_flg != chr + 1)
+		{
+			return false;
+		}
+		app.chr_mov_flg = -(chr + 1);
+		return true;
 	}
 
+	/// <summary>
+	/// Script command 34: the move at script position idx (character, direction, distance, speed, each
+	/// two bytes). The first call asks for it; true once the character stands at its target.
+	/// </summary>
 	bool chr_mov_ctrl(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		int chr = get_scr_code(app, idx, 1);
+		if (app.chr_mov_flg == 0)
+		{
+			app.chr_mov_cod = (sbyte)get_scr_code(app, idx + 2, 1);
+			app.chr_mov_dis = get_scr_code(app, idx + 4, 1);
+			app.chr_mov_spd = (short)get_scr_code(app, idx + 6, 1);
+			app.chr_mov_flg = chr + 1;
+			return false;
+		}
+		if (app.chr_mov_flg > 0 || app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr])
+		{
+			return false;
+		}
+		app.chr_mov_flg = 0;
+		return true;
 	}
 
+	/// <summary>
+	/// Carries out the commands of msg without drawing it (the execute pass scr_msg_code_set makes).
+	/// </summary>
 	void del_msg_com(GameLib app, string msg)
 	{
-		throw new System.NotImplementedException();
+		_code_drawString(app, msg, 0, 65535, 0, 0, 0, 1048575, 0, 0);
 	}
 
+	/// <summary>
+	/// The text of msg without its % commands into sb: a command is '%', its letter, then its argument
+	/// in brackets or its digits.
+	/// </summary>
 	void del_msg_str(GameLib app, StringBuilder sb, string msg)
 	{
-		throw new System.NotImplementedException();
+		sb.Append(System.Text.RegularExpressions.Regex.Replace(msg, @"%.(\([^)]*\)|[0-9]*)", ""));
 	}
 
+	/// <summary>
+	/// FRND / HRND: flag (mode 0) or variable (mode -1) idx gets a random value from refresh to max.
+	/// </summary>
 	void flg_hen_rnd_set(GameLib app, int mode, int idx, int max, int refresh)
 	{
-		throw new System.NotImplementedException();
+		int value = refresh + ((max > refresh) ? srnd(app) % (max - refresh + 1) : 0);
+		if (mode == 0)
+		{
+			app.scr_flg[idx] = (sbyte)value;
+		}
+		else
+		{
+			app.scr_hensu[idx] = (short)value;
+		}
 	}
 
+	/// <summary>
+	/// A free telop row of top_msg_tbl (column 0 is 9999), -1 when all are taken.
+	/// </summary>
 	int get_top_msg_idx(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.top_msg_tbl.Length; i++)
+		{
+			if (app.top_msg_tbl[i][0] == 9999)
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
+	/// <summary>
+	/// Empties the bust-up slots before a message clears them.
+	/// </summary>
 	void initBustupPosition(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		bup_init(app);
+		clearUpdateBustupPosition();
 	}
 
+	/// <summary>
+	/// Clears the script's move and event requests for a newly loaded script.
+	/// </summary>
 	void initScrSub(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.chr_mov_flg = 0;
+		app.npc_eve_req = -1;
+		app.scr_hensu[455] = app.scr_hensu[456] = -1;
 	}
 
+	/// <summary>
+	/// Script command 46, kind 0: the event table at script position param (entries mode, pos, event,
+	/// two bytes each, up to FFFF) for chk_event.
+	/// </summary>
 	void make_eve_field_map_tbl(GameLib app, int param)
 	{
-		throw new System.NotImplementedException();
+		System.Collections.Generic.List<short> tbl = new System.Collections.Generic.List<short>();
+		for (int i = param; get_scr_code(app, i, 3) != 0xffff; i += 2)
+		{
+			tbl.Add((short)get_scr_code(app, i, 3));
+		}
+		eve_field_map_tbl = tbl.ToArray();
 	}
 
 	void makeItemNumTbxTbl(GameLib app)
@@ -194,54 +436,124 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// A warp the message asked for (mes_worp_flg) ends the message's wait so the warp runs.
+	/// </summary>
 	void mes_worp_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.mes_worp_flg != 0)
+		{
+			app.mes_worp_flg = 0;
+			app.scr_msg_wait = 0;
+			app.scr_msg_idx = -1;
+		}
 	}
 
+	/// <summary>
+	/// True while character chr has a scripted move.
+	/// </summary>
 	bool move_char_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return move_chr_chk(app, chr) >= 0;
 	}
 
+	/// <summary>
+	/// No character has a scripted move.
+	/// </summary>
 	void move_chr_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < move_chr_tbl.Length; i++)
+		{
+			move_chr_tbl[i] = -1;
+		}
+		app.move_chr_cnt = app.move_act_flg = 0;
+		app.move_aft_eve = app.move_lop_chr = -1;
 	}
 
+	/// <summary>
+	/// The looping move of character chr stops looping: it ends at the last point of its route.
+	/// </summary>
 	void move_lop_end_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int slot = move_chr_chk(app, chr);
+		if (slot >= 0)
+		{
+			app.move_lop_flg[slot] = 0;
+		}
+		app.move_lop_chr = -1;
 	}
 
+	/// <summary>
+	/// Non-zero while a message or a screen effect holds the field (paint_scr then draws the effects).
+	/// Plays the typing sound on channel 1 in the frames that put out new characters (time_f).
+	/// </summary>
 	int msg_game_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.time_f == Time.time)
+		{
+			snd_req_sub(app, 9, 1);
+		}
+		return (app.scr_msg_idx != -1 || app.scr_msg_wait != 0 || (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0)) ? 1 : 0;
 	}
 
+	/// <summary>
+	/// The frame's move request of run_scr starts empty (no direct target).
+	/// </summary>
 	void run_scr_work_clr(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.chr_mov_x = app.chr_mov_y = -1;
 	}
 
+	/// <summary>
+	/// The character whose event starts turns to the player.
+	/// </summary>
 	void scr_eve_move_suikomi_req(GameLib app, int chr, int ply)
 	{
-		throw new System.NotImplementedException();
+		int dx = app.gchr_x[ply] - app.gchr_x[chr];
+		int dy = app.gchr_y[ply] - app.gchr_y[chr];
+		app.gchr_muki[chr] = (sbyte)((System.Math.Abs(dx) > System.Math.Abs(dy)) ? ((dx > 0) ? 0 : 2) : ((dy > 0) ? 3 : 1));
 	}
 
+	/// <summary>
+	/// Whether character chr_idx (on the field) can start its event now: no other event is asked for.
+	/// Mode 0 asks for it: the script reads the request (251), the kind (254) and the character (261).
+	/// </summary>
 	bool Scr_event_go_chk_sub(GameLib app, int chr_idx, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (chr_idx < 0 || chr_idx >= 190 || app.gchr_flg[chr_idx] == 0 || app.scr_hensu[251] != 0)
+		{
+			return false;
+		}
+		if (mode == 0)
+		{
+			app.eve_chr_num = chr_idx;
+			app.scr_hensu[261] = (short)chr_idx;
+			app.scr_hensu[254] = 0;
+			app.scr_hensu[251] = 1;
+		}
+		return true;
 	}
 
+	/// <summary>
+	/// A pushed character reached its cell: its position goes to scr_hensu[455]/[456], which the
+	/// script's position conditions read.
+	/// </summary>
 	void sp_chr_hensu_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[455] = app.gchr_x[chr];
+		app.scr_hensu[456] = app.gchr_y[chr];
+		sp_chr_save_req = 1;
 	}
 
+	/// <summary>
+	/// Non-zero once after a pushed character reached a new cell (sp_chr_hensu_set): the event that
+	/// follows ends with a quick save of the moved characters.
+	/// </summary>
 	int sp_chr_save_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int req = sp_chr_save_req;
+		sp_chr_save_req = 0;
+		return req;
 	}
 
 	void tbox_open(GameLib app, int map, int flag)

@@ -4,7 +4,17 @@ public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
 	int sys_msg_key_wait_req;
-	short[] msgDrw;
+	// cptDrw bits of the message window for the two layouts scr_hensu[258] picks (cock_wrt draws bit 8).
+	short[] msgDrw = { 8, 8 };
+	/// <summary>
+	/// Loads the event script of map number idx (scr_hensu[460] * 4 + scr_hensu[461], the packing
+	/// the warp command gives worpMap): data file "scr" + idx into scr_data, then scr_init. The map
+	/// load runs it, so each map starts its script at its first label.
+	/// </summary>
+	void scr_data_read(GameLib app, int idx)
+	{
+		scr_init(app, idx, System.Math.Max(0, file_read("scr" + idx, app.scr_data, 0, app.scr_data.Length)));
+	}
 	void scr_init(GameLib app, int datIdx, int scr_size)
 	{
 		int i, j, work;
