@@ -484,16 +484,23 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Non-zero while a message or a screen effect holds the field (paint_scr then draws the effects).
-	/// Plays the typing sound on channel 1 in the frames that put out new characters (time_f).
+	/// Each frame of a message page: carries out the page's % commands (scr_msg_code_set; each
+	/// marks itself done so it acts once a page) and plays the typing sound on channel 1 in the frames
+	/// that put out new characters (time_f). Non-zero while a message or a screen effect holds the
+	/// field (paint_scr then draws the effects).
 	/// </summary>
 	int msg_game_ctrl(GameLib app)
 	{
+		bool msg = app.scr_msg_idx != -1 || app.scr_msg_wait != 0;
+		if (msg)
+		{
+			scr_msg_code_set(app);
+		}
 		if (app.time_f == Time.time)
 		{
 			snd_req_sub(app, 9, 1);
 		}
-		return (app.scr_msg_idx != -1 || app.scr_msg_wait != 0 || (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0)) ? 1 : 0;
+		return (msg || (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0)) ? 1 : 0;
 	}
 
 	/// <summary>

@@ -3,8 +3,11 @@ using UnityEngine;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	short[][] bup_num_tbl = new short[][] { new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5], new short[5] };
-	int[] bup_pos_tbl;
+	// Bust-up n (1-12) is row n - 1: its first pattern (bup00_ptn's patterns start at 775, 54 a
+	// set), its set, its character and x / y offsets. Row 12 serves the wide pictures from 13 up.
+	short[][] bup_num_tbl = new short[][] { new short[] { 775, 0, 0, 0, 0 }, new short[] { 829, 1, 1, 0, 0 }, new short[] { 883, 2, 2, 0, 0 }, new short[] { 937, 3, 3, 0, 0 }, new short[] { 991, 4, 4, 0, 0 }, new short[] { 1045, 5, 5, 0, 0 }, new short[] { 1099, 6, 6, 0, 0 }, new short[] { 1153, 7, 7, 0, 0 }, new short[] { 1207, 8, 8, 0, 0 }, new short[] { 1261, 9, 9, 0, 0 }, new short[] { 1315, 10, 10, 0, 0 }, new short[] { 1315, 10, 10, 0, 0 }, new short[] { 1369, 11, 16, 0, 0 } };
+	// The centre x of the three bust-up slots: left, right, middle.
+	int[] bup_pos_tbl = { 240, 720, 480 };
 	private void ctl_img_free(GameLib app)
 	{
 		int i;

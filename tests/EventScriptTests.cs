@@ -50,14 +50,30 @@ public class EventScriptTests
 	{
 		gameSystem.GameLib app = opening();
 		frames(app, 30);
-		Assert.Equal("Welcome, traveller.", app.scr_msg[0]);
+		Assert.Equal("%N000%h001Welcome, traveller.", app.scr_msg[0]);
 		Assert.Equal("This is the first map.", app.scr_msg[1]);
 		Assert.True(app.scr_msg_put_cnt < app.scr_msg_cnt_max);
+		// The name plate and the bust-up of the speaker.
+		Assert.Equal(0, app.name_win_cod);
+		Assert.Equal(1, app.bupOldNum[0]);
 		// The first press puts the page out whole, the second goes on.
 		frames(app, 10, KeyCode.Return);
 		Assert.Equal(app.scr_msg_cnt_max, app.scr_msg_put_cnt);
 		frames(app, 10, KeyCode.Return);
-		Assert.Equal("The road is open to you.", app.scr_msg[0]);
+		Assert.Equal("%N999%h300Are you ready?", app.scr_msg[0]);
+		Assert.Equal(999, app.name_win_cod);
+		Assert.Equal(0, app.bupOldNum[0]);
+		// A choice: the question, then its answers with the question kept above them.
+		frames(app, 10, KeyCode.Return);
+		frames(app, 10, KeyCode.Return);
+		Assert.Equal(2, app.scr_msg_wait);
+		Assert.Equal("%N999%h300Are you ready?", app.bk_scr_msg[0]);
+		Assert.Equal(4, app.uin_cnt_copy);
+		// Down moves the cursor to No, the key takes it.
+		frames(app, 10, KeyCode.DownArrow);
+		frames(app, 30, KeyCode.Return);
+		Assert.Equal("Rest a while, then.", app.scr_msg[0]);
+		Assert.Equal(1, app.scr_hensu[255]);
 		frames(app, 10, KeyCode.Return);
 		frames(app, 10, KeyCode.Return);
 		Assert.Equal(-1, app.scr_msg_idx);
