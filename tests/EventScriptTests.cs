@@ -80,4 +80,17 @@ public class EventScriptTests
 		Assert.Equal(0, app.scr_msg_wait);
 		Assert.Equal(1, app.scr_flg[4000]);
 	}
+
+	[Fact]
+	public void a_map_loaded_again_after_the_opening_does_not_replay_it()
+	{
+		gameSystem.GameLib app = opening();
+		app.scr_flg[4000] = 1;
+		call("scr_data_read", app, 4);
+		frames(app, 30);
+		// Label 0 jumps straight to the idle loop: no message, the script waits at its CEND.
+		Assert.Equal(-1, app.scr_msg_idx);
+		Assert.Equal(0, app.scr_msg_wait);
+		Assert.Equal(string.Empty, app.scr_msg[0]);
+	}
 }
