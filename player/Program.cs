@@ -82,6 +82,10 @@ static class Program
 			return;
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
+		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
+		{
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+		}
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

@@ -10,7 +10,10 @@ public partial class gameSystem
 {
 // Fields first used in this file (their declarations were missing).
 int disp_size_ofs;
-static string[] sftKeyTbl = new string[42];
+// Soft-key labels by sftKeyChg / sftKeyChg2 number (key_ctrl makes 戻る and やめる the back key,
+// 終了 the end key). Set are those whose use the code shows: 3 back on a page, 4 leaving a screen's
+// top, 9 the end of the clear and trial saves; the others show no label.
+static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
 private int gchr_rinsetu_idx;

@@ -5,7 +5,7 @@ public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
 	string codeNotifySaveNow = string.Empty;
-	string codeThanksDialog;
+	string codeThanksDialog = string.Empty;
 	int idxSaveCharHyo;
 	bool isCheckKakinPoint;
 	bool isDrawButtonKakinPointShop;

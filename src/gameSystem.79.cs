@@ -61,9 +61,19 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>The members in the formation (scr_hensu[1211..1216], -1 an empty place), whom
+	/// the battle and the choices with portraits go through.</summary>
 	int leader_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[1211 + i] >= 0)
+			{
+				num++;
+			}
+		}
+		return num;
 	}
 
 	bool SubQuestClearCheck(GameLib app, int quest_idx = -1)
@@ -485,64 +495,169 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>Whether the save menu runs inside the paid shop (kakin_shop_flg 1 in the shop, 2/3
+	/// while saving from it, 99 while closing).</summary>
 	bool isKakinShop(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.kakin_shop_flg != 0;
 	}
 
+	// The point thread: go_kakin_point_pha is 1 while a purchase (kakin_req_flg 6) or a point
+	// check (7, page 3) waits for game_exec and the plug-in; go_kakin_point_ret is the page to come
+	// back to (-1 the top menu), go_kakin_point_before the balance before it.
+	int go_kakin_point_pha;
+	int go_kakin_point_ret;
+	int go_kakin_point_before;
+	bool lock_joy_flg;
+	long[] lock_joy_keep = new long[3];
+
+	/// <summary>
+	/// Starts the point purchase of a page: records in sys_save[109] that the page went to it (the
+	/// top then skips the group's question), and hands the request to game_exec.
+	/// </summary>
 	void requestGoKakinPointThread(GameLib app, int page, int ret_phase)
 	{
-		throw new System.NotImplementedException();
+		app.sys_save[109] |= (sbyte)getBitSysKakinPointIn(page);
+		data_idx_save(app, app.sys_save, 0, 0, 356);
+		go_kakin_point_ret = ret_phase;
+		go_kakin_point_before = kakin_dat_get(app);
+		kakin_req_flg = (page == 3) ? 7 : 6;
+		go_kakin_point_pha = 1;
 	}
 
+	/// <summary>
+	/// Spirit-stone gacha room check: the items of the seed table of rank type (pairs of item and
+	/// number, gatya_item_generate) that count more draws would carry past 99. 0 when none; else
+	/// the first such item, with how many items overflow above bit KEY_DIR_2.
+	/// </summary>
 	int get_have_seed_max(GameLib app, int type, int count)
 	{
-		throw new System.NotImplementedException();
+		int first = 0;
+		int num = 0;
+		foreach (short[][] tier in gatya_seed_item_tbl[type])
+		{
+			foreach (short[] entry in tier)
+			{
+				for (int i = 0; i + 1 < entry.Length; i += 2)
+				{
+					if (get_have_item_num(app, entry[i], 0) + entry[i + 1] * count > 99)
+					{
+						if (num++ == 0)
+						{
+							first = entry[i];
+						}
+					}
+				}
+			}
+		}
+		return (num == 0) ? 0 : (num << KEY_DIR_2) | first;
 	}
 
+	/// <summary>Opens a page of the paid shop (0 items, 1 gacha, 2/3 points, 4 legal notice) on
+	/// its first answer.</summary>
 	void changePhaseKakinShop(GameLib app, int page)
 	{
-		throw new System.NotImplementedException();
+		app.selGrp = page;
+		app.selSys = (int)phaseSelShopSelect.SELECT;
+		app.selAsk = 0;
+		app.sftKeyChg = 3;
+		app.not_flip_cnt = 1;
 	}
 
+	/// <summary>
+	/// Menu entry 9 opens the paid shop. Inside the shop (the first visit's notice) it opens the
+	/// save menu first; saving comes back to the shop top (kakin_jump_flg 1).
+	/// </summary>
 	void menu_kakin_save_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.kakin_shop_flg == 0)
+		{
+			menu_kakin_init(app);
+		}
+		else
+		{
+			kakin_menu_save_init(app, 1);
+		}
 	}
 
+	/// <summary>Back to the shop's top menu with the cursor on the current group.</summary>
 	void returnKakinTopMenu(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.selSys = (int)phaseSelShopSelect.TOP;
+		app.selItm = 0;
+		app.sftKeyChg = 4;
+		memoPhaseKakinShop = -1;
+		kakin_sel_ctrl_init(app, app.selGrp);
 	}
 
+	/// <summary>Gives back the input checkLockJoy held for this pass.</summary>
 	void returnLockJoy(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (lock_joy_flg)
+		{
+			app.joyTrg = lock_joy_keep[0];
+			app.joyOldOffTrg = lock_joy_keep[1];
+			app.joyCnt = lock_joy_keep[2];
+			lock_joy_flg = false;
+		}
 	}
 
+	/// <summary>Leaves the point page for the page that opened it (memoPhaseKakinShop), or the
+	/// top menu.</summary>
 	void returnPhasePointShop(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (memoPhaseKakinShop >= 0)
+		{
+			changePhaseKakinShop(app, memoPhaseKakinShop);
+			memoPhaseKakinShop = -1;
+		}
+		else
+		{
+			returnKakinTopMenu(app);
+		}
 	}
 
+	/// <summary>Opens the point item shop on its list (shop_menu_make(9) made it).</summary>
 	void changePhaseItemShop(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		changePhaseKakinShop(app, 0);
+		app.selItm = 0;
 	}
 
+	/// <summary>The point button of the item shop and the gacha: opens the point page, which
+	/// comes back to this page.</summary>
 	void changePhasePointShop(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		memoPhaseKakinShop = app.selGrp;
+		changePhaseKakinShop(app, 2);
 	}
 
+	/// <summary>While lock_flg (the point thread runs), this pass of the shop reads no input.</summary>
 	void checkLockJoy(GameLib app, bool lock_flg)
 	{
-		throw new System.NotImplementedException();
+		lock_joy_flg = lock_flg;
+		if (lock_flg)
+		{
+			lock_joy_keep[0] = app.joyTrg;
+			lock_joy_keep[1] = app.joyOldOffTrg;
+			lock_joy_keep[2] = app.joyCnt;
+			app.joyTrg = app.joyOldOffTrg = app.joyCnt = 0;
+		}
 	}
 
+	/// <summary>
+	/// Ends the point thread once game_exec has closed the request: back to the page it came from,
+	/// and a balance above the one before marks a purchase (isBuyKakinPoint).
+	/// </summary>
 	void checkWaitGoKakinPointThread(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (go_kakin_point_pha != 0 && kakin_req_flg == 0)
+		{
+			go_kakin_point_pha = 0;
+			isCheckKakinPoint = kakin_dat_get(app) > go_kakin_point_before;
+			memoPhaseKakinShop = go_kakin_point_ret;
+			returnPhasePointShop(app);
+		}
 	}
 
 	int dram_item_list_ctrl(GameLib app, int mode, long joy)
@@ -550,34 +665,101 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>The shop closes (menu_kakin_ret): its pages, gacha and thanks dialog end.</summary>
 	void exitKakinShop(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		memoPhaseKakinShop = -1;
+		isKoukokuClear = false;
+		app.kakin_gatya_flg = 0;
+		app.kakin_img_read = false;
+		app.cptDrw &= ~(1 << 26);
+		initThanksDialog(app);
 	}
 
+	/// <summary>The bit of sys_save[109] that records a page went to the point purchase.</summary>
 	int getBitSysKakinPointIn(int group)
 	{
-		throw new System.NotImplementedException();
+		return 1 << group;
 	}
 
+	/// <summary>Whether the last point thread ended with more points than before it.</summary>
 	bool isBuyKakinPoint(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return isCheckKakinPoint && kakin_dat_get(app) > go_kakin_point_before;
 	}
 
 	bool isWaitGoKakinPointThread()
 	{
-		throw new System.NotImplementedException();
+		return go_kakin_point_pha != 0;
 	}
 
+	/// <summary>
+	/// Draws the paid shop (phase 81 over the title, mode 0) on the page kakin_chk_ctrl is on, with
+	/// the touch areas it reads: the balance, the top groups (14-18, tag 14 alone before the first
+	/// visit's press), the item list, the yes/no answers (14/15; on page 5 answer 0 goes ahead), the
+	/// legal notice's web view, the drawn items; then the point button and the thanks dialog.
+	/// </summary>
 	void kakin_menu_draw(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0xffffff);
+		drawString_sub(app, get_str_large_num(app, kakin_dat_get(app), 1), 900, 20, 2);
+		if (app.selSys == (int)phaseSelShopSelect.TOP)
+		{
+			if (app.sys_save[KEY_DIR_ASTER] == 0)
+			{
+				sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, 640 + screen_ofy * 2, 1, 2);
+			}
+			else
+			{
+				drawLayoutKakinMenuTop(app, mode);
+			}
+		}
+		else if (app.selGrp == 0 && app.selItm >= 2)
+		{
+			item_list_draw2(app, 86, 86, 380, 80, 408, 84, app.shop_item_list, item_nam_tbl, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
+		}
+		else if (app.selGrp == 0 && app.selItm == 0)
+		{
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, 640 + screen_ofy * 2, 1, 2);
+		}
+		else if (app.selGrp == 1 && app.selItm == 5)
+		{
+			for (int i = 0; app.genCnt != 0 && i < app.code_put_work_str.Length; i++)
+			{
+				drawString_sub(app, app.code_put_work_str[i], 480, 100 + i * KEY_DIR_18, 1);
+			}
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, 640 + screen_ofy * 2, 1, 2);
+		}
+		else if (app.selGrp == 0 || app.selGrp == 2 || app.selGrp == 3 || app.selGrp == 5)
+		{
+			back_mesh_draw(app);
+			sel_window_draw(app, 5, 220, new string[0], (app.selGrp == 5) ? new string[] { ask_str[1], ask_str[0] } : ask_str, 2, app.selAsk, 14, 0);
+		}
+		else if (app.selGrp == 4)
+		{
+			web_view_ctrl_draw(app);
+		}
+		drawButtonKakinPointShop(app, false, (app.selGrp == 0 && !app.tap_key_select) ? 1 : 0);
+		checkRequestThanksDialog(app);
+		ctrlThanksDialog(app);
 	}
 
+	/// <summary>
+	/// After a point purchase in the shop: the points and the game are saved at once, in the slot
+	/// the shop's save chose (indexAutoSaveKakinShop) and the quick save, with the notice if asked.
+	/// </summary>
 	void requestSaveKakinShop(GameLib app, bool notify)
 	{
-		throw new System.NotImplementedException();
+		data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
+		kakin_point_update(app);
+		long now = now_get_game_time(app);
+		game_save(app, now, indexAutoSaveKakinShop);
+		game_save(app, now, 3);
+		save_item_make(app);
+		if (notify)
+		{
+			requestNotifySaveNow(app);
+		}
 	}
 
 	int shop_wep_slot_num(GameLib app, int idx)
@@ -585,9 +767,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// A paid-shop purchase trips when the stored balance disagrees with its mirror kakin_hensuD
+	/// (every pair of it holds the balance kakin_dat_add/set wrote).
+	/// </summary>
 	bool ShopCheatCheck(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.kakin_hensuD.Length / 2; i++)
+		{
+			if (sint_get(app, app.kakin_hensuD, i * 2) != kakin_dat_get(app))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	void tropy_data_analytics_achivement_req(GameLib app, int idx, int id)
@@ -628,9 +821,15 @@ public partial class gameSystem {
 		return null;
 	}
 
+	/// <summary>
+	/// The trial icon on the field opens the menu's shop, saving first; after the save the shop
+	/// goes to the point page (isKoukokuClear in menu_save_ctrl).
+	/// </summary>
 	void menu_koukoku_clear_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		menu_kakin_init(app);
+		isKoukokuClear = true;
+		menu_kakin_save_init(app);
 	}
 
 	/// <summary>

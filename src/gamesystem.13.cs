@@ -2,7 +2,7 @@ using UnityEngine;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	int memoPhaseKakinShop;
+	int memoPhaseKakinShop = -1;
 	/// <summary>
 	/// Per-frame input handler for the shop list. shop_sel_flg is the state: 0 browses the list, 1
 	/// to 10 pick a quantity on the drum, 11 and up ask for confirmation, KEY_DIR_7 asks whether to
