@@ -2,9 +2,19 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private int[][] layoutItemKakinTopMenuIdxTbl;
+	// The shop's top menu (drawLayoutKakinMenuTop): the game's layout is not in the sources, so a
+	// column of the five groups' buttons, each registering touch key 14 + group.
+	private int[][] layoutItemKakinTopMenuIdxTbl = { new int[] { 0, 1, 2, 3, 4 } };
 
-	private gameSystem.LayoutItem[][] layoutItemKakinTopMenu;
+	private gameSystem.LayoutItem[][] layoutItemKakinTopMenu = new System.Func<gameSystem.LayoutItem[][]>(() =>
+	{
+		gameSystem.LayoutItem[][] t = new gameSystem.LayoutItem[5][];
+		for (int i = 0; i < 5; i++)
+		{
+			t[i] = new gameSystem.LayoutItem[] { new gameSystem.LayoutItem(-1, 330, 110 + i * 90, 300, 70, 100, 0xffffff, 14 + i) };
+		}
+		return t;
+	})();
 
 	private short[][] gatya_non_weapon_item_list;
 
