@@ -83,6 +83,10 @@ static class Program
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
+		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
+		{
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+		}
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);
