@@ -348,8 +348,8 @@ public partial class gameSystem
 	}
 
 	// Phase 11 -> 12: the files of map scr_hensu[460], place scr_hensu[461] (attributes and tile
-	// art, tiles, scroll stops, warps, heights). coroutine_pha is 1 meanwhile, which holds the
-	// loading gauge and phase 12.
+	// art, tiles, extra tiles, scroll stops, warps, heights). coroutine_pha is 1 meanwhile, which
+	// holds the loading gauge and phase 12.
 	System.Collections.IEnumerator map_read_coroutine(GameLib app)
 	{
 		coroutine_pha = 1;
@@ -358,6 +358,7 @@ public partial class gameSystem
 		{
 			gctrl_map_png_set(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_ptn_tbl_get(app, app.scr_hensu[460], app.scr_hensu[461]);
+			gctrl_map_ex_get(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_stop_get(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_worp_get(app, app.scr_hensu[460], app.scr_hensu[461]);
 			gctrl_map_height_get(app, app.scr_hensu[460], app.scr_hensu[461]);

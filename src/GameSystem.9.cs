@@ -2,13 +2,16 @@ using UnityEngine;
 
 public partial class gameSystem {
 	// Fields first used in this file (their declarations were missing).
-	int[] map_str;
-	int[][] map_str_sub;
+	// The names of the map areas (scr_hensu[421]) and of their parts, shown in the banner on
+	// entering; the texts are not in the sources, so each reads as its own name.
+	string[] map_str = { "map_str0", "map_str1" };
+	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
 	private short [][] map_monster_group_tbl;
 	private short [] map_mayose_dat_tbl;
-	private short [][] map_area_name_tbl;
+	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
+	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 } };
 	private short [] item_base_tbl;
 	// The treasure chests of each map place (gctrl_map_idx_get): none on map 0 or the first map.
 	private int[] map_item_max_tbl = { 0, 0 };

@@ -63,7 +63,8 @@ public partial class gameSystem {
 	string[] quest_name_tbl;
 	string[][] quest_setumei_tbl;
 	short[] quest_narabi_tbl;
-	int[] chr_name_col;
+	// The colour of each speaker's name plate (0-10, 11 for the rest): plain white.
+	int[] chr_name_col = { 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff };
 	string[,] shop_sel_msg_tbl;
 	short[] hensu_min_max_chk_tbl = { };	// (variable, min, max) rows; no variable has a range yet
 

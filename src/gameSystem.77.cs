@@ -69,9 +69,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The map character, other than chr, whose box (gchr_atr_size) holds the point x, y; -1 none.
+	// Every mode of the callers (0 moving into, 1 landing on, 4 standing on) searches alike.
 	int gctrl_chr_idx_search(GameLib app, int chr, int x, int y, int mode)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search_sub(app, chr, x, y, mode, 0);
 	}
 
 	int ice_yuka_mov_chk(GameLib app, int dir = 0)
@@ -176,9 +178,12 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when character chr stands on a cell of attribute mode (the numbers gctrl_map_png_set gave
+	// that attribute run up to atrWlk[mode], atrWlkCnt[mode] of them), else 0.
 	int chk_ply_spc(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		int atr = map_data_get(app, app.gchr_x[chr] / 60, app.gchr_y[chr] / 60);
+		return app.atrWlkCnt[mode] > 0 && atr > app.atrWlk[mode] - app.atrWlkCnt[mode] && atr <= app.atrWlk[mode] ? 1 : 0;
 	}
 
 	int chr_hit_chk(GameLib app, int chr, short x, short y, int mode)
@@ -227,9 +232,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// True while the player character chr walks a scripted move (then the keys do not move it).
 	bool move_play_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return move_char_chk(app, chr);
 	}
 
 	int party_dmg(GameLib app, int chr, int kind)
@@ -372,9 +378,19 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// gctrl_chr_idx_search; opt 1 passes over the warp character worp_chr_idx.
 	int gctrl_chr_idx_search_sub(GameLib app, int chr, int x, int y, int mode, int opt)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.eveChrCnt; i++)
+		{
+			if (i != chr && gchr_chk_life(app, i) && !(opt == 1 && i == app.worp_chr_idx)
+				&& x >= app.gchr_x[i] && x < app.gchr_x[i] + app.gchr_atr_size_x[i]
+				&& y >= app.gchr_y[i] && y < app.gchr_y[i] + app.gchr_atr_size_y[i])
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	// The number of treasure chests of map place map, sub (map_item_max_tbl).
@@ -577,9 +593,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 while the leader moves faster than a walk (a cell in cel_move_cnt frames), as when it
+	// slides or is pushed; the camera then follows at double speed.
 	int speed_max_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_spd[app.plyIdx] > 60 / cel_move_cnt ? 1 : 0;
 	}
 
 	void switch_on_chr_chk(GameLib app, int chr)

@@ -425,6 +425,7 @@ public partial class gameSystem {
             app.gchr_y[app.plyIdx] = (short)(map_start_pos_tbl[idx][1] * 60);
         }
         app.gchr_flg[app.plyIdx] = 1;
+        app.gchr_atr_size_x[app.plyIdx] = app.gchr_atr_size_y[app.plyIdx] = 60;
         gctrl_play_make(app, app.plyIdx);
         app.eveChrCnt = app.plyIdx + 1;
     }
@@ -594,6 +595,27 @@ public partial class gameSystem {
                     app.map_data[i][j] = app.chgWlk[app.map_data_put[i][j]];
                 }
                 k += 2;
+            }
+        }
+    }
+
+    // The two extra tile layers over the ground (types 1 and 2, as the ground's file: tiles
+    // from byte 4, 0xffff none): map_ex_data with its attribute in map_ex_data_hit, and
+    // map_ex2_data. A map without the file has no extra tile anywhere (-1).
+    private void gctrl_map_ex_get(GameLib app, int map_no, int pla_no) {
+        int        idx = gctrl_map_idx_get(app, map_no, pla_no);
+
+        for (int type = 1; type <= 2; type++) {
+            bool    read = map_ptn_file_tbl[idx][type].Length > 0 && map_data_read(app, type, idx, app.any_buff) > 0;
+            short[][]   layer = type == 1 ? app.map_ex_data : app.map_ex2_data;
+            for (int j = 0; j < app.map_size_y; j++) {
+                for (int i = 0; i < app.map_size_x; i++) {
+                    int     k = 4 + (j * app.map_size_x + i) * 2;
+                    layer[i][j] = (short)(read ? (app.any_buff[k + 1] & 0xff) << 8 | app.any_buff[k] & 0xff : -1);
+                    if (type == 1 && layer[i][j] != -1) {
+                        app.map_ex_data_hit[i][j] = app.chgWlk[layer[i][j] & 0xffff];
+                    }
+                }
             }
         }
     }
