@@ -76,9 +76,16 @@ public partial class gameSystem
 		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
+	// Keeps where the two player characters (0 the leader, 1 its partner) stand for the save:
+	// map place map, sub packed as gctrl_play_make packs it, and their cells' pixels.
 	void sp_chr_save(GameLib app, int map, int sub)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
+			app.scr_hensu[3892 + i] = app.gchr_object_x[i];
+			app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+		}
 	}
 
 	/// <summary>

@@ -40,14 +40,34 @@ public partial class gameSystem {
 		return app.gchr_flg[chr] != 0;
 	}
 
+	// The monster group met on cell cx, cy (the map's monster layer map_emy_data), -1 none. Land
+	// (mode 0) and sea (sea_monster_group_get) read the same layer.
 	int monster_group_get(GameLib app, int cx, int cy, int mode)
 	{
-		throw new System.NotImplementedException();
+		return cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y ? -1 : app.map_emy_data[cx][cy];
 	}
 
+	// What stops character chr moving (facing muki) to x, y: the highest map_hit_get of the
+	// cells its box (at least a cell) covers there, and at least atrWlk[1] (blocked) when another
+	// character other than a floor (move type 5) stands there.
 	int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
 	{
-		throw new System.NotImplementedException();
+		int hit = 0;
+		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]);
+		int h = System.Math.Max(60, app.gchr_atr_size_y[chr]);
+		for (int cx = x / 60; cx <= (x + w - 1) / 60; cx++)
+		{
+			for (int cy = y / 60; cy <= (y + h - 1) / 60; cy++)
+			{
+				hit = System.Math.Max(hit, map_hit_get(app, chr, cx, cy, mode));
+			}
+		}
+		int other = gctrl_chr_idx_search(app, chr, x, y, mode);
+		if (other != -1 && app.gchr_move_type[other] != 5)
+		{
+			hit = System.Math.Max(hit, app.atrWlk[1]);
+		}
+		return hit;
 	}
 
 	int btl_narabi_idx_get(GameLib app, int chr)
@@ -76,14 +96,31 @@ public partial class gameSystem {
 		return gctrl_chr_idx_search_sub(app, chr, x, y, mode, 0);
 	}
 
+	// On ice: a diagonal dir (4-7) becomes the straight way of it the leader is already sliding,
+	// else its up or down part; with no dir, a leader that stopped on ice after a step slides on
+	// a cell the way it went. Gives the way taken.
 	int ice_yuka_mov_chk(GameLib app, int dir = 0)
 	{
-		throw new System.NotImplementedException();
+		int muki = app.gchr_move_muki[app.plyIdx];
+		if (dir >= 4)
+		{
+			int[][] parts = { new int[] { 0, 1 }, new int[] { 2, 1 }, new int[] { 2, 3 }, new int[] { 0, 3 } };
+			int[] part = parts[dir - 4];
+			return muki == part[1] ? part[1] : part[0];
+		}
+		if (ice_yuka_chk(app) != 0 && app.gchr_stp_cnt[app.plyIdx] == 0 && muki >= 0 && muki < 4
+			&& app.gchr_x[app.plyIdx] == app.gchr_object_x[app.plyIdx] && app.gchr_y[app.plyIdx] == app.gchr_object_y[app.plyIdx]
+			&& (app.gchr_x[app.plyIdx] != app.ply_old_x || app.gchr_y[app.plyIdx] != app.ply_old_y))
+		{
+			gctrl_gchr_move(app, app.plyIdx, (sbyte)muki, 60, 0, 60 / cel_move_cnt, 1);
+		}
+		return muki;
 	}
 
+	// 1 while a special key is held.
 	int spc_key_info(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.spc_key_on;
 	}
 
 	void char_view_change(GameLib app, int map_no)
@@ -96,14 +133,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The heights under character chr where it is heading (gchr_hig_get at its target).
 	void chr_height_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		gchr_hig_get(app, chr, app.gchr_object_x[chr], app.gchr_object_y[chr]);
 	}
 
+	// Arms the encounter gauges: a battle is rolled after 8 to 31 steps at the normal rate (8 a
+	// step, scr_hensu[1268]), and the gauge re-arms 4 steps later (1253).
 	void encounter_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[1268] = (short)(8 * (8 + srnd(app) % 24));
+		app.scr_hensu[1253] = (short)(app.scr_hensu[1268] + 8 * 4);
 	}
 
 	// The followers stand on the leader's cell facing its way, with no trail yet.
@@ -125,9 +166,18 @@ public partial class gameSystem {
 		fairy_narabi_reset(app);
 	}
 
+	// The special key: a direction (dir, key bits) held for the leader for count steps, as where
+	// the floor makes it slip. Kind 1 sets it; any other kind (2 every fifth step, 4 when the
+	// leader is stopped) lets it go.
+	long spc_key_dir;
+	int spc_key_cnt;
+
 	void spc_key_set(GameLib app, long dir, int count, int kind)
 	{
-		throw new System.NotImplementedException();
+		bool on = kind == 1 && dir != 0L && count > 0;
+		spc_key_dir = on ? dir : 0L;
+		spc_key_cnt = on ? count : 0;
+		app.spc_key_on = on ? 1 : 0;
 	}
 
 	bool spike_chk(GameLib app)
@@ -135,14 +185,21 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// After a finished step: the leader, settled on a whole cell, has the floor under it checked
+	// for damage (dmg_yuka_chk, worked at the end of gctrl_player_main).
 	void boots_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.sys_save[KEY_DIR_16] == 0 && app.gchr_x[app.plyIdx] % 60 == 0 && app.gchr_y[app.plyIdx] % 60 == 0)
+		{
+			app.dmg_yuka_chk = 1;
+		}
 	}
 
+	// 1 while character chr is being carried by a moving floor this frame (its slot has a step).
 	int mov_yuka_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = mov_yuka_ctrl_idx_get(app, chr);
+		return i != -1 && (app.mov_yuka_x[i] != 0 || app.mov_yuka_y[i] != 0) ? 1 : 0;
 	}
 
 	int mov_yuka_ctrl_idx_get(GameLib app, int chr)
@@ -157,9 +214,11 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The vehicle (a type 11 character) the leader faces, for the boarding button: its index in
+	// ship_chr_idx, -1 when chr is none.
 	void ship_btn_ctrl(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		app.ship_chr_idx = chr >= 0 && app.gchr_char_type[chr] == 11 ? chr : -1;
 	}
 
 	void srip_spc_key_set(GameLib app)
@@ -196,9 +255,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 0 when character chr at x, y lies on one of the map's warps (worp_hit_chk), else 1.
 	int gctrl_ex_worp_hit_chk(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		return app.worp_chr_cnt > 0 && worp_hit_chk(app, chr, x, y, 0) >= 0 ? 0 : 1;
 	}
 
 	// The tile-art index of the loaded map (map_file_tbl_idx_get, kept by gctrl_map_png_set).
@@ -212,9 +272,19 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when character chr, settled on its cell, stands over a hole (attribute 22, the one a map
+	// without holes still numbers); the leader then starts to fall (ply_fal_flg 1).
 	int map_fal_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		if (app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr] || chk_ply_spc(app, chr, KEY_DIR_8) == 0)
+		{
+			return 0;
+		}
+		if (chr == app.plyIdx)
+		{
+			app.ply_fal_flg = 1;
+		}
+		return 1;
 	}
 
 	int map_ptn_no_get(GameLib app, int x, int y, int layer)
@@ -222,9 +292,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The mini map in the top right corner, 9 x 7 cells at a quarter size, while the option
+	// sys_save[65] has it on (1). It is held back mini_map_wait frames after the leader steps.
 	void mini_map_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.mini_map_wait > 0)
+		{
+			app.mini_map_wait--;
+			return;
+		}
+		if (app.sys_save[65] == 1 && app.map_size_x != 0)
+		{
+			app.mini_map_zoom = 4;
+			mini_map_write(app, 960 - 9 * 60 / 4 - 8, 8, 9, 7);
+		}
 	}
 
 	int mov_flo_dis_chk(GameLib app, int chr, int x, int y)
@@ -255,7 +336,7 @@ public partial class gameSystem {
 
 	int sea_monster_group_get(GameLib app, int cx, int cy)
 	{
-		throw new System.NotImplementedException();
+		return monster_group_get(app, cx, cy, 1);
 	}
 
 	// The on-screen select button the field shows: 0 none (off the field or in a menu), 2 when
@@ -289,9 +370,17 @@ public partial class gameSystem {
 		return gctrl_v2_chr_view_chk(app, chr);
 	}
 
+	// One view (split 0) or two side by side (1): scr_hensu[451]. Each view scrolls within the
+	// scroll-stop area around the leader (gctrl_map_stop_set), and the next draw places it anew.
 	void v2_scr_cnt_set(GameLib app, int split)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[451] = (short)split;
+		gctrl_map_stop_set(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
+		for (int i = 0; i <= split; i++)
+		{
+			gctrl_v2_scr_stop_set(app, i, app.scr_min_x, app.scr_min_y, app.scr_max_x, app.scr_max_y);
+		}
+		app.next_sroll_init = 2;
 	}
 
 	void v2_scr_pop(GameLib app, int idx)
@@ -324,9 +413,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// While the leader stands idle: whether it is in a town, on the floors of attributes 0 and 4
+	// (town_in_flg, which the next step's controls read).
 	void chk_ply_spc_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.town_in_flg = chk_ply_spc(app, app.plyIdx, 0) | chk_ply_spc(app, app.plyIdx, 4);
 	}
 
 	int chr_box_hit_chk(GameLib app, int chr, short x, short y)
@@ -339,9 +430,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The leader's walking speed: a cell in cel_move_cnt frames, twice that on a vehicle
+	// (scr_flg[23]).
 	int chr_mov_spd_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return 60 / cel_move_cnt * (app.scr_flg[KEY_DIR_23] != 0 ? 2 : 1);
 	}
 
 	int chr_touch_chk(GameLib app, int chr, int x, int y)
@@ -368,9 +461,21 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The map heights (low four bits of map_dat_height) under the four corners of character
+	// chr's box at x, y, by corner bit: 1 top left, 2 top right, 4 bottom right, 8 bottom left.
 	void gchr_hig_get(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]) - 1;
+		int h = System.Math.Max(60, app.gchr_atr_size_y[chr]) - 1;
+		app.gchr_height[chr] ??= new sbyte[9];
+		int[][] corner = { new int[] { 1, 0, 0 }, new int[] { 2, w, 0 }, new int[] { 4, w, h }, new int[] { 8, 0, h } };
+		foreach (int[] c in corner)
+		{
+			int cx = (x + c[1]) / 60;
+			int cy = (y + c[2]) / 60;
+			bool on = x + c[1] >= 0 && y + c[2] >= 0 && cx < app.map_size_x && cy < app.map_size_y;
+			app.gchr_height[chr][c[0]] = (sbyte)(on ? app.map_dat_height[cx][cy] & KEY_DIR_1 : KEY_DIR_1);
+		}
 	}
 
 	void gchr_Reset(GameLib app, int lvl)
@@ -417,24 +522,57 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when the leader stands on ice (attribute 7), where it slides and takes no diagonal.
 	int ice_yuka_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return chk_ply_spc(app, app.plyIdx, 7);
 	}
 
+	// The change-leader button works with more than one in the party and off vehicles.
 	bool isEnableChangeFrontCharacter()
 	{
-		throw new System.NotImplementedException();
+		return player_num_get(gameLibWork) > 1 && gameLibWork.scr_flg[KEY_DIR_23] == 0;
 	}
 
+	// Moving floors (attributes 12-15, carrying towards facing 0-3): each character registered
+	// for them (MYCS) that stands settled on one is carried a cell that way, its step kept in
+	// mov_yuka_x, _y; off them the step is 0.
 	void jidou_yuka_mov_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int step = 60 / cel_move_cnt;
+		for (int i = 0; i < 2; i++)
+		{
+			int chr = app.mov_yuka_chk_chr[i];
+			if (chr < 0 || app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr])
+			{
+				continue;
+			}
+			app.mov_yuka_x[i] = app.mov_yuka_y[i] = 0;
+			for (int muki = 0; muki < 4; muki++)
+			{
+				if (chk_ply_spc(app, chr, KEY_DIR_SC_UP + muki) != 0)
+				{
+					app.mov_yuka_x[i] = (short)(muki_pos_get(app, 0, 0, muki, step));
+					app.mov_yuka_y[i] = (short)(muki_pos_get(app, 1, 0, muki, step));
+					gctrl_gchr_move(app, chr, (sbyte)muki, 60, 0, step, 1);
+				}
+			}
+		}
 	}
 
+	// 1 when a floor character (move type 5) stands still on cell x, y: the leader may walk on
+	// it whatever the map there.
 	int kotei_flo_chk(GameLib app, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.eveChrCnt; i++)
+		{
+			if (gchr_chk_life(app, i) && app.gchr_move_type[i] == 5 && app.gchr_x[i] == app.gchr_object_x[i] && app.gchr_y[i] == app.gchr_object_y[i]
+				&& app.gchr_x[i] / 60 == x && app.gchr_y[i] / 60 == y)
+			{
+				return 1;
+			}
+		}
+		return 0;
 	}
 
 	int L_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
@@ -462,9 +600,13 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// While the repel item works: 1 when monster group group (its level in monster_group_lv_tbl)
+	// is not below the leader's level, so it still attacks; 0 when it keeps away.
+	short[] monster_group_lv_tbl = { };
+
 	int monster_lv_chk(GameLib app, int group)
 	{
-		throw new System.NotImplementedException();
+		return group >= 0 && group < monster_group_lv_tbl.Length && monster_group_lv_tbl[group] >= app.scr_hensu[899 + app.scr_hensu[430]] ? 1 : 0;
 	}
 
 	void mov_flor_flg_chk(GameLib app, int chr)
@@ -553,9 +695,16 @@ public partial class gameSystem {
 		app.ply_npc_muki = -1;
 	}
 
+	// Before a step: a settled character off the grid of its speed is put back on it (as the fall
+	// code does), so the step ends on a cell.
 	void ply_pos_correct(GameLib app, int chr, int speed)
 	{
-		throw new System.NotImplementedException();
+		if (speed <= 0 || app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr])
+		{
+			return;
+		}
+		app.gchr_x[chr] = app.gchr_object_x[chr] -= (short)(app.gchr_object_x[chr] % speed);
+		app.gchr_y[chr] = app.gchr_object_y[chr] -= (short)(app.gchr_object_y[chr] % speed);
 	}
 
 	void ply_status_init(GameLib app)
@@ -588,9 +737,13 @@ public partial class gameSystem {
 		gctrl_scroll_base_pos_get(app, x, y);
 	}
 
+	// One step of the special key used: it lets go after its last.
 	void spc_key_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (spc_key_cnt > 0 && --spc_key_cnt == 0)
+		{
+			spc_key_set(app, 0L, 0, 0);
+		}
 	}
 
 	// 1 while the leader moves faster than a walk (a cell in cel_move_cnt frames), as when it

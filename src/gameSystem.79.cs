@@ -201,9 +201,28 @@ public partial class gameSystem {
 		return num;
 	}
 
+	// The 13 sub-quests each ask for items (sub_quest_tbl: item, count); a quest is cleared while
+	// the party holds them. -1 asks whether any is.
+	short[][] sub_quest_tbl = {
+		new short[] { 330, 1 }, new short[] { 331, 1 }, new short[] { 332, 1 }, new short[] { 333, 1 }, new short[] { 334, 1 },
+		new short[] { 335, 1 }, new short[] { 336, 1 }, new short[] { 337, 1 }, new short[] { 338, 1 }, new short[] { 339, 1 },
+		new short[] { 340, 1 }, new short[] { 341, 1 }, new short[] { 342, 1 },
+	};
+
 	bool SubQuestClearCheck(GameLib app, int quest_idx = -1)
 	{
-		throw new System.NotImplementedException();
+		if (quest_idx == -1)
+		{
+			for (int i = 0; i < sub_quest_tbl.Length; i++)
+			{
+				if (SubQuestClearCheck(app, i))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		return quest_idx >= 0 && quest_idx < sub_quest_tbl.Length && get_have_item_num(app, sub_quest_tbl[quest_idx][0], 0) >= sub_quest_tbl[quest_idx][1];
 	}
 
 	void use_skill_list_set(GameLib app, int chr, int chr2, int mode)
@@ -216,9 +235,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// How many party members (scr_hensu[430..435]; mode 1 all eight characters) have item_id
+	// on.
 	int all_chr_soubi_chk(GameLib app, int item_id, int mode)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = 0; i < (mode == 1 ? 8 : 6); i++)
+		{
+			int chr = mode == 1 ? i : app.scr_hensu[430 + i];
+			if (chr >= 0 && System.Array.Exists(soubi_idx_tbl, idx => app.scr_hensu[idx + chr] == item_id))
+			{
+				num++;
+			}
+		}
+		return num;
 	}
 
 	string get_chr_name(GameLib app, int chr)
@@ -1017,7 +1047,7 @@ public partial class gameSystem {
 
 	void tropy_data_analytics_achivement_req(GameLib app, int idx, int id)
 	{
-		throw new System.NotImplementedException();
+		tropy_analytics_req.Add(new int[] { id, app.scr_flg[id] });
 	}
 
 	void line_url_req(GameLib app, string[] parts)
@@ -1099,12 +1129,24 @@ public partial class gameSystem {
 
 	void tropy_data_analytics_achivement_exec(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		foreach (int[] req in tropy_analytics_req)
+		{
+			if (app.scr_flg[req[0]] > req[1])
+			{
+				analytics_send_idx_label_num(app, 34, app.scr_flg[req[0]], req[0]);
+			}
+		}
+		tropy_analytics_req.Clear();
 	}
+
+	// Trophy achievements for the analytics: before a trophy's rank is worked out, req notes its
+	// rank flag and rank; exec then sends each that rose (rank as value, flag as label number).
+	// The sources give the event no number: 34, which no other report uses.
+	System.Collections.Generic.List<int[]> tropy_analytics_req = new System.Collections.Generic.List<int[]>();
 
 	void tropy_data_analytics_achivement_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		tropy_analytics_req.Clear();
 	}
 
 	void twitter_draw(GameLib app)

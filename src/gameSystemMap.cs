@@ -411,7 +411,8 @@ public partial class gameSystem {
 
     // The party on the loaded map: every character cleared, then the leader made at the warp
     // point (chr_make_pos_typ 1), at the cell it was saved on when that is on this map, else at the
-    // map's start cell. The script's characters (char_make_ctrl) follow it.
+    // map's start cell, with one view following it. The script's characters (char_make_ctrl)
+    // follow it.
     private void gctrl_party_make(GameLib app) {
         int        map = (app.scr_hensu[460] & 63) << 2 | app.scr_hensu[461];
         int        idx = gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]);
@@ -426,8 +427,11 @@ public partial class gameSystem {
         }
         app.gchr_flg[app.plyIdx] = 1;
         app.gchr_atr_size_x[app.plyIdx] = app.gchr_atr_size_y[app.plyIdx] = 60;
+        app.gchr_hp[app.plyIdx] = (short)System.Math.Min(chr_para_get(app, app.scr_hensu[430], 6), short.MaxValue);
         gctrl_play_make(app, app.plyIdx);
         app.eveChrCnt = app.plyIdx + 1;
+        v2_scr_cnt_set(app, 0);
+        v2_scr_data_set(app, 0, app.plyIdx, 0, 0, (screen_width + 59) / 60, (screen_height + 59) / 60);
     }
 
     private void gctrl_map_stop_get(GameLib app, int map_no, int pla_no) {
@@ -601,9 +605,19 @@ public partial class gameSystem {
 
     // The two extra tile layers over the ground (types 1 and 2, as the ground's file: tiles
     // from byte 4, 0xffff none): map_ex_data with its attribute in map_ex_data_hit, and
-    // map_ex2_data. A map without the file has no extra tile anywhere (-1).
+    // map_ex2_data. A map without the file has no extra tile anywhere (-1). Then the monster
+    // layer (type 5, a byte a cell from byte 4: the monster group, -1 none), which also turns
+    // the map's encounters on (map_emy_flg).
     private void gctrl_map_ex_get(GameLib app, int map_no, int pla_no) {
         int        idx = gctrl_map_idx_get(app, map_no, pla_no);
+        bool       emy = map_ptn_file_tbl[idx][5].Length > 0 && map_data_read(app, 5, idx, app.any_buff) > 0;
+
+        app.map_emy_flg = emy ? 1 : 0;
+        for (int j = 0; j < app.map_size_y; j++) {
+            for (int i = 0; i < app.map_size_x; i++) {
+                app.map_emy_data[i][j] = emy ? app.any_buff[4 + j * app.map_size_x + i] : (sbyte)-1;
+            }
+        }
 
         for (int type = 1; type <= 2; type++) {
             bool    read = map_ptn_file_tbl[idx][type].Length > 0 && map_data_read(app, type, idx, app.any_buff) > 0;
