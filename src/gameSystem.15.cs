@@ -10,10 +10,13 @@ public partial class gameSystem
 {
 // Fields first used in this file (their declarations were missing).
 int disp_size_ofs;
-static string[] sftKeyTbl = new string[42];
+// Soft-key labels by number (sftKeyChg): 0 none, 3 and 4 the return labels key_ctrl turns into the
+// back key, the others reading as their own names (the texts are not in the sources).
+static string[] sftKeyTbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 42), i => i == 0 ? "" : i == 3 ? "戻る" : i == 4 ? "やめる" : "sftKeyTbl" + i));
 bool share_req_flg;
 int twitter_req_stat;
-private int gchr_rinsetu_idx;
+// The character next to the player, -1 none (gctrl_gchr_init's value).
+private int gchr_rinsetu_idx = -1;
 private short[][] map_escape_tbl;
 // The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
 private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };

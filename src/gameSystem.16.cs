@@ -140,7 +140,8 @@ partial class gameSystem
 		return idx;
 	}
 	
-	int[] image_file_size;
+	// Width and height of the 7 system images (image_set_tbl).
+	int[] image_file_size = new int[14];
 	
 	int get_sys_image_size(int idx, int size_flg)
 	{

@@ -742,6 +742,8 @@ public partial class gameSystem
         app.genCnt = 0;
         app.selEqu = 0;
         app.selEula = 0;
+        // The language option shows, and on closing stores, the language the game runs in.
+        app.sys_save[41] = (sbyte)(gameSystem.japan ? 0 : 1);
         // The current track is kept in bk_bgm, which is given to bgm_req when a title-launched
         // menu closes.
         app.bk_bgm = this.shared_data.bgm_no;
@@ -770,7 +772,8 @@ public partial class gameSystem
 
 
 
-    private string[] eula_pp_str;
+    // The privacy button: its label, then the terms' version line ({0} is GSYS.eulaVer()).
+    private string[] eula_pp_str = { "eula_pp_str0", "eula_pp_str1 {0}" };
 
-    private string[] e_eula_pp_str;
+    private string[] e_eula_pp_str = { "e_eula_pp_str0", "e_eula_pp_str1 {0}" };
 }

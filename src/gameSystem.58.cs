@@ -1080,6 +1080,8 @@ public partial class gameSystem
         }
         // Font textures use slots 70+idx. The table is chosen by language.
         shared_data.sys_tex_font[idx] = makeTexture_png(70 + idx, path, 1);
+        image_file_size[idx * 2] = tex_width[70 + idx];
+        image_file_size[idx * 2 + 1] = tex_height[70 + idx];
         return;
     }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System;
 using System.Text;
+using System.Linq;
 
 
 public partial class gameSystem {
@@ -10,8 +11,10 @@ public partial class gameSystem {
 	int[] analytics_item_req_idx = new int[95];
 	int[] analytics_item_req_val = new int[95];
 	int[][] analytics_item_send_idx_tbl;
-	sbyte[][] analytics_option_mem;
-	string[][] analytics_send_str;
+	sbyte[][] analytics_option_mem = new sbyte[5][];
+	// The 95 analytics events {category, action, label}, each reading as its own name; a label is
+	// also the format analytics_send_idx_label_num/_str fill.
+	string[][] analytics_send_str = Enumerable.Range(0, 95).Select(i => new string[] { "analytics_send_str" + i, "action" + i, "label" + i + " {0}" }).ToArray();
 	public Camera camera;
 	float draw_pofs;
 	int n_icon_w;
@@ -37,7 +40,9 @@ public partial class gameSystem {
 	int notify_wait;
 	int notify_x;
 	int notify_y;
-	int[][] opt_chg_chk_tbl;
+	// Option changes reported when the options close: both volumes, the language, the cursor mode
+	// turned on, turned off (analytics events 61-64, the ones no other call sends).
+	int[][] opt_chg_chk_tbl = { new int[] { 2, 26, 0, 61 }, new int[] { 41, -1, 0, 62 }, new int[] { 31, -1, 1, 63 }, new int[] { 31, -1, 2, 64 }, new int[] { -1 } };
 	System.Collections.Generic.Dictionary<int, char> uni = new System.Collections.Generic.Dictionary<int, char>();
 	int web_view_ctrl_pha;
 	int web_view_md;

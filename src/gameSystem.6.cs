@@ -3,7 +3,9 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	private short[] nsys00_ptn;
+	// The system sheet's patterns 0-495 {x, y, w, h, centre x, centre y}: the art is not in the
+	// sources, so each is a 32x32 cell of a grid 32 cells wide, centred.
+	private short[] nsys00_ptn = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 496 * 6), j => (short)(new int[] { j / 6 % 32 * 32, j / 6 / 32 * 32, 32, 32, 16, 16 }[j % 6])));
 	private short[] sys02_ptn;
 	private short[] sys06_ptn;
 	private short[] kumo00_ptn;

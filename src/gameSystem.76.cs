@@ -61,9 +61,13 @@ public partial class gameSystem
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The message speed of the text-speed option sys_save[6]: a message advances
+	/// scr_msg_cnt_add a frame, 6 a character (0 slow, 1 normal; 2 shows it whole).
+	/// </summary>
 	void txt_spd_chg(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.scr_msg_cnt_add = 3 * (app.sys_save[6] + 1);
 	}
 
 	void changeBustupPosition(GameLib app, string cmd, int pos, ref int num, ref int val)

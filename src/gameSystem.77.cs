@@ -207,9 +207,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The on-screen select button beside the pad: 0 hidden, 1 talk (a character next to the
+	/// player, gchr_rinsetu_idx), 2 the plain button; it shows only with the on-screen pad
+	/// (sys_save[28] above 1, cursor mode sys_save[31] off).
+	/// </summary>
 	int select_btn_typ_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.sys_save[28] <= 1 || app.sys_save[31] != 0)
+		{
+			return 0;
+		}
+		return gchr_rinsetu_idx != -1 ? 1 : 2;
 	}
 
 	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)

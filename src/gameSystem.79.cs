@@ -445,9 +445,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Options list: up (joyCnt bit 0) and down (bit 3) move selOpt one row inside the page of
+	/// count rows that starts at selOptSta, wrapping at its ends (kind: the rows of a full page).
+	/// </summary>
 	void opt_csr_ctrl(GameLib app, int kind, int count)
 	{
-		throw new System.NotImplementedException();
+		int row = app.selOpt - app.selOptSta + ((app.joyCnt & 1L) != 0L ? count - 1 : 1);
+		app.selOpt = app.selOptSta + row % count;
+		snd_req_sub(app, 23, 1);
 	}
 
 	void takara_ctrl(GameLib app)

@@ -45,6 +45,7 @@ public partial class gameSystem
 		app_mem_init(gameLibWork);
 		set_screen_size();
 		game_sys_init();
+		analytics_init();
 		g2d_init(screen_width, screen_height);
 		g3d_init();
 		font_init();

@@ -8,10 +8,12 @@ public partial class gameSystem
 	static int daily_bonus_flg;
 	int dialog_draw_out;
 	static long dialog_trg;
-	static string[] e_eula_qes_msg_str;
-	static string[] e_eula_qes_str;
-	static string[] eula_qes_msg_str;
-	static string[] eula_qes_str;
+	// The consent screen's texts, each reading as its own name (the texts are not in the sources).
+	// The screen shows the question from line 13 on; the choices are 0 refuse, 1 accept.
+	static string[] e_eula_qes_msg_str = { "e_eula_qes_msg_str0", "e_eula_qes_msg_str1", "e_eula_qes_msg_str2", "e_eula_qes_msg_str3", "e_eula_qes_msg_str4", "e_eula_qes_msg_str5", "e_eula_qes_msg_str6", "e_eula_qes_msg_str7", "e_eula_qes_msg_str8", "e_eula_qes_msg_str9", "e_eula_qes_msg_str10", "e_eula_qes_msg_str11", "e_eula_qes_msg_str12", "e_eula_qes_msg_str13" };
+	static string[] e_eula_qes_str = { "e_eula_qes_str0", "e_eula_qes_str1" };
+	static string[] eula_qes_msg_str = { "eula_qes_msg_str0", "eula_qes_msg_str1", "eula_qes_msg_str2", "eula_qes_msg_str3", "eula_qes_msg_str4", "eula_qes_msg_str5", "eula_qes_msg_str6", "eula_qes_msg_str7", "eula_qes_msg_str8", "eula_qes_msg_str9", "eula_qes_msg_str10", "eula_qes_msg_str11", "eula_qes_msg_str12", "eula_qes_msg_str13" };
+	static string[] eula_qes_str = { "eula_qes_str0", "eula_qes_str1" };
 	static long game_q_save_data;
 	// Loading steps, one row for each get_res_mode, in the order paint_sub's goto chain runs them
 	// and ended by 4: 1 start-up (gauge, fonts and art), 2 map load (waits on the coroutine).

@@ -24,14 +24,16 @@ int data_download_progress_add;
 int data_download_progress_keep;
 int data_download_progress_time_out;
 int data_download_retry_cnt;
-string[] eng_icade_opt_btn_str;
-string[] eng_icade_opt_str = new string[3];
+string[] eng_icade_opt_btn_str = { "eng_icade_opt_btn_str0", "eng_icade_opt_btn_str1", "eng_icade_opt_btn_str2", "eng_icade_opt_btn_str3", "eng_icade_opt_btn_str4", "eng_icade_opt_btn_str5", "eng_icade_opt_btn_str6", "eng_icade_opt_btn_str7" };
+string[] eng_icade_opt_str = { "eng_icade_opt_str0", "eng_icade_opt_str1", "eng_icade_opt_str2" };
 int final_gage_len;
-string[] icade_opt_btn_str;
-sbyte[] icade_opt_idx_cnt = new sbyte[3];
-string[] icade_opt_str = new string[3];
-sbyte[] icade_opt_syssave_idx = new sbyte[3];
-sbyte[] icade_opt_typ_tbl = new sbyte[3];
+string[] icade_opt_btn_str = { "icade_opt_btn_str0", "icade_opt_btn_str1", "icade_opt_btn_str2", "icade_opt_btn_str3", "icade_opt_btn_str4", "icade_opt_btn_str5", "icade_opt_btn_str6", "icade_opt_btn_str7" };
+// The controller config's rows: iCade OFF/ON (sys_save[101]), then the buttons of decide (102) and
+// back (103), whose saved numbers 4-11 are named by icade_opt_btn_str; 0 ends the slots.
+sbyte[] icade_opt_idx_cnt = { 2, 1, 1 };
+string[] icade_opt_str = { "icade_opt_str0", "icade_opt_str1", "icade_opt_str2" };
+sbyte[] icade_opt_syssave_idx = { 101, 102, 103, 0 };
+sbyte[] icade_opt_typ_tbl = { 0, 1, 1 };
 static int iphoneX;
 bool kakin_taiken_flg;
 int map_img_set_cnt;
