@@ -18,6 +18,8 @@ static class Program
 		{
 			Application.systemLanguage = args[1] == "ja" ? SystemLanguage.Japanese : SystemLanguage.English;
 		}
+		// The device's network is up when a server stand-in is set (GAME_SERVER).
+		Binding.NetworkUp = GSYS.server != null;
 		GameScene.Load(args[0]);
 		report(GameScene.Run(60));
 		string line;
@@ -82,6 +84,7 @@ static class Program
 			return;
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
+		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app));
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

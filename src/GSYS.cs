@@ -30,6 +30,21 @@ public class GSYS : MonoBehaviour
 	const string EULA_VER = "1.0";
 	const string EULA_FILE = "/eula";
 
+	// Where the download stand-in for the game's server reads files (ver.txt): a folder or an
+	// http(s) address on this machine, from the GAME_SERVER environment setting; null: none.
+	public static string server = System.Environment.GetEnvironmentVariable("GAME_SERVER");
+	static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+	// Starts reading name from the server; null when no server is set.
+	public static System.Threading.Tasks.Task<string> server_read(string name)
+	{
+		if (server == null)
+		{
+			return null;
+		}
+		return server.StartsWith("http") ? http.GetStringAsync(server.TrimEnd('/') + "/" + name) : System.IO.File.ReadAllTextAsync(System.IO.Path.Combine(server, name));
+	}
+
 	// The web view request (webViewReq) and the terms views asked for (eulaView). The stand-in
 	// shows no page.
 	public string web_view_url;
@@ -297,12 +312,26 @@ public partial class gameSystem
 		}
 	}
 
-	// There is no server here: after a frame the download ends failed (data_download_end_flg 2),
-	// and file_down_get_state retries it and gives up after the fourth failure.
+	// Downloads app.download_file_name from the server stand-in (GSYS.server): its text and
+	// data_download_end_flg 1, or, with no server set or no such file, 2, and file_down_get_state
+	// retries it and gives up after the fourth failure.
 	System.Collections.IEnumerator file_down_coroutine(GameLib app)
 	{
 		yield return null;
 		app.download_text = null;
-		data_download_end_flg = 2;
+		System.Threading.Tasks.Task<string> read = GSYS.server_read(app.download_file_name);
+		while (read != null && !read.IsCompleted)
+		{
+			yield return null;
+		}
+		if (read != null && read.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
+		{
+			app.download_text = read.Result;
+			data_download_end_flg = 1;
+		}
+		else
+		{
+			data_download_end_flg = 2;
+		}
 	}
 }

@@ -331,12 +331,12 @@ public partial class gameSystem{
 	
 	private int SndVolGet(gameSystem.GameLib app) {
 			// The multiply comes before the integer division, so low settings are not truncated to
-			// 0 early. SeVolGet uses the same formula.
+			// 0 early. SeVolGet uses the same formula on the SE bar's slot.
 			return (KEY_DIR_26 * app.sys_save[2] / KEY_DIR_ANA_ALL);
 		}
 	
 	private int SeVolGet(gameSystem.GameLib app) {
-			return (KEY_DIR_26 * app.sys_save[2] / KEY_DIR_ANA_ALL);
+			return (KEY_DIR_26 * app.sys_save[26] / KEY_DIR_ANA_ALL);
 	}
 
 	private void snd_vol_chg(gameSystem.GameLib app) {

@@ -20,8 +20,10 @@ private int gchr_rinsetu_idx = -1;
 private short[][] map_escape_tbl;
 // The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
 private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
-private string[][] menu_sel_str_tbl;
-private string[][] menu_sel_ans_str_tbl;
+// The menus' confirmation boxes by number: a question line and two answers, each reading as its
+// own name (the texts are not in the sources).
+private string[][] menu_sel_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_str_tbl" + i }));
+private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
 
 // ゲーム中のシステム画面の描画を行います。
 // @param	GameLib app

@@ -11,8 +11,10 @@ public partial class gameSystem
 	private short[][] ini_ply_data;
 	private sbyte[][] ini_zoku_data;
 	private short[] zoku_lv_idx;
-	private int[] rainbow_col_tbl;
-	private string[] ptk_text;
+	// The gift title's colours, red to violet, and the gift text's lines, each reading as its own
+	// name (the texts are not in the sources).
+	private int[] rainbow_col_tbl = { 0xff0000, 0xff8000, 0xffff00, 0x00ff00, 0x00ffff, 0x0000ff, 0x8000ff };
+	private string[] ptk_text = { "ptk_text0", "ptk_text1" };
 	private short[] default_sinraido;
 	private int drawDialog(GameLib app)
 	{

@@ -7,8 +7,10 @@ using UnityEngine.SceneManagement;
 public partial class gameSystem
 {
 // Fields first used in this file (their declarations were missing).
-string[][] help;
-static string[] help_head = new string[10];
+// The 10 help topics' names and pages of 16 lines (a page shows 15 and scrolls), each line
+// reading as its own name (the texts are not in the sources).
+string[][] help = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 10), t => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 16), l => "help" + t + "_" + l))));
+static string[] help_head = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 10), t => "help_head" + t));
 
 /***********/
 /* オプション */

@@ -61,9 +61,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The members in the formation, scr_hensu[1211..1216] up to the first empty (-1) slot (a
+	/// joining member takes the first empty slot).
+	/// </summary>
 	int leader_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		while (num < 6 && app.scr_hensu[1211 + num] >= 0)
+		{
+			num++;
+		}
+		return num;
 	}
 
 	bool SubQuestClearCheck(GameLib app, int quest_idx = -1)

@@ -23,10 +23,13 @@ namespace Velroren
 		// Sound started last per channel by snd_drv_ctrl, -1 for none.
 		public static readonly int[] se_now = new int[AudioTable.CH_ZIN + 1];
 
-		// One source per channel; its volume is master x (BGM or SE) volume.
+		// One source per channel; its volume is the BGM or the SE volume.
 		public static readonly AudioSource[] src = new AudioSource[AudioTable.CH_ZIN + 1];
 
-		static float main_vol = 1f, se_vol = 1f, bgm_vol = 1f;
+		// The voice volume, which no channel here plays.
+		public static float voice_vol = 1f;
+
+		static float se_vol = 1f, bgm_vol = 1f;
 
 		static SndDrv()
 		{
@@ -75,16 +78,17 @@ namespace Velroren
 		}
 
 		/// <summary>
-		/// Master, SE and BGM volume (0..1); a negative value keeps that volume.
+		/// BGM, SE and voice volume (0..1), the options' three bars (snd_vol_chg_idx 0 stops the
+		/// BGM at 0); a negative value keeps that volume.
 		/// </summary>
-		public static void vol_set(float main, float se, float bgm)
+		public static void vol_set(float bgm, float se, float voice)
 		{
-			main_vol = (main < 0f) ? main_vol : main;
-			se_vol = (se < 0f) ? se_vol : se;
 			bgm_vol = (bgm < 0f) ? bgm_vol : bgm;
+			se_vol = (se < 0f) ? se_vol : se;
+			voice_vol = (voice < 0f) ? voice_vol : voice;
 			for (int ch = 0; ch <= AudioTable.CH_ZIN; ch++)
 			{
-				src[ch].volume = main_vol * ((ch == AudioTable.CH_BGM) ? bgm_vol : se_vol);
+				src[ch].volume = (ch == AudioTable.CH_BGM) ? bgm_vol : se_vol;
 			}
 		}
 
