@@ -10,9 +10,10 @@ public partial class gameSystem
 {
 // Fields first used in this file (their declarations were missing).
 int disp_size_ofs;
-// Soft-key labels by number (sftKeyChg): 0 none, 3 and 4 the return labels key_ctrl turns into the
-// back key, the others reading as their own names (the texts are not in the sources).
-static string[] sftKeyTbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 42), i => i == 0 ? "" : i == 3 ? "戻る" : i == 4 ? "やめる" : "sftKeyTbl" + i));
+// Soft-key labels by sftKeyChg / sftKeyChg2 number (key_ctrl makes 戻る and やめる the back key,
+// 終了 the end key). Set are those whose use the code shows: 3 back on a page, 4 leaving a screen's
+// top, 9 the end of the clear and trial saves; the others show no label.
+static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
 // The character next to the player, -1 none (gctrl_gchr_init's value).
