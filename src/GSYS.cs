@@ -191,10 +191,22 @@ public class GSYS : MonoBehaviour
 		Application.targetFrameRate = fps;
 	}
 
-	// Tap-to-move route search.
+	// Tap-to-move route search. route: the map cells from the player to the tapped target, walked
+	// while route_step is short of its end.
+	public System.Collections.Generic.List<Pnt.Point2D> route = new System.Collections.Generic.List<Pnt.Point2D>();
+	public int route_step;
+
+	// Mode 3 asks whether a route is being walked (a key then takes over); the other modes drop the
+	// route (0 for a new target, 1 when the walk must stop). Gives 1 while a route was being walked.
 	public int route_ctrl_init(int mode)
 	{
-		throw new System.NotImplementedException();
+		int walking = route_step < route.Count ? 1 : 0;
+		if (mode != 3)
+		{
+			route.Clear();
+			route_step = 0;
+		}
+		return walking;
 	}
 
 	public void route_ctrl_exec()
