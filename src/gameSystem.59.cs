@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 using System.Text;
-using System.Linq;
 
 
 public partial class gameSystem {
@@ -12,9 +11,9 @@ public partial class gameSystem {
 	int[] analytics_item_req_val = new int[95];
 	int[][] analytics_item_send_idx_tbl;
 	sbyte[][] analytics_option_mem = new sbyte[5][];
-	// The 95 analytics events {category, action, label}, each reading as its own name; a label is
-	// also the format analytics_send_idx_label_num/_str fill.
-	string[][] analytics_send_str = Enumerable.Range(0, 95).Select(i => new string[] { "analytics_send_str" + i, "action" + i, "label" + i + " {0}" }).ToArray();
+	// Category, action and label of the 95 analytics events; the strings are not in the sources,
+	// so each reads as its own name.
+	string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 95), i => new string[] { "analytics_send_str" + i + "_0", "analytics_send_str" + i + "_1", "analytics_send_str" + i + "_2" }));
 	public Camera camera;
 	float draw_pofs;
 	int n_icon_w;

@@ -207,18 +207,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
-	/// <summary>
-	/// The on-screen select button beside the pad: 0 hidden, 1 talk (a character next to the
-	/// player, gchr_rinsetu_idx), 2 the plain button; it shows only with the on-screen pad
-	/// (sys_save[28] above 1, cursor mode sys_save[31] off).
-	/// </summary>
+	// The on-screen select button the field shows: 0 none (off the field or in a menu), 2 when
+	// someone or something is in front of the leader to talk to or check, else 1.
 	int select_btn_typ_get(GameLib app)
 	{
-		if (app.sys_save[28] <= 1 || app.sys_save[31] != 0)
+		if (app.gamPha != 13 || app.mnuFlg != 0)
 		{
 			return 0;
 		}
-		return gchr_rinsetu_idx != -1 ? 1 : 2;
+		return talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_move_muki[app.plyIdx], 1) != -1 ? 2 : 1;
 	}
 
 	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)

@@ -41,7 +41,7 @@ public class TitleScreensTests
 		Assert.Equal(1, app.sys_save[199]);
 		Assert.Equal(1, app.sys_save[gameSystem.KEY_DIR_SHARP]);
 		Assert.False(Glb.Wk.game_system.GSYS.eulaCheck());
-		Assert.Equal("analytics_send(analytics_send_str60, action60, Ver.1.0.0g, 1)", Binding.LastCall);
+		Assert.Equal("analytics_send(analytics_send_str60_0, analytics_send_str60_1, Ver.1.0.0g, 1)", Binding.LastCall);
 	}
 
 	[Fact]
