@@ -18,6 +18,8 @@ static class Program
 		{
 			Application.systemLanguage = args[1] == "ja" ? SystemLanguage.Japanese : SystemLanguage.English;
 		}
+		// The device's network is up when a server stand-in is set (GAME_SERVER).
+		Binding.NetworkUp = GSYS.server != null;
 		GameScene.Load(args[0]);
 		report(GameScene.Run(60));
 		string line;
@@ -83,6 +85,7 @@ static class Program
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
+		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
 			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
