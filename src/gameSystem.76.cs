@@ -43,7 +43,8 @@ public partial class gameSystem
 			return;
 		}
 		move_chr_tbl[slot] = -1;
-		app.move_chr_cnt--;
+		// The skip of a conversation zeroes the count before it ends the player's move.
+		app.move_chr_cnt = System.Math.Max(0, app.move_chr_cnt - 1);
 		if (chr < 190)
 		{
 			app.gchr_object_x[chr] = app.gchr_x[chr];
