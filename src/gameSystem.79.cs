@@ -267,13 +267,13 @@ public partial class gameSystem {
 	}
 
 	/// <summary>
-	/// Sets the held count of a system-kept item (368 tickets, 387 stamps). Counts live where
-	/// have_item_list_reset reads them: scr_flg[720 + item] below 90, scr_flg[600 + item - 330]
-	/// from 330; a newly held item joins the held list.
+	/// Sets the held count of an item (368 tickets, 387 stamps, pieces taken off). Counts live
+	/// where have_item_list_init and the item lists read them: scr_flg[720 + item] below 330,
+	/// scr_flg[600 + item - 330] from 330; a newly held item joins the held list.
 	/// </summary>
 	void item_dat_set2(GameLib app, int item, int count)
 	{
-		int idx = (item < 90) ? 720 + item : 600 + (item - 330);
+		int idx = (item < 330) ? 720 + item : 600 + (item - 330);
 		if (app.scr_flg[idx] == 0 && count > 0)
 		{
 			have_item_list_add(app, item);
