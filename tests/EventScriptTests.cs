@@ -40,8 +40,13 @@ public class EventScriptTests
 		// The name plate and the bust-up of the speaker (%N000, %h001).
 		Assert.Equal(0, app.name_win_cod);
 		Assert.Equal(1, app.bupOldNum[0]);
-		// The first press puts the page out whole, the second goes on.
+		// Typing: with the sound effects on, each frame that puts out characters ticks on channel 1.
 		Assert.True(app.scr_msg_put_cnt < app.scr_msg_cnt_max);
+		app.sys_save[26] = 1;
+		Velroren.SndDrv.se_stop(1);
+		GameScene.Run(1);
+		Assert.Contains(9, Velroren.SndDrv.se_que[1]);
+		// The first press puts the page out whole, the second goes on.
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(app.scr_msg_cnt_max, app.scr_msg_put_cnt);
 		Assert.True(shows("This is the first map."));
