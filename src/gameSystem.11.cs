@@ -62,7 +62,8 @@ public partial class gameSystem {
 
 	string[] quest_name_tbl;
 	string[][] quest_setumei_tbl;
-	short[] quest_narabi_tbl;
+	// The quests in the notebook's order: none in this data.
+	short[] quest_narabi_tbl = { };
 	// The colour of each speaker's name plate (0-10, 11 for the rest): plain white.
 	int[] chr_name_col = { 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff };
 	string[,] shop_sel_msg_tbl;

@@ -456,9 +456,17 @@ public partial class gameSystem {
 		}
 	}
 
+	// Follower fairy (party member fairy_narabi[fairy]) drawn where the map draws its characters,
+	// with the pattern of its facing from the leader's image (image_ptn[1]).
 	void fairy_draw(GameLib app, int fairy)
 	{
-		throw new System.NotImplementedException();
+		if (app.fairy_narabi[fairy] < 0)
+		{
+			return;
+		}
+		int x = app.fairy_x[fairy] - app.scr_x + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
+		int y = app.fairy_y[fairy] - app.scr_y + app.map_write_ofy - screen_ofy;
+		gchr_draw_chr(app, chr_ptn_idx_tbl[0][1], x, y, app.image_ptn[1] + app.fairy_disp_muki[fairy], 100, 100, 0, 0);
 	}
 
 	// The map heights (low four bits of map_dat_height) under the four corners of character
@@ -478,9 +486,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// Map character lvl back where and as it was made: position, target, facing and speed.
 	void gchr_Reset(GameLib app, int lvl)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_x[lvl] = app.gchr_old_x[lvl] = app.gchr_object_x[lvl] = app.gchr_make_x[lvl];
+		app.gchr_y[lvl] = app.gchr_old_y[lvl] = app.gchr_object_y[lvl] = app.gchr_make_y[lvl];
+		app.gchr_z[lvl] = app.gchr_object_z[lvl] = app.gchr_make_z[lvl];
+		app.gchr_muki[lvl] = app.gchr_move_muki[lvl] = app.gchr_make_muki[lvl];
+		app.gchr_spd[lvl] = app.gchr_bas_spd[lvl];
+		app.gchr_think_cnt[lvl] = 0;
 	}
 
 	// gctrl_chr_idx_search; opt 1 passes over the warp character worp_chr_idx.
@@ -590,14 +604,31 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The target mark on the mini map: a cell-sized square at px, py that blinks with sysTim.
 	void mini_map_obj_pos_draw(GameLib app, int px, int py, int step)
 	{
-		throw new System.NotImplementedException();
+		if ((app.sysTim >> 3 & 1) == 1)
+		{
+			__setColor(app, 0xffff00);
+			_fillRect(px, py, step, step);
+		}
 	}
 
+	// Marks the mini map's target (map scr_hensu[3868], cell 3869/3870) at x, y; mode -1 instead
+	// clears the mark when it lies on the box of size kind x col at x, y (a chest just opened).
 	void mini_map_point_set(GameLib app, short x, short y, int kind, int col, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (mode != -1)
+		{
+			app.scr_hensu[3868] = (short)app.mapNum;
+			app.scr_hensu[3869] = (short)(x / 60);
+			app.scr_hensu[3870] = (short)(y / 60);
+		}
+		else if (app.scr_hensu[3868] == app.mapNum && app.scr_hensu[3869] * 60 >= x && app.scr_hensu[3869] * 60 < x + System.Math.Max(kind, 60)
+			&& app.scr_hensu[3870] * 60 >= y && app.scr_hensu[3870] * 60 < y + System.Math.Max(col, 60))
+		{
+			app.scr_hensu[3868] = -1;
+		}
 	}
 
 	// While the repel item works: 1 when monster group group (its level in monster_group_lv_tbl)

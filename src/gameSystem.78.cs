@@ -39,9 +39,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The battle-order place of character chr: its place in the formation (scr_hensu[1211..1216])
+	// counting only filled places (btl_tidx_get); -1 when it is not in it.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return btl_tidx_get(app, chr);
 	}
 
 	void act_time_ini(GameLib app, int group)
@@ -156,9 +158,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The members in the formation.
 	int tairetu_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return leader_num_get(app);
 	}
 
 	int atk_hani_chg_soubi_chk(GameLib app, int chr, int mode)
@@ -221,9 +224,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation place of character slot counting empty places too (tairetu_idx_get).
 	int btl_tairetu_idx_get2(GameLib app, int slot)
 	{
-		throw new System.NotImplementedException();
+		return tairetu_idx_get(app, slot);
 	}
 
 	void dam_draw(GameLib app)
@@ -261,9 +265,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The party's battle formation (JIN_SET), kept in scr_hensu[1161] and saved with the party.
 	void jinkei_set(GameLib app, int formation)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[1161] = (short)formation;
 	}
 
 	void mov_rol_req_reset(GameLib app)
@@ -346,14 +351,35 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation follows the party (PRSET): a member who left the party leaves its place, and
+	// a party member without one takes the first free place.
 	void tairetu_koritu_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[1211 + i] != -1 && System.Array.IndexOf(app.scr_hensu, app.scr_hensu[1211 + i], 430, 6) < 0)
+			{
+				app.scr_hensu[1211 + i] = -1;
+			}
+		}
+		for (int i = 0; i < 6; i++)
+		{
+			int chr = app.scr_hensu[430 + i];
+			int free = System.Array.IndexOf(app.scr_hensu, (short)-1, 1211, 6);
+			if (chr >= 0 && tairetu_idx_get(app, chr) == -1 && free >= 0)
+			{
+				app.scr_hensu[free] = (short)chr;
+			}
+		}
 	}
 
+	// After a member left: a formation left empty takes the leader alone.
 	void tairetu_tandoku_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (leader_num_get(app) == 0 && app.scr_hensu[430] >= 0)
+		{
+			app.scr_hensu[1211] = app.scr_hensu[430];
+		}
 	}
 
 	/// <summary>
@@ -374,19 +400,39 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Shows (1, on the 3D camera's layer) or hides (0, on layer 20, which no camera draws) the
+	// party's models in object slots 0-5.
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				foreach (Transform t in GSYS.cobj_data_obj[i].GetComponentsInChildren<Transform>(true))
+				{
+					t.gameObject.layer = enable != 0 ? cam_layer : 20;
+				}
+			}
+		}
 	}
 
+	// Leaving the menu: the texture numbers kept for its two top characters are forgotten, so
+	// ChrTexReset loads them anew next time.
 	void menuTopObjRelease(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			app.topChaWepTexNo[i] = app.topChaWep2TexNo[i] = app.topChaBodyTexNo[i] = 255;
+		}
 	}
 
+	// Keeps, for top character data_idx, the texture numbers of chr's weapons and armour now on,
+	// as ChrTexReset compares them.
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
 	{
-		throw new System.NotImplementedException();
+		app.topChaWepTexNo[data_idx] = (byte)(app.scr_hensu[675 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : 0);
+		app.topChaWep2TexNo[data_idx] = (byte)(app.scr_hensu[985 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : 0);
+		app.topChaBodyTexNo[data_idx] = (byte)(app.scr_hensu[683 + chr] >= 170 ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : 0);
 	}
 
 	/// <summary>

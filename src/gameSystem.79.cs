@@ -230,9 +230,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// How many of its four trait slots (get_wep_param modes 10-13: 1-20 a trait, 21 the end
+	// marker) weapon record param fills; 0 for no record.
 	int get_wep_slot_num(GameLib app, int param)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = 0; i < 4; i++)
+		{
+			int trait = get_wep_param(app, param, 10 + i);
+			if (trait > 0 && trait < 21)
+			{
+				num++;
+			}
+		}
+		return num;
 	}
 
 	// How many party members (scr_hensu[430..435]; mode 1 all eight characters) have item_id
@@ -394,9 +405,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Adds gold (negative takes it) to the party's money, scr_hensu[469], kept between 0 and
+	// 99999999 as the shop totals are.
 	void hen_gold_add(GameLib app, int gold)
 	{
-		throw new System.NotImplementedException();
+		sint_set(app, app.scr_hensu, 469, (int)System.Math.Clamp((long)sint_get(app, app.scr_hensu, 469) + gold, 0L, 99999999L));
 	}
 
 	/// <summary>
@@ -465,9 +478,14 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// A new day (DQ_RESET, a load on another day): the daily quests' progress and rewards are
+	// open again. Their flags are scr_hensu[221..233], the sub-quests' cleared marks.
 	void day_quest_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 13; i++)
+		{
+			app.scr_hensu[221 + i] = 0;
+		}
 	}
 
 	void item_csr_ctrl(GameLib app, int kind, int max, int cols)
@@ -590,9 +608,21 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The quest the party is on, for the save summary: the first of quest_narabi_tbl's quests
+	// whose cleared flag (flags[quest_flg_base + quest]; the sources do not place them: 4100 on)
+	// is not set; -1 when all are or there are none.
+	const int quest_flg_base = 4100;
+
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
 	{
-		throw new System.NotImplementedException();
+		foreach (short quest in quest_narabi_tbl)
+		{
+			if (flags[quest_flg_base + quest] == 0)
+			{
+				return quest;
+			}
+		}
+		return -1;
 	}
 
 	int get_quest_no_end_num(GameLib app, int mode, int start, int dir)
