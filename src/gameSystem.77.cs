@@ -245,9 +245,10 @@ public partial class gameSystem {
 		return app.atrWlkCnt[mode] > 0 && atr > app.atrWlk[mode] - app.atrWlkCnt[mode] && atr <= app.atrWlk[mode] ? 1 : 0;
 	}
 
+	// The map character, other than chr, on the point x, y (gctrl_chr_idx_search); -1 none.
 	int chr_hit_chk(GameLib app, int chr, short x, short y, int mode)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search(app, chr, x, y, mode);
 	}
 
 	int chr_hit_chk2(GameLib app, int chr, short x, short y)
@@ -267,9 +268,18 @@ public partial class gameSystem {
 		return app.map_png_num;
 	}
 
+	// The warp (worp_x, _y and its box) at the point x, y that character chr could take; -1 none.
 	int gctrl_worp_idx_search(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.worp_chr_cnt; i++)
+		{
+			if (app.worp_flg[i] != 0 && x >= app.worp_x[i] && x < app.worp_x[i] + System.Math.Max(60, (int)app.worp_atr_size_x[i])
+				&& y >= app.worp_y[i] && y < app.worp_y[i] + System.Math.Max(60, (int)app.worp_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	// 1 when character chr, settled on its cell, stands over a hole (attribute 22, the one a map
@@ -420,9 +430,24 @@ public partial class gameSystem {
 		app.town_in_flg = chk_ply_spc(app, app.plyIdx, 0) | chk_ply_spc(app, app.plyIdx, 4);
 	}
 
+	// The map's treasure chest (the characters from tboxIdx, get_map_item_cnt of them) whose box
+	// holds x, y; -1 none.
 	int chr_box_hit_chk(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		if (app.tboxIdx < 0)
+		{
+			return -1;
+		}
+		int last = System.Math.Min(app.tboxIdx + get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]), app.eveChrCnt);
+		for (int i = app.tboxIdx; i < last; i++)
+		{
+			if (i != chr && gchr_chk_life(app, i) && x >= app.gchr_x[i] && x < app.gchr_x[i] + System.Math.Max(60, app.gchr_atr_size_x[i])
+				&& y >= app.gchr_y[i] && y < app.gchr_y[i] + System.Math.Max(60, app.gchr_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)

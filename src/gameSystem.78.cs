@@ -395,9 +395,21 @@ public partial class gameSystem {
 		shared_data.efe_req_idx_start = 0;
 	}
 
+	// Draws the running effect over the screen: a fade (13 in, 14 out) as black of the alpha its
+	// frames reach; a finished fade-out stays black.
 	void efe_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int type = app.efe_draw_flg & 0x7f;
+		if (type != KEY_DIR_SC_DN && type != 14)
+		{
+			return;
+		}
+		int alpha = 255 * System.Math.Min(app.efe_draw_st_time, app.efe_draw_time) / app.efe_draw_time;
+		if (type == KEY_DIR_SC_DN)
+		{
+			alpha = 255 - alpha;
+		}
+		fillRectRGB(0, 0, 960, 640, alpha << KEY_DIR_10, 0, 1);
 	}
 
 	// Shows (1, on the 3D camera's layer) or hides (0, on layer 20, which no camera draws) the
