@@ -193,8 +193,8 @@ public class GSYS : MonoBehaviour
 
 	// Tap-to-move route search over the map's 60-pixel cells. next_map_posi_get asks for a route
 	// from the player to a cell, route_ctrl_exec searches it (breadth first, through the cells
-	// map_hit_get lets the leader walk), and next_map_posi_ctrl gives the cell after the player's
-	// on it. route_cell holds the route's cells, first the player's; route_goal_x is -1 when no
+	// mov_hit_chk lets the leader walk: no wall, no character), and next_map_posi_ctrl gives the
+	// cell after the player's on it. route_cell holds the route's cells, first the player's; route_goal_x is -1 when no
 	// search is asked for.
 	System.Collections.Generic.List<(int x, int y)> route_cell = new System.Collections.Generic.List<(int x, int y)>();
 	int route_start_x, route_start_y, route_goal_x = -1, route_goal_y;
@@ -230,7 +230,7 @@ public class GSYS : MonoBehaviour
 			(int x, int y) c = queue.Dequeue();
 			foreach ((int x, int y) n in new (int x, int y)[] { (c.x - 1, c.y), (c.x + 1, c.y), (c.x, c.y - 1), (c.x, c.y + 1) })
 			{
-				if (n.x >= 0 && n.y >= 0 && n.x < app.map_size_x && n.y < app.map_size_y && !from.ContainsKey(n) && (n == goal || game_system.map_hit_get(app, app.plyIdx, n.x, n.y, 0) < app.atrWlk[1]))
+				if (n.x >= 0 && n.y >= 0 && n.x < app.map_size_x && n.y < app.map_size_y && !from.ContainsKey(n) && (n == goal || game_system.mov_hit_chk(app, app.plyIdx, n.x * 60, n.y * 60, 0, 0) < app.atrWlk[1]))
 				{
 					from[n] = c;
 					queue.Enqueue(n);
@@ -261,8 +261,9 @@ public class GSYS : MonoBehaviour
 		return new Pnt.Point2D(route_cell[i + 1].x * 60, route_cell[i + 1].y * 60);
 	}
 
-	// Asks for a route from x, y to the cell at cx, cy (pixels) and gives that cell, or -1, -1
-	// when it is off the map or the tap fell on nothing to walk to (warp_no 9999).
+	// Searches a route from x, y to the cell at cx, cy (pixels) and gives that cell, or -1, -1
+	// when it is off the map, the tap fell on nothing to walk to (warp_no 9999) or no route
+	// reaches it.
 	public Pnt.Point2D next_map_posi_get(short x, short y, int cx, int cy, int warp_no)
 	{
 		gameSystem.GameLib app = game_system.gameLibWork;
@@ -273,7 +274,8 @@ public class GSYS : MonoBehaviour
 		next_map_old_set(x, y);
 		route_goal_x = cx / 60;
 		route_goal_y = cy / 60;
-		return new Pnt.Point2D(cx / 60 * 60, cy / 60 * 60);
+		route_ctrl_exec();
+		return route_cell.Count == 0 ? new Pnt.Point2D(-1, -1) : new Pnt.Point2D(cx / 60 * 60, cy / 60 * 60);
 	}
 
 	// Where the next search starts: the player's cell at pixel x, y.

@@ -8,13 +8,17 @@ public partial class gameSystem {
 	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
-	private short [][] map_monster_group_tbl;
-	private short [] map_mayose_dat_tbl;
+	// The monster groups met in each encounter area of the maps' monster layer: area 0, group 0.
+	private short [][] map_monster_group_tbl = { new short[] { 0 } };
+	// Per encounter area: the scr_hensu[1396 + n] state that limits its encounters (-1 none), and a
+	// second value.
+	private short [] map_mayose_dat_tbl = { -1, -1 };
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
-	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 } };
-	private short [] item_base_tbl;
-	// The treasure chests of each map place (gctrl_map_idx_get): none on map 0 or the first map.
-	private int[] map_item_max_tbl = { 0, 0 };
+	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
+	// The first item of each item group (0 items, 1 weapons, 2 armour), then the item count.
+	private short [] item_base_tbl = { 0, 90, 170, 371 };
+	// The treasure chests of each map place (gctrl_map_idx_get): one on the first map.
+	private int[] map_item_max_tbl = { 0, 1, 0 };
 	private void encounter_chk(GameLib app) {
 		int iKeyRot	=0;
 		int msgSkipFlg	=1;

@@ -22,14 +22,18 @@ public partial class gameSystem{
 	// none on the first map.
 	private int[][] top_half_area_tbl = { };
 	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
-	// 4 warps, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map, map 1.
+	// 4 warps, 5 monsters, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map,
+	// map 1, place 2 map 2.
 	private string[][] map_ptn_file_tbl = {
 		new string[] { "", "", "", "", "", "", "", "" },
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
+		new string[] { "map/map02_ptn", "", "", "map/map02_stop", "map/map01_warp", "map/map02_emy", "", "map/map02_height" },
 	};
 	private string[] gatya_rare_str_tbl;
-	private short[,] item_icon_idx_tbl;
-	private short[][] item_tokubetu_icon_tbl;
+	// The icon of each item range (icon, first item, item after the last): one range, the items.
+	private short[,] item_icon_idx_tbl = { { 0, 0, 90 } };
+	// Items with an icon of their own (item, icon): none.
+	private short[][] item_tokubetu_icon_tbl = { };
 	private void map_top_obj_draw2(gameSystem.GameLib app)
 	{
 		int num = 0;

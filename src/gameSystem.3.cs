@@ -14,12 +14,14 @@ public partial class gameSystem{
 	//	キャラクター別のＰＴＮ情報のテーブル
 	private short[][] chr_ptn_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[16], 128));	// the game's rows are not in the sources: every row is pattern 0, which never ends a loop
 	// Per character type {image pattern base, talk pattern}; the game's rows are not in the
-	// sources, so only type 0 stands here.
-	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 } };
+	// sources: type 0 (the leader), 1 (a person), 2 and 3 (a chest, closed and open) stand here.
+	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 } };
 	
 	
 	//	ふきだし
-	private int[,] hukidasi_ptn_tbl;
+	// Per speech bubble kind (1 the one over the character next to the leader): its mark's pattern,
+	// and a second one it blinks with (-1 none).
+	private int[,] hukidasi_ptn_tbl = { { 136, -1 }, { 137, -1 }, { 138, 139 } };
 	
 	
 	//	キャラクター別のジャンプ速度テーブル

@@ -872,7 +872,10 @@ public partial class gameSystem
                 efe_wait_set(app, 3);
             }
 
-            disp_efe_ctrl(app);
+            if (disp_efe_ctrl(app) && app.efe_wait_pha == 1)
+            {
+                efe_wait_set(app, 2);
+            }
             app.map_rewrite_flg = (1);
             return;
         }

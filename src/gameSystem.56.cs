@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -18,7 +19,9 @@ public partial class gameSystem {
 	int[] skl_max_tbl;
 	short[] hanten_emy_model_tbl;
 	short[] hanten_otomo_model_tbl;
-	int[][] soubi_kouka_tbl;
+	// Per equipment piece (item - 90, items 90-370): its two effects (-1 none) and their values;
+	// the game's rows are not in the sources, so no piece has an effect.
+	int[][] soubi_kouka_tbl = System.Linq.Enumerable.Range(0, 281).Select(i => new int[] { -1, -1, 0, 0 }).ToArray();
 
 	/// <summary>
 	/// Sums the strength of every equipped item whose table row carries effect chk_kouka. Columns 0

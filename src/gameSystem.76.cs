@@ -104,8 +104,13 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Makes the field characters of the script's make list (scr_hensu[252]): an entry whose conditions
-	/// hold (makFlgIdx non-zero) stands on its make cell, the others leave the field.
+	/// Makes the field characters of the script's make list (scr_hensu[252]; entries of tbl_make_base[0]
+	/// bytes: the separator, then cell x, y, kind &lt;&lt; 4 | facing, image, type, talk type). The 0xff
+	/// entries (makFlgIdx) are character 1 + their place in the list: one whose conditions hold stands
+	/// on its cell, the others leave the field. The last get_map_item_cnt of them are the map's
+	/// treasure chests, from tboxIdx, an opened one open. The warps (0xe6 entries of kind 13,
+	/// makWorpIdx; width and height in cells in the image and type bytes, the map name in the talk
+	/// type byte, where they lead in their 0xec parameters) have the warp character after them.
 	/// </summary>
 	void char_make_ctrl(GameLib app)
 	{
@@ -113,22 +118,74 @@ public partial class gameSystem
 		{
 			return;
 		}
-		for (int i = 0; i < app.makFlgCnt; i++)
+		app.tboxIdx = 1 + app.makFlgCnt - get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]);
+		int chr = 1;
+		for (int i = 0; i < app.makFlgCnt; i++, chr++)
 		{
-			int chr = i + 1;
-			if (app.makFlgIdx[i] == 0)
+			chr_make_set(app, chr, app.makFlgIdx[i], chr < app.tboxIdx ? 0 : KEY_DIR_5);
+			if (chr >= app.tboxIdx && app.makFlgIdx[i] != 0 && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
 			{
-				app.gchr_flg[chr] = 0;
-			}
-			else if (app.gchr_flg[chr] == 0)
-			{
-				app.gchr_flg[chr] = 1;
-				app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
-				app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
-				app.gchr_muki[chr] = app.gchr_make_muki[chr];
+				tbx_open_set(app, chr);
 			}
 		}
-		app.eveChrCnt = System.Math.Max(app.eveChrCnt, app.makFlgCnt + 1);
+		app.worp_chr_cnt = 0;
+		for (int i = 0; i < app.makWorpCnt; i++)
+		{
+			int p = app.makWorpIdx[i];
+			if (p != 0)
+			{
+				int w = app.worp_chr_cnt++;
+				app.worp_flg[w] = 1;
+				app.worp_x[w] = (short)(get_byte_code(app, p + 1) * 60);
+				app.worp_y[w] = (short)(get_byte_code(app, p + 2) * 60);
+				app.worp_muki[w] = (sbyte)(get_byte_code(app, p + 3) & 15);
+				app.worp_atr_size_x[w] = get_byte_code(app, p + 4) * 60;
+				app.worp_atr_size_y[w] = get_byte_code(app, p + 5) * 60;
+				app.worp_map_name[w] = (sbyte)get_byte_code(app, p + 6);
+				app.worp_para_cnt[w] = 0;
+				for (int k = p + tbl_make_base[0]; get_byte_code(app, k) >= 230 && get_byte_code(app, k) != 0xe6 && get_byte_code(app, k) < 0xfe; k++)
+				{
+					if (get_byte_code(app, k) == 0xec)
+					{
+						while (get_byte_code(app, ++k) < 230 && app.worp_para_cnt[w] < app.worp_para[w].Length)
+						{
+							app.worp_para[w][app.worp_para_cnt[w]++] = get_byte_code(app, k);
+						}
+						break;
+					}
+				}
+			}
+		}
+		app.worp_chr_idx = chr;
+		app.gchr_flg[chr] = 0;
+		app.gchr_char_type[chr] = 2;
+		app.eveChrCnt = System.Math.Max(app.eveChrCnt, chr + 1);
+	}
+
+	// Character chr with move type move from the make entry at p (0: it leaves the field); a
+	// character newly made stands on its cell.
+	void chr_make_set(GameLib app, int chr, int p, int move)
+	{
+		if (p == 0)
+		{
+			app.gchr_flg[chr] = 0;
+			return;
+		}
+		app.gchr_make_x[chr] = (short)(get_byte_code(app, p + 1) * 60);
+		app.gchr_make_y[chr] = (short)(get_byte_code(app, p + 2) * 60);
+		app.gchr_make_muki[chr] = (sbyte)(get_byte_code(app, p + 3) & 15);
+		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
+		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
+		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
+		app.gchr_move_type[chr] = (sbyte)move;
+		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
+		if (app.gchr_flg[chr] == 0)
+		{
+			app.gchr_flg[chr] = 1;
+			app.gchr_old_x[chr] = app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
+			app.gchr_old_y[chr] = app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
+			app.gchr_muki[chr] = app.gchr_make_muki[chr];
+		}
 	}
 
 	/// <summary>
@@ -207,9 +264,42 @@ public partial class gameSystem
 		eve_field_map_tbl = null;
 	}
 
+	// The pause of a warp (efe_wait_pha 1 while its fade runs). Mode 1 fades the field out. Mode 2
+	// comes when the fade has run: after the fade-out, another map asked for (scr_hensu[257] 6:
+	// worpMap, the cell worpPosX, Y unless -1) loads through phase 11 with the leader made on that
+	// cell, and the pause waits (2) for the new map, which mode 3 then fades in; else the leader
+	// moves to the cell asked for within the map (efe_wait_worp_x, y) and the field fades in. After
+	// the fade-in the pause ends.
 	void efe_wait_set(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (mode == 2 && app.scr_hensu[257] == 6)
+		{
+			app.scr_hensu[257] = 0;
+			app.scr_hensu[460] = (short)(app.worpMap >> 2);
+			app.scr_hensu[461] = (short)(app.worpMap & 3);
+			if (app.worpPosX != -1)
+			{
+				app.worpPosX *= 60;
+				app.worpPosY *= 60;
+				worp_char_make_set(app);
+			}
+			app.efe_wait_pha = 2;
+			app.gamPha = 11;
+			return;
+		}
+		app.efe_wait_pha = 0;
+		if (mode == 2 && (app.efe_draw_flg & 0x7f) != 14)
+		{
+			app.efe_draw_flg = 0;
+			return;
+		}
+		if (mode == 2 && app.efe_wait_worp_x != -1)
+		{
+			chara_worp(app, app.efe_wait_worp_x, app.efe_wait_worp_y, app.efe_wait_worp_muki);
+			app.efe_wait_worp_x = -1;
+		}
+		efe_set(app, mode == 1 ? 14 : 13, 10, 0, 0, 0);
+		app.efe_wait_pha = 1;
 	}
 
 	/// <summary>
@@ -256,14 +346,21 @@ public partial class gameSystem
 		return eve >= 0 && eve < 170 && app.scr_flg[230 + eve] == 0;
 	}
 
+	// The item group (item_base_tbl: 0 items, 1 weapons, 2 armour) item belongs to.
 	int get_item_group(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		int g = 0;
+		while (g + 2 < item_base_tbl.Length && item >= item_base_tbl[g + 1])
+		{
+			g++;
+		}
+		return g;
 	}
 
+	// The colour index the name of item takes in a message: its group's.
 	int getColIdxItemTbxPicChangeTbl(GameLib app, int item, int mode)
 	{
-		throw new System.NotImplementedException();
+		return 10 + get_item_group(app, item);
 	}
 
 	/// <summary>
@@ -330,9 +427,10 @@ public partial class gameSystem
 		}
 	}
 
+	// The message that follows tells of what a treasure chest gave (scr_tbox_msg_flg).
 	void checkGetItemTbox()
 	{
-		throw new System.NotImplementedException();
+		isGetItemTbox = gameLibWork.scr_tbox_msg_flg != 0;
 	}
 
 	/// <summary>
@@ -585,14 +683,19 @@ public partial class gameSystem
 		return req;
 	}
 
+	// Chest flag of map (its place scr_hensu[461]) is set: bit get_map_item_num2 + flag of the
+	// chest bits from scr_hensu[4100] (8 words), which keep a chest open.
 	void tbox_open(GameLib app, int map, int flag)
 	{
-		throw new System.NotImplementedException();
+		sint_bit_set(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, (short)map, app.scr_hensu[461], 0) + flag, 1);
 	}
 
+	// Chest character chr stands open (the image after its closed one) and is no longer one to
+	// talk to.
 	void tbx_open_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_image_num[chr] |= 1;
+		app.gchr_spc_type[chr] = 0;
 	}
 
 	//==================================================================

@@ -50,7 +50,7 @@ public partial class gameSystem {
 	// What stops character chr moving (facing muki) to x, y: the highest map_hit_get of the
 	// cells its box (at least a cell) covers there, and at least atrWlk[1] (blocked) when another
 	// character other than a floor (move type 5) stands there.
-	int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
+	public int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
 	{
 		int hit = 0;
 		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]);
@@ -84,9 +84,16 @@ public partial class gameSystem {
 		}
 	}
 
+	// Character chr appears on cell x, y facing muki, at rest.
 	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_old_x[chr] = (short)(x * 60);
+		app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_old_y[chr] = (short)(y * 60);
+		app.gchr_muki[chr] = app.gchr_move_muki[chr] = (sbyte)muki;
+		if (chr < 2)
+		{
+			gctrl_play_make(app, chr);
+		}
 	}
 
 	// The map character, other than chr, whose box (gchr_atr_size) holds the point x, y; -1 none.
@@ -128,9 +135,14 @@ public partial class gameSystem {
 		gctrl_char_view_change(app, map_no);
 	}
 
+	// The way (muki) from the leader to its next tap-to-move point, -1 with none.
 	int chk_ply_move_dir(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.ply_next_pos_x == -1 || app.ply_next_pos_y == -1)
+		{
+			return -1;
+		}
+		return move_muki_get(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.ply_next_pos_x, app.ply_next_pos_y);
 	}
 
 	// The heights under character chr where it is heading (gchr_hig_get at its target).
@@ -360,19 +372,23 @@ public partial class gameSystem {
 		return talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_move_muki[app.plyIdx], 1) != -1 ? 2 : 1;
 	}
 
+	// The angle from x1, y1 to x2, y2 in degrees, 0 to the right and 90 up (screen y grows down).
 	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int deg = (int)System.Math.Round(System.Math.Atan2(y1 - y2, x2 - x1) * 180 / System.Math.PI);
+		return (short)((deg + 360) % 360);
 	}
 
+	// The distance from x1, y1 to x2, y2.
 	int sub_dis_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		return get_sqrt((long)(x2 - x1) * (x2 - x1) + (long)(y2 - y1) * (y2 - y1));
 	}
 
+	// The way character chr turns to talk with target.
 	int talk_dir_chk(GameLib app, int chr, int target)
 	{
-		throw new System.NotImplementedException();
+		return target < 0 ? -1 : move_muki_get(app, app.gchr_x[chr], app.gchr_y[chr], app.gchr_x[target], app.gchr_y[target]);
 	}
 
 	int v2_chr_view_chk(GameLib app, int chr)
@@ -450,9 +466,10 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The distance between characters chr1 and chr2.
 	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)
 	{
-		throw new System.NotImplementedException();
+		return sub_dis_get(app, app.gchr_x[chr1], app.gchr_y[chr1], app.gchr_x[chr2], app.gchr_y[chr2]);
 	}
 
 	// The leader's walking speed: a cell in cel_move_cnt frames, twice that on a vehicle
@@ -619,9 +636,12 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when chr at x, y stands on a moving floor (a character of move type 5 with a speed), whose
+	// touch carries it and starts no event.
 	int map_floor_chk(GameLib app, int chr, int x, int y, int muki, int mode)
 	{
-		throw new System.NotImplementedException();
+		int i = gctrl_chr_idx_search_sub(app, chr, x, y, mode, 1);
+		return i >= 0 && app.gchr_move_type[i] == 5 && app.gchr_spd[i] > 0 ? 1 : 0;
 	}
 
 	bool map_over_chk(GameLib app, int chr, int x, int y)
@@ -716,9 +736,12 @@ public partial class gameSystem {
 		}
 	}
 
+	// The way (muki: 0 right, 1 up, 2 left, 3 down) from x1, y1 to x2, y2, along the longer axis.
 	sbyte move_muki_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int dx = x2 - x1;
+		int dy = y2 - y1;
+		return (sbyte)(System.Math.Abs(dx) >= System.Math.Abs(dy) ? (dx >= 0 ? 0 : 2) : (dy > 0 ? 3 : 1));
 	}
 
 	int ply_act_go(GameLib app, int chr)
@@ -726,9 +749,17 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when the leader, blocked at x, y facing muki, can jump down a ledge: the cell ahead is
+	// walkable and lower than the one it stands on.
 	int ply_jump_chk(GameLib app, short x, short y, sbyte muki)
 	{
-		throw new System.NotImplementedException();
+		int cx = app.gchr_x[app.plyIdx] / 60, cy = app.gchr_y[app.plyIdx] / 60;
+		int nx = muki_pos_get(app, 0, (short)cx, muki, 1), ny = muki_pos_get(app, 1, (short)cy, muki, 1);
+		if (nx < 0 || ny < 0 || nx >= app.map_size_x || ny >= app.map_size_y || map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1])
+		{
+			return 0;
+		}
+		return (app.map_dat_height[nx][ny] & KEY_DIR_1) < (app.map_dat_height[cx][cy] & KEY_DIR_1) ? 1 : 0;
 	}
 
 	// The map character standing in for the leader in events: the first after it drawn with the
@@ -773,9 +804,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The facing (muki) towards x2, y2 from x1, y1; muki when both are the same point.
 	int ptn_sub_deg_get(GameLib app, short x1, short y1, short x2, short y2, sbyte muki)
 	{
-		throw new System.NotImplementedException();
+		return x1 == x2 && y1 == y2 ? muki : (sub_deg_get(app, x1, y1, x2, y2) + KEY_DIR_31) / 90 & 3;
 	}
 
 	void route_search_loop(GameLib app, int target, int speed)
@@ -814,9 +846,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when chr and prev_chr are the on and off halves of one switch: both switch characters
+	// (move type KEY_DIR_3) on the same cell.
 	int swt_on_off_chr_chk(GameLib app, int chr, int prev_chr)
 	{
-		throw new System.NotImplementedException();
+		return prev_chr >= 0 && app.gchr_move_type[chr] == KEY_DIR_3 && app.gchr_move_type[prev_chr] == KEY_DIR_3 && app.gchr_x[chr] == app.gchr_x[prev_chr] && app.gchr_y[chr] == app.gchr_y[prev_chr] ? 1 : 0;
 	}
 
 	void tbox_tmp_think(GameLib app, int chr)

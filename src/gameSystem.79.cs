@@ -559,9 +559,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// After a message command, which may change the equipment: the quick ring's key layout follows
+	// the leader's accessory (an accessory from 226 adds its item_dat_tbl key), as menu_soubi sets it.
 	void ace_soubi_hensu_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.hard_key_idx = (sbyte)(KEY_DIR_8 + (app.scr_hensu[755] >= 226 ? item_dat_tbl[app.scr_hensu[755]][1] : 0));
 	}
 
 	bool AllCustomizeMaxChk(GameLib app)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UI = UnityEngine.UI;
 using System.Runtime.CompilerServices;
@@ -21,7 +22,8 @@ public partial class gameSystem
 	private int[] soubi_type_tbl;
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
 	private short[][][] hard_key_tbl;
-	private int[][] item_dat_tbl;
+	// Per item (371): its kind (1 the weapons 90-169, else 0) and its field-magic key (0).
+	private int[][] item_dat_tbl = System.Linq.Enumerable.Range(0, 371).Select(i => new int[] { i >= 90 && i < 170 ? 1 : 0, 0 }).ToArray();
 	private byte[] wep_tex_chg_tbl;
 	private byte[] amr_tex_chg_tbl;
 	/// <summary>

@@ -1,0 +1,160 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The field after a new game: walking and tap-to-move, the person, the treasure chest and the
+// warp of the first map, the second map with its fog and its random encounters.
+[Collection("persistent data")]
+public class FieldTests
+{
+	static object call(string method, params object[] args)
+	{
+		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
+	}
+
+	// New game with consent given, the opening read through: the leader on cell (2, 2) of map 1,
+	// whose view starts at -180, -80 (a cell's centre on the screen: x * 60 + 210, y * 60 + 110).
+	static gameSystem.GameLib field()
+	{
+		string dir = StartTests.fresh_folder();
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(dir);
+		GameScene.Run(200);
+		for (int i = 0; i < 4; i++)
+		{
+			GameScene.Press(KeyCode.Return);
+		}
+		Assert.Empty(GameScene.Run(120));
+		gameSystem.GameLib app = GameScene.App;
+		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Empty(GameScene.Run(10));
+		return app;
+	}
+
+	static (int, int) cell(gameSystem.GameLib app)
+	{
+		return (app.gchr_x[app.plyIdx] / 60, app.gchr_y[app.plyIdx] / 60);
+	}
+
+	static bool shows(string text)
+	{
+		return GameScene.DrawnText().Any(line => line.Contains(text));
+	}
+
+	// Map 2 through the warp in map 1's corner (8, 6), its fog message read: the leader on (2, 2).
+	static gameSystem.GameLib second_map()
+	{
+		gameSystem.GameLib app = field();
+		app.sys_save[2] = 50;
+		Assert.Empty(GameScene.Tap(690, 470, 120));
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(2, app.scr_hensu[460]);
+		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		return app;
+	}
+
+	[Fact]
+	public void a_tap_walks_a_route_round_the_wall_block_and_a_tap_off_the_map_moves_nobody()
+	{
+		gameSystem.GameLib app = field();
+		// Cell (6, 4), behind the block (4..5, 3..4).
+		Assert.Empty(GameScene.Tap(570, 350, 90));
+		Assert.Equal((6, 4), cell(app));
+		Assert.Empty(GameScene.Tap(100, 100, 60));
+		Assert.Equal((6, 4), cell(app));
+		Assert.Equal(-1, app.ply_next_pos_x);
+	}
+
+	[Fact]
+	public void the_person_next_to_the_leader_shows_a_bubble_and_talks_on_the_key()
+	{
+		gameSystem.GameLib app = field();
+		for (int i = 0; i < 5; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.RightArrow));
+		}
+		// The person of the script's make list stands on (7, 2): the leader stops beside it.
+		Assert.Equal((6, 2), cell(app));
+		Assert.Equal(1, (int)call("check_up_ptn", app, 1));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.True(shows("Hello! The warp in the corner leads to a foggy place."));
+		Assert.Equal(1, app.eve_chr_num);
+	}
+
+	[Fact]
+	public void the_chest_gives_its_item_once_and_stays_open()
+	{
+		gameSystem.GameLib app = field();
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		Assert.Equal((2, 4), cell(app));
+		Assert.Equal(2, app.tboxIdx);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.True(shows("You open the chest and find an item."));
+		Assert.Equal(1, app.scr_flg[720 + 1]);
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		// Made again when the event ended (its flag changes), the chest stands open and no longer
+		// talks: the key gives nothing more.
+		Assert.Equal(1, app.scr_hensu[4100] & 1);
+		Assert.Equal(3, app.gchr_image_num[2]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.scr_flg[720 + 1]);
+	}
+
+	[Fact]
+	public void the_warp_leads_to_the_foggy_second_map_and_its_warp_back()
+	{
+		gameSystem.GameLib app = second_map();
+		Assert.Equal((2, 2), cell(app));
+		Assert.Equal(2, Velroren.SndDrv.bgm_no);
+		WaveFog fog = Glb.Wk.game_system.GetCamera<WaveFog>();
+		Assert.True(fog.enabled);
+		Assert.Equal(new float[] { 0.5f, 10f, 0.025f }, fog.param);
+		// (5, 2) is walled in: a tap on it moves nobody.
+		Assert.Empty(GameScene.Tap(570, 290, 60));
+		Assert.Equal((2, 2), cell(app));
+		// The warp on (1, 4) leads back to map 1, beside its warp; the fog lifts.
+		app.scr_hensu[1268] = 999;
+		Assert.Empty(GameScene.Tap(330, 410, 90));
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(1, app.scr_hensu[460]);
+		Assert.Equal((7, 6), cell(app));
+		Assert.False(fog.enabled);
+		Assert.Equal(1, Velroren.SndDrv.bgm_no);
+	}
+
+	[Fact]
+	public void steps_in_the_monster_area_count_the_gauge_down_to_the_battle_start()
+	{
+		gameSystem.GameLib app = second_map();
+		// The map's message armed the gauge: 8 to 31 steps at 8 a step.
+		Assert.InRange(app.scr_hensu[1268], 64, 248);
+		for (int i = 0; i < 40 && app.gamPha == 13; i++)
+		{
+			GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+		}
+		GameScene.Run(30);
+		Assert.Equal(32, app.gamPha);
+		Assert.Equal(0, app.scr_hensu[478]);
+	}
+}
