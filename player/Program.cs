@@ -71,6 +71,9 @@ static class Program
 		return null;
 	}
 
+	static int sent_shown;
+	static string opened_shown;
+
 	static void report(List<Exception> errors)
 	{
 		foreach (Exception e in errors)
@@ -89,6 +92,10 @@ static class Program
 		{
 			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
+		// What the game asked of the outside since the last report: plug-in calls, the page opened.
+		if (Binding.Sent.Count > sent_shown || Application.LastOpenedURL != opened_shown)
+			Console.WriteLine("sent " + string.Join(", ", Binding.Sent.GetRange(sent_shown, Binding.Sent.Count - sent_shown)) + " | opened " + (opened_shown = Application.LastOpenedURL));
+		sent_shown = Binding.Sent.Count;
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

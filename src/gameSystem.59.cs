@@ -12,8 +12,9 @@ public partial class gameSystem {
 	int[][] analytics_item_send_idx_tbl;
 	sbyte[][] analytics_option_mem = new sbyte[5][];
 	// Category, action and label of the 95 analytics events; the strings are not in the sources,
-	// so each reads as its own name.
-	string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 95), i => new string[] { "analytics_send_str" + i + "_0", "analytics_send_str" + i + "_1", "analytics_send_str" + i + "_2" }));
+	// so each reads as its own name. The trophy events 34-39 (tropy_data_analytics_achivement_exec)
+	// add the rank to the label.
+	string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 95), i => new string[] { "analytics_send_str" + i + "_0", "analytics_send_str" + i + "_1", "analytics_send_str" + i + "_2" + ((i >= 34 && i <= 39) ? " {0}" : "") }));
 	public Camera camera;
 	float draw_pofs;
 	int n_icon_w;

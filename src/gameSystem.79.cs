@@ -1021,24 +1021,45 @@ public partial class gameSystem {
 		return false;
 	}
 
+	// The trophy flag (scr_flg 160-165) that trophy_data_chk is checking, -1 for none, and its
+	// rank before the check.
+	int tropy_req_id;
+	int tropy_req_rank;
+
 	void tropy_data_analytics_achivement_req(GameLib app, int idx, int id)
 	{
-		throw new System.NotImplementedException();
+		tropy_req_id = id;
+		tropy_req_rank = app.scr_flg[id];
 	}
 
+	// The share texts, one a line, to the LINE and Twitter post pages.
 	void line_url_req(GameLib app, string[] parts)
 	{
-		throw new System.NotImplementedException();
+		Application.OpenURL("http://line.me/R/msg/text/?" + System.Uri.EscapeDataString(string.Join("\n", parts)));
 	}
 
 	void twitter_url_req(GameLib app, string[] parts)
 	{
-		throw new System.NotImplementedException();
+		Application.OpenURL("https://twitter.com/intent/tweet?text=" + System.Uri.EscapeDataString(string.Join("\n", parts)));
 	}
 
+	/// <summary>
+	/// 1 the first time in a day that kind is asked for (0 the daily bonus, 1 the share reward),
+	/// else 0. The day of each kind, as yyyymmdd, is kept in save record 1 at kind * 4.
+	/// </summary>
 	int daily_chk(GameLib app, int kind)
 	{
-		throw new System.NotImplementedException();
+		sbyte[] days = new sbyte[8];
+		System.DateTime now = System.DateTime.Now;
+		int today = now.Year * 10000 + now.Month * 100 + now.Day;
+		data_idx_load(app, days, 1, 8);
+		if (bdat_get(app, days, kind * 4, 4) == today)
+		{
+			return 0;
+		}
+		bdat_set(app, days, kind * 4, today, 4);
+		data_idx_save(app, days, 1, 0, 8);
+		return 1;
 	}
 
 	/// <summary>
@@ -1084,38 +1105,45 @@ public partial class gameSystem {
 
 	/// <summary>
 	/// The daily bonus: on the first title of a day one more daily stamp (daily_stamp_add keeps
-	/// the count in sys_save[193]). The day, as yyyymmdd, is kept in save record 1, which no other
-	/// record uses.
+	/// the count in sys_save[193]).
 	/// </summary>
 	void reward_daily_bonus_chk(GameLib app)
 	{
-		sbyte[] day = new sbyte[4];
-		System.DateTime now = System.DateTime.Now;
-		int today = now.Year * 10000 + now.Month * 100 + now.Day;
-		data_idx_load(app, day, 1, 4);
-		if (bdat_get(app, day, 0, 4) == today)
+		if (daily_chk(app, 0) != 0)
 		{
-			return;
+			daily_stamp_add(app);
+			data_idx_save(app, app.sys_save, 0, 0, 356);
 		}
-		bdat_set(app, day, 0, today, 4);
-		data_idx_save(app, day, 1, 0, 4);
-		daily_stamp_add(app);
-		data_idx_save(app, app.sys_save, 0, 0, 356);
 	}
 
+	// A trophy whose rank rose is sent as its achievement: events 34-39 for flags 160-165, the
+	// rank in the label.
 	void tropy_data_analytics_achivement_exec(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (tropy_req_id >= 0 && app.scr_flg[tropy_req_id] > tropy_req_rank)
+		{
+			analytics_send_idx_label_num(app, 34 + tropy_req_id - 160, 1, app.scr_flg[tropy_req_id]);
+		}
 	}
 
 	void tropy_data_analytics_achivement_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		tropy_req_id = -1;
 	}
 
+	// The share prompt over the screen: LINE (tag KEY_DIR_16, choice 0) and Twitter (KEY_DIR_17,
+	// choice 1); twitter_ctrl reads them.
 	void twitter_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		string[] names = { "LINE", "Twitter" };
+		fillRectRGB(-screen_ofx, -screen_ofy, 960 + screen_ofx * 2, 640 + screen_ofy * 2, unchecked((int)0x99000000), 0, 1);
+		for (int i = 0; i < 2; i++)
+		{
+			int flg = (twitter_sel_idx == i) ? 1048592 : KEY_DIR_18;
+			int ofs = draw_win_cur_area(app, 150 + i * 340, 270, 320, 100, flg, KEY_DIR_16 + i);
+			__setColor(app, (twitter_sel_idx == i) ? 16776960 : 16777215);
+			drawString_sub(app, names[i], 310 + i * 340 + ofs, 320 - KEY_DIR_6 / 2 + ofs, 5);
+		}
 	}
 
 	// Straight-line distance, truncated.

@@ -18,13 +18,15 @@ public static class Binding
 	public static string Version = null;		// ver_str_get; null = from the game assembly or "1.0.0"
 	public static string ModelName = "Desktop";	// model_name_get
 
-	// The last call that only sends something out (analytics, news, contact, purchase), as
-	// "name(arg, ...)"; null before any.
+	// The calls that only send something out (analytics, news, contact, purchase), as
+	// "name(arg, ...)", in order, and the last of them (null before any).
+	public static readonly System.Collections.Generic.List<string> Sent = new System.Collections.Generic.List<string>();
 	public static string LastCall = null;
 
 	static void Keep(string name, params object[] args)
 	{
 		LastCall = name + "(" + string.Join(", ", args) + ")";
+		Sent.Add(LastCall);
 	}
 
 	public static bool priritec_buy_item_chk(string code)
@@ -120,17 +122,25 @@ public static class Binding
 		Keep("user_priritec_point_update", points);
 	}
 
+	// Analytics sends go out only between analytics_create and analytics_destroy.
+	public static bool AnalyticsOn = false;
+
 	public static void analytics_create()
 	{
+		AnalyticsOn = true;
 	}
 
 	public static void analytics_destroy()
 	{
+		AnalyticsOn = false;
 	}
 
 	public static void analytics_send(string category, string action, string label, long value)
 	{
-		Keep("analytics_send", category, action, label, value);
+		if (AnalyticsOn)
+		{
+			Keep("analytics_send", category, action, label, value);
+		}
 	}
 
 	public static void news_req(int x, int y)
