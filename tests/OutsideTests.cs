@@ -40,14 +40,13 @@ public class OutsideTests
 		return dir;
 	}
 
-	// New game on the first difficulty, into the field; then the script of a story milestone sets
-	// scr_flg[flg] and 227 and ends (its message wait, which the field's message window does not
-	// yet close, taken as over).
-	static gameSystem.GameLib milestone(int flg)
+	// New game on the first difficulty, into the field, the opening message's wait (which the
+	// field's message window does not yet close) taken as over.
+	static gameSystem.GameLib field(string dir = null)
 	{
 		Application.systemLanguage = SystemLanguage.English;
 		Application.LastOpenedURL = null;
-		GameScene.Load(folder(true));
+		GameScene.Load(dir ?? folder(true));
 		GameScene.Run(200);
 		for (int i = 0; i < 5; i++)
 		{
@@ -57,6 +56,13 @@ public class OutsideTests
 		gameSystem.GameLib app = GameScene.App;
 		Assert.Equal(13, app.gamPha);
 		app.scr_msg_wait = 0;
+		return app;
+	}
+
+	// The script of a story milestone sets scr_flg[flg] and 227 and ends.
+	static gameSystem.GameLib milestone(int flg)
+	{
+		gameSystem.GameLib app = field();
 		app.scr_flg[flg] = 1;
 		app.scr_flg[227] = 1;
 		Assert.Empty(GameScene.Run(10));
@@ -128,6 +134,23 @@ public class OutsideTests
 		Assert.Equal(0, app.sys_save[78]);
 		Assert.Equal(before, points(app));
 		Assert.Equal(13, app.gamPha);
+	}
+
+	// The menu's share button (twitter_req mode 0): a share opens the page, and the first of the
+	// day also gives 3 of item 367; a new game the same day gets the page only.
+	[Fact]
+	public void the_menu_share_gives_its_item_once_a_day()
+	{
+		string dir = folder(true);
+		for (int i = 0; i < 2; i++)
+		{
+			gameSystem.GameLib app = field(dir);
+			call("twitter_req", app, 0);
+			GameScene.Run(10);
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.StartsWith("http://line.me/R/msg/text/?no1007", Application.LastOpenedURL);
+			Assert.Equal(i == 0 ? 3 : 0, call("get_have_item_num", app, 367, 0));
+		}
 	}
 
 	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as achievement 35
