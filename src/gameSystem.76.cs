@@ -77,9 +77,21 @@ public partial class gameSystem
 		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
+	/// <summary>
+	/// Keeps where the two player characters (leads 0 and 1) stand on map, place sub: the packed map
+	/// number and the cell, in the slots gctrl_play_make fills and the map load puts them back from.
+	/// </summary>
 	void sp_chr_save(GameLib app, int map, int sub)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			if (app.gchr_flg[i] != 0)
+			{
+				app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
+				app.scr_hensu[3892 + i] = app.gchr_object_x[i];
+				app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+			}
+		}
 	}
 
 	/// <summary>

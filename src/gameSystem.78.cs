@@ -379,9 +379,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Leaving the menu: the menu top's leader model (slot 4) and its textures are requested for
+	// deletion, as map_img_free does.
 	void menuTopObjRelease(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (GSYS.cobj_data_obj[4] != null)
+		{
+			GSYS.material_del_tex(4);
+			GSYS.obj_renderer[4] = null;
+			deleteGameObjectRec(4);
+			for (int i = 104; i <= 136; i += 8)
+			{
+				deleteTexRec(i);
+			}
+		}
 	}
 
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)

@@ -275,9 +275,19 @@ public partial class gameSystem {
 		app.ply_name_tbl[chr] = System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
+	// The first quest number of each notebook tab (story missions, sub-quests, habitat quests) and
+	// the end of the last, as the notebook numbers them (no5401-no5403) and keeps their flags in
+	// scr_flg[400 + quest]: 0 unknown, 1 found, 2 cleared, 3 reward taken.
+	static readonly short[] quest_tab_tbl = { 0, 72, 110, 120 };
+
+	// The quests of tab page into have_item_list, in their order.
 	void set_quest_list(GameLib app, int page)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		for (int i = quest_tab_tbl[page]; i < quest_tab_tbl[page + 1]; i++)
+		{
+			app.have_item_list[app.have_item_list_max++] = (short)i;
+		}
 	}
 
 	void soubi_list_set(GameLib app, int chr, int slot)
@@ -435,9 +445,21 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// On the first load (or DQ_RESET) of a day, the sub-quests (notebook tab 1) whose reward was
+	// taken (3) are found again (1), to be done once more that day.
 	void day_quest_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (daily_chk(app, 2) == 0)
+		{
+			return;
+		}
+		for (int i = quest_tab_tbl[1]; i < quest_tab_tbl[2]; i++)
+		{
+			if (app.scr_flg[400 + i] == 3)
+			{
+				app.scr_flg[400 + i] = 1;
+			}
+		}
 	}
 
 	void item_csr_ctrl(GameLib app, int kind, int max, int cols)
@@ -560,9 +582,18 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The quest under way in tab mode of the flags given (a save's own or the game's): the first
+	// found and not yet cleared, -1 when there is none.
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
 	{
-		throw new System.NotImplementedException();
+		for (int i = quest_tab_tbl[mode]; i < quest_tab_tbl[mode + 1]; i++)
+		{
+			if (flags[400 + i] == 1)
+			{
+				return (short)i;
+			}
+		}
+		return -1;
 	}
 
 	int get_quest_no_end_num(GameLib app, int mode, int start, int dir)
@@ -1044,21 +1075,22 @@ public partial class gameSystem {
 	}
 
 	/// <summary>
-	/// 1 the first time in a day that kind is asked for (0 the daily bonus, 1 the share reward),
-	/// else 0. The day of each kind, as yyyymmdd, is kept in save record 1 at kind * 4.
+	/// 1 the first time in a day that kind is asked for (0 the daily bonus, 1 the share reward,
+	/// 2 the daily quests), else 0. The day of each kind, as yyyymmdd, is kept in save record 1 at
+	/// kind * 4.
 	/// </summary>
 	int daily_chk(GameLib app, int kind)
 	{
-		sbyte[] days = new sbyte[8];
+		sbyte[] days = new sbyte[12];
 		System.DateTime now = System.DateTime.Now;
 		int today = now.Year * 10000 + now.Month * 100 + now.Day;
-		data_idx_load(app, days, 1, 8);
+		data_idx_load(app, days, 1, 12);
 		if (bdat_get(app, days, kind * 4, 4) == today)
 		{
 			return 0;
 		}
 		bdat_set(app, days, kind * 4, today, 4);
-		data_idx_save(app, days, 1, 0, 8);
+		data_idx_save(app, days, 1, 0, 12);
 		return 1;
 	}
 
