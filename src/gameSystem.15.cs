@@ -16,12 +16,15 @@ int disp_size_ofs;
 static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
-private int gchr_rinsetu_idx;
+// The character next to the player, -1 none (gctrl_gchr_init's value).
+private int gchr_rinsetu_idx = -1;
 private short[][] map_escape_tbl;
 // The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
 private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
-private string[][] menu_sel_str_tbl;
-private string[][] menu_sel_ans_str_tbl;
+// The menus' confirmation boxes by number: a question line and two answers, each reading as its
+// own name (the texts are not in the sources).
+private string[][] menu_sel_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_str_tbl" + i }));
+private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
 
 // ゲーム中のシステム画面の描画を行います。
 // @param	GameLib app

@@ -21,8 +21,10 @@ public partial class gameSystem
 	// The levels of the four element slots of each hero, stored at zoku_lv_idx[slot] + chr.
 	private sbyte[][] ini_zoku_data = { new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 }, new sbyte[] { 1, 0, 0, 0 } };
 	private short[] zoku_lv_idx = { 1001, 1009, 1017, 993 };
-	private int[] rainbow_col_tbl;
-	private string[] ptk_text;
+	// The gift title's colours, red to violet, and the gift text's lines, each reading as its own
+	// name (the texts are not in the sources).
+	private int[] rainbow_col_tbl = { 0xff0000, 0xff8000, 0xffff00, 0x00ff00, 0x00ffff, 0x0000ff, 0x8000ff };
+	private string[] ptk_text = { "ptk_text0", "ptk_text1" };
 	// The starting trust of each hero (scr_hensu[19 + chr]).
 	private short[] default_sinraido = { 0, 0, 0, 0 };
 	private int drawDialog(GameLib app)

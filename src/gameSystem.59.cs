@@ -10,7 +10,7 @@ public partial class gameSystem {
 	int[] analytics_item_req_idx = new int[95];
 	int[] analytics_item_req_val = new int[95];
 	int[][] analytics_item_send_idx_tbl;
-	sbyte[][] analytics_option_mem;
+	sbyte[][] analytics_option_mem = new sbyte[5][];
 	// Category, action and label of the 95 analytics events; the strings are not in the sources,
 	// so each reads as its own name.
 	string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 95), i => new string[] { "analytics_send_str" + i + "_0", "analytics_send_str" + i + "_1", "analytics_send_str" + i + "_2" }));
@@ -39,7 +39,9 @@ public partial class gameSystem {
 	int notify_wait;
 	int notify_x;
 	int notify_y;
-	int[][] opt_chg_chk_tbl;
+	// Option changes reported when the options close: both volumes, the language, the cursor mode
+	// turned on, turned off (analytics events 61-64, the ones no other call sends).
+	int[][] opt_chg_chk_tbl = { new int[] { 2, 26, 0, 61 }, new int[] { 41, -1, 0, 62 }, new int[] { 31, -1, 1, 63 }, new int[] { 31, -1, 2, 64 }, new int[] { -1 } };
 	System.Collections.Generic.Dictionary<int, char> uni = new System.Collections.Generic.Dictionary<int, char>();
 	int web_view_ctrl_pha;
 	int web_view_md;
