@@ -90,6 +90,10 @@ static class Program
 		{
 			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
+		if (app.mnuFlg != 0)
+		{
+			Console.WriteLine("menu flags " + app.mnuFlg + " entry " + app.selMnu + " list " + app.selSys + " member " + app.show_chr);
+		}
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

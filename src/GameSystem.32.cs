@@ -4,7 +4,8 @@ using GTEXT;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	private int[] item_grp_tbl;
+	// The item list group of each item tab: items, weapons, equipment (with 8, 3 and 9), key items.
+	private int[] item_grp_tbl = { 0, 1, 2, 5 };
 
 	private void menu_stat_skill_ctrl(GameLib app)
 	{

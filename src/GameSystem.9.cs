@@ -12,7 +12,7 @@ public partial class gameSystem {
 	private short [] map_mayose_dat_tbl;
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
 	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 } };
-	private short [] item_base_tbl;
+	private short [] item_base_tbl = { 0, 90, 170, 226 };	// first item of groups 0-2 (group 2: 170-225)
 	// The treasure chests of each map place (gctrl_map_idx_get): none on map 0 or the first map.
 	private int[] map_item_max_tbl = { 0, 0 };
 	private void encounter_chk(GameLib app) {

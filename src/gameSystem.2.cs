@@ -395,9 +395,9 @@ public partial class gameSystem
 		}
 		_setSoftLabel(app, 1, string.Empty);
 		_setSoftLabel(app, 0, string.Empty);
-		// Any string other than "rewrite" only stores the text and resets the timers. Drawing
-		// happens on a later call that passes "rewrite".
-		if (bstr == "rewrite")
+		// Any string other than the redraw word (no160, which drawDialog passes every frame) only
+		// stores the text and resets the timers. Drawing happens on the redraw calls.
+		if (bstr == GTEXT.TEXT.no160)
 		{
 			text = app.diaStr;
 			app.dialog_disp_flg = 1;

@@ -28,8 +28,10 @@ public partial class gameSystem{
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
 	};
 	private string[] gatya_rare_str_tbl;
-	private short[,] item_icon_idx_tbl;
-	private short[][] item_tokubetu_icon_tbl;
+	// The icon pattern of each item range {pattern, first, past the last} (items, weapons, armour,
+	// the rest, key items), and of single items {item, pattern} (none).
+	private short[,] item_icon_idx_tbl = { { 40, 0, 90 }, { 41, 90, 170 }, { 42, 170, 226 }, { 43, 226, 330 }, { 44, 330, 392 } };
+	private short[][] item_tokubetu_icon_tbl = new short[0][];
 	private void map_top_obj_draw2(gameSystem.GameLib app)
 	{
 		int num = 0;

@@ -6,8 +6,8 @@ public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
 	int icade_btn_on_cnt;
-	string[] otomon_memo;
-	string[] otomon_name;
+	string[] otomon_memo = names("otomon_memo", 30 * 3);
+	string[] otomon_name = names("otomon_name", 30);
 	/// <summary>
 	/// Draws the detail view of one companion. Entries below 260 would index otomon_name out of
 	/// range, because the name and memo tables are indexed from item 260. Each companion has three

@@ -4,9 +4,10 @@ using UnityEngine.UI;
 public partial class gameSystem : MonoBehaviour
 {
 	/// <summary>
-	/// Indexed by skill number. btl_target_set_sub reads column 2 for skillIdxSta.
+	/// Indexed by skill number. btl_target_set_sub reads column 2 for skillIdxSta. The sources give
+	/// columns 0-2; the others the code reads (3-13) are 0.
 	/// </summary>
-	short[][] skill_data_tbl = new short[][]{
+	short[][] skill_data_tbl = skill_data_columns(new short[][]{
 		// 0 必要MP 1種別  2属性
     	new short[]{ 2, 0, 0,  },
     	new short[]{ 3, 0, 21,  },
@@ -244,7 +245,16 @@ public partial class gameSystem : MonoBehaviour
 		new short[]{ 20, 0, 0,  }, // 170 背水ダメージダウン
 		new short[]{ 20, 3, 47,  },
 		new short[]{ 20, 2, 127,  },
-	};
+	});
+
+	static short[][] skill_data_columns(short[][] tbl)
+	{
+		for (int i = 0; i < tbl.Length; i++)
+		{
+			System.Array.Resize(ref tbl[i], 14);
+		}
+		return tbl;
+	}
 	public string[] anime_name_tbl = new string[]{ "null", "Battle_Wait",  "Sta_Wait",  "Sta_Walk",  "Sta_Damage", "Sta_Down", "Battle_BlurWait", "", "", "", "Sta_Bed", "Sta_Fish", "", "sta_run" };
 	/// <summary>
 	/// Each row is (item, weight) pairs for a roll of 0..999, and the row is the enemy number minus

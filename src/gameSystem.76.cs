@@ -631,6 +631,6 @@ public partial class gameSystem
 	/// </summary>
 	int skill_use_chk(GameLib app, int chr, int skill, int tbl_idx, int nakama_idx, int sp, int mode)
 	{
-		throw new System.NotImplementedException();
+		return (sp < ace_shouhi_sp_get(app, chr, skill_data_tbl[skill][0], skill)) ? 1 : 0;
 	}
 }

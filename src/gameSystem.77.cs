@@ -50,9 +50,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Member chr's place in the party order (scr_hensu[430..435]), -1 when it is not in it.
 	int btl_narabi_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 430, 6);
+		return (i < 0) ? -1 : i - 430;
 	}
 
 	// The followers are the party members after the leader, in party order (-1 none).

@@ -19,9 +19,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Where item is in have_item_list, -1 when it is not there.
 	int have_item_list_idx_get(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(app.have_item_list, (short)item, 0, app.have_item_list_max);
 	}
 
 	long damage_counter_stop(GameLib app, long damage, int mode)
@@ -39,9 +40,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Member chr's place in the formation (scr_hensu[1211..1216]), -1 when it is not in it.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 1211, 6);
+		return (i < 0) ? -1 : i - 1211;
 	}
 
 	void act_time_ini(GameLib app, int group)
@@ -54,9 +57,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// SP a skill costs member chr: its table cost (no equipment here lowers it).
 	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
 	{
-		throw new System.NotImplementedException();
+		return base_cost;
 	}
 
 	void btl_attack_dat_set(GameLib app)
@@ -141,9 +145,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
 	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
 	int jyogai_chk(GameLib app, int side)
@@ -374,19 +379,41 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Shows (1) or hides (0) the members' models the menus load (objects 0-4).
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 5; i++)
+		{
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				GSYS.cobj_data_obj[i].SetActive(enable != 0);
+			}
+		}
 	}
 
+	// The menu closes: the leader's model it loaded (object 4) and its textures go.
 	void menuTopObjRelease(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (GSYS.cobj_data_obj[4] != null)
+		{
+			GSYS.material_del_tex(4);
+			GSYS.obj_renderer[4] = null;
+			deleteGameObjectRec(4);
+			deleteTexRec(104);
+			deleteTexRec(112);
+			deleteTexRec(KEY_ALL_WORK_IDX);
+			deleteTexRec(128);
+			deleteTexRec(136);
+		}
 	}
 
+	// Keeps member chr's texture numbers (both weapons, the armour) under data_idx, which
+	// ChrTexReset compares to reload only what changed.
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
 	{
-		throw new System.NotImplementedException();
+		app.topChaWepTexNo[data_idx] = (app.scr_hensu[675 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : (byte)0;
+		app.topChaWep2TexNo[data_idx] = (app.scr_hensu[985 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : (byte)0;
+		app.topChaBodyTexNo[data_idx] = (app.scr_hensu[683 + chr] >= 170) ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : (byte)0;
 	}
 
 	/// <summary>

@@ -206,9 +206,24 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The skill list (have_item_list): modes 14 and 15 the skill of fairy chr2 (skills 75-104 for
+	// fairies 0-29); else member chr2's learnt skills (bit skill + 1 of its field at 763 + chr2 *
+	// 15), mode 4 only those of kind 0.
 	void use_skill_list_set(GameLib app, int chr, int chr2, int mode)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		if (mode == 14 || mode == KEY_DIR_1)
+		{
+			app.have_item_list[app.have_item_list_max++] = (short)(75 + chr2);
+			return;
+		}
+		for (int s = 0; s < skill_data_tbl.Length; s++)
+		{
+			if (sint_bit_get(app, app.scr_hensu, 763 + chr2 * 15, 15, s + 1) != 0 && (mode != 4 || skill_data_tbl[s][1] == 0))
+			{
+				app.have_item_list[app.have_item_list_max++] = (short)s;
+			}
+		}
 	}
 
 	int get_wep_slot_num(GameLib app, int param)
@@ -226,14 +241,26 @@ public partial class gameSystem {
 		return app.ply_name_tbl[chr];
 	}
 
+	// A member's small bust-up (pattern stat_bup_start_tbl[bup] + ofs) at (x,y), flipped with
+	// flip, greyed with anim 2; key makes it a touch button and sel frames it.
 	void menu_bup_draw_sub(GameLib app, int x, int y, int bup, int ofs, int anim, int flip, int mode, int pri, int key = 0, int sel = 0, int p11 = 0, int p12 = 0)
 	{
-		throw new System.NotImplementedException();
+		int ptn = stat_bup_start_tbl[bup] + ofs;
+		if (sel != 0)
+		{
+			window_draw(app, x - 4, y - 4, get_ptn_width(app, ptn) + 8, get_ptn_height(app, ptn) + 8, SYS_KEY_BUTTON_ON, 0, 100, 100);
+		}
+		draw_ptn_sub2(app, ptn, x, y, 100, 100, flip, 100, (anim == 2) ? 50 : 100, 0, 0, 0, 0, 0, 0);
+		if (key != 0)
+		{
+			sys_key_req(key, x, y, get_ptn_width(app, ptn), get_ptn_height(app, ptn), 1, 2);
+		}
 	}
 
+	// A skill's icon: the pattern of its kind.
 	int get_skill_icon(GameLib app, int skill)
 	{
-		throw new System.NotImplementedException();
+		return 45 + skill_data_tbl[skill][1];
 	}
 
 	/// <summary>
@@ -312,9 +339,27 @@ public partial class gameSystem {
 		}
 	}
 
+	// The cursor idx over max entries in cols columns, shown a page from top (6 entries for kind 3,
+	// else 8): up and down a row, left and right within the row; the page turns past its edge and
+	// the cursor stays at the list's ends.
 	void item_csr_ctrl3(GameLib app, int kind, int max, int cols, ref int idx, ref int top)
 	{
-		throw new System.NotImplementedException();
+		int page = (kind == 3) ? 6 : 8;
+		int step = ((app.joyCnt & _KEY_DIR_UP) != 0) ? -cols : ((app.joyCnt & _KEY_DIR_DOWN) != 0) ? cols : ((app.joyCnt & _KEY_DIR_LEFT) != 0 && idx % cols != 0) ? -1 : ((app.joyCnt & _KEY_DIR_RIGHT) != 0 && idx % cols != cols - 1) ? 1 : 0;
+		if (step == 0 || idx + step < 0 || idx + step >= max)
+		{
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_9, 1);
+		idx += step;
+		if (idx < top)
+		{
+			top -= page;
+		}
+		else if (idx >= top + page)
+		{
+			top += page;
+		}
 	}
 
 	/// <summary>
@@ -393,9 +438,32 @@ public partial class gameSystem {
 		}
 	}
 
+	// The party panels of formation places from..to (-1: the whole party) side by side from panel
+	// x (236 px apart), raised by y rows of 140 px; mode 1 frames the shown member. Each gives the
+	// name, level, HP, SP and attack (the stat with the weapons' strength).
 	void party_stat_draw(GameLib app, int from, int to, int x, int y, int ofx, int ofy, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (from < 0)
+		{
+			from = 0;
+			to = app.player_max - 1;
+		}
+		for (int i = from; i <= to; i++)
+		{
+			int chr = app.scr_hensu[1211 + i];
+			if (chr < 0)
+			{
+				continue;
+			}
+			int px = ofx + 10 + (x + i - from) * 236;
+			int py = ofy + 500 - y * 140;
+			window_draw(app, px, py, 226, 130, (mode != 0 && i == app.show_chr) ? SYS_KEY_BUTTON_ON : 8, 0, 100, 100);
+			__setColor(app, 0xffffff);
+			drawString_sub(app, get_chr_name(app, chr) + "  Lv " + app.scr_hensu[899 + chr], px + 10, py + 8);
+			drawString_sub(app, "HP " + chr_para_get(app, chr, 6) + "/" + chr_para_get(app, chr, 8), px + 10, py + 38);
+			drawString_sub(app, "SP " + app.scr_hensu[571 + chr] + "/" + get_stat(app, chr, 1, 2), px + 10, py + 68);
+			drawString_sub(app, "ATK " + (get_stat(app, chr, 2, 2) + get_equ_wep_atk(app, chr, 1)), px + 10, py + 98);
+		}
 	}
 
 	// Frees the owned trait records that no owned or equipped weapon refers to any more.
@@ -425,9 +493,28 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The skill page of the shown member (mode 4 in the menu, 1 in battle): its tabs (touch keys
+	// 14-18: the elements, all skills, the kind-0 skills, the fairy's), six skills a page in two
+	// columns (keys 21-26), the pages, and the description of the skill under the cursor.
 	void chr_skill_draw(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		int chr = app.scr_hensu[1211 + app.show_chr];
+		int tabs = app.yousei_list_draw_flg ? 2 : skill_tab_num_get(app, chr);
+		for (int i = 0; i < tabs; i++)
+		{
+			menu_button_draw(app, 40 + i * 130, 20, 120, 56, (app.selGrp == i && app.selPos == 2) ? 1 : 0, (app.selGrp == i) ? 100 : KEY_DIR_ANA_ALL, 14 + i, 1, "");
+		}
+		item_list_draw2(app, 40, 90, 400, 90, 410, 100, app.have_item_list, skill_name_tbl, app.itemIdxSta, 6, app.have_item_list_max, 2, (app.selPos == 1) ? app.itemIdx : -1, -1, 2, 0, 21);
+		page_window_draw(app, 480, 433, KEY_DIR_8, KEY_DIR_22, (app.have_item_list_max + 5) / 6, app.itemIdxSta / 6, app.menu_pos_add_x, 960, 0);
+		if (app.have_item_list_max > 0)
+		{
+			int s = app.have_item_list[app.itemIdx];
+			__setColor(app, 0xffffff);
+			for (int i = 0; i < 2; i++)
+			{
+				drawString_sub(app, skl_setumei_chk(app, chr, skill_setumei_tbl[s * 2 + i], s), 480, 560 + i * 28, 1);
+			}
+		}
 	}
 
 	int chr_soubi_chk(GameLib app, int chr, int item)
@@ -450,9 +537,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Member chr's bust-up at (x,y), slid left by fade pixels.
 	void menu_bup_draw(GameLib app, int x, int y, int chr, int fade, int mode, int alpha)
 	{
-		throw new System.NotImplementedException();
+		menu_bup_draw_sub(app, x - fade, y, chr, 0, 0, 0, mode, 0);
 	}
 
 	void menu_custom_init(GameLib app)
@@ -460,9 +548,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The item tabs (touch keys 14-17) and the held items of the tab, two columns of four (keys
+	// 20-27), with the cursor while the list has it.
 	void menu_item_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < item_grp_tbl.Length; i++)
+		{
+			menu_button_draw(app, 60 + i * 210, 20, 200, 60, (app.selGrp == i && app.selSys == 0) ? 1 : 0, (app.selGrp == i) ? 100 : KEY_DIR_ANA_ALL, 14 + i, 1, "");
+		}
+		window_draw(app, 50, 90, 860, 420, 16, 0, 100, 100);
+		item_list_draw2(app, 70, 100, 400, 90, 410, 100, app.have_item_list, item_nam_tbl, app.itemIdxSta, 8, app.have_item_list_max, 2, (app.selSys == 1) ? app.itemIdx : -1, -1, 0, 0, 20);
 	}
 
 	/// <summary>
@@ -481,14 +576,17 @@ public partial class gameSystem {
 		trophy_housyuu_get_hen_tbl = new int[] { 1258, 1267, 1173, 1264, 1239, 1210 };
 	}
 
+	// Member chr's skill tabs: its elements (use_zoku_set), all skills, the kind-0 skills, and the
+	// skill of the fairy it has on (trust_skill_tab_chk).
 	int skill_tab_num_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.use_zoku_max + (trust_skill_tab_chk(app, chr, app.use_zoku_max + 2) ? 3 : 2);
 	}
 
+	// A skill description line for member chr, with the text codes replaced.
 	string skl_setumei_chk(GameLib app, int chr, string text, int skill)
 	{
-		throw new System.NotImplementedException();
+		return get_quest_setumei_chg(app, text);
 	}
 
 	void soubi_param_draw(GameLib app, int x, int y, int item)
@@ -501,14 +599,24 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Tab tab is the fairy's: the last, after all skills and kind 0, while chr has a fairy (items
+	// 260-289, slot 2) on.
 	bool trust_skill_tab_chk(GameLib app, int chr, int tab)
 	{
-		throw new System.NotImplementedException();
+		return tab == app.use_zoku_max + 2 && app.scr_hensu[691 + chr] >= 260 && app.scr_hensu[691 + chr] < 290;
 	}
 
+	// The elements member chr has a level in (zoku_lv_idx slots 0-3): use_zoku_tbl, use_zoku_max.
 	void use_zoku_set(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		app.use_zoku_max = 0;
+		for (int i = 0; i < 4; i++)
+		{
+			if (app.scr_hensu[zoku_lv_idx[i] + chr] > 0)
+			{
+				app.use_zoku_tbl[app.use_zoku_max++] = (short)i;
+			}
+		}
 	}
 
 	void ace_soubi_hensu_chk(GameLib app)
@@ -526,9 +634,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// A use of skill exp by member chr (its battle place) counts towards the skill's use count, as
+	// use_skill_count_get reads it, up to 9999.
 	void bskill_exp_add(GameLib app, int chr, int exp)
 	{
-		throw new System.NotImplementedException();
+		int idx = (exp < 68) ? 3506 + exp : (exp == 68) ? 3797 + app.scr_hensu[1211 + chr] : 3574 + app.scr_hensu[1211 + chr] * 30 + (exp - 75);
+		if (app.scr_hensu[idx] < 9999)
+		{
+			app.scr_hensu[idx]++;
+		}
 	}
 
 	// Before the frame: the equipment of the eight members, which ijyou_soubi_chk checks after it.
@@ -589,9 +703,24 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Rebuilds the list of the item tab selGrp (the equipment tab with groups 8, 3 and 9), pages of
+	// 2 * cols * 2 (kind 4: 8) entries; mode 1 (after a use) keeps the cursor on the list's last
+	// entry at most, mode 0 puts it on the first.
 	void item_reset(GameLib app, int kind, int cols, int mode)
 	{
-		throw new System.NotImplementedException();
+		have_item_list_reset(app);
+		item_list_make(app, item_grp_tbl[app.selGrp]);
+		if (item_grp_tbl[app.selGrp] == 2)
+		{
+			item_list_make_sub(app, 8);
+			item_list_make_sub(app, 3);
+			item_list_make_sub(app, 9);
+		}
+		if (mode == 0 || app.itemIdx >= app.have_item_list_max)
+		{
+			app.itemIdx = (mode == 0) ? 0 : System.Math.Max(app.have_item_list_max - 1, 0);
+		}
+		app.itemIdxSta = app.itemIdx / (kind * cols) * (kind * cols);
 	}
 
 	void kill_menu_all()
@@ -599,9 +728,10 @@ public partial class gameSystem {
 		delegate_idx = 0;
 	}
 
+	// Entry 2 (tactics) sets the members' tactics: locked while the leader is alone.
 	int main_menu_lock_chk(GameLib app, int menu)
 	{
-		throw new System.NotImplementedException();
+		return (menu == 2 && app.player_max < 2) ? 0 : 1;
 	}
 
 	int map_item_max_get(GameLib app, short map)
@@ -624,14 +754,63 @@ public partial class gameSystem {
 		kill_menu_all();
 	}
 
+	// Tabs (selSys 0): left and right change the tab and its list, down goes to the list. List
+	// (selSys 1): the cursor, up from the first row back to the tabs; select (or a second touch)
+	// picks the item for use on a member, which menu_ctrl runs (mnuFlg 0x80, item_use_mode 1, the
+	// member cursor selUse).
 	void menu_item_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int pick = 0;
+		if ((app.joyOldOffTrg & 0x3C000L) != 0)
+		{
+			app.selSys = 0;
+			sel_ctrl_init(app, 1, get_sc_key_idx(app.joyOldOffTrg & 0x3C000L), item_grp_tbl.Length);
+		}
+		else if ((app.joyOldOffTrg & 0xFF00000L) != 0)
+		{
+			int k = app.itemIdxSta + get_sc_key_idx(app.joyOldOffTrg & 0xFF00000L) - 6;
+			pick = (app.selSys == 1 && app.itemIdx == k) ? 1 : 0;
+			app.selSys = 1;
+			app.itemIdx = k;
+		}
+		if (app.selSys == 0)
+		{
+			int grp = sel_ctrl(app);
+			if (grp != app.selGrp)
+			{
+				app.selGrp = grp;
+				item_reset(app, 4, 2, 0);
+			}
+			else if ((app.joyCnt & _KEY_DIR_DOWN) != 0 && app.have_item_list_max > 0)
+			{
+				app.selSys = 1;
+			}
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || pick != 0)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.use_item_num = app.have_item_list[app.itemIdx];
+			app.item_use_mode = 1;
+			app.selUse = 0;
+			app.mnuFlg |= 0x80;
+			sel_ctrl_init(app, 1, app.selUse, app.player_max);
+			return;
+		}
+		int idx = app.itemIdx;
+		item_csr_ctrl3(app, 4, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+		if (idx == app.itemIdx && idx < 2 && (app.joyCnt & _KEY_DIR_UP) != 0)
+		{
+			app.selSys = 0;
+			sel_ctrl_init(app, 1, app.selGrp, item_grp_tbl.Length);
+		}
 	}
 
+	// Back to the main menu.
 	void menu_item_ret(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		kill_menu();
 	}
 
 	void menu_rireki_init(GameLib app)
@@ -649,14 +828,79 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Entry 0: the status and skill screen of the shown member, on the skill list of its first tab.
 	void menu_stat_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int chr = app.scr_hensu[1211 + app.show_chr];
+		app.selOpt = app.show_chr;
+		app.selEqu = app.selGrp;
+		app.selPos = 2;
+		use_zoku_set(app, chr, 0);
+		use_skill_list_set(app, chr, chr, KEY_DIR_SC_DN);
+		sel_ctrl_init(app, 1, app.selGrp, skill_tab_num_get(app, chr));
+		if (app.have_item_list_max > 0)
+		{
+			app.selPos = 1;
+		}
+		menu_flick_init(app);
+		page_window_touch_init(app);
+		add_menu(menu_stat_skill_ctrl, menu_stat_skill_draw, menu_stat_skill_ret);
 	}
 
+	// Entry 1: the system list, six places in two columns (selSys, as the screens' rets restore
+	// it): 0 save, 2 load, 3 help, 4 options, 5 the paid shop; place 1 opens nothing.
 	void menu_sys_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		sel_ctrl_sub_init(app, 2, app.selSys, 6, 2, 1);
+		add_menu(menu_sys_ctrl, menu_sys_draw, menu_sys_ret);
+	}
+
+	void menu_sys_ctrl(GameLib app)
+	{
+		if ((app.joyOldOffTrg & 0xFC000L) != 0)
+		{
+			int k = get_sc_key_idx(app.joyOldOffTrg & 0xFC000L);
+			if (k != app.selSys)
+			{
+				snd_req_sub(app, KEY_DIR_9, 1);
+				sel_ctrl_sub_init(app, 2, app.selSys = k, 6, 2, 1);
+				return;
+			}
+		}
+		else if ((app.joyOldOffTrg & _KEY_DIR_SELECT) == 0)
+		{
+			app.selSys = sel_ctrl(app);
+			return;
+		}
+		if (app.selSys == 5 && shared_data.crack_flg == 0)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			kill_menu();
+			app.selMnu = 9;
+			menu_kakin_save_init(app);
+			return;
+		}
+		Delegate[] screen = { menu_save_init, null, menu_load_init, menu_help_init, menu_option_init, null };
+		if (screen[app.selSys] != null)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			screen[app.selSys](app);
+		}
+	}
+
+	void menu_sys_draw(GameLib app)
+	{
+		string[] label = { "", "", GTEXT.TEXT.no99, GTEXT.TEXT.no92, GTEXT.TEXT.no93, (shared_data.crack_flg == 0) ? GTEXT.TEXT.no94 : GTEXT.TEXT.no96 };
+		for (int i = 0; i < 6; i++)
+		{
+			menu_button_draw(app, 90 + i % 2 * 200, 60 + i / 2 * 90, 190, 80, (app.selSys == i) ? 1 : 0, (i == 1) ? KEY_DIR_ANA_ALL : 100, 14 + i, 1, label[i]);
+		}
+	}
+
+	void menu_sys_ret(GameLib app)
+	{
+		app.selSys = 0;
+		kill_menu();
 	}
 
 	void menu_zukan_draw(GameLib app)

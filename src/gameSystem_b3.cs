@@ -6,14 +6,26 @@ using System.Runtime.CompilerServices;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	static string[] item_nam_tbl = new string[371];
-	static string[] item_setumei_tbl;
+	// The item, skill and description texts are not in the sources: each reads as its own name
+	// (item_nam0, item_setumei0 …), two description lines an item or skill.
+	static string[] item_nam_tbl = names("item_nam", 392);
+	static string[] item_setumei_tbl = names("item_setumei", 392 * 2);
 	public static bool japan;
 	static long[] sc_key_tbl = { 1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21, 1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27, 1L << 28, 1L << 29, 1L << 30, 1L << 31, 1L << 32, 1L << 33, 1L << 34, 1L << 35, 1L << 36, 1L << 37, 1L << 38, 1L << 39, 1L << 40, 1L << 41, 1L << 42, 1L << 43, 1L << 44, 1L << 45 };	// index i is touch key 14 + i (tap_key_get, gameSystem.16.cs): the key bits _KEY_DIR_0 .. _KEY_DIR_31
 	int screen_ofx;
 	int screen_ofy;
-	static string[] skill_name_tbl = new string[214];	// one name for each row of skill_data_tbl; the names are not in the sources
-	static string[] skill_setumei_tbl;
+	static string[] skill_name_tbl = names("skill_name", 237);	// one name for each row of skill_data_tbl
+	static string[] skill_setumei_tbl = names("skill_setumei", 237 * 2);
+
+	static string[] names(string name, int count)
+	{
+		string[] t = new string[count];
+		for (int i = 0; i < count; i++)
+		{
+			t[i] = name + i;
+		}
+		return t;
+	}
 	private byte touch_mode;
 	// Where each equipment slot keeps its piece (+ chr): 0 right weapon, 1 armour, 2-4 the others, 5
 	// left weapon; item_type_tbl 1 marks the weapon slots.
@@ -21,9 +33,22 @@ public partial class gameSystem
 	private int[] soubi_type_tbl;
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
 	private short[][][] hard_key_tbl;
-	private int[][] item_dat_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
+	// Each item: [0] kind bits (0x80 held in the bag list, 0x10 usable from the menu), [1] grade,
+	// [2] effect (1-8 heals HP by item_heal_hp_add_tbl[effect - 1]), [3] the members (bits) who
+	// can hold a weapon. Plainest data: item 0 heals, item 1 is held but has no use in the menu,
+	// every weapon suits every member.
+	private int[][] item_dat_tbl = new System.Func<int[][]>(() => {
+		int[][] t = new int[392][];
+		for (int i = 0; i < t.Length; i++)
+		{
+			t[i] = new int[] { 0, 0, 0, (i >= 90 && i < 170) ? 0xf : 0 };
+		}
+		t[0] = new int[] { 0x90, 0, 1, 0 };
+		t[1] = new int[] { 0x80, 0, 0, 0 };
+		return t;
+	})();
+	private byte[] wep_tex_chg_tbl = new byte[80];	// texture number of weapons 90-169 (all the first)
+	private byte[] amr_tex_chg_tbl = new byte[56];	// and of armours 170-225
 	/// <summary>
 	/// Reloads only the texture parts whose number differs from the one stored for dataIdx, then
 	/// rebuilds the material once. tex_info holds at most five slots: two weapons plus the three

@@ -5,7 +5,7 @@ public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
 	int delegate_idx;
-	int[] item_heal_hp_add_tbl;
+	int[] item_heal_hp_add_tbl = { 100, 300, 1000, 3000, 9999, 100, 300, 1000 };	// HP of the heal effects 1-8 (half to each target)
 	static int menu_ret_cancel_flg;
 	int menu_ret_req_flg;
 	int menu_ret_snd_cancel_flg;
@@ -1441,6 +1441,8 @@ public partial class gameSystem
 							}
 							else
 							{
+								// Back on the top list: its cursor again.
+								sel_ctrl_sub_init(app, 2, app.selMnu, 10, 2, 1);
 								app.mnuFlg &= ~0x00000010;
 								app.map_rewrite_flg = 1;
 								app.sftKeyChg2 = 0;

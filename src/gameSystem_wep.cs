@@ -6,7 +6,7 @@ public partial class gameSystem
     int[] param_up_next_exp;
     int[][] soubi_wep_chk_tbl = new int[][] { new int[3], new int[3], new int[3], new int[3] };
     int[] wep_add_exp_rate;
-    int[] wep_str_tbl;
+    int[] wep_str_tbl = new System.Func<int[]>(() => { int[] t = new int[80]; for (int i = 0; i < 80; i++) t[i] = 5 + 3 * i; return t; })();	// strength of weapons 90-169
     /// <summary>
     /// List indices 0..179 address the owned list at 1865, 180..184 the first equipped weapon of a
     /// character, and 185 and above the second. An equipped code outside 90..169 becomes code 0
