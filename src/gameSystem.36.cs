@@ -4,7 +4,9 @@ using System;
 public partial class gameSystem
 {
 	// Fields first used in this file (their declarations were missing).
-	MenuChartData[][] MenuChart;
+	// The first-visit help pages of the menus (modes 1-4: equipment, upgrade, 3, the party's
+	// equipment): one page each, its picture and text (read as its name).
+	MenuChartData[][] MenuChart = { null, new[] { new MenuChartData(101, "menu_chart1") }, new[] { new MenuChartData(102, "menu_chart2") }, new[] { new MenuChartData(103, "menu_chart3") }, new[] { new MenuChartData(104, "menu_chart4") } };
 	int[] mon_zukan_kaihou_tbl;
 	sbyte page_window_touch_id;
 	sbyte page_window_touch_idx;

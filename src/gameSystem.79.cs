@@ -226,9 +226,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// How many abilities (modes 10-13) owned trait record param gives its weapon; 0 for none.
 	int get_wep_slot_num(GameLib app, int param)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int mode = 10; mode < 14; mode++)
+		{
+			num += (get_wep_param(app, param, mode) > 0) ? 1 : 0;
+		}
+		return num;
 	}
 
 	int all_chr_soubi_chk(GameLib app, int item_id, int mode)
@@ -264,13 +270,13 @@ public partial class gameSystem {
 	}
 
 	/// <summary>
-	/// Sets the held count of a system-kept item (368 tickets, 387 stamps). Counts live where
-	/// have_item_list_reset reads them: scr_flg[720 + item] below 90, scr_flg[600 + item - 330]
+	/// Sets the held count of an item (368 tickets, 387 stamps …). Counts live where
+	/// get_have_item_num reads them: scr_flg[720 + item] below 330, scr_flg[600 + item - 330]
 	/// from 330; a newly held item joins the held list.
 	/// </summary>
 	void item_dat_set2(GameLib app, int item, int count)
 	{
-		int idx = (item < 90) ? 720 + item : 600 + (item - 330);
+		int idx = (item < 330) ? 720 + item : 600 + (item - 330);
 		if (app.scr_flg[idx] == 0 && count > 0)
 		{
 			have_item_list_add(app, item);
@@ -307,9 +313,25 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// What member chr can put in slot: first 9999, the piece it wears (nowSoubiIdx, -1 none),
+	// which takes it off; then the held weapons as places in the weapon list, or the held items
+	// of the slot's range (soubi_item_tbl).
 	void soubi_list_set(GameLib app, int chr, int slot)
 	{
-		throw new System.NotImplementedException();
+		app.nowSoubiIdx = app.scr_hensu[soubi_idx_tbl[slot] + chr];
+		app.have_item_list_max = 0;
+		app.have_item_list[app.have_item_list_max++] = 9999;
+		for (int i = 0; item_type_tbl[slot] == 1 && i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		{
+			app.have_item_list[app.have_item_list_max++] = (short)i;
+		}
+		for (int i = (item_type_tbl[slot] == 1) ? 0 : soubi_item_tbl[slot][0]; item_type_tbl[slot] != 1 && i < soubi_item_tbl[slot][1]; i++)
+		{
+			if (app.scr_flg[720 + i] > 0)
+			{
+				app.have_item_list[app.have_item_list_max++] = (short)i;
+			}
+		}
 	}
 
 	// Learns the battle skills of bskill_lv_tbl that chr's level has reached: sets skill bit
@@ -399,9 +421,25 @@ public partial class gameSystem {
 		}
 	}
 
+	// Best gear for member chr: the strongest held weapon (wep_str_tbl) in its weapon hand when it
+	// beats the one held there.
 	void saikyou_soubi_set(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		int best = -1;
+		int str = (app.scr_hensu[675 + chr] >= 90) ? wep_str_tbl[app.scr_hensu[675 + chr] - 90] : -1;
+		for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		{
+			if (wep_str_tbl[app.scr_hensu[1865 + i] & 0xff] > str)
+			{
+				best = i;
+				str = wep_str_tbl[app.scr_hensu[1865 + i] & 0xff];
+			}
+		}
+		if (best >= 0)
+		{
+			int rec = app.scr_hensu[1865 + best];
+			item_soubi(app, 0, (((rec >> 8) & 0xff) << 16) | ((rec & 0xff) + 90), chr, -1, 0);
+		}
 	}
 
 	int get_top_quest_no(GameLib app)
@@ -517,9 +555,18 @@ public partial class gameSystem {
 		}
 	}
 
+	// Non-zero when another member of the party wears item.
 	int chr_soubi_chk(GameLib app, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			int m = app.scr_hensu[1211 + i];
+			if (i != chr && m >= 0 && System.Array.Exists(soubi_idx_tbl, s => app.scr_hensu[s + m] == item))
+			{
+				return 1;
+			}
+		}
+		return 0;
 	}
 
 	void day_quest_reset(GameLib app)
@@ -589,9 +636,20 @@ public partial class gameSystem {
 		return get_quest_setumei_chg(app, text);
 	}
 
+	// Member item's attack now and with the weapon under the list's cursor in the slot (9999:
+	// the slot empty), at (x,y).
 	void soubi_param_draw(GameLib app, int x, int y, int item)
 	{
-		throw new System.NotImplementedException();
+		int atk = get_stat(app, item, 2, 2) + get_equ_wep_atk(app, item, 1);
+		int after = atk;
+		if (app.have_item_list_max > 0 && item_type_tbl[app.selEqu] == 1)
+		{
+			int cur = app.scr_hensu[soubi_idx_tbl[app.selEqu] + item];
+			int p = app.have_item_list[app.itemIdx];
+			after += ((p == 9999) ? 0 : wep_str_tbl[app.scr_hensu[1865 + p] & 0xff]) - ((cur >= 90 && cur < 170) ? wep_str_tbl[cur - 90] : 0);
+		}
+		__setColor(app, 0xffffff);
+		drawString_sub(app, "ATK " + atk + " > " + after, x, y);
 	}
 
 	bool SubQuestGetItem(GameLib app, int quest_idx)
@@ -739,9 +797,30 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The equipment page of the shown member at (x,y): its slots with what it wears (touch keys
+	// 14-19; the hero six, the others four), the best-gear buttons (the hero 24 for itself and 25
+	// for all, the others 19 and 20), and the open question (no 21, yes 22; then its answer).
 	void menu_customize_draw_sub(GameLib app, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		int chr = app.scr_hensu[1211 + app.show_chr];
+		int slots = (chr == 0) ? 6 : 4;
+		for (int i = 0; i < slots; i++)
+		{
+			int piece = app.scr_hensu[soubi_idx_tbl[i] + chr];
+			menu_button_draw(app, x + 40 + i % 2 * 300, y + 90 + i / 2 * 90, 290, 80, (app.selEqu == i) ? 1 : 0, 100, 14 + i, 1, (piece < 0) ? "" : item_nam_tbl[piece]);
+		}
+		for (int i = 0; i < 2; i++)
+		{
+			menu_button_draw(app, x + 40 + i * 300, y + 90 + slots / 2 * 90, 290, 70, (app.selEqu == ((chr == 0) ? 10 : 5) + i) ? 1 : 0, 100, ((chr == 0) ? 24 : 19) + i, 1, "");
+		}
+		if ((app.mnuFlg & 0x80000) != 0)
+		{
+			window_draw(app, 200, 200, 560, 200, KEY_DIR_18, 0, 100, 100);
+			for (int i = 0; app.selAsk == 1 && i < 2; i++)
+			{
+				menu_button_draw(app, 250 + i * 250, 280, 210, 80, (app.selOdr == i) ? 1 : 0, 100, 21 + i, 1, "");
+			}
+		}
 	}
 
 	void menu_customize_ret(GameLib app)
@@ -818,14 +897,27 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The equipment screen of the shown member, its panel and the first-visit help.
 	void menu_soubi_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		menu_customize_draw_sub(app, 0, 0);
+		party_stat_draw(app, app.show_chr, app.show_chr, 3, 2, 0, 0, 1);
+		menu_chart_draw(app);
 	}
 
+	// Back: an open best-gear question closes; else the equipment screen does.
 	void menu_soubi_ret(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if ((app.mnuFlg & 0xA0000) != 0)
+		{
+			app.mnuFlg &= ~0xA0000;
+			return;
+		}
+		app.show_chr_sel = 0;
+		app.show_equ_sel = 0;
+		app.sub_cock_draw_cancel_flg = 0;
+		app.customizeModelLoadFlg = false;
+		kill_menu();
 	}
 
 	// Entry 0: the status and skill screen of the shown member, on the skill list of its first tab.
@@ -967,9 +1059,16 @@ public partial class gameSystem {
 		}
 	}
 
+	// The fairy under the cursor of the equipment list, shown whole (yousei_list_draw): its model
+	// (object KEY_DIR_1) instead of the members', its grade and notes; its button (touch key 34)
+	// closes it as back does.
 	void yousei_list_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int item = (app.have_item_list[app.itemIdx] == 9999) ? app.nowSoubiIdx : app.have_item_list[app.itemIdx];
+		app.genCnt = app.genFlg = 0;
+		GSYS.fbx_data_read(KEY_DIR_1, "otomon/otomon" + (item - 260).ToString("D2"));
+		LoadPlayerModelLayerEnable(app, 0);
+		add_menu(a => { menu_ret_req_flg = ((a.joyOldOffTrg & _KEY_DIR_20) != 0) ? 1 : 0; }, yousei_list_draw, yousei_list_ret);
 	}
 
 	void zukan_mon_img_get(GameLib app, int monster, int mode, float x, float y, float scale)

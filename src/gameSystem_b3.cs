@@ -30,9 +30,19 @@ public partial class gameSystem
 	// Where each equipment slot keeps its piece (+ chr): 0 right weapon, 1 armour, 2-4 the others, 5
 	// left weapon; item_type_tbl 1 marks the weapon slots.
 	private int[] soubi_idx_tbl = { 675, 683, 691, 627, 755, 985 };
-	private int[] soubi_type_tbl;
+	private int[] soubi_type_tbl = { 0, 1, 2, 3, 4, 5 };	// the list type of each equipment slot (0 and 5 the weapons)
+	// The items each other slot takes: 1 armour, 2 fairies, 3 accessories, 4 the hero's gear.
+	private int[][] soubi_item_tbl = { null, new int[] { 170, 212 }, new int[] { 260, 290 }, new int[] { 212, 226 }, new int[] { 226, 240 } };
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
-	private short[][][] hard_key_tbl;
+	// The cursor layouts of the key-driven screens: rows of touch-key indices (sc_key_tbl). 20 a
+	// member's equipment (slots 0-3, best gear for it 5 or for all 6), 22 the hero's (slots 0-5,
+	// best gear 10 and 11).
+	private short[][][] hard_key_tbl = new System.Func<short[][][]>(() => {
+		short[][][] t = new short[23][][];
+		t[20] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 5, 6 } };
+		t[22] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 4, 5 }, new short[] { 10, 11 } };
+		return t;
+	})();
 	// Each item: [0] kind bits (0x80 held in the bag list, 0x10 usable from the menu), [1] grade,
 	// [2] effect (1-8 heals HP by item_heal_hp_add_tbl[effect - 1]), [3] the members (bits) who
 	// can hold a weapon. Plainest data: item 0 heals, item 1 is held but has no use in the menu,
