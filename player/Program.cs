@@ -98,6 +98,10 @@ static class Program
 		if (Binding.Sent.Count > sent_shown || Application.LastOpenedURL != opened_shown)
 			Console.WriteLine("sent " + string.Join(", ", Binding.Sent.GetRange(sent_shown, Binding.Sent.Count - sent_shown)) + " | opened " + (opened_shown = Application.LastOpenedURL));
 		sent_shown = Binding.Sent.Count;
+		if (app.mnuFlg != 0)
+		{
+			Console.WriteLine("menu flags " + app.mnuFlg + " entry " + app.selMnu + " list " + app.selSys + " member " + app.show_chr);
+		}
 		foreach (string text in GameScene.DrawnText())
 		{
 			Console.WriteLine("  " + text);

@@ -21,14 +21,30 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
+	/// <summary>
+	/// Starts screen effect type (efe_draw_flg; 13 fades in from black, 14 fades out to black, 7
+	/// shakes the map as the map draw reads it) for p1 frames; wait is the key wait a message keeps
+	/// after it (efe_draw_key_wait).
+	/// </summary>
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
-		throw new System.NotImplementedException();
+		app.efe_draw_flg = type;
+		app.efe_draw_st_time = app.efe_draw_time = System.Math.Max(1, p1);
+		app.efe_draw_key_wait = wait;
 	}
 
+	/// <summary>
+	/// One frame of the effect; true once it has run out, which bit 0x80 of efe_draw_flg marks. With
+	/// none left (the field's run_scr ends and clears the effects it drives, the return-to-title fade
+	/// among them), there is nothing to wait for: it reads as run out.
+	/// </summary>
 	bool disp_efe_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && --app.efe_draw_time <= 0))
+		{
+			app.efe_draw_flg |= 0x80;
+		}
+		return (app.efe_draw_flg & 0x80) != 0;
 	}
 
 	/// <summary>
@@ -644,6 +660,6 @@ public partial class gameSystem
 	/// </summary>
 	int skill_use_chk(GameLib app, int chr, int skill, int tbl_idx, int nakama_idx, int sp, int mode)
 	{
-		throw new System.NotImplementedException();
+		return (sp < ace_shouhi_sp_get(app, chr, skill_data_tbl[skill][0], skill)) ? 1 : 0;
 	}
 }

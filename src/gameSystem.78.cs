@@ -19,9 +19,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Where item is in have_item_list, -1 when it is not there.
 	int have_item_list_idx_get(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(app.have_item_list, (short)item, 0, app.have_item_list_max);
 	}
 
 	long damage_counter_stop(GameLib app, long damage, int mode)
@@ -39,9 +40,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Member chr's place in the formation (scr_hensu[1211..1216]), -1 when it is not in it.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 1211, 6);
+		return (i < 0) ? -1 : i - 1211;
 	}
 
 	void act_time_ini(GameLib app, int group)
@@ -54,9 +57,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// SP a skill costs member chr: its table cost (no equipment here lowers it).
 	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
 	{
-		throw new System.NotImplementedException();
+		return base_cost;
 	}
 
 	void btl_attack_dat_set(GameLib app)
@@ -141,9 +145,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
 	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
 	int jyogai_chk(GameLib app, int side)
@@ -369,18 +374,30 @@ public partial class gameSystem {
 		shared_data.efe_req_idx_start = 0;
 	}
 
+	// The fades' black over the screen, as far as the effect has run.
 	void efe_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int type = app.efe_draw_flg & 0x7f;
+		if (type == 13 || type == 14)
+		{
+			int run = 255 * (app.efe_draw_st_time - app.efe_draw_time) / System.Math.Max(1, app.efe_draw_st_time);
+			fillRectRGB(0, 0, 960, 640, (type == 14 ? run : 255 - run) << 24, 0, 1);
+		}
 	}
 
+	// Shows (1) or hides (0) the members' models the menus load (objects 0-4).
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 5; i++)
+		{
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				GSYS.cobj_data_obj[i].SetActive(enable != 0);
+			}
+		}
 	}
 
-	// Leaving the menu: the menu top's leader model (slot 4) and its textures are requested for
-	// deletion, as map_img_free does.
+	// The menu closes: the leader's model it loaded (object 4) and its textures go.
 	void menuTopObjRelease(GameLib app)
 	{
 		if (GSYS.cobj_data_obj[4] != null)
@@ -388,16 +405,21 @@ public partial class gameSystem {
 			GSYS.material_del_tex(4);
 			GSYS.obj_renderer[4] = null;
 			deleteGameObjectRec(4);
-			for (int i = 104; i <= 136; i += 8)
-			{
-				deleteTexRec(i);
-			}
+			deleteTexRec(104);
+			deleteTexRec(112);
+			deleteTexRec(KEY_ALL_WORK_IDX);
+			deleteTexRec(128);
+			deleteTexRec(136);
 		}
 	}
 
+	// Keeps member chr's texture numbers (both weapons, the armour) under data_idx, which
+	// ChrTexReset compares to reload only what changed.
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
 	{
-		throw new System.NotImplementedException();
+		app.topChaWepTexNo[data_idx] = (app.scr_hensu[675 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : (byte)0;
+		app.topChaWep2TexNo[data_idx] = (app.scr_hensu[985 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : (byte)0;
+		app.topChaBodyTexNo[data_idx] = (app.scr_hensu[683 + chr] >= 170) ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : (byte)0;
 	}
 
 	/// <summary>

@@ -78,8 +78,11 @@ public class SaveLoadTests
 	{
 		string dir = StartTests.fresh_folder();
 		gameSystem.GameLib app = field(dir);
+		GameScene.Press(KeyCode.RightArrow, 30);
+		GameScene.Press(KeyCode.DownArrow, 30);
 		app.scr_hensu[469] = 1234;
 		app.scr_flg[720 + 1] = 3;
+		Assert.NotEqual(120, app.gchr_x[app.plyIdx]);
 		int x = app.gchr_x[app.plyIdx], y = app.gchr_y[app.plyIdx], map = app.scr_hensu[460], bag = items(app);
 		save_to_file_1(app);
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "savedata2")));
@@ -101,6 +104,17 @@ public class SaveLoadTests
 		Assert.Equal(y, app.gchr_y[app.plyIdx]);
 		Assert.Equal(1234, app.scr_hensu[469]);
 		Assert.Equal(bag, items(app));
+	}
+
+	[Fact]
+	public void the_back_key_on_the_field_returns_to_the_title_after_its_question()
+	{
+		gameSystem.GameLib app = field(StartTests.fresh_folder());
+		Assert.Empty(GameScene.Press(KeyCode.Escape, 20));
+		Assert.Contains("Return to title?", GameScene.DrawnText());
+		GameScene.Press(KeyCode.RightArrow, 20);
+		Assert.Empty(GameScene.Press(KeyCode.Return, 60));
+		Assert.Equal(7, app.gamPha);
 	}
 
 	[Fact]
