@@ -7,7 +7,9 @@ public partial class gameSystem
 	public byte[] anime_type_tbl;
 	public byte[] emy_anime_type_tbl;
 	public float[,] btl_mon_pos_dat;
-	private float[][] btl_d_light_tbl;
+	// The directional light of each battle field (row 0 also the menu's): [0] 1 for the "bk" map,
+	// [1-3] Euler angles, [4] intensity, [9-11] colour 0-255. Plainest: one white light.
+	private float[][] btl_d_light_tbl = { new float[] { 0, 50, -30, 0, 1, 0, 0, 0, 0, 255, 255, 255 } };
 	private string[] map_fbx_name_tbl;
 	private sbyte[] btl_btbg_tbl;
 	private sbyte[][] btl_btbg_chg_tbl;

@@ -17,6 +17,9 @@ public partial class gameSystem
 		Glb.Wk.game_system = this;
 		camera = Glb.Wk.main_camear;
 		gameLibWork = new GameLib();
+		// The directional light of the 3D views (battle, the menu's models), off until one is shown.
+		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
+		gameLibWork.d_light.enabled = false;
 		gameWork = new GameWork();
 		// 8 camera layers, 5000 draw requests (g2d_init), 200 texture slots (texture_load_flg),
 		// 10 saved clip rectangles.

@@ -1,0 +1,148 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The main menu on the field: its list and system list, status, items and equipment, as the
+// player opens them with the menu key.
+[Collection("persistent data")]
+public class MainMenuTests
+{
+	static object call(string method, params object[] args)
+	{
+		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
+	}
+
+	// A new game on the field, its opening read through, with items given first (item, count),
+	// then the menu open on its first entry, items (8).
+	static gameSystem.GameLib menu(params int[] items)
+	{
+		string dir = StartTests.fresh_folder();
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(dir);
+		GameScene.Run(200);
+		foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return })
+		{
+			GameScene.Press(key);
+		}
+		gameSystem.GameLib app = GameScene.App;
+		Assert.Empty(GameScene.Run(100));
+		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			GameScene.Press(KeyCode.Return);
+		}
+		for (int i = 0; i < items.Length; i += 2)
+		{
+			app.item_chk_cnt = items[i + 1];
+			call("item_chk", app, items[i], 1);
+		}
+		app.item_chk_cnt = 1;
+		Assert.Empty(GameScene.Press(KeyCode.Menu));
+		Assert.Equal(32, app.mnuFlg);
+		Assert.Equal(8, app.selMnu);
+		return app;
+	}
+
+	static int hp(gameSystem.GameLib app)
+	{
+		return (int)call("chr_para_get", app, 0, 6);
+	}
+
+	static void press(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+	}
+
+	[Fact]
+	public void menu_key_opens_the_list_whose_system_entry_reaches_the_save_screen_and_back_closes_it()
+	{
+		gameSystem.GameLib app = menu();
+		Assert.Contains("HP 40/40", GameScene.DrawnText());
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow);
+		Assert.Equal(1, app.selMnu);
+		press(KeyCode.Return);
+		Assert.Equal(48, app.mnuFlg);
+		// The save screen on the system list's first place, then the help screen on its fourth.
+		press(KeyCode.Return);
+		Assert.Equal(25, app.sys_menu_pha);
+		press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Contains("help_head0  help_head1", GameScene.DrawnText());
+		press(KeyCode.Escape, KeyCode.Escape);
+		Assert.Equal(32, app.mnuFlg);
+		// Back on the top list, its cursor moves again.
+		press(KeyCode.DownArrow);
+		Assert.Equal(3, app.selMnu);
+		press(KeyCode.Escape);
+		Assert.Equal(0, app.mnuFlg);
+	}
+
+	[Fact]
+	public void leader_change_passes_the_lead_to_the_next_member_and_is_idle_alone()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(0, app.scr_hensu[1219]);
+		press(KeyCode.Escape);
+		GameScene.Run(10);
+		app.scr_hensu[431] = app.scr_hensu[1212] = 1;
+		press(KeyCode.Menu, KeyCode.DownArrow);
+		Assert.Equal(1, app.top_change_menu_flg);
+		press(KeyCode.Return);
+		Assert.Equal(1, app.scr_hensu[1219]);
+		Assert.Contains("chr_name1  Lv 0", string.Join("\n", GameScene.DrawnText()));
+	}
+
+	[Fact]
+	public void status_lists_the_members_skills_with_the_description_of_the_one_under_the_cursor()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return);
+		Assert.Equal(48, app.mnuFlg);
+		Assert.Equal(1, app.have_item_list_max);
+		Assert.Equal(0, app.have_item_list[0]);
+		Assert.Contains("skill_name0", GameScene.DrawnText());
+		Assert.Contains("skill_setumei0", GameScene.DrawnText());
+		press(KeyCode.Escape);
+		Assert.Equal(32, app.mnuFlg);
+	}
+
+	[Fact]
+	public void healing_item_raises_hp_and_is_spent_an_item_without_a_menu_use_is_refused()
+	{
+		gameSystem.GameLib app = menu(0, 2, 1, 1);
+		call("sint_set2", app, app.scr_hensu, 555, 1276, 10);
+		press(KeyCode.Return);
+		Assert.Contains("item_nam0  2  item_nam1  1", GameScene.DrawnText());
+		press(KeyCode.Return, KeyCode.Return);
+		Assert.Equal(40, hp(app));
+		Assert.Equal(1, app.scr_flg[720]);
+		// Nobody to heal: the item stays.
+		press(KeyCode.Return);
+		Assert.Contains("no276", GameScene.DrawnText());
+		press(KeyCode.Return, KeyCode.Escape, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+		Assert.Contains("no327", GameScene.DrawnText());
+		Assert.Equal(1, app.scr_flg[721]);
+		Assert.Equal(1, app.scr_flg[720]);
+	}
+
+	[Fact]
+	public void equipping_a_weapon_and_best_gear_change_the_attack_shown()
+	{
+		gameSystem.GameLib app = menu(95, 1);
+		press(KeyCode.UpArrow, KeyCode.Return);
+		Assert.Contains("menu_chart1", GameScene.DrawnText());
+		// The first visit's help page, then the weapon slot's list: taking the weapon off.
+		press(KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Equal(-1, app.scr_hensu[675]);
+		Assert.Contains("ATK 8", GameScene.DrawnText());
+		// Best gear (last row), yes, then its answer: the strongest held weapon, 95.
+		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+		Assert.Equal(95, app.scr_hensu[675]);
+		Assert.Contains("ATK 28", GameScene.DrawnText());
+		Assert.Equal(0, app.mnuFlg & 0xA0000);
+	}
+}
