@@ -604,14 +604,28 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The key cursor (itemIdx) of a list of max entries in cols columns shown kind rows (5 the
+	// tactics, else 6) from itemIdxSta: up and down a row, the shown rows following it a row at a
+	// time; at the ends it stays.
 	void item_csr_ctrl(GameLib app, int kind, int max, int cols)
 	{
-		throw new System.NotImplementedException();
+		int rows = (kind == 5) ? 5 : 6;
+		int step = ((app.joyCnt & _KEY_DIR_UP) != 0) ? -cols : ((app.joyCnt & _KEY_DIR_DOWN) != 0) ? cols : 0;
+		if (step == 0 || app.itemIdx + step < 0 || app.itemIdx + step >= max)
+		{
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_9, 1);
+		app.itemIdx += step;
+		app.itemIdxSta = System.Math.Min(System.Math.Max(app.itemIdxSta, (app.itemIdx / cols - rows + 1) * cols), app.itemIdx / cols * cols);
 	}
 
+	// A touch on a row of item_list_draw's list (keys 26 up) puts the cursor on its entry; else
+	// idx stays.
 	int item_list_ctrl(GameLib app, int idx, int top, int mode, int kind, int opt)
 	{
-		throw new System.NotImplementedException();
+		long keys = app.joyOldOffTrg & (0x3FL << 26);
+		return (keys != 0) ? top + get_sc_key_idx(keys) - 12 : idx;
 	}
 
 	// Member chr's bust-up at (x,y), slid left by fade pixels.
@@ -707,9 +721,18 @@ public partial class gameSystem {
 		}
 	}
 
+	// After a script command (it may have changed equipment or levels): each hero's HP and SP
+	// kept within their maximum.
 	void ace_soubi_hensu_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int chr = 0; chr < 4; chr++)
+		{
+			if (chr_para_get(app, chr, 6) > chr_para_get(app, chr, 8))
+			{
+				sint_set2(app, app.scr_hensu, 555 + chr, 1276 + chr, chr_para_get(app, chr, 8));
+			}
+			app.scr_hensu[571 + chr] = (short)System.Math.Min((int)app.scr_hensu[571 + chr], get_stat(app, chr, 1, 2));
+		}
 	}
 
 	bool AllCustomizeMaxChk(GameLib app)
@@ -786,9 +809,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// A one-column list: kind rows from top, line_h apart, of the entries' names (each command
+	// has three texts: names[entry * 3]), entry sel framed and the rows touch keys 26 up unless j
+	// is -2 (the list not in use).
 	void item_list_draw(GameLib app, int x, int y, int w, int h, int mode, int line_h, short[] list, string[] names, ref int top, int kind, int max, int cols, int sel, int j, int opt, int grey)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < kind && top + i < max; i++)
+		{
+			menu_button_draw(app, x, y + i * line_h, w, h, (j != -2 && top + i == sel) ? 1 : 0, 100, (j == -2) ? 0 : 26 + i, 1, names[list[top + i] * 3]);
+		}
 	}
 
 	// Rebuilds the list of the item tab selGrp (the equipment tab with groups 8, 3 and 9), pages of
@@ -822,9 +851,10 @@ public partial class gameSystem {
 		return (menu == 2 && app.player_max < 2) ? 0 : 1;
 	}
 
+	// The treasure chests of all the places of map (map_item_max_tbl).
 	int map_item_max_get(GameLib app, short map)
 	{
-		throw new System.NotImplementedException();
+		return get_map_item_num2(app, map, (short)(map_pla_cnt_tbl[map] - 1), 1) - get_map_item_num2(app, map, 0, 0);
 	}
 
 	// The equipment page of the shown member at (x,y): its slots with what it wears (touch keys
