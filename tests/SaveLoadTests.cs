@@ -35,15 +35,14 @@ public class SaveLoadTests
 		return GameScene.App;
 	}
 
-	// The field's save shortcut (tag KEY_DIR_22) as gctrl_player_main opens it, then File 1 and Yes.
+	// The menu key, the system entry (up four, right), its first place Save, then File 1 and Yes.
 	static void save_to_file_1(gameSystem.GameLib app)
 	{
-		app.mnuFlg = gameSystem.KEY_DIR_SHARP;
-		app.selMnu = 10;
-		app.scut_save_flg = 1;
-		app.scr_hensu[258] = 1;
-		call("menu_save_init", app);
-		Assert.Empty(GameScene.Run(20));
+		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return })
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+		Assert.Equal(25, app.sys_menu_pha);
 		Assert.Contains("File １", GameScene.DrawnText());
 		Assert.Empty(GameScene.Press(KeyCode.Return, 20));
 		Assert.Equal(26, app.sys_menu_pha);
