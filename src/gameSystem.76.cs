@@ -21,26 +21,26 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
-	/// <summary>
-	/// Starts screen effect type (efe_draw_flg; 13 fades in from black, 14 fades out to black, 7
-	/// shakes the map as the map draw reads it) for p1 frames; wait is the key wait a message keeps
-	/// after it (efe_draw_key_wait).
-	/// </summary>
+	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long, p2
+	// and p3 kept for its kind (efe_para_fix), wait the message key wait it leaves
+	// (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
-		app.efe_draw_flg = type;
-		app.efe_draw_st_time = app.efe_draw_time = System.Math.Max(1, p1);
+		app.efe_draw_flg = type & 0x7f;
+		app.efe_draw_time = System.Math.Max(p1, 1);
+		app.efe_draw_st_time = 0;
+		app.efe_para_fix[0] = p1;
+		app.efe_para_fix[1] = p2;
+		app.efe_para_fix[2] = p3;
 		app.efe_draw_key_wait = wait;
 	}
 
-	/// <summary>
-	/// One frame of the effect; true once it has run out, which bit 0x80 of efe_draw_flg marks. With
-	/// none left (the field's run_scr ends and clears the effects it drives, the return-to-title fade
-	/// among them), there is nothing to wait for: it reads as run out.
-	/// </summary>
+	// A frame of the running effect; true once it has run its frames. With none left (the field's
+	// run_scr ends and clears the effects it drives, the return-to-title fade among them), there is
+	// nothing to wait for: it reads as run out.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && --app.efe_draw_time <= 0))
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time))
 		{
 			app.efe_draw_flg |= 0x80;
 		}

@@ -40,11 +40,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
-	// Member chr's place in the formation (scr_hensu[1211..1216]), -1 when it is not in it.
+	// The battle-order place of character chr: its place in the formation (scr_hensu[1211..1216])
+	// counting only filled places (btl_tidx_get); -1 when it is not in it.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 1211, 6);
-		return (i < 0) ? -1 : i - 1211;
+		return btl_tidx_get(app, chr);
 	}
 
 	void act_time_ini(GameLib app, int group)
@@ -161,9 +161,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The members in the formation.
 	int tairetu_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return leader_num_get(app);
 	}
 
 	int atk_hani_chg_soubi_chk(GameLib app, int chr, int mode)
@@ -226,9 +227,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation place of character slot counting empty places too (tairetu_idx_get).
 	int btl_tairetu_idx_get2(GameLib app, int slot)
 	{
-		throw new System.NotImplementedException();
+		return tairetu_idx_get(app, slot);
 	}
 
 	void dam_draw(GameLib app)
@@ -266,9 +268,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The party's battle formation (JIN_SET), kept in scr_hensu[1161] and saved with the party.
 	void jinkei_set(GameLib app, int formation)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[1161] = (short)formation;
 	}
 
 	void mov_rol_req_reset(GameLib app)
@@ -351,14 +354,35 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation follows the party (PRSET): a member who left the party leaves its place, and
+	// a party member without one takes the first free place.
 	void tairetu_koritu_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[1211 + i] != -1 && System.Array.IndexOf(app.scr_hensu, app.scr_hensu[1211 + i], 430, 6) < 0)
+			{
+				app.scr_hensu[1211 + i] = -1;
+			}
+		}
+		for (int i = 0; i < 6; i++)
+		{
+			int chr = app.scr_hensu[430 + i];
+			int free = System.Array.IndexOf(app.scr_hensu, (short)-1, 1211, 6);
+			if (chr >= 0 && tairetu_idx_get(app, chr) == -1 && free >= 0)
+			{
+				app.scr_hensu[free] = (short)chr;
+			}
+		}
 	}
 
+	// After a member left: a formation left empty takes the leader alone.
 	void tairetu_tandoku_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (leader_num_get(app) == 0 && app.scr_hensu[430] >= 0)
+		{
+			app.scr_hensu[1211] = app.scr_hensu[430];
+		}
 	}
 
 	/// <summary>
@@ -374,30 +398,42 @@ public partial class gameSystem {
 		shared_data.efe_req_idx_start = 0;
 	}
 
-	// The fades' black over the screen, as far as the effect has run.
+	// Draws the running effect over the screen: a fade (13 in, 14 out) as black of the alpha its
+	// frames reach; a finished fade-out stays black.
 	void efe_draw(GameLib app)
 	{
 		int type = app.efe_draw_flg & 0x7f;
-		if (type == 13 || type == 14)
+		if (type != KEY_DIR_SC_DN && type != 14)
 		{
-			int run = 255 * (app.efe_draw_st_time - app.efe_draw_time) / System.Math.Max(1, app.efe_draw_st_time);
-			fillRectRGB(0, 0, 960, 640, (type == 14 ? run : 255 - run) << 24, 0, 1);
+			return;
 		}
+		int alpha = 255 * System.Math.Min(app.efe_draw_st_time, app.efe_draw_time) / app.efe_draw_time;
+		if (type == KEY_DIR_SC_DN)
+		{
+			alpha = 255 - alpha;
+		}
+		fillRectRGB(0, 0, 960, 640, alpha << KEY_DIR_10, 0, 1);
 	}
 
-	// Shows (1) or hides (0) the members' models the menus load (objects 0-4).
+	// Shows (1, on the 3D camera's layer) or hides (0, on layer 20, which no camera draws) the
+	// party's models in object slots 0-5.
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 6; i++)
 		{
 			if (GSYS.cobj_data_obj[i] != null)
 			{
-				GSYS.cobj_data_obj[i].SetActive(enable != 0);
+				foreach (Transform t in GSYS.cobj_data_obj[i].GetComponentsInChildren<Transform>(true))
+				{
+					t.gameObject.layer = enable != 0 ? cam_layer : 20;
+				}
 			}
 		}
 	}
 
-	// The menu closes: the leader's model it loaded (object 4) and its textures go.
+	// Leaving the menu: the leader's model it loaded (object 4) and its textures go, and the
+	// texture numbers kept for its two top characters are forgotten, so ChrTexReset loads them
+	// anew next time.
 	void menuTopObjRelease(GameLib app)
 	{
 		if (GSYS.cobj_data_obj[4] != null)
@@ -411,15 +447,19 @@ public partial class gameSystem {
 			deleteTexRec(128);
 			deleteTexRec(136);
 		}
+		for (int i = 0; i < 2; i++)
+		{
+			app.topChaWepTexNo[i] = app.topChaWep2TexNo[i] = app.topChaBodyTexNo[i] = 255;
+		}
 	}
 
-	// Keeps member chr's texture numbers (both weapons, the armour) under data_idx, which
-	// ChrTexReset compares to reload only what changed.
+	// Keeps, for top character data_idx, the texture numbers of chr's weapons and armour now on,
+	// as ChrTexReset compares them.
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
 	{
-		app.topChaWepTexNo[data_idx] = (app.scr_hensu[675 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : (byte)0;
-		app.topChaWep2TexNo[data_idx] = (app.scr_hensu[985 + chr] >= 90) ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : (byte)0;
-		app.topChaBodyTexNo[data_idx] = (app.scr_hensu[683 + chr] >= 170) ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : (byte)0;
+		app.topChaWepTexNo[data_idx] = (byte)(app.scr_hensu[675 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : 0);
+		app.topChaWep2TexNo[data_idx] = (byte)(app.scr_hensu[985 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : 0);
+		app.topChaBodyTexNo[data_idx] = (byte)(app.scr_hensu[683 + chr] >= 170 ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : 0);
 	}
 
 	/// <summary>

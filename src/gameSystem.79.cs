@@ -245,13 +245,18 @@ public partial class gameSystem {
 		}
 	}
 
-	// How many abilities (modes 10-13) owned trait record param gives its weapon; 0 for none.
+	// How many of its four trait slots (get_wep_param modes 10-13: 1-20 a trait, 21 the end
+	// marker) weapon record param fills; 0 for no record.
 	int get_wep_slot_num(GameLib app, int param)
 	{
 		int num = 0;
-		for (int mode = 10; mode < 14; mode++)
+		for (int i = 0; i < 4; i++)
 		{
-			num += (get_wep_param(app, param, mode) > 0) ? 1 : 0;
+			int trait = get_wep_param(app, param, 10 + i);
+			if (trait > 0 && trait < 21)
+			{
+				num++;
+			}
 		}
 		return num;
 	}
@@ -338,24 +343,31 @@ public partial class gameSystem {
 		app.ply_name_tbl[chr] = System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
-	// The first quest number of each notebook tab (story missions, sub-quests, habitat quests) and
-	// the end of the last, as the notebook numbers them (no5401-no5403) and keeps their flags in
-	// scr_flg[400 + quest]: 0 unknown, 1 found, 2 cleared, 3 reward taken.
-	static readonly short[] quest_tab_tbl = { 0, 72, 110, 120 };
+	// Where each notebook tab (story missions, sub-quests, habitat quests) starts in
+	// quest_narabi_tbl, the notebook's order of the quests, as the tab headers number them
+	// (no5401-no5403). A quest's flag is scr_flg[400 + quest]: 0 unknown, 1 found, 2 cleared, 3
+	// reward taken.
+	static readonly short[] quest_tab_tbl = { 0, 72, 110, short.MaxValue };
 
-	// The quests of tab page into have_item_list, in their order.
-	void set_quest_list(GameLib app, int page)
+	// The quests of tab page, in notebook order, for a use of each.
+	System.Collections.Generic.IEnumerable<short> quest_tab(int page)
 	{
-		app.have_item_list_max = 0;
-		for (int i = quest_tab_tbl[page]; i < quest_tab_tbl[page + 1]; i++)
+		for (int i = quest_tab_tbl[page]; i < quest_tab_tbl[page + 1] && i < quest_narabi_tbl.Length; i++)
 		{
-			app.have_item_list[app.have_item_list_max++] = (short)i;
+			yield return quest_narabi_tbl[i];
 		}
 	}
 
-	// What member chr can put in slot: first 9999, the piece it wears (nowSoubiIdx, -1 none),
-	// which takes it off; then the held weapons as places in the weapon list, or the held items
-	// of the slot's range (soubi_item_tbl).
+	// The quests of tab page into have_item_list.
+	void set_quest_list(GameLib app, int page)
+	{
+		app.have_item_list_max = 0;
+		foreach (short quest in quest_tab(page))
+		{
+			app.have_item_list[app.have_item_list_max++] = quest;
+		}
+	}
+
 	void soubi_list_set(GameLib app, int chr, int slot)
 	{
 		app.nowSoubiIdx = app.scr_hensu[soubi_idx_tbl[slot] + chr];
@@ -487,9 +499,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Adds gold (negative takes it) to the party's money, scr_hensu[469], kept between 0 and
+	// 99999999 as the shop totals are.
 	void hen_gold_add(GameLib app, int gold)
 	{
-		throw new System.NotImplementedException();
+		sint_set(app, app.scr_hensu, 469, (int)System.Math.Clamp((long)sint_get(app, app.scr_hensu, 469) + gold, 0L, 99999999L));
 	}
 
 	/// <summary>
@@ -617,11 +631,11 @@ public partial class gameSystem {
 		{
 			return;
 		}
-		for (int i = quest_tab_tbl[1]; i < quest_tab_tbl[2]; i++)
+		foreach (short quest in quest_tab(1))
 		{
-			if (app.scr_flg[400 + i] == 3)
+			if (app.scr_flg[400 + quest] == 3)
 			{
-				app.scr_flg[400 + i] = 1;
+				app.scr_flg[400 + quest] = 1;
 			}
 		}
 	}
@@ -811,11 +825,11 @@ public partial class gameSystem {
 	// found and not yet cleared, -1 when there is none.
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
 	{
-		for (int i = quest_tab_tbl[mode]; i < quest_tab_tbl[mode + 1]; i++)
+		foreach (short quest in quest_tab(mode))
 		{
-			if (flags[400 + i] == 1)
+			if (flags[400 + quest] == 1)
 			{
-				return (short)i;
+				return quest;
 			}
 		}
 		return -1;
