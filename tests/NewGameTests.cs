@@ -104,6 +104,21 @@ public class NewGameTests
 	}
 
 	[Fact]
+	public void a_map_loaded_again_puts_the_leader_on_the_cell_it_was_saved_on()
+	{
+		gameSystem.GameLib app = field();
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.RightArrow);
+		// Standing still after the steps makes the quick save, which keeps the leader's cell.
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(4 * 60, app.scr_hensu[3892]);
+		app.gamPha = 11;
+		Assert.Empty(GameScene.Run(100));
+		Assert.Equal(13, app.gamPha);
+		Assert.Equal((4, 2), cell(app));
+	}
+
+	[Fact]
 	public void equipping_from_the_bag_gives_back_the_piece_taken_off()
 	{
 		gameSystem.GameLib app = field();
