@@ -13,12 +13,14 @@ int disp_size_ofs;
 // Soft-key labels by sftKeyChg / sftKeyChg2 number (key_ctrl makes 戻る and やめる the back key,
 // 終了 the end key). Set are those whose use the code shows: 3 back on a page, 4 leaving a screen's
 // top, 9 the end of the clear and trial saves; the others show no label.
-static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
+static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[2] = "メニュー"; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
 // The character next to the player, -1 none (gctrl_gchr_init's value).
 private int gchr_rinsetu_idx = -1;
-private short[][] map_escape_tbl;
+// The dungeon escape of each place (scr_hensu[421]): map, cell x, y, next place; 9999 picks rows
+// of map_escape_ex_tbl; a negative map, no escape. Plainest data: the two places have none.
+private short[][] map_escape_tbl = { new short[] { -1, 0, 0, -1 }, new short[] { -1, 0, 0, -1 } };
 // The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
 private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
 // The menus' confirmation boxes by number: a question line and two answers, each reading as its

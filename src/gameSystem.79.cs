@@ -1141,9 +1141,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The notebook icon's clear mark: how many trophies (ranks scr_flg[160..165], trophy_data_chk)
+	// have met a condition.
 	int trophy_jyouken_clear_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = 160; i < 166; i++)
+		{
+			num += (app.scr_flg[i] > 0) ? 1 : 0;
+		}
+		return num;
 	}
 
 	// An empty weapon list (-1 entries), no trait records on the equipped weapons, and every

@@ -106,6 +106,23 @@ public class SaveLoadTests
 	}
 
 	[Fact]
+	public void the_ring_menus_save_icon_opens_the_save_screen_which_back_leaves()
+	{
+		gameSystem.GameLib app = field(StartTests.fresh_folder());
+		// The ring menu option, as the options' reset sets it.
+		app.sys_save[55] = 1;
+		Assert.Empty(GameScene.Tap(911, 314));
+		Assert.Equal(1, app.menu_open_flg);
+		Assert.Empty(GameScene.Tap(911, 231));
+		Assert.Equal(1, app.scut_save_flg);
+		Assert.Equal(25, app.sys_menu_pha);
+		Assert.Contains("File １", GameScene.DrawnText());
+		Assert.Empty(GameScene.Press(KeyCode.Escape, 20));
+		Assert.Equal(0, app.mnuFlg);
+		Assert.Equal(0, app.scut_save_flg);
+	}
+
+	[Fact]
 	public void the_back_key_on_the_field_returns_to_the_title_after_its_question()
 	{
 		gameSystem.GameLib app = field(StartTests.fresh_folder());
