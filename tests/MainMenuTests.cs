@@ -145,4 +145,19 @@ public class MainMenuTests
 		Assert.Contains("ATK 28", GameScene.DrawnText());
 		Assert.Equal(0, app.mnuFlg & 0xA0000);
 	}
+
+	[Fact]
+	public void fairy_of_the_equipment_list_opens_its_view_whose_button_closes_it()
+	{
+		gameSystem.GameLib app = menu(260, 1);
+		press(KeyCode.UpArrow, KeyCode.Return, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow);
+		Assert.Equal(260, app.have_item_list[app.itemIdx]);
+		Assert.Empty(GameScene.Tap(53, 570));
+		Assert.Contains("otomon_name0", GameScene.DrawnText());
+		Assert.Empty(GameScene.Tap(480, 597));
+		Assert.Contains("item_nam260", string.Join("\n", GameScene.DrawnText()));
+		// After the touches the first key press switches back to key control, the second puts it on.
+		press(KeyCode.Return, KeyCode.Return);
+		Assert.Equal(260, app.scr_hensu[691]);
+	}
 }
