@@ -245,13 +245,18 @@ public partial class gameSystem {
 		}
 	}
 
-	// How many abilities (modes 10-13) owned trait record param gives its weapon; 0 for none.
+	// How many of its four trait slots (get_wep_param modes 10-13: 1-20 a trait, 21 the end
+	// marker) weapon record param fills; 0 for no record.
 	int get_wep_slot_num(GameLib app, int param)
 	{
 		int num = 0;
-		for (int mode = 10; mode < 14; mode++)
+		for (int i = 0; i < 4; i++)
 		{
-			num += (get_wep_param(app, param, mode) > 0) ? 1 : 0;
+			int trait = get_wep_param(app, param, 10 + i);
+			if (trait > 0 && trait < 21)
+			{
+				num++;
+			}
 		}
 		return num;
 	}
@@ -477,9 +482,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Adds gold (negative takes it) to the party's money, scr_hensu[469], kept between 0 and
+	// 99999999 as the shop totals are.
 	void hen_gold_add(GameLib app, int gold)
 	{
-		throw new System.NotImplementedException();
+		sint_set(app, app.scr_hensu, 469, (int)System.Math.Clamp((long)sint_get(app, app.scr_hensu, 469) + gold, 0L, 99999999L));
 	}
 
 	/// <summary>
@@ -599,9 +606,14 @@ public partial class gameSystem {
 		return 0;
 	}
 
+	// A new day (DQ_RESET, a load on another day): the daily quests' progress and rewards are
+	// open again. Their flags are scr_hensu[221..233], the sub-quests' cleared marks.
 	void day_quest_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 13; i++)
+		{
+			app.scr_hensu[221 + i] = 0;
+		}
 	}
 
 	// The key cursor (itemIdx) of a list of max entries in cols columns shown kind rows (5 the
@@ -785,9 +797,21 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The quest the party is on, for the save summary: the first of quest_narabi_tbl's quests
+	// whose cleared flag (flags[quest_flg_base + quest]; the sources do not place them: 4100 on)
+	// is not set; -1 when all are or there are none.
+	const int quest_flg_base = 4100;
+
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
 	{
-		throw new System.NotImplementedException();
+		foreach (short quest in quest_narabi_tbl)
+		{
+			if (flags[quest_flg_base + quest] == 0)
+			{
+				return quest;
+			}
+		}
+		return -1;
 	}
 
 	int get_quest_no_end_num(GameLib app, int mode, int start, int dir)
@@ -1120,14 +1144,20 @@ public partial class gameSystem {
 	}
 
 	// The fairy under the cursor of the equipment list, shown whole (yousei_list_draw): its model
-	// (object KEY_DIR_1) instead of the members', its grade and notes; its button (touch key 34)
-	// closes it as back does.
+	// (object KEY_DIR_1) instead of the members' (objects 0 and 4, which yousei_list_ret shows
+	// again), its grade and notes; its button (touch key 34) closes it as back does.
 	void yousei_list_init(GameLib app)
 	{
 		int item = (app.have_item_list[app.itemIdx] == 9999) ? app.nowSoubiIdx : app.have_item_list[app.itemIdx];
 		app.genCnt = app.genFlg = 0;
 		GSYS.fbx_data_read(KEY_DIR_1, "otomon/otomon" + (item - 260).ToString("D2"));
-		LoadPlayerModelLayerEnable(app, 0);
+		for (int i = 0; i <= 4; i += 4)
+		{
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				GSYS.cobj_data_obj[i].SetActive(false);
+			}
+		}
 		add_menu(a => { menu_ret_req_flg = ((a.joyOldOffTrg & _KEY_DIR_20) != 0) ? 1 : 0; }, yousei_list_draw, yousei_list_ret);
 	}
 
