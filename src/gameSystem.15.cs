@@ -24,7 +24,7 @@ private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "�
 // The menus' confirmation boxes by number: a question line and two answers, each reading as its
 // own name (the texts are not in the sources).
 private string[][] menu_sel_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_str_tbl" + i }));
-private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
+private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 66), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
 
 // ゲーム中のシステム画面の描画を行います。
 // @param	GameLib app

@@ -577,6 +577,12 @@ public partial class gameSystem
 				menu_button_draw(app, 760, 440, 190, 50, twitter_button_flg, 100, (key == 0) ? 0 : KEY_DIR_25, 1, "");
 			}
 		}
+		// The paid shop opened from the menu (menu_kakin_draw asks for it with bit 26), drawn as
+		// over the title.
+		if ((flags & (1 << 26)) != 0 && app.kakin_shop_flg != 0)
+		{
+			kakin_menu_draw(app, 0);
+		}
 		return 1 | 2 | 8 | SYS_KEY_BUTTON_OFF;
 	}
 
