@@ -356,11 +356,15 @@ public partial class gameSystem {
 		app.nowSoubiIdx = app.scr_hensu[soubi_idx_tbl[slot] + chr];
 		app.have_item_list_max = 0;
 		app.have_item_list[app.have_item_list_max++] = 9999;
-		for (int i = 0; item_type_tbl[slot] == 1 && i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		if (item_type_tbl[slot] == 1)
 		{
-			app.have_item_list[app.have_item_list_max++] = (short)i;
+			for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+			{
+				app.have_item_list[app.have_item_list_max++] = (short)i;
+			}
+			return;
 		}
-		for (int i = (item_type_tbl[slot] == 1) ? 0 : soubi_item_tbl[slot][0]; item_type_tbl[slot] != 1 && i < soubi_item_tbl[slot][1]; i++)
+		for (int i = soubi_item_tbl[slot][0]; i < soubi_item_tbl[slot][1]; i++)
 		{
 			if (app.scr_flg[720 + i] > 0)
 			{
@@ -972,7 +976,6 @@ public partial class gameSystem {
 	// Back to the main menu.
 	void menu_item_ret(GameLib app)
 	{
-		app.have_item_list_max = 0;
 		kill_menu();
 	}
 
