@@ -11,8 +11,9 @@ public partial class gameSystem
 // Fields first used in this file (their declarations were missing).
 int disp_size_ofs;
 // Soft-key labels by sftKeyChg / sftKeyChg2 number (key_ctrl makes 戻る and やめる the back key,
-// 終了 the end key). Set are those whose use the code shows: 3 back on a page, 4 leaving a screen's
-// top, 9 the end of the clear and trial saves; the others show no label.
+// 終了 the end key). Set are those whose use the code shows: 2 the field's menu (cock_waku_draw's
+// menu and ring buttons), 3 back on a page, 4 leaving a screen's top, 9 the end of the clear and
+// trial saves; the others show no label.
 static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[2] = "メニュー"; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
@@ -26,7 +27,7 @@ private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "�
 // The menus' confirmation boxes by number: a question line and two answers, each reading as its
 // own name (the texts are not in the sources).
 private string[][] menu_sel_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_str_tbl" + i }));
-private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 53), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
+private string[][] menu_sel_ans_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 66), i => new string[] { "menu_sel_ans_str_tbl" + i + "_0", "menu_sel_ans_str_tbl" + i + "_1" }));
 
 // ゲーム中のシステム画面の描画を行います。
 // @param	GameLib app

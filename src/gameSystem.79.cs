@@ -373,11 +373,15 @@ public partial class gameSystem {
 		app.nowSoubiIdx = app.scr_hensu[soubi_idx_tbl[slot] + chr];
 		app.have_item_list_max = 0;
 		app.have_item_list[app.have_item_list_max++] = 9999;
-		for (int i = 0; item_type_tbl[slot] == 1 && i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		if (item_type_tbl[slot] == 1)
 		{
-			app.have_item_list[app.have_item_list_max++] = (short)i;
+			for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+			{
+				app.have_item_list[app.have_item_list_max++] = (short)i;
+			}
+			return;
 		}
-		for (int i = (item_type_tbl[slot] == 1) ? 0 : soubi_item_tbl[slot][0]; item_type_tbl[slot] != 1 && i < soubi_item_tbl[slot][1]; i++)
+		for (int i = soubi_item_tbl[slot][0]; i < soubi_item_tbl[slot][1]; i++)
 		{
 			if (app.scr_flg[720 + i] > 0)
 			{
@@ -993,7 +997,6 @@ public partial class gameSystem {
 	// Back to the main menu.
 	void menu_item_ret(GameLib app)
 	{
-		app.have_item_list_max = 0;
 		kill_menu();
 	}
 
@@ -1172,14 +1175,20 @@ public partial class gameSystem {
 	}
 
 	// The fairy under the cursor of the equipment list, shown whole (yousei_list_draw): its model
-	// (object KEY_DIR_1) instead of the members', its grade and notes; its button (touch key 34)
-	// closes it as back does.
+	// (object KEY_DIR_1) instead of the members' (objects 0 and 4, which yousei_list_ret shows
+	// again), its grade and notes; its button (touch key 34) closes it as back does.
 	void yousei_list_init(GameLib app)
 	{
 		int item = (app.have_item_list[app.itemIdx] == 9999) ? app.nowSoubiIdx : app.have_item_list[app.itemIdx];
 		app.genCnt = app.genFlg = 0;
 		GSYS.fbx_data_read(KEY_DIR_1, "otomon/otomon" + (item - 260).ToString("D2"));
-		LoadPlayerModelLayerEnable(app, 0);
+		for (int i = 0; i <= 4; i += 4)
+		{
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				GSYS.cobj_data_obj[i].SetActive(false);
+			}
+		}
 		add_menu(a => { menu_ret_req_flg = ((a.joyOldOffTrg & _KEY_DIR_20) != 0) ? 1 : 0; }, yousei_list_draw, yousei_list_ret);
 	}
 
