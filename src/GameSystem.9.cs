@@ -15,8 +15,7 @@ public partial class gameSystem {
 	private short [] map_mayose_dat_tbl = { -1, -1 };
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
 	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
-	// The first item of each item group (0 items, 1 weapons, 2 armour), then the item count.
-	private short [] item_base_tbl = { 0, 90, 170, 371 };
+	private short [] item_base_tbl = { 0, 90, 170, 226 };	// first item of groups 0-2 (group 2: 170-225)
 	// The treasure chests of each map place (gctrl_map_idx_get): one on the first map.
 	private int[] map_item_max_tbl = { 0, 1, 0 };
 	private void encounter_chk(GameLib app) {

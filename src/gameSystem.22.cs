@@ -30,10 +30,10 @@ public partial class gameSystem{
 		new string[] { "map/map02_ptn", "", "", "map/map02_stop", "map/map01_warp", "map/map02_emy", "", "map/map02_height" },
 	};
 	private string[] gatya_rare_str_tbl;
-	// The icon of each item range (icon, first item, item after the last): one range, the items.
-	private short[,] item_icon_idx_tbl = { { 0, 0, 90 } };
-	// Items with an icon of their own (item, icon): none.
-	private short[][] item_tokubetu_icon_tbl = { };
+	// The icon pattern of each item range {pattern, first, past the last} (items, weapons, armour,
+	// the rest, key items), and of single items {item, pattern} (none).
+	private short[,] item_icon_idx_tbl = { { 40, 0, 90 }, { 41, 90, 170 }, { 42, 170, 226 }, { 43, 226, 330 }, { 44, 330, 392 } };
+	private short[][] item_tokubetu_icon_tbl = new short[0][];
 	private void map_top_obj_draw2(gameSystem.GameLib app)
 	{
 		int num = 0;

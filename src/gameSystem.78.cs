@@ -19,9 +19,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Where item is in have_item_list, -1 when it is not there.
 	int have_item_list_idx_get(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(app.have_item_list, (short)item, 0, app.have_item_list_max);
 	}
 
 	long damage_counter_stop(GameLib app, long damage, int mode)
@@ -56,9 +57,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// SP a skill costs member chr: its table cost (no equipment here lowers it).
 	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
 	{
-		throw new System.NotImplementedException();
+		return base_cost;
 	}
 
 	void btl_attack_dat_set(GameLib app)
@@ -143,9 +145,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
 	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
 	int jyogai_chk(GameLib app, int side)
@@ -428,10 +431,22 @@ public partial class gameSystem {
 		}
 	}
 
-	// Leaving the menu: the texture numbers kept for its two top characters are forgotten, so
-	// ChrTexReset loads them anew next time.
+	// Leaving the menu: the leader's model it loaded (object 4) and its textures go, and the
+	// texture numbers kept for its two top characters are forgotten, so ChrTexReset loads them
+	// anew next time.
 	void menuTopObjRelease(GameLib app)
 	{
+		if (GSYS.cobj_data_obj[4] != null)
+		{
+			GSYS.material_del_tex(4);
+			GSYS.obj_renderer[4] = null;
+			deleteGameObjectRec(4);
+			deleteTexRec(104);
+			deleteTexRec(112);
+			deleteTexRec(KEY_ALL_WORK_IDX);
+			deleteTexRec(128);
+			deleteTexRec(136);
+		}
 		for (int i = 0; i < 2; i++)
 		{
 			app.topChaWepTexNo[i] = app.topChaWep2TexNo[i] = app.topChaBodyTexNo[i] = 255;
