@@ -8,8 +8,7 @@ public partial class gameSystem {
 	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
-	// The monster groups met in each encounter area of the maps' monster layer: area 0, group 0.
-	private short [][] map_monster_group_tbl = { new short[] { 0 } };
+	private short [][] map_monster_group_tbl = { new short[] { 1 } };	// per encounter area, its groups (plainest: area 0, group 1)
 	// Per encounter area: the scr_hensu[1396 + n] state that limits its encounters (-1 none), and a
 	// second value.
 	private short [] map_mayose_dat_tbl = { -1, -1 };

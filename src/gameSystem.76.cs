@@ -130,10 +130,7 @@ public partial class gameSystem
 		for (int i = 0; i < app.makFlgCnt; i++, chr++)
 		{
 			chr_make_set(app, chr, app.makFlgIdx[i], chr < app.tboxIdx ? 0 : KEY_DIR_5);
-			if (chr >= app.tboxIdx && app.makFlgIdx[i] != 0 && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
-			{
-				tbx_open_set(app, chr);
-			}
+			tbox_tmp_think(app, chr);
 		}
 		app.worp_chr_cnt = 0;
 		for (int i = 0; i < app.makWorpCnt; i++)

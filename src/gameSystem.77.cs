@@ -86,11 +86,12 @@ public partial class gameSystem {
 		}
 	}
 
-	// Character chr appears on cell x, y facing muki, at rest.
+	// Character chr appears at x, y (pixels, as the looping map's wrap gives them) facing muki,
+	// at rest.
 	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
 	{
-		app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_old_x[chr] = (short)(x * 60);
-		app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_old_y[chr] = (short)(y * 60);
+		app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_old_x[chr] = x;
+		app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_old_y[chr] = y;
 		app.gchr_muki[chr] = app.gchr_move_muki[chr] = (sbyte)muki;
 		if (chr < 2)
 		{
@@ -194,9 +195,10 @@ public partial class gameSystem {
 		app.spc_key_on = on ? 1 : 0;
 	}
 
+	// True while the party wears spiked footwear (equipment effect 75): slippery floors hold.
 	bool spike_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return soubi_kouka_chk(app, -1, 75) != 0;
 	}
 
 	// After a finished step: the leader, settled on a whole cell, has the floor under it checked
@@ -235,9 +237,12 @@ public partial class gameSystem {
 		app.ship_chr_idx = chr >= 0 && app.gchr_char_type[chr] == 11 ? chr : -1;
 	}
 
+	// On a slippery floor the leader keeps going the way it moves: that direction key is held
+	// for a step.
 	void srip_spc_key_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		long[] keys = { 64L, 1L, 128L, 8L };
+		spc_key_set(app, keys[app.gchr_move_muki[app.plyIdx] & 3], 1, 1);
 	}
 
 	// put_x/put_y are in tiles; the dot sizes are tiles * 60, as in mini_map_write.
@@ -246,9 +251,10 @@ public partial class gameSystem {
 		gctrl_v2_scr_data_set(app, idx, chr, ofs_x, ofs_y, put_x, put_y, put_x * 60, put_y * 60);
 	}
 
+	// True when character to, met by chr going way idx, takes no notice of it (attribute type 1).
 	bool char_atr_chk(GameLib app, int chr, int idx, int to)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_atr_type[to] == 1;
 	}
 
 	// 1 when character chr stands on a cell of attribute mode (the numbers gctrl_map_png_set gave
@@ -265,9 +271,10 @@ public partial class gameSystem {
 		return gctrl_chr_idx_search(app, chr, x, y, mode);
 	}
 
+	// The character other than chr at x, y, the warp character aside; -1 none.
 	int chr_hit_chk2(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search_sub(app, chr, x, y, 0, 1);
 	}
 
 	// 0 when character chr at x, y lies on one of the map's warps (worp_hit_chk), else 1.
@@ -311,9 +318,16 @@ public partial class gameSystem {
 		return 1;
 	}
 
+	// The tile pattern at pixel x, y of layer 0 (the ground), 1 or 2 (the extra layers); -1 off
+	// the map or none.
 	int map_ptn_no_get(GameLib app, int x, int y, int layer)
 	{
-		throw new System.NotImplementedException();
+		int cx = x / 60, cy = y / 60;
+		if (x < 0 || y < 0 || cx >= app.map_size_x || cy >= app.map_size_y)
+		{
+			return -1;
+		}
+		return layer == 0 ? app.map_data_put[cx][cy] & 0xffff : (layer == 1 ? app.map_ex_data : app.map_ex2_data)[cx][cy];
 	}
 
 	// The mini map in the top right corner, 9 x 7 cells at a quarter size, while the option
@@ -332,9 +346,11 @@ public partial class gameSystem {
 		}
 	}
 
+	// The speed of the moving floor (a character of move type 5) under chr, offset x, y; 0 none.
 	int mov_flo_dis_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		int i = gctrl_chr_idx_search_sub(app, chr, app.gchr_x[chr] + x, app.gchr_y[chr] + y, 4, 1);
+		return i >= 0 && app.gchr_move_type[i] == 5 ? app.gchr_spd[i] : 0;
 	}
 
 	// True while the player character chr walks a scripted move (then the keys do not move it).
@@ -343,19 +359,36 @@ public partial class gameSystem {
 		return move_char_chk(app, chr);
 	}
 
+	// A damaging floor: each party member (chr, or all with -1) loses kind HP, keeping 1; 1 when
+	// anyone was hurt.
 	int party_dmg(GameLib app, int chr, int kind)
 	{
-		throw new System.NotImplementedException();
+		int hit = 0;
+		for (int i = 0; i < 6; i++)
+		{
+			int c = app.scr_hensu[430 + i];
+			int hp = c < 0 || (chr != -1 && chr != c) ? 0 : chr_para_get(app, c, 6);
+			if (hp > 1)
+			{
+				sint_set2(app, app.scr_hensu, 555 + c, 1276 + c, System.Math.Max(1, hp - kind));
+				hit = 1;
+			}
+		}
+		return hit;
 	}
 
+	// The party split: the leader's control passes to the other of characters 0 and 1.
 	void ply_main_chg(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.plyIdx = (sbyte)(app.plyIdx ^ 1);
+		app.ply_sub_num = app.plyIdx ^ 1;
 	}
 
+	// The leader's action state (scr_hensu[4084]): mode 0, the partner rides on it (bit 4); other
+	// modes, it does nothing but walk, so floors carry it.
 	bool ply_status_chk(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		return mode == 0 ? (app.scr_hensu[4084] & 4) != 0 : (app.scr_hensu[4084] & ~KEY_DIR_18) == 0;
 	}
 
 	int sea_monster_group_get(GameLib app, int cx, int cy)
@@ -481,9 +514,10 @@ public partial class gameSystem {
 		return 60 / cel_move_cnt * (app.scr_flg[KEY_DIR_23] != 0 ? 2 : 1);
 	}
 
+	// The character within a cell of chr at x, y; -1 none.
 	int chr_touch_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return chr_idx_search(app, chr, (short)x, (short)y, 2);
 	}
 
 	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt).
@@ -646,9 +680,10 @@ public partial class gameSystem {
 		return i >= 0 && app.gchr_move_type[i] == 5 && app.gchr_spd[i] > 0 ? 1 : 0;
 	}
 
+	// True when cell x, y lies past the map's right or bottom edge.
 	bool map_over_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return x >= app.map_size_x || y >= app.map_size_y;
 	}
 
 	// The target mark on the mini map: a cell-sized square at px, py that blinks with sysTim.
@@ -702,9 +737,13 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The step of chr going on its way at speed, cut so it stops on the next cell's edge.
 	int mov_srp_chk(GameLib app, int chr, int speed, int muki_type)
 	{
-		throw new System.NotImplementedException();
+		int muki = app.gchr_move_muki[chr] & 3;
+		int pos = (muki & 1) == 0 ? app.gchr_x[chr] : app.gchr_y[chr];
+		int rest = muki == 0 || muki == 3 ? 60 - pos % 60 : (pos % 60 == 0 ? 60 : pos % 60);
+		return System.Math.Min(speed, rest);
 	}
 
 	// Moving floors: two slots, each the character riding (-1 none) and its x,y step.
@@ -796,14 +835,18 @@ public partial class gameSystem {
 		app.gchr_y[chr] = app.gchr_object_y[chr] -= (short)(app.gchr_object_y[chr] % speed);
 	}
 
+	// An action starts: the leader's jump count and slide end.
 	void ply_status_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.ply_jmp_cnt = 0;
+		app.ply_srp_cnt = 0;
+		app.ply_srp_flg = 0;
 	}
 
+	// Whether block chr can be pushed now: it is not moving already.
 	bool psh_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_x[chr] == app.gchr_object_x[chr] && app.gchr_y[chr] == app.gchr_object_y[chr];
 	}
 
 	// The facing (muki) towards x2, y2 from x1, y1; muki when both are the same point.
@@ -812,14 +855,20 @@ public partial class gameSystem {
 		return x1 == x2 && y1 == y2 ? muki : (sub_deg_get(app, x1, y1, x2, y2) + KEY_DIR_31) / 90 & 3;
 	}
 
+	// After the looping map wrapped the leader, the tap-to-move route is searched again from
+	// there to its shifted target.
 	void route_search_loop(GameLib app, int target, int speed)
 	{
-		throw new System.NotImplementedException();
+		if (app.ply_next_pos_x != -1)
+		{
+			GSYS.next_map_posi_get(app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.ply_next_pos_x, app.ply_next_pos_y, 0);
+		}
 	}
 
+	// 1 when x, y lies in the scroll area the view is in (scr_min/max), where characters think.
 	int scroll_area_chk(GameLib app, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return x >= app.scr_min_x && x < app.scr_max_x && y >= app.scr_min_y && y < app.scr_max_y ? 1 : 0;
 	}
 
 	void scroll_base_pos_get(GameLib app, short x, short y)
@@ -855,9 +904,13 @@ public partial class gameSystem {
 		return prev_chr >= 0 && app.gchr_move_type[chr] == KEY_DIR_3 && app.gchr_move_type[prev_chr] == KEY_DIR_3 && app.gchr_x[chr] == app.gchr_x[prev_chr] && app.gchr_y[chr] == app.gchr_y[prev_chr] ? 1 : 0;
 	}
 
+	// A treasure chest whose flag (tbox_open) is set stands open.
 	void tbox_tmp_think(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		if (chr >= app.tboxIdx && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
+		{
+			tbx_open_set(app, chr);
+		}
 	}
 
 	void v2_scr_stop_set(GameLib app, int idx, int min_x, int min_y, int max_x, int max_y)

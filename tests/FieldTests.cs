@@ -155,6 +155,6 @@ public class FieldTests
 		}
 		GameScene.Run(30);
 		Assert.Equal(32, app.gamPha);
-		Assert.Equal(0, app.scr_hensu[478]);
+		Assert.Equal(1, app.scr_hensu[478]);
 	}
 }
