@@ -28,8 +28,9 @@ public partial class gameSystem
 	}
 	private byte touch_mode;
 	// Where each equipment slot keeps its piece (+ chr): 0 right weapon, 1 armour, 2-4 the others, 5
-	// left weapon; item_type_tbl 1 marks the weapon slots.
-	private int[] soubi_idx_tbl = { 675, 683, 691, 627, 755, 985 };
+	// left weapon, 6-9 the four item slots a member joining (CON) checks; item_type_tbl 1 marks the
+	// weapon slots.
+	private int[] soubi_idx_tbl = { 675, 683, 691, 627, 755, 985, 4110, 4118, 4126, 4134 };
 	private int[] soubi_type_tbl = { 0, 1, 2, 3, 4, 5 };	// the list type of each equipment slot (0 and 5 the weapons)
 	// The items each other slot takes: 1 armour, 2 fairies, 3 accessories, 4 the hero's gear.
 	private int[][] soubi_item_tbl = { null, new int[] { 170, 212 }, new int[] { 260, 290 }, new int[] { 212, 226 }, new int[] { 226, 240 } };

@@ -75,20 +75,31 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void the_person_next_to_the_leader_shows_a_bubble_and_talks_on_the_key()
+	public void the_person_next_to_the_leader_talks_on_the_key_and_joins_as_a_follower()
 	{
 		gameSystem.GameLib app = field();
 		for (int i = 0; i < 5; i++)
 		{
 			Assert.Empty(GameScene.Press(KeyCode.RightArrow));
 		}
-		// The person of the script's make list stands on (7, 2): the leader stops beside it.
+		// The person of the script's make list stands on (7, 2): the leader stops beside it, under
+		// a speech bubble.
 		Assert.Equal((6, 2), cell(app));
 		Assert.Equal(1, (int)call("check_up_ptn", app, 1));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.True(shows("Hello! The warp in the corner leads to a foggy place."));
+		Assert.True(shows("Hello! I will walk with you."));
 		Assert.Equal(1, app.eve_chr_num);
+		Assert.Empty(GameScene.Press(KeyCode.Return, 30));
+		Assert.Equal(0, app.scr_msg_wait);
+		Assert.Equal(0, app.scr_hensu[251]);
+		// Member 1 joined (CON) and follows (%z): a cell behind the leader as it walks.
+		Assert.Equal(1, app.scr_hensu[431]);
+		Assert.Equal(1, app.scr_flg[74]);
+		Assert.Empty(GameScene.Press(KeyCode.LeftArrow));
+		Assert.Empty(GameScene.Press(KeyCode.LeftArrow));
+		Assert.Equal((4, 2), cell(app));
+		Assert.Equal((300, 120), (app.fairy_x[0], app.fairy_y[0]));
 	}
 
 	[Fact]
