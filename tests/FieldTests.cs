@@ -129,6 +129,37 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void an_opened_chest_is_still_open_when_the_map_is_loaded_again()
+	{
+		gameSystem.GameLib app = field();
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		for (int i = 0; i < 5; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Equal(1, app.scr_flg[720 + 1]);
+		// To map 2 and back through the warps.
+		Assert.Empty(GameScene.Tap(690, 470, 120));
+		Assert.Empty(GameScene.Run(60));
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		app.scr_hensu[1268] = 999;
+		Assert.Empty(GameScene.Tap(330, 410, 90));
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(1, app.scr_hensu[460]);
+		Assert.Equal(3, app.gchr_image_num[2]);
+		Assert.Equal(0, app.gchr_spc_type[2]);
+	}
+
+	[Fact]
 	public void the_warp_leads_to_the_foggy_second_map_and_its_warp_back()
 	{
 		gameSystem.GameLib app = second_map();
