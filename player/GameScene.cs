@@ -12,6 +12,8 @@ public static class GameScene
 		SceneRunner.Reset();
 		Application.QuitRequested = false;
 		Glb.Wk = new Glb.WkT();
+		// A new device: the store stand-in holds no points.
+		Binding.PointsHeld = Binding.PointsAdded = 0;
 		System.IO.Directory.CreateDirectory(save_folder);
 		Application.persistentDataPath = save_folder;
 		GameObject main_camera = new GameObject("MainCamera");

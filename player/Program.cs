@@ -71,6 +71,12 @@ static class Program
 		return null;
 	}
 
+	// The held count of an item (scr_flg[720 + item], from 330 scr_flg[600 + item - 330]).
+	static int held(gameSystem.GameLib app, int item)
+	{
+		return item >= 330 ? app.scr_flg[600 + item - 330] : app.scr_flg[720 + item];
+	}
+
 	static void report(List<Exception> errors)
 	{
 		foreach (Exception e in errors)
@@ -89,7 +95,7 @@ static class Program
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
-			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + " step " + app.shop_sel_flg + " pull " + app.selCurSubPos + " " + app.selEqu + " " + app.selPos + " held " + held(app, app.shop_item_list[app.menu_csr]) + " prize " + app.renzoku_wep_idx_save[0] + " x" + held(app, app.renzoku_wep_idx_save[0]) + " kakin tickets " + held(app, 367) + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
 		if (app.mnuFlg != 0)
 		{

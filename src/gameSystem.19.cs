@@ -9,7 +9,9 @@ public partial class gameSystem
     // Fields first used in this file (their declarations were missing).
     public int cam_shake_set_id;
     public int cam_shake_time;
-    int[,] gatya_category_tbl;
+    // The kind of gacha on each page of the gacha select (row 1; the rare list reads row 1 too): 0
+    // paid with points, 1 limited, 2 paid with tickets. Plainest data: points, then tickets.
+    int[,] gatya_category_tbl = { { 0, 2 }, { 0, 2 } };
     string[] gatya_efe_names;
     int gatya_item_draw_cnt;
     short gatya_item_page;

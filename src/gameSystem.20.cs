@@ -16,7 +16,8 @@ public partial class gameSystem
 		return t;
 	})();
 
-	private short[][] gatya_non_weapon_item_list;
+	// The items (not weapons) each gacha (KAKIN_GATYA_KIND) can give: the prizes of gatya_item_tbl.
+	private short[][] gatya_non_weapon_item_list = { new short[] { 260, 261, 262, 263 }, new short[] { 260, 261, 262, 263 } };
 
 	/// <summary>
 	/// Returns the first item in list chkIdx whose held count plus playNum would exceed 99, or -1

@@ -17,11 +17,16 @@ public partial class gameSystem
   private short[][] top_obj_make_area_tbl = { new short[] { 0 } };
   private int[] kumo2_col_tbl;
   private int[,,] kumo2_ctrl_tbl;
-  private short[] gatya_price_tbl;
-  private short[] gatya_10_price_tbl;
-  private short[][][] gatya_rare_tbl;
-  private short[][] gatya_atk_tbl;
-  private short[][][][] gatya_item_tbl;
+  // Plainest gacha data. Points of one pull at each level (selOpt 0-2) and of the limited gacha (3).
+  private short[] gatya_price_tbl = { 30, 30, 30, 30 };
+  // Ten-pulls: tickets of the ticket gacha, points of the paid and of the limited eleven-pull.
+  private short[] gatya_10_price_tbl = { 10, 300, 300 };
+  // Weights out of 100 of each rarity, by table (0 equipment) and rank (0 the ticket gacha, 1-3
+  // the paid one by level); the prizes and their attack by rank, kind (selOdr) and rarity: items
+  // 260-263, with no attack.
+  private short[][][] gatya_rare_tbl = { System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[] { 70, 25, 5 }, 4)) };
+  private short[][] gatya_atk_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[3], 4));
+  private short[][][][] gatya_item_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[][][] { new short[][] { new short[] { 260, 261 }, new short[] { 262 }, new short[] { 263 } } }, 4));
   private short[][][][] gatya_seed_item_tbl;
   private short[] amr_def_tbl;
 

@@ -8,7 +8,8 @@ public partial class gameSystem
 	// Fields first used in this file (their declarations were missing).
 	int indexAutoSaveKakinShop;
 	bool isKoukokuClear;
-	string[] kakinShopMessageTable = new string[3];
+	// The notice lines of the shop's save screen, each read as its own name (the texts are not in the sources).
+	string[] kakinShopMessageTable = { "kakinShopMessageTable0", "kakinShopMessageTable1", "kakinShopMessageTable2" };
 	// リストのソート関数
 	private void wep_sort_list(GameLib app, short[] list, int start_idx, int sort_max) {
 		// Reorders list[start_idx..sort_max) in place. Entries are grouped by kind, the low byte

@@ -9,7 +9,9 @@ public partial class gameSystem {
 	int analytics_item_cnt;
 	int[] analytics_item_req_idx = new int[95];
 	int[] analytics_item_req_val = new int[95];
-	int[][] analytics_item_send_idx_tbl;
+	// Beside each kakin_item_para row: its analytics event and 1 when it is reported, to a -1 row.
+	// Plainest data: no item reported.
+	int[][] analytics_item_send_idx_tbl = { new int[] { -1, 0 } };
 	sbyte[][] analytics_option_mem = new sbyte[5][];
 	// Category, action and label of the 95 analytics events; the strings are not in the sources,
 	// so each reads as its own name.

@@ -7,7 +7,8 @@ public partial class gameSystem
 	// sources, so each is a 32x32 cell of a grid 32 cells wide, centred.
 	private short[] nsys00_ptn = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 496 * 6), j => (short)(new int[] { j / 6 % 32 * 32, j / 6 / 32 * 32, 32, 32, 16, 16 }[j % 6])));
 	private short[] sys02_ptn;
-	private short[] sys06_ptn;
+	// Pattern 537, the trial's buy icon on the field, as a 64x64 cell of the blank sheet.
+	private short[] sys06_ptn = { 0, 0, 64, 64, 32, 32 };
 	private short[] kumo00_ptn;
 	private short[] kumo01_ptn;
 	private short[] kumo02_ptn;

@@ -166,11 +166,11 @@ public partial class gameSystem : MonoBehaviour
         public const int KEY_DIR_SC_UP = 12;
     }
 
-    /// <summary>Item numbers. 368 is the gacha ticket item (item_chk(app, 368, 0) when a ticket is
-    /// used and item_dat_set2(app, 368, GetTicket(app)), gameSystem.21.cs:659/680).</summary>
+    /// <summary>Item numbers. 367 is the ticket of the ticket gacha: its draws check this item and
+    /// take 367 (gatya_play mode 1); 368 mirrors the free tickets (GetTicket).</summary>
     public enum ITEM_INDEX
     {
-        id_ticket_kakin_normal = 368,
+        id_ticket_kakin_normal = 367,
     }
 
     /// <summary>Row of gatya_non_weapon_item_list (gameSystem.20.cs:18): KAKIN when

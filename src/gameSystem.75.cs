@@ -31,7 +31,8 @@ public partial class gameSystem
 	{
 		// selVec 0 moves with up/down, 1 with left/right, 2 with both (up/down by a row of selXlen).
 		// Past an end the cursor wraps when selLoopMode is set (a row step to the same column at
-		// the other end), else it stays.
+		// the other end), else it stays. With no key the cursor stays, even past the end (a touch
+		// may put it on an entry the keys do not reach, as group 4 of the paid shop).
 		int xlen = Math.Max(app.selXlen, 1);
 		int step = 0;
 		if (app.selVec != 1 && (app.joyCnt & (_KEY_DIR_UP | _KEY_DIR_DOWN)) != 0L)
@@ -43,7 +44,7 @@ public partial class gameSystem
 			step = (app.joyCnt & _KEY_DIR_LEFT) != 0L ? -1 : 1;
 		}
 		int sel = app.selNum + step;
-		if (sel < 0 || sel >= app.selMax)
+		if (step != 0 && (sel < 0 || sel >= app.selMax))
 		{
 			if (app.selLoopMode == 0)
 			{

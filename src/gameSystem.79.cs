@@ -31,6 +31,8 @@ public partial class gameSystem {
 	int item_chk(GameLib app, int item, int mode)
 	{
 		int cnt = System.Math.Max(1, app.item_chk_cnt);
+		// The count is for this call: callers that give or take more set it before each call.
+		app.item_chk_cnt = 1;
 		if (item >= 90 && item < 170)
 		{
 			for (int i = 0; i < cnt; i++)
@@ -1334,9 +1336,19 @@ public partial class gameSystem {
 		}
 	}
 
+	/// <summary>
+	/// Runs drum mode (dram_roll_init made it) in the middle of the screen: joy's up and down turn
+	/// it a row. Returns the index in its list of the value on the selection line.
+	/// </summary>
 	int dram_item_list_ctrl(GameLib app, int mode, long joy)
 	{
-		throw new System.NotImplementedException();
+		int start = 0;
+		int idx = app.itemIdx;
+		int x = (960 - dram_roll_width[mode]) / 2;
+		int y = (640 - dram_roll_height[mode]) / 2;
+		dram_area_set(mode, x, y, x, y, dram_roll_width[mode], dram_roll_height[mode]);
+		dram_button_ctrl(mode, ref start, ref idx, true, joy);
+		return idx;
 	}
 
 	/// <summary>The shop closes (menu_kakin_ret): its pages, gacha and thanks dialog end.</summary>
@@ -1390,7 +1402,17 @@ public partial class gameSystem {
 		}
 		else if (app.selGrp == 0 && app.selItm >= 2)
 		{
-			item_list_draw2(app, 86, 86, 380, 80, 408, 84, app.shop_item_list, item_nam_tbl, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
+			item_list_draw2(app, 86, 86, 380, 80, 408, 84, app.shop_item_list, app.menu_one_page_data, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
+			// The count on the drum with its price, then the question that buys them.
+			if (app.shop_sel_flg != 0 && app.shop_sel_flg < KEY_DIR_8)
+			{
+				back_mesh_draw(app);
+				drawString_sub(app, get_str_large_num(app, app.shop_buy_num_list[app.menu_csr], 1) + "  " + get_str_large_num(app, app.shop_all_price, 1), 480, 200, 1);
+				if (app.shop_sel_flg >= 11)
+				{
+					sel_window_draw(app, 5, 260, new string[0], ask_str, 2, app.selAsk, KEY_DIR_20, 0);
+				}
+			}
 		}
 		else if (app.selGrp == 0 && app.selItm == 0)
 		{
@@ -1429,7 +1451,6 @@ public partial class gameSystem {
 		long now = now_get_game_time(app);
 		game_save(app, now, indexAutoSaveKakinShop);
 		game_save(app, now, 3);
-		save_item_make(app);
 		if (notify)
 		{
 			requestNotifySaveNow(app);

@@ -2,7 +2,9 @@ public partial class gameSystem {
     // Fields first used in this file (their declarations were missing).
     bool isDisableMessageSound;
     bool isGetItemTbox;
-    short[,] kakin_item_para;
+    // The paid shop's items (shop_menu_make 9): price in points, (not read), item, count one purchase
+    // gives, most held. Plainest data: the healing item 0 and the gacha ticket 367.
+    short[,] kakin_item_para = { { 10, 0, 0, 1, 99 }, { 50, 0, 367, 1, 99 } };
     int msg_skip_wait;
     private short[] item_guild_shop_tbl;
     // The shops (bit i for shop i) that sell each item: the first weapon, 90, in all eight.

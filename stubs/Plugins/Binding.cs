@@ -1,6 +1,7 @@
 // Stand-in for the native store/analytics/device plug-in binding (static class Binding).
 // It answers as a plain desktop install with no store and no network: nothing bought, no points,
-// the point dialog closed, untouched install. Tests may set the public fields to other answers.
+// the point dialog closed, untouched install; a point purchase is cancelled. It keeps the point
+// balance the game sends. Tests may set the public fields to other answers.
 using System;
 using System.Reflection;
 
@@ -12,8 +13,9 @@ public static class Binding
 	public static int CrackCode = 0;			// crack_chk: 0 = untouched install
 	public static int XplayCode = 0;			// xplay_chk
 	public static int XplayKeyCode = 0;			// xplay_key_chk
-	public static int PointsHeld = 0;			// user_priritec_point_get
-	public static int PointsAdded = 0;			// user_priritec_point_add_get
+	public static int PointsHeld = 0;			// user_priritec_point_get: the balance the game last sent, and purchases
+	public static int PointsAdded = 0;			// user_priritec_point_add_get: points bought since its last call
+	public static int PointsOnBuy = 0;			// priritec_point_buy: the points a purchase gives; 0 = cancelled
 	public static int PointDialogState = -1;	// priritec_point_dialog: -1 = closed
 	public static string Version = null;		// ver_str_get; null = from the game assembly or "1.0.0"
 	public static string ModelName = "Desktop";	// model_name_get
@@ -59,7 +61,9 @@ public static class Binding
 
 	public static int user_priritec_point_add_get(int mode)
 	{
-		return PointsAdded;
+		int added = PointsAdded;
+		PointsAdded = 0;
+		return added;
 	}
 
 	public static int priritec_point_dialog()
@@ -113,11 +117,14 @@ public static class Binding
 	public static void priritec_point_buy(int item, int trial)
 	{
 		Keep("priritec_point_buy", item, trial);
+		PointsHeld += PointsOnBuy;
+		PointsAdded += PointsOnBuy;
 	}
 
 	public static void user_priritec_point_update(int points)
 	{
 		Keep("user_priritec_point_update", points);
+		PointsHeld = points;
 	}
 
 	public static void analytics_create()
