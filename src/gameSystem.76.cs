@@ -35,10 +35,12 @@ public partial class gameSystem
 		app.efe_draw_key_wait = wait;
 	}
 
-	// A frame of the running effect; true once it has run its frames.
+	// A frame of the running effect; true once it has run its frames. With none left (the field's
+	// run_scr ends and clears the effects it drives, the return-to-title fade among them), there is
+	// nothing to wait for: it reads as run out.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		if (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time)
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time))
 		{
 			app.efe_draw_flg |= 0x80;
 		}
@@ -91,15 +93,20 @@ public partial class gameSystem
 		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
-	// Keeps where the two player characters (0 the leader, 1 its partner) stand for the save:
-	// map place map, sub packed as gctrl_play_make packs it, and their cells' pixels.
+	/// <summary>
+	/// Keeps where the two player characters (leads 0 and 1) stand on map, place sub: the packed map
+	/// number and the cell, in the slots gctrl_play_make fills and the map load puts them back from.
+	/// </summary>
 	void sp_chr_save(GameLib app, int map, int sub)
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
-			app.scr_hensu[3892 + i] = app.gchr_object_x[i];
-			app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+			if (app.gchr_flg[i] != 0)
+			{
+				app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
+				app.scr_hensu[3892 + i] = app.gchr_object_x[i];
+				app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+			}
 		}
 	}
 
