@@ -64,6 +64,14 @@ static class Program
 		{
 			return GameScene.Run(n);
 		}
+		if (w[0] == "encounter" && w.Length > 1 && int.TryParse(w[1], out n))
+		{
+			// The field's random encounter as encounter_chk ends it: the enemy group in scr_hensu[478],
+			// then the end of its effect (run_scr: map_effect_mode 1) starts the battle, phase 32.
+			GameScene.App.scr_hensu[478] = (short)n;
+			GameScene.App.gamPha = 32;
+			return GameScene.Run(1);
+		}
 		if (w[0] == "tap" && w.Length > 2 && int.TryParse(w[1], out int x) && int.TryParse(w[2], out int y))
 		{
 			return GameScene.Tap(x, y);
@@ -86,6 +94,7 @@ static class Program
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
+		if (app.btl_chr_max > 0 && app.battle_flg) Console.WriteLine("battle " + app.btl_pha + " hp " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp[..app.btl_chr_max], h => h.ToString())) + " of " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp_max[..app.btl_chr_max], h => h.ToString())) + " party " + app.btl_ply_max);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
 			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));

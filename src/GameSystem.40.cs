@@ -5,7 +5,7 @@ using UnityEngine.Rendering;
 
 
 public partial class gameSystem {
-	private float[][] monster_rotate_hosei;
+	private float[][] monster_rotate_hosei = { new float[] { 0, -90, 0 }, new float[] { 0, -90, 0 } };	// per monster image: turned to face the party
 	private float[,] btl_atk_snd_req_tbl;
 	private short[] revival_item_tbl;
 	private short[] revival_skl_tbl;

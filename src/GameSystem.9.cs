@@ -6,7 +6,7 @@ public partial class gameSystem {
 	int[][] map_str_sub;
 	int screen_shot_timer;
 	int screen_shot_timer2;
-	private short [][] map_monster_group_tbl;
+	private short [][] map_monster_group_tbl = { new short[] { 1 } };	// per encounter area, its groups (plainest: area 0, group 1)
 	private short [] map_mayose_dat_tbl;
 	private short [][] map_area_name_tbl;
 	private short [] item_base_tbl;

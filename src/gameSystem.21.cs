@@ -23,7 +23,7 @@ public partial class gameSystem
   private short[][] gatya_atk_tbl;
   private short[][][][] gatya_item_tbl;
   private short[][][][] gatya_seed_item_tbl;
-  private short[] amr_def_tbl;
+  private short[] amr_def_tbl = { 5, 8, 11, 14, 17, 20, 23, 26, 29, 32, 35, 38, 41, 44, 47, 50, 53, 56, 59, 62, 65, 68, 71, 74, 77, 80, 83, 86, 89, 92, 95, 98, 101, 104, 107, 110, 113, 116, 119, 122, 125, 128, 131, 134, 137, 140, 143, 146, 149, 152, 155, 158, 161, 164, 167, 170, 173, 176, 179, 182, 185, 188, 191, 194, 197, 200, 203, 206, 209, 212, 215, 218, 221, 224, 227, 230, 233, 236, 239, 242, 245, 248, 251, 254, 257, 260, 263, 266, 269, 272 };	// defence of armour 170-259 (plainest: rising by 3)
 
   /// <summary>
   /// Opens the store page for pack_name and records in sys_save that the review jump happened. Map

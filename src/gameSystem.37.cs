@@ -2,15 +2,26 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private float[][] btl_mon_kage_scale_tbl;
-	private float[][] monster_pos_hosei;
+	private float[][] btl_mon_kage_scale_tbl = { new float[] { 1, 1, 0, 0 }, new float[] { 1, 1, 0, 0 } };	// per monster image
+	private float[][] monster_pos_hosei = { new float[] { 0, 0, 0 }, new float[] { 0, 0, 0 } };	// per monster image
 	public byte[] anime_type_tbl;
 	public byte[] emy_anime_type_tbl;
-	public float[,] btl_mon_pos_dat;
-	private float[][] btl_d_light_tbl;
-	private string[] map_fbx_name_tbl;
-	private sbyte[] btl_btbg_tbl;
-	private sbyte[][] btl_btbg_chg_tbl;
+	// Enemy places (x, y, z) of areas 6-14, one bank of nine for each size kind: base, 1, 4, 3, 2, 8
+	// (plainest: the same 3 x 3 grid in every bank).
+	public float[,] btl_mon_pos_dat = {
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
+	};
+	// Per battle field: 0 "bk" variant, 1-3 light angles, 4 intensity, 9-11 colour (plainest: one field).
+	private float[][] btl_d_light_tbl = { new float[] { 0, 50, -30, 0, 1, 0, 0, 0, 0, 255, 255, 255 } };
+	private string[] map_fbx_name_tbl = { "btbg_00" };
+	// Per map place: its battle field, and the fields of its scroll-stop areas (-1: none).
+	private sbyte[] btl_btbg_tbl = { 0, 0 };
+	private sbyte[][] btl_btbg_chg_tbl = { new sbyte[] { -1 }, new sbyte[] { -1 } };
 	private void area_data_del(gameSystem.GameLib app, int idx)
 	{
 		// An idx of -1 clears all nine areas.

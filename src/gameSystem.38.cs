@@ -3,8 +3,8 @@ using UnityEngine;
 
 public partial class gameSystem {
     public byte[] cobj_ani_type;
-    private string[] btl_mon_cen_bone_tbl;
-    private float[,] btl_cam_dat;
+    private string[] btl_mon_cen_bone_tbl = { "center", "center" };	// per monster image, its centre bone
+    private float[,] btl_cam_dat = { { -6, 4, 0, 20, 90, 0, 45 } };	// camera presets: position, angles, field of view
     private int[][] chart_chk_tbl;
     private short[] non_center_mov_efe_tbl;
     private short[] chr_center_mov_efe_tbl;

@@ -1,8 +1,8 @@
 public partial class gameSystem {
 
-    private int[] stat_taisei_darw_list;
+    private int[] stat_taisei_darw_list = { };	// resistance flags (btl_chr_flg3) a monster flag gives (plainest: none)
 
-    private int[] mon_taisei_set;
+    private int[] mon_taisei_set = { };	// the monster flags (monster_dat_tbl[20]) of those resistances
 
     private sbyte[][] zoku_pw_chk;
 

@@ -13,17 +13,21 @@ public partial class gameSystem
 	/// <summary>
 	/// Rows are levels. Columns: 0 hp, 1 str, 2 def, 3 mnd, 4 mdef, 5 agl.
 	/// </summary>
-	private short[][] emy_stat_tbl;
+	private short[][] emy_stat_tbl = {	// plainest: levels 0-4; columns 6 exp, 7 gold
+		new short[] { 20, 8, 4, 4, 4, 8, 4, 4 }, new short[] { 30, 10, 5, 5, 5, 10, 6, 6 },
+		new short[] { 40, 12, 6, 6, 6, 12, 8, 8 }, new short[] { 50, 14, 7, 7, 7, 14, 10, 10 },
+		new short[] { 60, 16, 8, 8, 8, 16, 12, 12 },
+	};
 
 	/// <summary>
 	/// Per-level increment for each emy_stat_tbl column, used beyond the table's last level.
 	/// </summary>
-	private float[] monster_lv100_parameter;
+	private float[] monster_lv100_parameter = { 10, 2, 1, 1, 1, 2, 2, 2 };
 
 	/// <summary>
 	/// Per image number: [0] width and [1] height at scale 0.5.
 	/// </summary>
-	private float[][] btl_mon_size_tbl;
+	private float[][] btl_mon_size_tbl = { new float[] { 100, 100 }, new float[] { 100, 100 } };
 
 	/// <summary>
 	/// Per image number: [0] and [1] shadow scale, [2] and [3] X/Z offset.
@@ -32,7 +36,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Packed as colour &lt;&lt; 8 | image number.
 	/// </summary>
-	private short[] boss_tex_chg_monster;
+	private short[] boss_tex_chg_monster = { };
 
 
 	private void btl_init(GameLib app)

@@ -4,9 +4,9 @@ public partial class gameSystem
 	// 共有メモリ(c++ではunion共用体)
 
 	// 定数
-	private short[][] btl_mon_thk_tbl;      // モンスター動き方テーブル
-	private sbyte[][] btl_mon_tag_thk_tbl;  // モンスター動き方テーブル
-	private int[] emy_lv_late;
+	private short[][] btl_mon_thk_tbl = { new short[] { 0 } };      // モンスター動き方テーブル
+	private sbyte[][] btl_mon_tag_thk_tbl = { new sbyte[] { 100, 0 } };  // モンスター動き方テーブル
+	private int[] emy_lv_late = { 100, 100, 100, 100 };	// per difficulty, percent
 
 	private void pha_btl_ini2( GameLib app )
 	{

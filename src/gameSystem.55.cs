@@ -4,8 +4,8 @@ public partial class gameSystem
 {
     // Fields first used in this file (their declarations were missing).
     string[] ask_str2 = new string[2];
-    int[,] btl_bgm_bos_tbl;
-    int[][] btl_fog_tbl;
+    int[,] btl_bgm_bos_tbl = new int[0, 2];	// (battle group, BGM); none: every battle plays BGM 1
+    int[][] btl_fog_tbl = { new int[] { -1, 0, 0, 0, 0 } };	// per battle field; -1: no fog
     Color[] cam_flush_col = new Color[3];
     bool[] cam_flush_flg = new bool[3];
     int[] cam_flush_num = new int[3];

@@ -9,16 +9,17 @@ public partial class gameSystem {
 	public Shader standardShader;
 
 
-	short[][] monster_group_tbl;
+	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 } };	// per group, its monsters (plainest: group 1)
 	short[][] btl_com_tbl;
-	int[] game_lv_late;
+	int[] game_lv_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] slv_late;
-	int[] game_lv_def_late;
-	int[] game_lv_spd_late;
+	int[] game_lv_def_late = { 100, 100, 100, 100 };	// per difficulty, percent
+	int[] game_lv_spd_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] skl_max_tbl;
-	short[] hanten_emy_model_tbl;
-	short[] hanten_otomo_model_tbl;
-	int[][] soubi_kouka_tbl;
+	short[] hanten_emy_model_tbl = { };	// models drawn mirrored (none)
+	short[] hanten_otomo_model_tbl = { };
+	// Per equipment (item - 90): effects 0 and 1 and their strengths 2 and 3 (plainest: no effects).
+	int[][] soubi_kouka_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new int[] { -1, -1, 0, 0 }, 281));
 
 	/// <summary>
 	/// Sums the strength of every equipped item whose table row carries effect chk_kouka. Columns 0

@@ -50,9 +50,14 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// chr's place in the party order (scr_hensu[430..435]), -1 when chr is not in the party.
 	int btl_narabi_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[430 + i] == chr) return i;
+		}
+		return -1;
 	}
 
 	// The followers are the party members after the leader, in party order (-1 none).
@@ -313,9 +318,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// For a member who may have left the party: -1 while chr is still in the party order, else the
+	// place (0, the first member) that takes its part.
 	int btl_narabi_idx_get2(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return btl_narabi_idx_get(app, chr) == -1 ? 0 : -1;
 	}
 
 	void chk_ply_spc_ctrl(GameLib app)

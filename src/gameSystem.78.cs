@@ -9,14 +9,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// A damage (negative) or healing popup request on target for 20 frames after wait frames, kind
+	// type (dam_draw_req's flg); returns the amount queued.
 	long dam_draw_req_sub(GameLib app, int target, long damage, int wait, int type)
 	{
-		throw new System.NotImplementedException();
+		return dam_draw_req(app, target, damage, type, KEY_DIR_6, wait);
 	}
 
-	int area_chr_chk(GameLib app, int area, int mode, int except)
+	// 1 when area is taken: mode 1 by an enemy (of size kind size, -1 any: monster_dat_tbl[1]),
+	// else by a party member.
+	int area_chr_chk(GameLib app, int area, int mode, int size)
 	{
-		throw new System.NotImplementedException();
+		int i = mode == 1 ? area_emy_idx_get(app, area) : area_chr_idx_get(app, area);
+		if (i < 0) return 0;
+		return mode != 1 || size == -1 || app.monster_dat_tbl[i - app.btl_ply_max][1] == size ? 1 : 0;
 	}
 
 	int have_item_list_idx_get(GameLib app, int item)
@@ -24,9 +30,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Damage and healing stop at the HP cap (9,999,999).
 	long damage_counter_stop(GameLib app, long damage, int mode)
 	{
-		throw new System.NotImplementedException();
+		return damage > 9999999 ? 9999999 : damage;
 	}
 
 	void btl_chr_flg_set3(GameLib app, int idx, int flg)
@@ -34,19 +41,33 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// How many of a side (0 the party, 1 the enemies) still stand.
 	int living_chr_get(GameLib app, int side)
 	{
-		throw new System.NotImplementedException();
+		int n = 0;
+		for (int i = side == 0 ? 0 : app.btl_ply_max; i < (side == 0 ? app.btl_ply_max : app.btl_chr_max); i++)
+		{
+			if (app.btl_chr_hp[i] > 0) n++;
+		}
+		return n;
 	}
 
+	// chr's formation place (scr_hensu[1211..1216]), -1 when chr is not in the formation.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return tairetu_idx_get(app, chr);
 	}
 
+	// A side's action time (btl_act_que_time_cnt, the larger acts first) at the battle's start:
+	// 0 the party and 1 the enemies from the standard time; 2 the party on a first strike, 3 the
+	// enemies on an ambush, a whole turn ahead.
 	void act_time_ini(GameLib app, int group)
 	{
-		throw new System.NotImplementedException();
+		bool party = group % 2 == 0;
+		for (int i = party ? 0 : app.btl_ply_max; i < (party ? app.btl_ply_max : app.btl_chr_max); i++)
+		{
+			app.btl_act_que_time_cnt[i] = app.btl_act_stn_time * KEY_DIR_26 * (group < 2 ? 1 : 2);
+		}
 	}
 
 	int emy_draw_rate_get(GameLib app, int idx)
@@ -81,10 +102,24 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Each placed enemy's row of monster_data_tbl into monster_dat_tbl.
 	void monster_set(GameLib app, int group)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 4; i++)
+		{
+			if (app.now_monster_group_tbl[i] < 0) continue;
+			for (int j = 0; j < 21; j++) app.monster_dat_tbl[i][j] = monster_data_tbl[app.now_monster_group_tbl[i]][j];
+		}
 	}
+
+	// Per monster: 0 model (colour << 8 | image), 1 size kind, 2 scale %, 3 level, 4 element, 5 -,
+	// 6 HP, 7 SP, 8 attack, 9 defence, 10 magic, 11 magic defence, 12 speed (each % of emy_stat_tbl
+	// at its level), 13 experience %, 14 gold %, 15-17 drops (-1 none), 18 think, 19 skill row + 1,
+	// 20 flags. Plainest data: two monsters.
+	short[][] monster_data_tbl = {
+		new short[] { 0, 0, 100, 1, 0, 0, 100, 0, 100, 100, 100, 100, 100, 100, 100, 0, -1, -1, 0, 0, 0 },
+		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 90, 80, 100, 100, 120, 100, 100, -1, 1, -1, 0, 0, 0 },
+	};
 
 	int nor_atk_tag_set(GameLib app, int chr, int target)
 	{
@@ -111,14 +146,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Who stands on area: a living party member on 0-5, else the enemy of area_emy_idx_get.
 	int area_chr_idx_get(GameLib app, int area)
 	{
-		throw new System.NotImplementedException();
+		if (area >= 6) return area_emy_idx_get(app, area);
+		int i = btl_area_chr_get(app, area);
+		return i >= 0 && i < app.btl_ply_max && app.btl_chr_hp[i] > 0 ? i : -1;
 	}
 
+	// The enemy standing on area 6-14 (area_emy_idx_tbl), -1 none or another area.
 	int area_emy_idx_get(GameLib app, int area)
 	{
-		throw new System.NotImplementedException();
+		return area >= 6 && area < 15 ? app.area_emy_idx_tbl[area - 6] : -1;
 	}
 
 	int btl_atk_chk(GameLib app, int idx)
@@ -176,9 +215,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The battle's characters: each member's model (object scr_hensu[1211 + slot]) and each
+	// standing enemy's (object 8 + enemy) into the 3D pass, and their screen places (btl_chr_down_x/y,
+	// where the popups, markers and names go).
 	void btl_char_disp(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_chr_max; i++)
+		{
+			int obj = i < app.btl_ply_max ? app.scr_hensu[1211 + i] : 8 + i - app.btl_ply_max;
+			if (obj < 0) continue;
+			btl_chr_2d_pos_set(app, i, obj);
+			if (GSYS.cobj_data_obj[obj] != null && (i < app.btl_ply_max || app.btl_chr_hp[i] > 0)) g3d_req(GSYS.cobj_data_obj[obj], -1);
+		}
 	}
 
 	void btl_chr_flg_set(GameLib app, int idx, int flg)
@@ -191,10 +239,34 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The cockpit: each member's name, HP and SP along the bottom; while a member chooses, its
+	// commands (attack, guard, auto, keys; the chosen one in yellow) and, choosing a target, the
+	// enemy's name over it.
 	void btl_cock_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_ply_max; i++)
+		{
+			__setColor(app, app.btl_chr_hp[i] > 0 ? 0xffffff : 0xff0000);
+			drawString_sub(app, get_chr_name(app, app.scr_hensu[1211 + i]) + " " + app.btl_chr_hp[i] + "/" + app.btl_chr_hp_max[i] + " " + app.btl_chr_sp[i] + "/" + app.btl_chr_sp_max[i], 500, 480 + i * 36);
+		}
+		if (app.btl_pha == 2)
+		{
+			for (int i = 0; i < btl_com_str.Length; i++)
+			{
+				__setColor(app, i == app.selNum ? 0xffff00 : 0xffffff);
+				drawString_sub(app, btl_com_str[i], 40, 460 + i * 36);
+			}
+		}
+		else if (app.btl_pha == 7)
+		{
+			int e = app.selUse + app.btl_ply_max;
+			__setColor(app, 0xffff00);
+			drawString_sub(app, app.btl_mon_name[app.selUse], app.btl_chr_down_x[e], app.btl_chr_down_y[e] - app.btl_chr_height[e], 1);
+		}
 	}
+
+	// The cockpit's command names (each reads as its own name: the texts are not in the sources).
+	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3" };
 
 	void btl_data_ini(GameLib app)
 	{
@@ -211,10 +283,150 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
+	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target) unless
+	// auto is on (auto_brain_set), an enemy by its target think; 4 the attack plays (btlaniTime) and
+	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
+	// settles them; 5 the actor goes back in the queue, then the end checks: every enemy down → the
+	// result (9), the whole party down → game over (phase 38).
 	void btl_main(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int a = app.btl_act_que_tbl[0];
+		btl_msg_log_ctrl(app);
+		switch (app.btl_pha)
+		{
+		case 0:
+			if (app.btl_start_mov_wait > 0)
+			{
+				app.btl_start_mov_wait--;
+				break;
+			}
+			app.btl_chr_turn[a]++;
+			app.btl_com_dat = 1;
+			app.skillIdxSta = 0;
+			if (a >= app.btl_ply_max)
+			{
+				for (int t = 0, k = srnd(app) % System.Math.Max(living_chr_get(app, 0), 1); t < app.btl_ply_max; t++)
+				{
+					if (app.btl_chr_hp[t] > 0 && k-- == 0) app.Attack_Target = (short)t;
+				}
+			}
+			else if (app.btl_auto_flg)
+			{
+				auto_brain_set(app, a);
+				if (app.btl_pha == 5) break;
+			}
+			else
+			{
+				app.btl_pha = 2;
+				app.selNum = 0;
+				break;
+			}
+			goto case 3;
+		case 2:
+			// Commands: 0 attack, 1 guard, 2 auto, 3 back to the keys.
+			if ((app.joyCnt & 64) != 0) app.selNum = (app.selNum + 1) % 4;
+			else if ((app.joyCnt & 128) != 0) app.selNum = (app.selNum + 3) % 4;
+			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				snd_req_sub(app, KEY_DIR_10, 1);
+				if (app.selNum == 0)
+				{
+					app.btl_pha = 7;
+					for (app.selUse = 0; app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0; app.selUse++) ;
+				}
+				else if (app.selNum == 1)
+				{
+					def_action_set(app);
+					app.btl_pha = 5;
+				}
+				else
+				{
+					app.btl_auto_flg = app.selNum == 2;
+					app.btl_chr_turn[a]--;
+					app.btl_pha = 0;
+				}
+			}
+			break;
+		case 7:
+			if ((app.joyCnt & 9) != 0)
+			{
+				int d = (app.joyCnt & 8) != 0 ? 1 : app.btl_emy_max - 1;
+				do app.selUse = (app.selUse + d) % app.btl_emy_max;
+				while (app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0);
+			}
+			else if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) app.btl_pha = 2;
+			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				app.Attack_Target = (short)(app.selUse + app.btl_ply_max);
+				goto case 3;
+			}
+			break;
+		case 3:
+			app.btl_effect = 13;
+			app.btlaniTime = KEY_DIR_SC_UP;
+			app.btl_pha = 4;
+			break;
+		case 4:
+			btl_efe_draw(app, app.Attack_Target);
+			if (app.btlaniTime > 0) app.btlaniTime--;
+			break;
+		case 32:
+			for (int i = 0; i < app.dam_req_idx_max; i++)
+			{
+				if (app.req_dam_tbl[i][0] != -1 && app.req_dam_tbl[i][3] > 0) return;
+			}
+			btl_act_end(app, 0);
+			break;
+		case 5:
+			if (app.btl_chr_hp[a] > 0)
+			{
+				app.btl_act_que_time_cnt[a] -= app.btl_act_stn_time * KEY_DIR_26 * 100 / System.Math.Max((int)app.btl_chr_agl[a], 1);
+				btl_que_chr_sort(app, a);
+			}
+			if (emy_zenmetu_chk(app) != 0)
+			{
+				app.btl_pha = 9;
+				app.result_start_flg = true;
+				app.btl_result_flg = true;
+			}
+			else if (living_chr_get(app, 0) == 0) app.gamPha = 38;
+			else app.btl_pha = 0;
+			break;
+		case 9:
+			btl_pha_result_draw(app);
+			if ((app.joyTrg & _KEY_DIR_SELECT) == 0) break;
+			if (app.result_phase == 0)
+			{
+				// The gold, the drops, and the experience: each next level's need (sint
+				// 907 + chr * 2) that it covers is a level-up, which the result applies.
+				hen_gold_add(app, app.btl_get_gold + app.btl_get_gold_bonus);
+				for (int i = 0; i < app.get_item_cnt; i++) item_chk(app, app.getItem[i], 1);
+				for (int i = 0; i < app.btl_ply_max; i++)
+				{
+					int c = app.scr_hensu[1211 + i];
+					if (c < 0 || app.btl_chr_hp[i] <= 0) continue;
+					int next = sint_get(app, app.scr_hensu, 907 + c * 2) - app.btl_get_exp - app.btl_get_exp_bonus;
+					for (int lv = app.scr_hensu[899 + c] + 1; next <= 0; lv++)
+					{
+						app.lvup_cnt[0][i]++;
+						next += lvup_exp_tbl[0] + lvup_exp_tbl[1] * lv;
+					}
+					sint_set(app, app.scr_hensu, 907 + c * 2, next);
+				}
+				app.result_phase = 7;
+				break;
+			}
+			app.result_lvup_short_cut_flg = true;
+			btl_pha_result_draw(app);
+			app.btl_end_flg = true;
+			app.gamPha = 47;
+			break;
+		}
 	}
+
+	// Experience to the next level: [0] + [1] × the level reached (plainest data).
+	short[] lvup_exp_tbl = { 10, 10 };
 
 	int btl_nor_atk_efe_set(GameLib app, int atk_chr, int tag, int mode, UnityEngine.Vector3 pos, int wait)
 	{
@@ -226,19 +438,45 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The damage popups: each queued request (req_dam_tbl) waits its frames ([4]), then shows its
+	// amount over the target for its time ([3], [7] counts up and lifts it): damage in white,
+	// healing in green.
 	void dam_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.dam_req_idx_max; i++)
+		{
+			short[] r = app.req_dam_tbl[i];
+			if (r[0] == -1 || r[3] <= 0) continue;
+			if (r[4] > 0)
+			{
+				r[4]--;
+				continue;
+			}
+			r[3]--;
+			r[7]++;
+			__setColor(app, app.req_dam_tbl_num[i] > 0 ? 0x00ff00 : 0xffffff);
+			drawString_sub(app, System.Math.Abs(app.req_dam_tbl_num[i]).ToString(), app.btl_chr_down_x[r[0]], app.btl_chr_down_y[r[0]] - app.btl_chr_height[r[0]] / 2 - r[7], 1);
+		}
 	}
 
+	// Splits the popup amount of request idx into its digits (btl_dam_moji[idx][n][0], highest
+	// first, -1 past the last; [1] 1 for healing); returns the digit count.
 	int damage_bunkai_set(GameLib app, int idx, long damage)
 	{
-		throw new System.NotImplementedException();
+		string s = System.Math.Abs(damage).ToString();
+		for (int j = 0; j < 9; j++)
+		{
+			app.btl_dam_moji[idx][j][0] = (sbyte)(j < s.Length ? s[j] - '0' : -1);
+			app.btl_dam_moji[idx][j][1] = (sbyte)(damage > 0 ? 1 : 0);
+			app.btl_dam_moji[idx][j][2] = 0;
+		}
+		return s.Length;
 	}
 
+	// The same cap on a signed amount.
 	long damage_counter_stop2(GameLib app, long damage, int mode)
 	{
-		throw new System.NotImplementedException();
+		return damage < -9999999 ? -9999999 : damage_counter_stop(app, damage, mode);
 	}
 
 	int datk_rand_get(GameLib app, int chr)
@@ -256,9 +494,19 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The skills learned in this battle (btl_get_skill: skill + 1, -1 none) and the result's read
+	// position in them.
 	void get_skill_tbl_clear(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			app.get_skill_tbl_idx[i] = 0;
+			for (int j = 0; j < app.btl_get_skill[i].Length; j++)
+			{
+				app.btl_get_skill[i][j] = -1;
+				app.btl_get_skill_idx[i][j] = -1;
+			}
+		}
 	}
 
 	void jinkei_set(GameLib app, int formation)
@@ -266,14 +514,27 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Frees every move and rotate request slot (entry 0 -1).
 	void mov_rol_req_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_chr_trans_req.GetLength(0); i++)
+		{
+			for (int j = 0; j < app.btl_chr_trans_req.GetLength(1); j++) app.btl_chr_trans_req[i, j] = -1;
+		}
+		for (int i = 0; i < app.btl_chr_rotate_req.GetLength(0); i++)
+		{
+			for (int j = 0; j < app.btl_chr_rotate_req.GetLength(1); j++) app.btl_chr_rotate_req[i, j] = -1;
+		}
 	}
 
+	// Before a battle: a formation place (scr_hensu[1211..1216]) whose member is no longer in the
+	// party order is emptied.
 	void narabi_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[1211 + i] >= 0 && btl_narabi_idx_get(app, app.scr_hensu[1211 + i]) == -1) app.scr_hensu[1211 + i] = -1;
+		}
 	}
 
 	void nor_atk_flg_reset(GameLib app)
@@ -281,14 +542,22 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// How many skills chr learned in this battle.
 	int now_get_skill_max(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int n = 0;
+		while (n < app.btl_get_skill[chr].Length && app.btl_get_skill[chr][n] != -1) n++;
+		return n;
 	}
 
+	// The enemies of the encounter's group (monster_group_tbl[group]) into the battle's four places
+	// (now_monster_group_tbl, -1 empty).
 	void now_monster_set(GameLib app, int group)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 4; i++)
+		{
+			app.now_monster_group_tbl[i] = (short)(i < monster_group_tbl[group].Length ? monster_group_tbl[group][i] : -1);
+		}
 	}
 
 	int para_all_down_set(GameLib app, int target, int rate, int max, int wait, int mode, int opt)
@@ -296,9 +565,25 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// A battle from the field (the encounter's group in scr_hensu[478]): fresh battle state, the
+	// battle field of the place the party stands on, then the party's models (phase 75).
 	void pha_btl_ini(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.btl_retry_flg = 0;
+		// The battle's generator (srnd, state 0) starts from the game's (state 1, seeded at
+		// start-up): nothing else seeds it, and an all-zero state only ever yields 0.
+		set_seed(app, 0, srnd_i(app, 1, int.MaxValue));
+		btl_init(app);
+		app.btl_esc_flg = true;
+		app.keep_btl_field = btl_map_num_set(app, gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]));
+		btl_map_png_set(app, app.keep_btl_field);
+		if (iCamera == null)
+		{
+			iCamera = new GameObject("battle camera").AddComponent<ItweenCamera>();
+			camPosTrans = iCamera.transform;
+		}
+		app.ply_fbx_load_idx = -1;
+		app.gamPha = 75;
 	}
 
 	void pha_btl_ini_map(GameLib app)
@@ -321,20 +606,36 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The queue strip: the standing characters in their turn order (btl_act_que_tbl), the one to act
+	// first on the left.
 	void que_tbl_move_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0xffffff);
+		for (int i = 0, x = 20; i < app.btl_chr_max - app.btl_chr_death; i++, x += 120)
+		{
+			int c = app.btl_act_que_tbl[i];
+			drawString_sub(app, c < app.btl_ply_max ? get_chr_name(app, app.scr_hensu[1211 + c]) : app.btl_mon_name[c - app.btl_ply_max], x, 20);
+		}
 	}
 
+	// At the battle's start: a member's remembered semi-auto item (semi_auto_dat) that is no
+	// longer in the bag is forgotten.
 	void semi_auto_com_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (semi_auto_dat[i, 0] == 2 && get_have_item_num(app, semi_auto_dat[i, 1], 1) <= 0) semi_auto_dat[i, 0] = 0;
+		}
 	}
 
+	// What member chr last chose by itself (kind 2: the item item), for the semi-auto check.
 	void semi_auto_dat_set(GameLib app, int chr, int kind, short item)
 	{
-		throw new System.NotImplementedException();
+		semi_auto_dat[chr, 0] = (short)kind;
+		semi_auto_dat[chr, 1] = item;
 	}
+
+	short[,] semi_auto_dat = new short[6, 2];
 
 	void skl_target_set_sub(GameLib app, int idx, int tag, int mode)
 	{

@@ -669,9 +669,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The monster book (bits from scr_flg[2 * 64 * 11 + 41], two a monster): mode 1 marks monster
+	// seen (bit monster << 1, what the book lists), mode 2 its second bit (looked at in the book).
 	void mon_zukan_set(GameLib app, short monster, int mode)
 	{
-		throw new System.NotImplementedException();
+		byte_bit_set(app, app.scr_flg, (2 * 64 * 11) + 41, 90, (monster << 1) + mode - 1, 1);
 	}
 
 	/// <summary>

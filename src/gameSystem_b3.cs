@@ -22,8 +22,8 @@ public partial class gameSystem
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
 	private short[][][] hard_key_tbl;
 	private int[][] item_dat_tbl;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_tex_chg_tbl;
+	private byte[] wep_tex_chg_tbl = new byte[80];	// texture number of weapons 90-169 (plainest: all p0)
+	private byte[] amr_tex_chg_tbl = new byte[56];	// texture number of armour 170-225 (plainest: all p0)
 	/// <summary>
 	/// Reloads only the texture parts whose number differs from the one stored for dataIdx, then
 	/// rebuilds the material once. tex_info holds at most five slots: two weapons plus the three

@@ -6,7 +6,7 @@ public partial class gameSystem
     int[] param_up_next_exp;
     int[][] soubi_wep_chk_tbl = new int[][] { new int[3], new int[3], new int[3], new int[3] };
     int[] wep_add_exp_rate;
-    int[] wep_str_tbl;
+    int[] wep_str_tbl = { 10, 14, 18, 22, 26, 30, 34, 38, 42, 46, 50, 54, 58, 62, 66, 70, 74, 78, 82, 86, 90, 94, 98, 102, 106, 110, 114, 118, 122, 126, 130, 134, 138, 142, 146, 150, 154, 158, 162, 166, 170, 174, 178, 182, 186, 190, 194, 198, 202, 206, 210, 214, 218, 222, 226, 230, 234, 238, 242, 246, 250, 254, 258, 262, 266, 270, 274, 278, 282, 286, 290, 294, 298, 302, 306, 310, 314, 318, 322, 326 };	// attack of weapons 90-169 (plainest: rising by 4)
     /// <summary>
     /// List indices 0..179 address the owned list at 1865, 180..184 the first equipped weapon of a
     /// character, and 185 and above the second. An equipped code outside 90..169 becomes code 0
