@@ -12,7 +12,9 @@ public partial class gameSystem
     public float field_of_view;
     GameObject gcam;
     int[] special_shougou_tbl;
-    int[] stat_bup_start_tbl;
+    // The first bust-up pattern of each character: members 0-3 as menu_stat_img_load loads them
+    // (bup00-03), the two fairy portraits 9 and 10 in bup10 (slot KEY_DIR_ANA_ALL3).
+    int[] stat_bup_start_tbl = { 775, 829, 883, 937, 0, 0, 0, 0, 0, 1315, 1315 };
     public Vector3 def_cam_pos;
     public Quaternion def_cam_rot;
     

@@ -4,8 +4,8 @@ public partial class gameSystem
 {
 	private float[][] btl_mon_kage_scale_tbl = { new float[] { 1, 1, 0, 0 }, new float[] { 1, 1, 0, 0 } };	// per monster image
 	private float[][] monster_pos_hosei = { new float[] { 0, 0, 0 }, new float[] { 0, 0, 0 } };	// per monster image
-	public byte[] anime_type_tbl;
-	public byte[] emy_anime_type_tbl;
+	public byte[] anime_type_tbl = { 2, 1, 1, 1, 0, 1, 1, 2, 2, 2, 1, 1, 2, 1 };	// per anime_name_tbl: 0 trigger, 1 bool, 2 none
+	public byte[] emy_anime_type_tbl = { 1, 0, 0, 0, 0, 1, 1 };	// per emy_anime_name_tbl, the same kinds
 	// Enemy places (x, y, z) of areas 6-14, one bank of nine for each size kind: base, 1, 4, 3, 2, 8
 	// (plainest: the same 3 x 3 grid in every bank).
 	public float[,] btl_mon_pos_dat = {

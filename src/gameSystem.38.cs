@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
-    public byte[] cobj_ani_type;
+    public byte[] cobj_ani_type = new byte[GSYS.OBJ_MAX];	// per model slot, the held (bool) animation
     private string[] btl_mon_cen_bone_tbl = { "center", "center" };	// per monster image, its centre bone
     private float[,] btl_cam_dat = { { -6, 4, 0, 20, 90, 0, 45 } };	// camera presets: position, angles, field of view
     private int[][] chart_chk_tbl;

@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class gameSystem
 {
     // Fields first used in this file (their declarations were missing).
-    string[] ask_str2 = new string[2];
+    string[] ask_str2 = { "ask_str2_0", "ask_str2_1" };	// the confirm box's yes and no (the texts are not in the sources)
     int[,] btl_bgm_bos_tbl = new int[0, 2];	// (battle group, BGM); none: every battle plays BGM 1
     int[][] btl_fog_tbl = { new int[] { -1, 0, 0, 0, 0 } };	// per battle field; -1: no fog
     Color[] cam_flush_col = new Color[3];

@@ -17,14 +17,14 @@ public partial class gameSystem{
 	int efe_cam_idx;
 	bool efe_cam_idx_off_flg;
 	int efe_cam_time;
-	int[] eng_efe_chgtbl;
-	int[] jpn_efe_chgtbl;
+	int[] eng_efe_chgtbl = { };	// effects swapped outside Japanese (none)
+	int[] jpn_efe_chgtbl = { };
 	GameObject[] kp_now_act_ply_obj = new GameObject[200];
 	byte[] kp_now_act_ply_obj_idx = new byte[200];
 	Vector3[] kp_now_act_ply_pos = new Vector3[200];
 	Vector3[] kp_now_act_ply_scale = new Vector3[200];
 	string[] kp_now_ply_motion_name = new string[200];
-	int[] liteParticleTbl;
+	int[] liteParticleTbl = { };	// effects with a lite version (none)
 	int[][] mov_efe_tbl;
 	GameObject now_act_ply_obj2;
 	byte now_act_ply_obj_idx2;

@@ -21,14 +21,25 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
+	// Starts screen effect type (efe_draw_flg) lasting p1 frames after wait frames; disp_efe_ctrl
+	// runs it and efe_draw draws it.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
-		throw new System.NotImplementedException();
+		app.efe_draw_flg = type & 0x7f;
+		app.efe_para_fix[0] = app.efe_draw_time = System.Math.Max(p1, 1);
+		app.efe_para_fix[1] = p2;
+		app.efe_para_fix[2] = p3;
+		app.efe_draw_st_time = wait;
 	}
 
+	// A frame of the running screen effect: its wait, then its time; at the end efe_draw_flg takes
+	// bit 0x80. True once it has ended.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.efe_draw_st_time > 0) app.efe_draw_st_time--;
+		else if (app.efe_draw_time > 0) app.efe_draw_time--;
+		if (app.efe_draw_time <= 0) app.efe_draw_flg |= 0x80;
+		return (app.efe_draw_flg & 0x80) != 0;
 	}
 
 	/// <summary>

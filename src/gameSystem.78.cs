@@ -117,8 +117,8 @@ public partial class gameSystem {
 	// at its level), 13 experience %, 14 gold %, 15-17 drops (-1 none), 18 think, 19 skill row + 1,
 	// 20 flags. Plainest data: two monsters.
 	short[][] monster_data_tbl = {
-		new short[] { 0, 0, 100, 1, 0, 0, 100, 0, 100, 100, 100, 100, 100, 100, 100, 0, -1, -1, 0, 0, 0 },
-		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 90, 80, 100, 100, 120, 100, 100, -1, 1, -1, 0, 0, 0 },
+		new short[] { 0, 0, 100, 1, 0, 0, 100, 0, 40, 100, 100, 100, 30, 100, 100, 0, -1, -1, 0, 0, 0 },
+		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 80, 80, 100, 100, 40, 100, 100, -1, 1, -1, 0, 0, 0 },
 	};
 
 	int nor_atk_tag_set(GameLib app, int chr, int target)
@@ -141,9 +141,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 while target hides in the dark (btl_chr_flg 0x02000000, set by its equipment at the
+	// battle's start): attacks on it deal nothing.
 	int ace_shade_chk(GameLib app, int target, int mode)
 	{
-		throw new System.NotImplementedException();
+		return (app.btl_chr_flg[target] & 0x02000000) != 0 ? 1 : 0;
 	}
 
 	// Who stands on area: a living party member on 0-5, else the enemy of area_emy_idx_get.
@@ -165,9 +167,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The battle's texts: the message log, and while moji_time runs the first strike's or the
+	// ambush's (btl_moji_flg 4 or 8, which hold btl_main) or the target marker's; at its end
+	// those flags fall.
 	void btl_moji_disp(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		btl_msg_log_draw(app);
+		if (app.moji_time > 0 && --app.moji_time == 0)
+		{
+			app.btl_moji_flg &= ~(KEY_DIR_SC_UP | SYS_KEY_BUTTON_OFF);
+		}
 	}
 
 	void btl_skill_use_dat_set(GameLib app, int skill, int target)
@@ -200,9 +209,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when chr's normal attack reaches past its first target (more than one swing, nor_atk_num),
+	// so a fallen target hands the attack on (btl_tuigeki_chk).
 	int atk_hani_chg_soubi_chk(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		return chr < app.btl_ply_max && app.nor_atk_num > 1 ? 1 : 0;
 	}
 
 	void bad_stat_del(GameLib app, int idx)
@@ -253,7 +264,7 @@ public partial class gameSystem {
 		{
 			for (int i = 0; i < btl_com_str.Length; i++)
 			{
-				__setColor(app, i == app.selNum ? 0xffff00 : 0xffffff);
+				__setColor(app, i == app.selBtl ? 0xffff00 : 0xffffff);
 				drawString_sub(app, btl_com_str[i], 40, 460 + i * 36);
 			}
 		}
@@ -287,8 +298,8 @@ public partial class gameSystem {
 	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target) unless
 	// auto is on (auto_brain_set), an enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
-	// settles them; 5 the actor goes back in the queue, then the end checks: every enemy down → the
-	// result (9), the whole party down → game over (phase 38).
+	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
+	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38).
 	void btl_main(GameLib app)
 	{
 		int a = app.btl_act_que_tbl[0];
@@ -319,39 +330,39 @@ public partial class gameSystem {
 			else
 			{
 				app.btl_pha = 2;
-				app.selNum = 0;
+				app.selBtl = 0;
 				break;
 			}
 			goto case 3;
 		case 2:
-			// Commands: 0 attack, 1 guard, 2 auto, 3 back to the keys.
-			if ((app.joyCnt & 64) != 0) app.selNum = (app.selNum + 1) % 4;
-			else if ((app.joyCnt & 128) != 0) app.selNum = (app.selNum + 3) % 4;
+			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys.
+			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % 4);
+			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + 3) % 4);
 			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
 			{
 				snd_req_sub(app, KEY_DIR_10, 1);
-				if (app.selNum == 0)
+				if (app.selBtl == 0)
 				{
 					app.btl_pha = 7;
 					for (app.selUse = 0; app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0; app.selUse++) ;
 				}
-				else if (app.selNum == 1)
+				else if (app.selBtl == 1)
 				{
 					def_action_set(app);
 					app.btl_pha = 5;
 				}
 				else
 				{
-					app.btl_auto_flg = app.selNum == 2;
+					app.btl_auto_flg = app.selBtl == 2;
 					app.btl_chr_turn[a]--;
 					app.btl_pha = 0;
 				}
 			}
 			break;
 		case 7:
-			if ((app.joyCnt & 9) != 0)
+			if ((app.joyCnt & 0xC0) != 0)
 			{
-				int d = (app.joyCnt & 8) != 0 ? 1 : app.btl_emy_max - 1;
+				int d = (app.joyCnt & 64) != 0 ? 1 : app.btl_emy_max - 1;
 				do app.selUse = (app.selUse + d) % app.btl_emy_max;
 				while (app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0);
 			}
@@ -363,6 +374,9 @@ public partial class gameSystem {
 			}
 			break;
 		case 3:
+			atk_hit_chk(app, a, app.Attack_Target, 0);
+			app.nor_atk_hit_flg[app.Attack_Target] = app.attack_hit_flg;
+			app.nor_atk_cri_flg[app.Attack_Target] = (app.other_flg & SYS_KEY_BUTTON_ON) != 0;
 			app.btl_effect = 13;
 			app.btlaniTime = KEY_DIR_SC_UP;
 			app.btl_pha = 4;
@@ -381,10 +395,14 @@ public partial class gameSystem {
 		case 5:
 			if (app.btl_chr_hp[a] > 0)
 			{
-				app.btl_act_que_time_cnt[a] -= app.btl_act_stn_time * KEY_DIR_26 * 100 / System.Math.Max((int)app.btl_chr_agl[a], 1);
+				// Each one's readiness (btl_act_que_time_cnt, the queue descending) grows by its
+				// speed; the actor's starts again from 0, behind the others.
+				for (int i = 0; i < app.btl_chr_max; i++) app.btl_act_que_time_cnt[i] += app.btl_chr_agl[i];
+				app.btl_act_que_time_cnt[a] = 0;
 				btl_que_chr_sort(app, a);
 			}
-			if (emy_zenmetu_chk(app) != 0)
+			emy_zenmetu_chk(app);
+			if (app.btl_mst_max - app.takara_num <= 0)
 			{
 				app.btl_pha = 9;
 				app.result_start_flg = true;
@@ -479,9 +497,11 @@ public partial class gameSystem {
 		return damage < -9999999 ? -9999999 : damage_counter_stop(app, damage, mode);
 	}
 
+	// The chance (%) that chr's attack goes on after its target falls: its swings past the first
+	// (nor_atk_num) out of all of them; enemies never.
 	int datk_rand_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return chr < app.btl_ply_max ? (app.nor_atk_num - 1) * 100 / System.Math.Max(app.nor_atk_num, 1) : 0;
 	}
 
 	float EmyScaleOfsGet(GameLib app, int chr, float scale, int mode)
@@ -537,9 +557,16 @@ public partial class gameSystem {
 		}
 	}
 
+	// After an action: every character's normal-attack hit and critical marks, and the hit-draw
+	// flags, fall.
 	void nor_atk_flg_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_chr_max; i++)
+		{
+			app.nor_atk_hit_flg[i] = false;
+			app.nor_atk_cri_flg[i] = false;
+		}
+		app.atk_hit_draw_flg = app.atk_hit_draw_flg2 = false;
 	}
 
 	// How many skills chr learned in this battle.
@@ -581,40 +608,96 @@ public partial class gameSystem {
 		{
 			iCamera = new GameObject("battle camera").AddComponent<ItweenCamera>();
 			camPosTrans = iCamera.transform;
+			particleReqObj = app.particleSclipt2 = gameObject.AddComponent<ParticleScript2>();
 		}
 		app.ply_fbx_load_idx = -1;
 		app.gamPha = 75;
 	}
 
+	// A battle a map event starts (its group in scr_hensu[478]): as from an encounter, but the party
+	// cannot run from it.
 	void pha_btl_ini_map(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		pha_btl_ini(app);
+		app.btl_esc_flg = false;
 	}
 
+	// The next battle of a chain (mayose): the party keeps its battle state (btl_mayose_next_btl_flg)
+	// into the next group.
 	void pha_btl_ini_map2(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.mayose_btl_flg = true;
+		app.mayose_btl_num++;
+		app.btl_mayose_next_btl_flg = 1;
+		pha_btl_ini_map(app);
 	}
 
+	// The lost battle again (game over's continue): the same enemies (btl_retry_flg keeps the group
+	// and its places), the party as it came into the battle, its models back, then phase 75.
 	void pha_btl_retry_ini(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		bool esc = app.btl_esc_flg;
+		app.btl_retry_flg = 1;
+		btl_init(app);
+		app.btl_esc_flg = esc;
+		LoadPlayerModelLayerEnable(app, 1);
+		app.ply_fbx_load_idx = -1;
+		app.gamPha = 75;
 	}
 
+	// Game over's question (q_selAsk): 0 continue, 1 give up. Enter opens its confirm box
+	// (q_active2): 1 continue with a revive item (379) or, without one, for 10 points; 2 too few
+	// points (yes: the point purchase); 3 back to the title. The box's yes fades out (efe_set 14);
+	// at the fade's end the choice is done: the battle again (phase 49), or the title (122).
 	void q_select(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.efe_draw_flg != 0)
+		{
+			if ((app.efe_draw_flg & 0x80) == 0) return;
+			app.efe_draw_flg = 0;
+			if (app.q_active2 == 1)
+			{
+				if (get_have_item_num(app, 379, 1) > 0)
+				{
+					app.item_chk_cnt = 1;
+					item_chk(app, 379, 0);
+				}
+				else app.btl_shouhi_agp_num -= 10;
+				app.gamPha = 49;
+			}
+			else if (app.q_active2 == 2) requestGoKakinPointThread(app, 2, app.gamPha);
+			else app.gamPha = 122;
+			app.q_active2 = 0;
+			return;
+		}
+		for (int i = 0; i < 2; i++)
+		{
+			__setColor(app, i == app.q_selAsk ? 0xffff00 : 0xffffff);
+			drawString_sub_key(app, q_select_str[i], 960 / 2, 318 + i * 82, 1, 14 + i);
+		}
+		if ((app.joyCnt & 9) != 0) app.q_selAsk = (sbyte)((app.q_selAsk + 1) & 1);
+		else if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || (app.joyOldOffTrg & 0xc000) != 0)
+		{
+			if ((app.joyOldOffTrg & 0xc000) != 0) app.q_selAsk = (sbyte)get_sc_key_idx(app.joyOldOffTrg & 0xc000);
+			snd_req_sub(app, KEY_DIR_10, 1);
+			if (app.q_selAsk == 1) app.q_active2 = 3;
+			else app.q_active2 = get_have_item_num(app, 379, 1) > 0 || kakin_dat_get(app) + app.btl_shouhi_agp_num >= 10 ? 1 : 2;
+			app.q_selAsk = 0;
+			app.joyTrg = app.joyOldOffTrg = 0;
+		}
 	}
 
+	string[] q_select_str = { "q_select_str0", "q_select_str1" };	// continue, give up (the texts are not in the sources)
+
 	// The queue strip: the standing characters in their turn order (btl_act_que_tbl), the one to act
-	// first on the left.
+	// first on top.
 	void que_tbl_move_draw(GameLib app)
 	{
 		__setColor(app, 0xffffff);
-		for (int i = 0, x = 20; i < app.btl_chr_max - app.btl_chr_death; i++, x += 120)
+		for (int i = 0; i < app.btl_chr_max - app.btl_chr_death; i++)
 		{
 			int c = app.btl_act_que_tbl[i];
-			drawString_sub(app, c < app.btl_ply_max ? get_chr_name(app, app.scr_hensu[1211 + c]) : app.btl_mon_name[c - app.btl_ply_max], x, 20);
+			drawString_sub(app, c < app.btl_ply_max ? get_chr_name(app, app.scr_hensu[1211 + c]) : app.btl_mon_name[c - app.btl_ply_max], 20, 80 + i * 30);
 		}
 	}
 
@@ -670,14 +753,20 @@ public partial class gameSystem {
 		shared_data.efe_req_idx_start = 0;
 	}
 
+	// The running screen effect: the screen darkens as its time runs out (a fade).
 	void efe_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		drawPoly_alpha(-screen_ofx, -screen_ofy, screen_width, screen_height, 0, 100 - app.efe_draw_time * 100 / System.Math.Max(app.efe_para_fix[0], 1));
 	}
 
+	// The loaded party models (slots 0-3, and 4 the menu's leader) shown (enable 1: the menu) or
+	// put away (0: back on the field after a battle).
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i <= 4; i++)
+		{
+			if (GSYS.cobj_data_obj[i] != null) GSYS.cobj_data_obj[i].SetActive(enable != 0);
+		}
 	}
 
 	void menuTopObjRelease(GameLib app)

@@ -256,9 +256,20 @@ public partial class gameSystem {
 		return app.ply_name_tbl[chr];
 	}
 
+	// A member's small bust-up (pattern stat_bup_start_tbl[bup] + ofs) at (x,y), flipped with
+	// flip, greyed with anim 2; key makes it a touch button and sel frames it.
 	void menu_bup_draw_sub(GameLib app, int x, int y, int bup, int ofs, int anim, int flip, int mode, int pri, int key = 0, int sel = 0, int p11 = 0, int p12 = 0)
 	{
-		throw new System.NotImplementedException();
+		int ptn = stat_bup_start_tbl[bup] + ofs;
+		if (sel != 0)
+		{
+			window_draw(app, x - 4, y - 4, get_ptn_width(app, ptn) + 8, get_ptn_height(app, ptn) + 8, SYS_KEY_BUTTON_ON, 0, 100, 100);
+		}
+		draw_ptn_sub2(app, ptn, x, y, 100, 100, flip, 100, (anim == 2) ? 50 : 100, 0, 0, 0, 0, 0, 0);
+		if (key != 0)
+		{
+			sys_key_req(key, x, y, get_ptn_width(app, ptn), get_ptn_height(app, ptn), 1, 2);
+		}
 	}
 
 	int get_skill_icon(GameLib app, int skill)
@@ -396,7 +407,7 @@ public partial class gameSystem {
 
 	void hen_gold_add(GameLib app, int gold)
 	{
-		throw new System.NotImplementedException();
+		sint_set(app, app.scr_hensu, 469, (int)System.Math.Clamp((long)sint_get(app, app.scr_hensu, 469) + gold, 0L, 99999999L));
 	}
 
 	/// <summary>

@@ -677,7 +677,7 @@ public partial class gameSystem {
 	
 	short[,] sub_quest_mon_cnt;
 	short[] monsterGroupZukanIdxTbl;
-	string[] emy_anime_name_tbl;
+	string[] emy_anime_name_tbl = { "Wait", "Open", "Attack", "Damage", "Skill", "Auto", "Box_Wait" };	// the enemies' animator states
 	float[][] btl_nakama_pos_dat_sub;
-	byte[][] btl_drop_rnd_tbl;
+	byte[][] btl_drop_rnd_tbl = { new byte[] { 50, 50 }, new byte[] { 50, 50 }, new byte[] { 50, 50 }, new byte[] { 50, 50 } };	// per difficulty: % for drops 16 and 17
 }
