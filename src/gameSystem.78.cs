@@ -295,7 +295,8 @@ public partial class gameSystem {
 	}
 
 	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
-	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target) unless
+	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target, where the
+	// back key's label makes it return) unless
 	// auto is on (auto_brain_set), an enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
 	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
@@ -344,6 +345,7 @@ public partial class gameSystem {
 				if (app.selBtl == 0)
 				{
 					app.btl_pha = 7;
+					app.sftKeyChg = 3;
 					for (app.selUse = 0; app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0; app.selUse++) ;
 				}
 				else if (app.selBtl == 1)
@@ -366,7 +368,11 @@ public partial class gameSystem {
 				do app.selUse = (app.selUse + d) % app.btl_emy_max;
 				while (app.btl_chr_hp[app.selUse + app.btl_ply_max] <= 0);
 			}
-			else if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) app.btl_pha = 2;
+			else if ((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				app.sftKeyChg = 0;
+				app.btl_pha = 2;
+			}
 			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
 			{
 				app.Attack_Target = (short)(app.selUse + app.btl_ply_max);
@@ -374,6 +380,7 @@ public partial class gameSystem {
 			}
 			break;
 		case 3:
+			app.sftKeyChg = 0;
 			atk_hit_chk(app, a, app.Attack_Target, 0);
 			app.nor_atk_hit_flg[app.Attack_Target] = app.attack_hit_flg;
 			app.nor_atk_cri_flg[app.Attack_Target] = (app.other_flg & SYS_KEY_BUTTON_ON) != 0;
@@ -633,14 +640,13 @@ public partial class gameSystem {
 	}
 
 	// The lost battle again (game over's continue): the same enemies (btl_retry_flg keeps the group
-	// and its places), the party as it came into the battle, its models back, then phase 75.
+	// and its places), the party as it came into the battle, then phase 75.
 	void pha_btl_retry_ini(GameLib app)
 	{
 		bool esc = app.btl_esc_flg;
 		app.btl_retry_flg = 1;
 		btl_init(app);
 		app.btl_esc_flg = esc;
-		LoadPlayerModelLayerEnable(app, 1);
 		app.ply_fbx_load_idx = -1;
 		app.gamPha = 75;
 	}
@@ -683,7 +689,9 @@ public partial class gameSystem {
 			if (app.q_selAsk == 1) app.q_active2 = 3;
 			else app.q_active2 = get_have_item_num(app, 379, 1) > 0 || kakin_dat_get(app) + app.btl_shouhi_agp_num >= 10 ? 1 : 2;
 			app.q_selAsk = 0;
+			// The box takes no key for a few frames, so this press does not answer it too.
 			app.joyTrg = app.joyOldOffTrg = 0;
+			app.joy_wait = 3;
 		}
 	}
 
@@ -759,13 +767,14 @@ public partial class gameSystem {
 		drawPoly_alpha(-screen_ofx, -screen_ofy, screen_width, screen_height, 0, 100 - app.efe_draw_time * 100 / System.Math.Max(app.efe_para_fix[0], 1));
 	}
 
-	// The loaded party models (slots 0-3, and 4 the menu's leader) shown (enable 1: the menu) or
-	// put away (0: back on the field after a battle).
+	// The loaded party models (slots 0-3, and 4 the menu's leader) on the 3D camera's layer (enable
+	// 1: the menu shows them) or off every camera's (0: back on the field after a battle).
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
 		for (int i = 0; i <= 4; i++)
 		{
-			if (GSYS.cobj_data_obj[i] != null) GSYS.cobj_data_obj[i].SetActive(enable != 0);
+			if (enable != 0) g3d_req(GSYS.cobj_data_obj[i], -1);
+			else g3d_del_req(GSYS.cobj_data_obj[i], -1);
 		}
 	}
 

@@ -1,0 +1,121 @@
+using UnityEngine;
+using Xunit;
+
+// The battle from the field's encounter to its end: the encounter as encounter_chk and run_scr end
+// it (the group in scr_hensu[478], the effect's end: phase 32), the turns by the keys, the result
+// back to the field, and game over.
+[Collection("persistent data")]
+public class BattleTests
+{
+	// A new game on the first map, its opening read through, then the encounter with group 1 (two
+	// monsters); hero_hp > 0 sets the hero's HP before it.
+	static gameSystem.GameLib battle(int hero_hp = 0)
+	{
+		string dir = StartTests.fresh_folder();
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(dir);
+		GameScene.Run(200);
+		// Keys on, New game, the difficulty chosen twice.
+		for (int i = 0; i < 4; i++) GameScene.Press(KeyCode.Return);
+		GameScene.Run(100);
+		gameSystem.GameLib app = GameScene.App;
+		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++) GameScene.Press(KeyCode.Return);
+		Assert.Equal(13, app.gamPha);
+		if (hero_hp > 0)
+		{
+			app.scr_hensu[555] = (short)hero_hp;
+			app.scr_hensu[1276] = 0;
+		}
+		app.scr_hensu[478] = 1;
+		app.gamPha = 32;
+		Assert.Empty(GameScene.Run(10));
+		Assert.Equal(34, app.gamPha);
+		return app;
+	}
+
+	// Waits for the party's command (btl_pha 2) and presses the keys, or for the battle's end
+	// (the result, btl_pha 9, or game over).
+	static void turn(gameSystem.GameLib app, params KeyCode[] keys)
+	{
+		for (int i = 0; i < 400 && app.btl_pha != 2 && app.btl_pha != 9 && app.gamPha == 34; i++) Assert.Empty(GameScene.Run(1));
+		if (app.btl_pha != 2 || app.gamPha != 34) return;
+		foreach (KeyCode key in keys) Assert.Empty(GameScene.Press(key));
+	}
+
+	static int gold(gameSystem.GameLib app)
+	{
+		return (app.scr_hensu[469] & 65535) | (app.scr_hensu[470] << 16);
+	}
+
+	[Fact]
+	public void attacks_win_the_battle_and_the_result_gives_gold_and_a_level_back_on_the_field()
+	{
+		gameSystem.GameLib app = battle();
+		Assert.Equal(1, app.btl_ply_max);
+		Assert.Equal(3, app.btl_chr_max);
+		Assert.Contains("monster_name_tbl1", GameScene.DrawnText());
+		// The back key in the target choice returns to the commands.
+		turn(app, KeyCode.Return);
+		Assert.Equal(7, app.btl_pha);
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Equal(2, app.btl_pha);
+		for (int i = 0; i < 10 && app.btl_pha != 9; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Equal(9, app.btl_pha);
+		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
+		Assert.True(app.btl_get_exp >= 10);
+		int before = gold(app);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(before + app.btl_get_gold, gold(app));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Run(20));
+		Assert.Equal(13, app.gamPha);
+		Assert.Equal(1, app.scr_hensu[899]);
+	}
+
+	[Fact]
+	public void a_lost_battle_asks_for_points_it_lacks_and_giving_up_returns_to_the_title()
+	{
+		gameSystem.GameLib app = battle(1);
+		for (int i = 0; i < 10 && app.gamPha == 34; i++) turn(app, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Empty(GameScene.Run(10));
+		Assert.Equal(39, app.gamPha);
+		// Continue, without a revive item or points: the box says they are too few.
+		Assert.Empty(GameScene.Press(KeyCode.UpArrow));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(2, app.q_active2);
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Equal(0, app.q_active2);
+		Assert.Empty(GameScene.Press(KeyCode.DownArrow));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(3, app.q_active2);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(7, app.gamPha);
+	}
+
+	[Fact]
+	public void continuing_with_the_revive_item_fights_the_same_enemies_again()
+	{
+		gameSystem.GameLib app = battle(1);
+		app.scr_flg[600 + 379 - 330] = 1;
+		for (int i = 0; i < 10 && app.gamPha == 34; i++) turn(app, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Empty(GameScene.Run(10));
+		Assert.Equal(39, app.gamPha);
+		Assert.Empty(GameScene.Press(KeyCode.UpArrow));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.q_active2);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		for (int i = 0; i < 80 && app.gamPha != 34; i++) Assert.Empty(GameScene.Run(1));
+		Assert.Equal(34, app.gamPha);
+		Assert.Equal(1, app.btl_retry_flg);
+		Assert.Equal(0, app.scr_flg[600 + 379 - 330]);
+		Assert.Equal(new short[] { 0, 1, -1, -1 }, app.now_monster_group_tbl);
+		Assert.Equal(30, app.btl_chr_hp[1]);
+	}
+}
