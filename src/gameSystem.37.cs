@@ -16,7 +16,8 @@ public partial class gameSystem
 		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
 		{ 3f, 0, -2f }, { 3f, 0, 0f }, { 3f, 0, 2f }, { 4.5f, 0, -2f }, { 4.5f, 0, 0f }, { 4.5f, 0, 2f }, { 6f, 0, -2f }, { 6f, 0, 0f }, { 6f, 0, 2f },
 	};
-	// Per battle field: 0 "bk" variant, 1-3 light angles, 4 intensity, 9-11 colour (plainest: one field).
+	// The directional light of each battle field (row 0 also the menu's): [0] 1 for the "bk" map,
+	// [1-3] Euler angles, [4] intensity, [9-11] colour 0-255. Plainest: one white light.
 	private float[][] btl_d_light_tbl = { new float[] { 0, 50, -30, 0, 1, 0, 0, 0, 0, 255, 255, 255 } };
 	private string[] map_fbx_name_tbl = { "btbg_00" };
 	// Per map place: its battle field, and the fields of its scroll-stop areas (-1: none).

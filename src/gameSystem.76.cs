@@ -21,24 +21,29 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
-	// Starts screen effect type (efe_draw_flg) lasting p1 frames after wait frames; disp_efe_ctrl
-	// runs it and efe_draw draws it.
+	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long, p2
+	// and p3 kept for its kind (efe_para_fix), wait the message key wait it leaves
+	// (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
 		app.efe_draw_flg = type & 0x7f;
-		app.efe_para_fix[0] = app.efe_draw_time = System.Math.Max(p1, 1);
+		app.efe_draw_time = System.Math.Max(p1, 1);
+		app.efe_draw_st_time = 0;
+		app.efe_para_fix[0] = p1;
 		app.efe_para_fix[1] = p2;
 		app.efe_para_fix[2] = p3;
-		app.efe_draw_st_time = wait;
+		app.efe_draw_key_wait = wait;
 	}
 
-	// A frame of the running screen effect: its wait, then its time; at the end efe_draw_flg takes
-	// bit 0x80. True once it has ended.
+	// A frame of the running effect; true once it has run its frames. With none left (the field's
+	// run_scr ends and clears the effects it drives, the return-to-title fade among them), there is
+	// nothing to wait for: it reads as run out.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		if (app.efe_draw_st_time > 0) app.efe_draw_st_time--;
-		else if (app.efe_draw_time > 0) app.efe_draw_time--;
-		if (app.efe_draw_time <= 0) app.efe_draw_flg |= 0x80;
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time))
+		{
+			app.efe_draw_flg |= 0x80;
+		}
 		return (app.efe_draw_flg & 0x80) != 0;
 	}
 
@@ -54,7 +59,8 @@ public partial class gameSystem
 			return;
 		}
 		move_chr_tbl[slot] = -1;
-		app.move_chr_cnt--;
+		// The skip of a conversation zeroes the count before it ends the player's move.
+		app.move_chr_cnt = System.Math.Max(0, app.move_chr_cnt - 1);
 		if (chr < 190)
 		{
 			app.gchr_object_x[chr] = app.gchr_x[chr];
@@ -87,15 +93,20 @@ public partial class gameSystem
 		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
-	// Keeps where the two player characters (0 the leader, 1 its partner) stand for the save:
-	// map place map, sub packed as gctrl_play_make packs it, and their cells' pixels.
+	/// <summary>
+	/// Keeps where the two player characters (leads 0 and 1) stand on map, place sub: the packed map
+	/// number and the cell, in the slots gctrl_play_make fills and the map load puts them back from.
+	/// </summary>
 	void sp_chr_save(GameLib app, int map, int sub)
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
-			app.scr_hensu[3892 + i] = app.gchr_object_x[i];
-			app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+			if (app.gchr_flg[i] != 0)
+			{
+				app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
+				app.scr_hensu[3892 + i] = app.gchr_object_x[i];
+				app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+			}
 		}
 	}
 
@@ -649,6 +660,6 @@ public partial class gameSystem
 	/// </summary>
 	int skill_use_chk(GameLib app, int chr, int skill, int tbl_idx, int nakama_idx, int sp, int mode)
 	{
-		throw new System.NotImplementedException();
+		return (sp < ace_shouhi_sp_get(app, chr, skill_data_tbl[skill][0], skill)) ? 1 : 0;
 	}
 }

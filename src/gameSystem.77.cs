@@ -70,14 +70,11 @@ public partial class gameSystem {
 		return hit;
 	}
 
-	// chr's place in the party order (scr_hensu[430..435]), -1 when chr is not in the party.
+	// Member chr's place in the party order (scr_hensu[430..435]), -1 when it is not in it.
 	int btl_narabi_idx_get(GameLib app, int chr)
 	{
-		for (int i = 0; i < 6; i++)
-		{
-			if (app.scr_hensu[430 + i] == chr) return i;
-		}
-		return -1;
+		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 430, 6);
+		return (i < 0) ? -1 : i - 430;
 	}
 
 	// The followers are the party members after the leader, in party order (-1 none).
@@ -250,9 +247,10 @@ public partial class gameSystem {
 		return app.atrWlkCnt[mode] > 0 && atr > app.atrWlk[mode] - app.atrWlkCnt[mode] && atr <= app.atrWlk[mode] ? 1 : 0;
 	}
 
+	// The map character, other than chr, on the point x, y (gctrl_chr_idx_search); -1 none.
 	int chr_hit_chk(GameLib app, int chr, short x, short y, int mode)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search(app, chr, x, y, mode);
 	}
 
 	int chr_hit_chk2(GameLib app, int chr, short x, short y)
@@ -272,9 +270,18 @@ public partial class gameSystem {
 		return app.map_png_num;
 	}
 
+	// The warp (worp_x, _y and its box) at the point x, y that character chr could take; -1 none.
 	int gctrl_worp_idx_search(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.worp_chr_cnt; i++)
+		{
+			if (app.worp_flg[i] != 0 && x >= app.worp_x[i] && x < app.worp_x[i] + System.Math.Max(60, (int)app.worp_atr_size_x[i])
+				&& y >= app.worp_y[i] && y < app.worp_y[i] + System.Math.Max(60, (int)app.worp_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	// 1 when character chr, settled on its cell, stands over a hole (attribute 22, the one a map
@@ -427,9 +434,24 @@ public partial class gameSystem {
 		app.town_in_flg = chk_ply_spc(app, app.plyIdx, 0) | chk_ply_spc(app, app.plyIdx, 4);
 	}
 
+	// The map's treasure chest (the characters from tboxIdx, get_map_item_cnt of them) whose box
+	// holds x, y; -1 none.
 	int chr_box_hit_chk(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		if (app.tboxIdx < 0)
+		{
+			return -1;
+		}
+		int last = System.Math.Min(app.tboxIdx + get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]), app.eveChrCnt);
+		for (int i = app.tboxIdx; i < last; i++)
+		{
+			if (i != chr && gchr_chk_life(app, i) && x >= app.gchr_x[i] && x < app.gchr_x[i] + System.Math.Max(60, app.gchr_atr_size_x[i])
+				&& y >= app.gchr_y[i] && y < app.gchr_y[i] + System.Math.Max(60, app.gchr_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)
@@ -463,9 +485,17 @@ public partial class gameSystem {
 		}
 	}
 
+	// Follower fairy (party member fairy_narabi[fairy]) drawn where the map draws its characters,
+	// with the pattern of its facing from the leader's image (image_ptn[1]).
 	void fairy_draw(GameLib app, int fairy)
 	{
-		throw new System.NotImplementedException();
+		if (app.fairy_narabi[fairy] < 0)
+		{
+			return;
+		}
+		int x = app.fairy_x[fairy] - app.scr_x + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
+		int y = app.fairy_y[fairy] - app.scr_y + app.map_write_ofy - screen_ofy;
+		gchr_draw_chr(app, chr_ptn_idx_tbl[0][1], x, y, app.image_ptn[1] + app.fairy_disp_muki[fairy], 100, 100, 0, 0);
 	}
 
 	// The map heights (low four bits of map_dat_height) under the four corners of character
@@ -485,9 +515,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// Map character lvl back where and as it was made: position, target, facing and speed.
 	void gchr_Reset(GameLib app, int lvl)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_x[lvl] = app.gchr_old_x[lvl] = app.gchr_object_x[lvl] = app.gchr_make_x[lvl];
+		app.gchr_y[lvl] = app.gchr_old_y[lvl] = app.gchr_object_y[lvl] = app.gchr_make_y[lvl];
+		app.gchr_z[lvl] = app.gchr_object_z[lvl] = app.gchr_make_z[lvl];
+		app.gchr_muki[lvl] = app.gchr_move_muki[lvl] = app.gchr_make_muki[lvl];
+		app.gchr_spd[lvl] = app.gchr_bas_spd[lvl];
+		app.gchr_think_cnt[lvl] = 0;
 	}
 
 	// gctrl_chr_idx_search; opt 1 passes over the warp character worp_chr_idx.
@@ -597,14 +633,31 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The target mark on the mini map: a cell-sized square at px, py that blinks with sysTim.
 	void mini_map_obj_pos_draw(GameLib app, int px, int py, int step)
 	{
-		throw new System.NotImplementedException();
+		if ((app.sysTim >> 3 & 1) == 1)
+		{
+			__setColor(app, 0xffff00);
+			_fillRect(px, py, step, step);
+		}
 	}
 
+	// Marks the mini map's target (map scr_hensu[3868], cell 3869/3870) at x, y; mode -1 instead
+	// clears the mark when it lies on the box of size kind x col at x, y (a chest just opened).
 	void mini_map_point_set(GameLib app, short x, short y, int kind, int col, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (mode != -1)
+		{
+			app.scr_hensu[3868] = (short)app.mapNum;
+			app.scr_hensu[3869] = (short)(x / 60);
+			app.scr_hensu[3870] = (short)(y / 60);
+		}
+		else if (app.scr_hensu[3868] == app.mapNum && app.scr_hensu[3869] * 60 >= x && app.scr_hensu[3869] * 60 < x + System.Math.Max(kind, 60)
+			&& app.scr_hensu[3870] * 60 >= y && app.scr_hensu[3870] * 60 < y + System.Math.Max(col, 60))
+		{
+			app.scr_hensu[3868] = -1;
+		}
 	}
 
 	// While the repel item works: 1 when monster group group (its level in monster_group_lv_tbl)

@@ -25,9 +25,10 @@ public partial class gameSystem {
 		return mode != 1 || size == -1 || app.monster_dat_tbl[i - app.btl_ply_max][1] == size ? 1 : 0;
 	}
 
+	// Where item is in have_item_list, -1 when it is not there.
 	int have_item_list_idx_get(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(app.have_item_list, (short)item, 0, app.have_item_list_max);
 	}
 
 	// Damage and healing stop at the HP cap (9,999,999).
@@ -52,10 +53,11 @@ public partial class gameSystem {
 		return n;
 	}
 
-	// chr's formation place (scr_hensu[1211..1216]), -1 when chr is not in the formation.
+	// The battle-order place of character chr: its place in the formation (scr_hensu[1211..1216])
+	// counting only filled places (btl_tidx_get); -1 when it is not in it.
 	int btl_tairetu_idx_get(GameLib app, int chr)
 	{
-		return tairetu_idx_get(app, chr);
+		return btl_tidx_get(app, chr);
 	}
 
 	// A side's action time (btl_act_que_time_cnt, the larger acts first) at the battle's start:
@@ -75,9 +77,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// SP a skill costs member chr: its table cost (no equipment here lowers it).
 	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
 	{
-		throw new System.NotImplementedException();
+		return base_cost;
 	}
 
 	void btl_attack_dat_set(GameLib app)
@@ -189,9 +192,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
 	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
 	int jyogai_chk(GameLib app, int side)
@@ -204,9 +208,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The members in the formation.
 	int tairetu_num_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return leader_num_get(app);
 	}
 
 	// 1 when chr's normal attack reaches past its first target (more than one swing, nor_atk_num),
@@ -458,9 +463,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation place of character slot counting empty places too (tairetu_idx_get).
 	int btl_tairetu_idx_get2(GameLib app, int slot)
 	{
-		throw new System.NotImplementedException();
+		return tairetu_idx_get(app, slot);
 	}
 
 	// The damage popups: each queued request (req_dam_tbl) waits its frames ([4]), then shows its
@@ -536,9 +542,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The party's battle formation (JIN_SET), kept in scr_hensu[1161] and saved with the party.
 	void jinkei_set(GameLib app, int formation)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[1161] = (short)formation;
 	}
 
 	// Frees every move and rotate request slot (entry 0 -1).
@@ -738,14 +745,35 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The formation follows the party (PRSET): a member who left the party leaves its place, and
+	// a party member without one takes the first free place.
 	void tairetu_koritu_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 6; i++)
+		{
+			if (app.scr_hensu[1211 + i] != -1 && System.Array.IndexOf(app.scr_hensu, app.scr_hensu[1211 + i], 430, 6) < 0)
+			{
+				app.scr_hensu[1211 + i] = -1;
+			}
+		}
+		for (int i = 0; i < 6; i++)
+		{
+			int chr = app.scr_hensu[430 + i];
+			int free = System.Array.IndexOf(app.scr_hensu, (short)-1, 1211, 6);
+			if (chr >= 0 && tairetu_idx_get(app, chr) == -1 && free >= 0)
+			{
+				app.scr_hensu[free] = (short)chr;
+			}
+		}
 	}
 
+	// After a member left: a formation left empty takes the leader alone.
 	void tairetu_tandoku_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (leader_num_get(app) == 0 && app.scr_hensu[430] >= 0)
+		{
+			app.scr_hensu[1211] = app.scr_hensu[430];
+		}
 	}
 
 	/// <summary>
@@ -761,31 +789,68 @@ public partial class gameSystem {
 		shared_data.efe_req_idx_start = 0;
 	}
 
-	// The running screen effect: the screen darkens as its time runs out (a fade).
+	// Draws the running effect over the screen: a fade (13 in, 14 out) as black of the alpha its
+	// frames reach; a finished fade-out stays black.
 	void efe_draw(GameLib app)
 	{
-		drawPoly_alpha(-screen_ofx, -screen_ofy, screen_width, screen_height, 0, 100 - app.efe_draw_time * 100 / System.Math.Max(app.efe_para_fix[0], 1));
+		int type = app.efe_draw_flg & 0x7f;
+		if (type != KEY_DIR_SC_DN && type != 14)
+		{
+			return;
+		}
+		int alpha = 255 * System.Math.Min(app.efe_draw_st_time, app.efe_draw_time) / app.efe_draw_time;
+		if (type == KEY_DIR_SC_DN)
+		{
+			alpha = 255 - alpha;
+		}
+		fillRectRGB(0, 0, 960, 640, alpha << KEY_DIR_10, 0, 1);
 	}
 
-	// The loaded party models (slots 0-3, and 4 the menu's leader) on the 3D camera's layer (enable
-	// 1: the menu shows them) or off every camera's (0: back on the field after a battle).
+	// Shows (1, on the 3D camera's layer) or hides (0, on layer 20, which no camera draws) the
+	// party's models in object slots 0-5.
 	void LoadPlayerModelLayerEnable(GameLib app, int enable)
 	{
-		for (int i = 0; i <= 4; i++)
+		for (int i = 0; i < 6; i++)
 		{
-			if (enable != 0) g3d_req(GSYS.cobj_data_obj[i], -1);
-			else g3d_del_req(GSYS.cobj_data_obj[i], -1);
+			if (GSYS.cobj_data_obj[i] != null)
+			{
+				foreach (Transform t in GSYS.cobj_data_obj[i].GetComponentsInChildren<Transform>(true))
+				{
+					t.gameObject.layer = enable != 0 ? cam_layer : 20;
+				}
+			}
 		}
 	}
 
+	// Leaving the menu: the leader's model it loaded (object 4) and its textures go, and the
+	// texture numbers kept for its two top characters are forgotten, so ChrTexReset loads them
+	// anew next time.
 	void menuTopObjRelease(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (GSYS.cobj_data_obj[4] != null)
+		{
+			GSYS.material_del_tex(4);
+			GSYS.obj_renderer[4] = null;
+			deleteGameObjectRec(4);
+			deleteTexRec(104);
+			deleteTexRec(112);
+			deleteTexRec(KEY_ALL_WORK_IDX);
+			deleteTexRec(128);
+			deleteTexRec(136);
+		}
+		for (int i = 0; i < 2; i++)
+		{
+			app.topChaWepTexNo[i] = app.topChaWep2TexNo[i] = app.topChaBodyTexNo[i] = 255;
+		}
 	}
 
+	// Keeps, for top character data_idx, the texture numbers of chr's weapons and armour now on,
+	// as ChrTexReset compares them.
 	void ChrTexNoKeep(GameLib app, int chr, int data_idx)
 	{
-		throw new System.NotImplementedException();
+		app.topChaWepTexNo[data_idx] = (byte)(app.scr_hensu[675 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[675 + chr] - 90] : 0);
+		app.topChaWep2TexNo[data_idx] = (byte)(app.scr_hensu[985 + chr] >= 90 ? wep_tex_chg_tbl[app.scr_hensu[985 + chr] - 90] : 0);
+		app.topChaBodyTexNo[data_idx] = (byte)(app.scr_hensu[683 + chr] >= 170 ? amr_tex_chg_tbl[app.scr_hensu[683 + chr] - 170] : 0);
 	}
 
 	/// <summary>
