@@ -4,9 +4,10 @@ using UnityEngine;
 // Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
+	// Status flags flg of character idx (btl_chr_stat) raised, or with clear cleared.
 	void btl_stat_flg_set(GameLib app, int idx, int flg, int clear)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_stat[idx] = (short)(clear != 0 ? app.btl_chr_stat[idx] & ~flg : app.btl_chr_stat[idx] | flg);
 	}
 
 	// A damage (negative) or healing popup request on target for 20 frames after wait frames, kind
@@ -39,7 +40,7 @@ public partial class gameSystem {
 
 	void btl_chr_flg_set3(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg3[idx] |= flg;
 	}
 
 	// How many of a side (0 the party, 1 the enemies) still stand.
@@ -72,9 +73,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The size (%) enemy idx is drawn at against its own base size (btl_chr_scale over _kp).
 	int emy_draw_rate_get(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return (int)(System.Math.Abs(app.btl_chr_scale[idx, 1]) * 100 / System.Math.Max(System.Math.Abs(app.btl_chr_scale_kp[idx, 1]), 0.01f));
 	}
 
 	// SP a skill costs member chr: its table cost (no equipment here lowers it).
@@ -83,9 +85,12 @@ public partial class gameSystem {
 		return base_cost;
 	}
 
+	// The normal attack as the actor's action: its effect (13), command 1 and no skill.
 	void btl_attack_dat_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.btl_effect = 13;
+		app.btl_com_dat = 1;
+		app.skillIdxSta = 0;
 	}
 
 	/// <summary>
@@ -100,9 +105,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The result's banner for the skill_idx-th skill battle member chr learned: who learned which.
 	string GetSkillSyutokuName(GameLib app, int chr, int skill_idx, string skill_name)
 	{
-		throw new System.NotImplementedException();
+		return get_chr_name(app, app.scr_hensu[1211 + chr]) + " " + skill_name;
 	}
 
 	// Each placed enemy's row of monster_data_tbl into monster_dat_tbl.
@@ -124,9 +130,15 @@ public partial class gameSystem {
 		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 80, 80, 100, 100, 40, 100, 100, -1, 1, -1, 0, 0, 0 },
 	};
 
+	// chr's normal-attack target: target while it can be attacked, else the first enemy that can.
 	int nor_atk_tag_set(GameLib app, int chr, int target)
 	{
-		throw new System.NotImplementedException();
+		for (int i = app.btl_ply_max; target < 0 || target >= app.btl_chr_max || btl_atk_chk(app, target) == 0; i++)
+		{
+			if (i >= app.btl_chr_max) return target;
+			target = i;
+		}
+		return target;
 	}
 
 	void para_all_up_set(GameLib app, int idx, int amount, int mode)
@@ -165,9 +177,10 @@ public partial class gameSystem {
 		return area >= 6 && area < 15 ? app.area_emy_idx_tbl[area - 6] : -1;
 	}
 
+	// 1 when character idx can be attacked: standing, and not hidden in the dark.
 	int btl_atk_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return app.btl_chr_hp[idx] > 0 && ace_shade_chk(app, idx, 0) == 0 ? 1 : 0;
 	}
 
 	// The battle's texts: the message log, and while moji_time runs the first strike's or the
@@ -203,9 +216,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 while character idx reflects (its one-shot reflect flags, 0x20000000 or 0x2000 of
+	// btl_chr_flg, which dam_draw_req spends).
 	int reflect_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return (app.btl_chr_flg[idx] & 0x20002000) != 0 ? 1 : 0;
 	}
 
 	// The members in the formation.
@@ -245,14 +260,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// Raises flags flg of character idx (btl_chr_flg; _set2 btl_chr_flg2, _set3 btl_chr_flg3).
 	void btl_chr_flg_set(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg[idx] |= flg;
 	}
 
 	void btl_chr_flg_set2(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg2[idx] |= flg;
 	}
 
 	// The cockpit: each member's name, HP and SP along the bottom; while a member chooses, its
@@ -429,7 +445,8 @@ public partial class gameSystem {
 			if (app.result_phase == 0)
 			{
 				// The gold, the drops, and the experience: each next level's need (sint
-				// 907 + chr * 2) that it covers is a level-up, which the result applies.
+				// 907 + chr * 2) that it covers is a level-up, which the result applies with the
+				// skills it teaches.
 				hen_gold_add(app, app.btl_get_gold + app.btl_get_gold_bonus);
 				for (int i = 0; i < app.get_item_cnt; i++) item_chk(app, app.getItem[i], 1);
 				for (int i = 0; i < app.btl_ply_max; i++)
@@ -441,6 +458,11 @@ public partial class gameSystem {
 					{
 						app.lvup_cnt[0][i]++;
 						next += lvup_exp_tbl[0] + lvup_exp_tbl[1] * lv;
+						// The skills this level teaches (bskill_lv_tbl), for the result's banner.
+						for (int k = 0; c < bskill_lv_tbl.Length && k + 1 < bskill_lv_tbl[c].Length; k += 2)
+						{
+							if (bskill_lv_tbl[c][k + 1] == lv) app.btl_get_skill[i][now_get_skill_max(app, i)] = (short)(bskill_lv_tbl[c][k] + 1);
+						}
 					}
 					sint_set(app, app.scr_hensu, 907 + c * 2, next);
 				}
@@ -735,9 +757,20 @@ public partial class gameSystem {
 
 	short[,] semi_auto_dat = new short[6, 2];
 
+	// The targets of an action of range kind tag aimed at idx, into btl_tag_set_tbl
+	// (btl_target_set_sub): for the whole-side kinds (2, 6) every standing one of idx's side, else
+	// idx alone.
 	void skl_target_set_sub(GameLib app, int idx, int tag, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (tag != 2 && tag != 6)
+		{
+			btl_target_set_sub(app, idx, mode);
+			return;
+		}
+		for (int i = idx < app.btl_ply_max ? 0 : app.btl_ply_max; i < (idx < app.btl_ply_max ? app.btl_ply_max : app.btl_chr_max); i++)
+		{
+			if (app.btl_chr_hp[i] > 0) btl_target_set_sub(app, i, mode);
+		}
 	}
 
 	void tag_req_wait_reset(GameLib app)

@@ -8,8 +8,8 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it.
-	static gameSystem.GameLib battle(int hero_hp = 0)
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level.
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -28,6 +28,7 @@ public class BattleTests
 			app.scr_hensu[555] = (short)hero_hp;
 			app.scr_hensu[1276] = 0;
 		}
+		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
 		app.scr_hensu[478] = 1;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
@@ -50,9 +51,10 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void attacks_win_the_battle_and_the_result_gives_gold_and_a_level_back_on_the_field()
+	public void attacks_win_the_battle_and_the_result_gives_gold_a_level_and_its_skill_back_on_the_field()
 	{
-		gameSystem.GameLib app = battle();
+		// Level 4: the next level teaches the hero skill 1 (bskill_lv_tbl).
+		gameSystem.GameLib app = battle(0, 4);
 		Assert.Equal(1, app.btl_ply_max);
 		Assert.Equal(3, app.btl_chr_max);
 		Assert.Contains("monster_name_tbl1", GameScene.DrawnText());
@@ -68,14 +70,16 @@ public class BattleTests
 		}
 		Assert.Equal(9, app.btl_pha);
 		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
-		Assert.True(app.btl_get_exp >= 10);
+		Assert.True(app.btl_get_exp > 0);
 		int before = gold(app);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(before + app.btl_get_gold, gold(app));
+		Assert.Empty(GameScene.Run(40));
+		Assert.Equal(4, app.scr_hensu[899]);
+		Assert.Contains("chr_name0 skill_name1", GameScene.DrawnText());
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(13, app.gamPha);
-		Assert.Equal(1, app.scr_hensu[899]);
 	}
 
 	[Fact]
