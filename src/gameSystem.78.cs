@@ -272,7 +272,7 @@ public partial class gameSystem {
 	}
 
 	// The cockpit: each member's name, HP and SP along the bottom; while a member chooses, its
-	// commands (attack, guard, auto, keys; the chosen one in yellow) and, choosing a target, the
+	// commands (attack, guard, auto, keys, item; the chosen one in yellow) and, choosing a target, the
 	// enemy's name over it.
 	void btl_cock_draw(GameLib app)
 	{
@@ -298,21 +298,37 @@ public partial class gameSystem {
 	}
 
 	// The cockpit's command names (each reads as its own name: the texts are not in the sources).
-	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3" };
+	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3", "btl_com_str4" };
 
 	void btl_data_ini(GameLib app)
 	{
 		throw new System.NotImplementedException();
 	}
 
+	// The items the bag holds that battle can use (item_effect_no_tbl[0] not -1), numbers below
+	// start, at most max, into have_item_list.
 	void btl_item_list_set(GameLib app, int start, int mode, int max)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		for (int i = 0; i < start && app.have_item_list_max < max; i++)
+		{
+			if (item_effect_no_tbl[i][0] != -1 && get_have_item_num(app, i, 1) > 0) app.have_item_list[app.have_item_list_max++] = (short)i;
+		}
 	}
 
+	// The actor uses item have_item_list[item_idx] on target: the item effect (14) with the HP its
+	// heal effect gives (item_heal_hp_add_tbl) as btl_damage_point; one leaves the bag.
 	void btl_item_use_dat_set(GameLib app, int item_idx, int mode, int target)
 	{
-		throw new System.NotImplementedException();
+		int item = app.have_item_list[item_idx];
+		int heal = item_dat_tbl[item][2];
+		app.itemIdx = item_idx;
+		app.btl_com_dat = 3;
+		app.btl_effect = 14;
+		app.Attack_Target = (short)target;
+		app.btl_damage_point = heal >= 1 && heal <= item_heal_hp_add_tbl.Length ? item_heal_hp_add_tbl[heal - 1] : 0;
+		app.item_chk_cnt = 1;
+		item_chk(app, item, 0);
 	}
 
 	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
@@ -357,9 +373,10 @@ public partial class gameSystem {
 			}
 			goto case 3;
 		case 2:
-			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys.
-			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % 4);
-			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + 3) % 4);
+			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys, 4 an item
+			// (the first the bag holds for battle, on the member; none: refused).
+			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % btl_com_str.Length);
+			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + btl_com_str.Length - 1) % btl_com_str.Length);
 			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
 			{
 				snd_req_sub(app, KEY_DIR_10, 1);
@@ -373,6 +390,13 @@ public partial class gameSystem {
 				{
 					def_action_set(app);
 					app.btl_pha = 5;
+				}
+				else if (app.selBtl == 4)
+				{
+					btl_item_list_set(app, 90, 1, KEY_DIR_13);
+					if (app.have_item_list_max == 0) break;
+					btl_item_use_dat_set(app, 0, 0, a);
+					goto case 3;
 				}
 				else
 				{
@@ -401,13 +425,17 @@ public partial class gameSystem {
 			}
 			break;
 		case 3:
+			// An item (btl_com_dat 3, set up by btl_item_use_dat_set) takes effect at once; an
+			// attack rolls its hit, then plays.
 			app.sftKeyChg = 0;
+			app.btl_pha = 4;
+			app.btlaniTime = 0;
+			if (app.btl_com_dat == 3) break;
 			atk_hit_chk(app, a, app.Attack_Target, 0);
 			app.nor_atk_hit_flg[app.Attack_Target] = app.attack_hit_flg;
 			app.nor_atk_cri_flg[app.Attack_Target] = (app.other_flg & SYS_KEY_BUTTON_ON) != 0;
 			app.btl_effect = 13;
 			app.btlaniTime = KEY_DIR_SC_UP;
-			app.btl_pha = 4;
 			break;
 		case 4:
 			btl_efe_draw(app, app.Attack_Target);

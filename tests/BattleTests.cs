@@ -83,6 +83,21 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member()
+	{
+		gameSystem.GameLib app = battle();
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.btl_pha);
+		Assert.Equal(4, app.selBtl);
+		app.scr_flg[720] = 1;
+		Assert.True(app.btl_chr_hp[0] < app.btl_chr_hp_max[0]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(0, app.scr_flg[720]);
+		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
+		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
+	}
+
+	[Fact]
 	public void a_lost_battle_asks_for_points_it_lacks_and_giving_up_returns_to_the_title()
 	{
 		gameSystem.GameLib app = battle(1);
