@@ -9,7 +9,7 @@ public partial class gameSystem : MonoBehaviour
 	/// </summary>
 	short[][] skill_data_tbl = skill_data_columns(new short[][]{
 		// 0 必要MP 1種別  2属性
-    	new short[]{ 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 },
+    	new short[]{ 2, 0, 0,  },
     	new short[]{ 3, 0, 21,  },
     	new short[]{ 10, 1, 0, },
     	new short[]{ 8, 1, 6, },

@@ -272,7 +272,8 @@ public partial class gameSystem {
 	}
 
 	// The cockpit: each member's name, HP and SP along the bottom; while a member chooses, its
-	// commands (attack, guard, auto, keys, item; the chosen one in yellow) and, choosing a target, the
+	// commands (attack, guard, auto, keys, item, skill; the chosen one in yellow) and, choosing a
+	// target, the
 	// enemy's name over it.
 	void btl_cock_draw(GameLib app)
 	{
@@ -298,7 +299,7 @@ public partial class gameSystem {
 	}
 
 	// The cockpit's command names (each reads as its own name: the texts are not in the sources).
-	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3", "btl_com_str4" };
+	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3", "btl_com_str4", "btl_com_str5" };
 
 	void btl_data_ini(GameLib app)
 	{
@@ -374,7 +375,8 @@ public partial class gameSystem {
 			goto case 3;
 		case 2:
 			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys, 4 an item
-			// (the first the bag holds for battle, on the member; none: refused).
+			// (the first the bag holds for battle, on the member; none: refused), 5 a skill (the
+			// member's first, on the first standing enemy; none, or too few SP: refused).
 			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % btl_com_str.Length);
 			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + btl_com_str.Length - 1) % btl_com_str.Length);
 			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
@@ -390,6 +392,18 @@ public partial class gameSystem {
 				{
 					def_action_set(app);
 					app.btl_pha = 5;
+				}
+				else if (app.selBtl == 5)
+				{
+					int c = app.scr_hensu[1211 + a];
+					use_skill_list_set(app, c, c, 0);
+					if (app.have_item_list_max == 0 || skill_use_chk(app, c, app.have_item_list[0], 0, 0, app.btl_chr_sp_write[a], 1) != 0) break;
+					app.skillIdxSta = app.have_item_list[0];
+					app.btl_com_dat = 2;
+					app.Attack_Target = (short)nor_atk_tag_set(app, a, -1);
+					dam_draw_req_sub(app, a, -ace_shouhi_sp_get(app, a, skill_data_tbl[app.skillIdxSta][0], app.skillIdxSta), 0, 1);
+					dam_draw_req_sub(app, app.Attack_Target, -System.Math.Max(btl_damage_get(app, a, app.Attack_Target, 1), 1), KEY_DIR_16, 0);
+					app.btl_pha = KEY_DIR_18;
 				}
 				else if (app.selBtl == 4)
 				{

@@ -80,6 +80,20 @@ public class BattleTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(13, app.gamPha);
+		// The next battle: the skill learned, refused with too few SP, then used on an enemy.
+		app.scr_hensu[478] = 1;
+		app.gamPha = 32;
+		Assert.Empty(GameScene.Run(10));
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		int sp = app.btl_chr_sp[0];
+		app.btl_chr_sp_write[0] = 1;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(2, app.btl_pha);
+		app.btl_chr_sp_write[0] = sp;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
+		Assert.True(app.btl_chr_sp[0] < sp);
+		Assert.True(app.btl_chr_hp[1] < app.btl_chr_hp_max[1] || app.btl_chr_hp[2] < app.btl_chr_hp_max[2]);
 	}
 
 	[Fact]
