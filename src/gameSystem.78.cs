@@ -146,9 +146,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// A fallen character idx stands again with rate % of its maximum HP (at least 1): back in the
+	// turn queue behind the others, counted among the standing.
 	void revival_set(GameLib app, int idx, int rate)
 	{
-		throw new System.NotImplementedException();
+		if (app.btl_chr_hp[idx] > 0) return;
+		app.btl_chr_hp[idx] = app.btl_chr_hp_write[idx] = System.Math.Max(app.btl_chr_hp_max[idx] * rate / 100, 1);
+		app.btl_act_que_tbl[app.btl_chr_max - app.btl_chr_death] = (short)idx;
+		app.btl_act_que_time_cnt[idx] = 0;
+		app.btl_chr_death--;
 	}
 
 	int st_icon_draw_num_get(GameLib app, int stat, int mode, int idx)
@@ -236,9 +242,10 @@ public partial class gameSystem {
 		return chr < app.btl_ply_max && app.nor_atk_num > 1 ? 1 : 0;
 	}
 
+	// Character idx's bad statuses (the 0xBF00 group) end.
 	void bad_stat_del(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		btl_statu_reset(app, idx, 0xBF00);
 	}
 
 	int bskill_pw_get(GameLib app, int chr, int skill, int base_pw, int mode)
@@ -581,14 +588,17 @@ public partial class gameSystem {
 		return chr < app.btl_ply_max ? (app.nor_atk_num - 1) * 100 / System.Math.Max(app.nor_atk_num, 1) : 0;
 	}
 
+	// The scale of enemy chr's shadow for a drawn scale: the drawn scale against the enemy's own
+	// (btl_chr_scale_kp), so the shadow grows and shrinks with it.
 	float EmyScaleOfsGet(GameLib app, int chr, float scale, int mode)
 	{
-		throw new System.NotImplementedException();
+		return System.Math.Abs(scale / (app.btl_chr_scale_kp[chr, 0] == 0 ? 1f : app.btl_chr_scale_kp[chr, 0]));
 	}
 
+	// The result's drop panel: its rows of items (two a row).
 	int get_item_draw_height(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.get_item_cnt;
 	}
 
 	// The skills learned in this battle (btl_get_skill: skill + 1, -1 none) and the result's read
@@ -815,9 +825,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// Every character's extra popup wait (btl_req_wait_time, which dam_draw_req adds) back to 0.
 	void tag_req_wait_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.btl_req_wait_time.Length; i++) app.btl_req_wait_time[i] = 0;
 	}
 
 	// The formation follows the party (PRSET): a member who left the party leaves its place, and
