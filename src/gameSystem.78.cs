@@ -141,9 +141,13 @@ public partial class gameSystem {
 		return target;
 	}
 
+	// Every stat of character idx up by amount (para_chg_dat_set's strength, defence, magic and
+	// speed ups, capped as the guard's are), their effects a step apart.
 	void para_all_up_set(GameLib app, int idx, int amount, int mode)
 	{
-		throw new System.NotImplementedException();
+		int[] para = { 1, 2, 3, 0 };
+		int[] col = { KEY_DIR_SC_UP, KEY_DIR_SC_DN, 14, 11 };
+		for (int k = 0; k < para.Length; k++) para_chg_dat_set(app, idx, amount, k * KEY_DIR_SC_UP, para[k], 5, 5, col[k], KEY_DIR_11, 1);
 	}
 
 	// A fallen character idx stands again with rate % of its maximum HP (at least 1): back in the
@@ -675,9 +679,15 @@ public partial class gameSystem {
 		}
 	}
 
+	// Every stat of target down by rate (strength, defence, magic, speed: para_chg_dat_set 5, 6, 7,
+	// 4, at most max down), after wait; returns how many took hold.
 	int para_all_down_set(GameLib app, int target, int rate, int max, int wait, int mode, int opt)
 	{
-		throw new System.NotImplementedException();
+		int[] para = { 5, 6, 7, 4 };
+		int[] col = { KEY_DIR_2, KEY_DIR_3, KEY_DIR_4, KEY_DIR_1 };
+		int n = 0;
+		for (int k = 0; k < para.Length; k++) n += para_chg_dat_set(app, target, -rate, wait + n * KEY_DIR_2, para[k], 5, 5, col[k], -max, 0);
+		return n;
 	}
 
 	// A battle from the field (the encounter's group in scr_hensu[478]): fresh battle state, the
