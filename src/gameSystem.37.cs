@@ -21,8 +21,8 @@ public partial class gameSystem
 	private float[][] btl_d_light_tbl = { new float[] { 0, 50, -30, 0, 1, 0, 0, 0, 0, 255, 255, 255 } };
 	private string[] map_fbx_name_tbl = { "btbg_00" };
 	// Per map place: its battle field, and the fields of its scroll-stop areas (-1: none).
-	private sbyte[] btl_btbg_tbl = { 0, 0 };
-	private sbyte[][] btl_btbg_chg_tbl = { new sbyte[] { -1 }, new sbyte[] { -1 } };
+	private sbyte[] btl_btbg_tbl = { 0, 0, 0 };
+	private sbyte[][] btl_btbg_chg_tbl = { new sbyte[] { -1 }, new sbyte[] { -1 }, new sbyte[] { -1 } };
 	private void area_data_del(gameSystem.GameLib app, int idx)
 	{
 		// An idx of -1 clears all nine areas.

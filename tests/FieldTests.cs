@@ -191,12 +191,21 @@ public class FieldTests
 		gameSystem.GameLib app = second_map();
 		// The map's message armed the gauge: 8 to 31 steps at 8 a step.
 		Assert.InRange(app.scr_hensu[1268], 64, 248);
-		for (int i = 0; i < 40 && app.gamPha == 13; i++)
+		for (int i = 0; i < 40 && app.scr_hensu[1268] >= 0; i++)
 		{
-			GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+			Assert.Empty(GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow, 1));
+			for (int f = 0; f < 9 && app.scr_hensu[1268] >= 0; f++)
+			{
+				Assert.Empty(GameScene.Run(1));
+			}
 		}
-		GameScene.Run(30);
-		Assert.Equal(32, app.gamPha);
+		// The encounter's effect runs, then the battle starts (32) with the area's group.
+		Assert.Equal(13, app.gamPha);
 		Assert.Equal(1, app.scr_hensu[478]);
+		for (int i = 0; i < 60 && app.gamPha == 13; i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+		}
+		Assert.Equal(32, app.gamPha);
 	}
 }
