@@ -113,7 +113,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Makes the field characters of the script's make list (scr_hensu[252]; entries of tbl_make_base[0]
 	/// bytes: the separator, then cell x, y, kind &lt;&lt; 4 | facing, image, type, talk type). The 0xff
-	/// entries (makFlgIdx) are character 1 + their place in the list: one whose conditions hold stands
+	/// entries (makFlgIdx) are character 2 + their place in the list (0 and 1 are the two player
+	/// characters): one whose conditions hold stands
 	/// on its cell, the others leave the field. The last get_map_item_cnt of them are the map's
 	/// treasure chests, from tboxIdx, an opened one open. The warps (0xe6 entries of kind 13,
 	/// makWorpIdx; width and height in cells in the image and type bytes, the map name in the talk
@@ -125,11 +126,11 @@ public partial class gameSystem
 		{
 			return;
 		}
-		app.tboxIdx = 1 + app.makFlgCnt - get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]);
-		int chr = 1;
+		app.tboxIdx = 2 + app.makFlgCnt - get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]);
+		int chr = 2;
 		for (int i = 0; i < app.makFlgCnt; i++, chr++)
 		{
-			chr_make_set(app, chr, app.makFlgIdx[i], chr < app.tboxIdx ? 0 : KEY_DIR_5);
+			chr_make_set(app, chr, app.makFlgIdx[i], chr >= app.tboxIdx);
 			tbox_tmp_think(app, chr);
 		}
 		app.worp_chr_cnt = 0;
@@ -166,9 +167,10 @@ public partial class gameSystem
 		app.eveChrCnt = System.Math.Max(app.eveChrCnt, chr + 1);
 	}
 
-	// Character chr with move type move from the make entry at p (0: it leaves the field); a
-	// character newly made stands on its cell.
-	void chr_make_set(GameLib app, int chr, int p, int move)
+	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
+	// says (move type: 0 stands, 10-13 walk on the way it faces, 11 turning back where it is
+	// stopped), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell.
+	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
 		{
@@ -181,14 +183,15 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
-		app.gchr_move_type[chr] = (sbyte)move;
+		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : get_byte_code(app, p + 3) >> 4);
+		app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)
 		{
 			app.gchr_flg[chr] = 1;
 			app.gchr_old_x[chr] = app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
 			app.gchr_old_y[chr] = app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
-			app.gchr_muki[chr] = app.gchr_make_muki[chr];
+			app.gchr_muki[chr] = app.gchr_move_muki[chr] = app.gchr_make_muki[chr];
 		}
 	}
 

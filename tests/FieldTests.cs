@@ -85,11 +85,11 @@ public class FieldTests
 		// The person of the script's make list stands on (7, 2): the leader stops beside it, under
 		// a speech bubble.
 		Assert.Equal((6, 2), cell(app));
-		Assert.Equal(1, (int)call("check_up_ptn", app, 1));
+		Assert.Equal(1, (int)call("check_up_ptn", app, 2));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("Hello! I will walk with you."));
-		Assert.Equal(1, app.eve_chr_num);
+		Assert.Equal(2, app.eve_chr_num);
 		Assert.Empty(GameScene.Press(KeyCode.Return, 30));
 		Assert.Equal(0, app.scr_msg_wait);
 		Assert.Equal(0, app.scr_hensu[251]);
@@ -110,7 +110,7 @@ public class FieldTests
 		GameScene.Press(KeyCode.DownArrow);
 		GameScene.Press(KeyCode.DownArrow);
 		Assert.Equal((2, 4), cell(app));
-		Assert.Equal(2, app.tboxIdx);
+		Assert.Equal(3, app.tboxIdx);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("You open the chest and find an item."));
@@ -122,7 +122,7 @@ public class FieldTests
 		// Made again when the event ended (its flag changes), the chest stands open and no longer
 		// talks: the key gives nothing more.
 		Assert.Equal(1, app.scr_hensu[4100] & 1);
-		Assert.Equal(3, app.gchr_image_num[2]);
+		Assert.Equal(3, app.gchr_image_num[3]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(1, app.scr_flg[720 + 1]);
@@ -155,8 +155,8 @@ public class FieldTests
 		}
 		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(1, app.scr_hensu[460]);
-		Assert.Equal(3, app.gchr_image_num[2]);
-		Assert.Equal(0, app.gchr_spc_type[2]);
+		Assert.Equal(3, app.gchr_image_num[3]);
+		Assert.Equal(0, app.gchr_spc_type[3]);
 	}
 
 	[Fact]
@@ -168,6 +168,16 @@ public class FieldTests
 		WaveFog fog = Glb.Wk.game_system.GetCamera<WaveFog>();
 		Assert.True(fog.enabled);
 		Assert.Equal(new float[] { 0.5f, 10f, 0.025f }, fog.param);
+		// The person penned in (5..6, 4) paces: move type 11 walks on and turns back at the walls.
+		System.Collections.Generic.HashSet<int> xs = new System.Collections.Generic.HashSet<int>();
+		for (int i = 0; i < 20; i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+			xs.Add(app.gchr_x[2]);
+		}
+		Assert.Contains(300, xs);
+		Assert.Contains(360, xs);
+		Assert.True(xs.All(x => x >= 300 && x <= 360));
 		// (5, 2) is walled in: a tap on it moves nobody.
 		Assert.Empty(GameScene.Tap(570, 290, 60));
 		Assert.Equal((2, 2), cell(app));
