@@ -60,10 +60,11 @@ public partial class gameSystem {
 		}
 	}
 
-	string[] quest_name_tbl;
-	string[][] quest_setumei_tbl;
-	// The quests in the notebook's order: none in this data.
-	short[] quest_narabi_tbl = { };
+	// Quests 0-112: 0-71 the story missions (notebook tab 0), 100-112 the sub-quests (tab 1), in
+	// that order in quest_narabi_tbl; their names and eight text lines each.
+	string[] quest_name_tbl = names("quest_name", 113);
+	string[][] quest_setumei_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 113), q => names("quest_setumei" + q + "_", 8)));
+	short[] quest_narabi_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 85), i => (short)(i < 72 ? i : i + 28)));
 	// The colour of each speaker's name plate (0-10, 11 for the rest): plain white.
 	int[] chr_name_col = { 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff };
 	string[,] shop_sel_msg_tbl;

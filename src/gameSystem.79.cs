@@ -201,12 +201,12 @@ public partial class gameSystem {
 		return num;
 	}
 
-	// The 13 sub-quests each ask for items (sub_quest_tbl: item, count); a quest is cleared while
-	// the party holds them. -1 asks whether any is.
+	// The 13 sub-quests each ask for items (sub_quest_tbl: item, count, the reward item); a quest
+	// is cleared while the party holds them. -1 asks whether any is.
 	short[][] sub_quest_tbl = {
-		new short[] { 330, 1 }, new short[] { 331, 1 }, new short[] { 332, 1 }, new short[] { 333, 1 }, new short[] { 334, 1 },
-		new short[] { 335, 1 }, new short[] { 336, 1 }, new short[] { 337, 1 }, new short[] { 338, 1 }, new short[] { 339, 1 },
-		new short[] { 340, 1 }, new short[] { 341, 1 }, new short[] { 342, 1 },
+		new short[] { 330, 1, 0 }, new short[] { 331, 1, 0 }, new short[] { 332, 1, 0 }, new short[] { 333, 1, 0 }, new short[] { 334, 1, 0 },
+		new short[] { 335, 1, 0 }, new short[] { 336, 1, 0 }, new short[] { 337, 1, 0 }, new short[] { 338, 1, 0 }, new short[] { 339, 1, 0 },
+		new short[] { 340, 1, 0 }, new short[] { 341, 1, 0 }, new short[] { 342, 1, 0 },
 	};
 
 	bool SubQuestClearCheck(GameLib app, int quest_idx = -1)
@@ -343,9 +343,18 @@ public partial class gameSystem {
 		app.ply_name_tbl[chr] = System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
+	// The found quests (scr_flg[400 + quest] not 0) of notebook tab page, in quest_narabi_tbl's
+	// order: tab 0 its places 0-71, tab 1 72-109, tab 2 from 110.
 	void set_quest_list(GameLib app, int page)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		for (int i = (page == 0) ? 0 : (page == 1) ? 72 : 110; i < ((page == 0) ? 72 : (page == 1) ? 110 : quest_narabi_tbl.Length) && i < quest_narabi_tbl.Length; i++)
+		{
+			if (app.scr_flg[400 + quest_narabi_tbl[i]] != 0)
+			{
+				app.have_item_list[app.have_item_list_max++] = quest_narabi_tbl[i];
+			}
+		}
 	}
 
 	// What member chr can put in slot: first 9999, the piece it wears (nowSoubiIdx, -1 none),
@@ -477,9 +486,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The place in the quest list of the first quest under way (flag 1), -1 when none is.
 	int get_top_quest_no(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return get_quest_no_end_num(app, 0, -1, 1);
 	}
 
 	// Adds gold (negative takes it) to the party's money, scr_hensu[469], kept between 0 and
@@ -646,9 +656,117 @@ public partial class gameSystem {
 		menu_bup_draw_sub(app, x - fade, y, chr, 0, 0, 0, mode, 0);
 	}
 
+	// The upgrade of the hero's stat selEquKeep (the one chosen on entry 7's page; entry 4 opens
+	// the last one chosen): the owned weapons are its materials (wep_list_set's list, each worth
+	// custom_exp_list), picked and put back with select (shop_buy_num_list); custom_add_lv is the
+	// levels those picked give. The place after the last weapon is the button that upgrades.
 	void menu_custom_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		wep_list_set(app, 0, 1);
+		System.Array.Clear(app.shop_buy_num_list, 0, app.shop_buy_num_list.Length);
+		app.custom_base_lv = app.scr_hensu[3489 + app.selEquKeep];
+		app.custom_add_lv = 0;
+		app.itemIdx = app.itemIdxSta = 0;
+		app.selSys = 0;
+		add_menu(menu_custom_ctrl, menu_custom_draw, menu_custom_ret);
+	}
+
+	// The levels exp gives stat para from level lv up, short of its level and value caps.
+	int custom_lv_get(GameLib app, int para, int exp)
+	{
+		int add = 0;
+		while (next_para_exp_get(app, para, add) > 0 && exp >= next_para_exp_get(app, para, add) && get_stat(app, 0, param_idx_get(para), 0) + param_add_dat_get(para, add + 1) <= max_para_get(para))
+		{
+			exp -= next_para_exp_get(app, para, add++);
+		}
+		return add;
+	}
+
+	// Raises the hero's stat para by add levels (its level at 3489 + para, its base value).
+	void custom_lv_set(GameLib app, int para, int add)
+	{
+		stat_add_set(app, 0, param_idx_get(para), param_add_dat_get(para, add), 0);
+		app.scr_hensu[3489 + para] += (short)add;
+	}
+
+	// Spends the owned weapons at the places of the weapon list that pick marks.
+	void custom_wep_del(GameLib app, System.Predicate<int> pick)
+	{
+		for (int i = 149; i >= 0; i--)
+		{
+			if (app.scr_hensu[1865 + i] != -1 && pick(i))
+			{
+				del_have_wep_item(app, i, 0);
+			}
+		}
+	}
+
+	// A weapon kept back from selling and upgrading (its trait record's lock, mode 14).
+	bool wep_lock_chk(GameLib app, int list_idx)
+	{
+		return get_wep_param(app, (app.scr_hensu[1865 + list_idx] >> 8) & 0xff, 14) > 0;
+	}
+
+	// Select on a weapon picks it or puts it back (a kept weapon, or one more once the caps are
+	// reached, cannot be picked); on the button after the list, the picked weapons are spent for
+	// the levels they give, refused while they give none.
+	void menu_custom_ctrl(GameLib app)
+	{
+		if ((app.joyOldOffTrg & 0xFF00000L) != 0)
+		{
+			app.itemIdx = System.Math.Min(app.itemIdxSta + get_sc_key_idx(app.joyOldOffTrg & 0xFF00000L) - 6, app.mnuMax);
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) == 0 && (app.joyOldOffTrg & 0x80000L) == 0)
+		{
+			item_csr_ctrl3(app, 4, app.mnuMax + 1, 2, ref app.itemIdx, ref app.itemIdxSta);
+			return;
+		}
+		if ((app.joyOldOffTrg & 0x80000L) != 0 || app.itemIdx == app.mnuMax)
+		{
+			if (app.custom_add_lv == 0)
+			{
+				snd_req_sub(app, KEY_DIR_11, 1);
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_10, 1);
+			custom_wep_del(app, i => System.Array.FindIndex(app.shop_item_list, 0, app.mnuMax, w => w == i) is int j && j >= 0 && app.shop_buy_num_list[j] != 0);
+			custom_lv_set(app, app.selEquKeep, app.custom_add_lv);
+			menu_custom_ret(app);
+			return;
+		}
+		int exp = 0;
+		if (app.shop_buy_num_list[app.itemIdx] == 0 && (wep_lock_chk(app, app.shop_item_list[app.itemIdx]) || app.custom_base_lv + app.custom_add_lv == next_para_lv_max(app.selEquKeep) || get_stat(app, 0, param_idx_get(app.selEquKeep), 0) + param_add_dat_get(app.selEquKeep, app.custom_add_lv + 1) > max_para_get(app.selEquKeep)))
+		{
+			snd_req_sub(app, KEY_DIR_11, 1);
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_10, 1);
+		app.shop_buy_num_list[app.itemIdx] = (short)((app.shop_buy_num_list[app.itemIdx] == 0) ? 1 : 0);
+		for (int i = 0; i < app.mnuMax; i++)
+		{
+			exp += (app.shop_buy_num_list[i] != 0) ? app.custom_exp_list[i] : 0;
+		}
+		app.custom_add_lv = custom_lv_get(app, app.selEquKeep, exp);
+	}
+
+	// The weapons (eight a page in two columns, touch keys 20-27, ticked when picked), the stat's
+	// level and value now and after the picked ones, and the upgrade button (touch key 19).
+	void menu_custom_draw(GameLib app)
+	{
+		int para = param_idx_get(app.selEquKeep);
+		window_draw(app, 50, 90, 860, 420, 16, 0, 100, 100);
+		item_list_draw2(app, 70, 100, 400, 90, 410, 100, app.shop_item_list, item_nam_tbl, app.itemIdxSta, 8, app.mnuMax, 2, app.itemIdx, -1, KEY_DIR_1, 0, 20);
+		__setColor(app, 0xffffff);
+		drawString_sub(app, "Lv " + app.custom_base_lv + " > " + (app.custom_base_lv + app.custom_add_lv) + "  " + get_stat(app, 0, para, 0) + " > " + (get_stat(app, 0, para, 0) + param_add_dat_get(app.selEquKeep, app.custom_add_lv)), 70, 30);
+		menu_button_draw(app, 600, 520, 300, 80, (app.itemIdx == app.mnuMax) ? 1 : 0, (app.custom_add_lv == 0) ? KEY_DIR_ANA_ALL : 100, 19, 1, "");
+	}
+
+	// Back to the page it was opened from; nothing is spent.
+	void menu_custom_ret(GameLib app)
+	{
+		app.customize_jump_flg = false;
+		app.mnuMax = 0;
+		kill_menu();
 	}
 
 	// The item tabs (touch keys 14-17) and the held items of the tab, two columns of four (keys
@@ -708,9 +826,21 @@ public partial class gameSystem {
 		drawString_sub(app, "ATK " + atk + " > " + after, x, y);
 	}
 
+	// Claims the reward of sub-quest quest_idx (quest 100 + quest_idx): the items it asks for are
+	// handed over and its reward item (sub_quest_tbl[2]) given, the quest marked done (3). Refused
+	// while it is not cleared or the bag holds 99 of the reward.
 	bool SubQuestGetItem(GameLib app, int quest_idx)
 	{
-		throw new System.NotImplementedException();
+		if (!SubQuestClearCheck(app, quest_idx) || get_have_item_num(app, sub_quest_tbl[quest_idx][2], 0) >= 99)
+		{
+			return false;
+		}
+		app.item_chk_cnt = sub_quest_tbl[quest_idx][1];
+		item_chk(app, sub_quest_tbl[quest_idx][0], 0);
+		app.item_chk_cnt = 1;
+		item_chk(app, sub_quest_tbl[quest_idx][2], 1);
+		app.scr_flg[500 + quest_idx] = 3;
+		return true;
 	}
 
 	// Tab tab is the fairy's: the last, after all skills and kind 0, while chr has a fairy (items
@@ -747,14 +877,47 @@ public partial class gameSystem {
 		}
 	}
 
+	// Every stat of the upgrade page at its level or value cap.
 	bool AllCustomizeMaxChk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 5; i++)
+		{
+			if (app.scr_hensu[3489 + i] < next_para_lv_max(i) && get_stat(app, 0, param_idx_get(i), 0) + param_add_dat_get(i, 1) <= max_para_get(i))
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
+	// The auto-upgrade: every owned weapon not kept back is spent, and the experience they give
+	// raises the lowest stats a level at a time while it lasts.
 	void auto_kyouka_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int exp = 0;
+		wep_list_set(app, 0, 1);
+		for (int i = 0; i < app.mnuMax; i++)
+		{
+			exp += wep_lock_chk(app, app.shop_item_list[i]) ? 0 : app.custom_exp_list[i];
+		}
+		custom_wep_del(app, i => !wep_lock_chk(app, i));
+		for (int para = 0; para >= 0; )
+		{
+			para = -1;
+			for (int i = 0; i < 5; i++)
+			{
+				if (custom_lv_get(app, i, exp) > 0 && (para < 0 || app.scr_hensu[3489 + i] < app.scr_hensu[3489 + para]))
+				{
+					para = i;
+				}
+			}
+			if (para >= 0)
+			{
+				exp -= next_para_exp_get(app, para);
+				custom_lv_set(app, para, 1);
+			}
+		}
+		app.mnuMax = 0;
 	}
 
 	// A use of skill exp by member chr (its battle place) counts towards the skill's use count, as
@@ -779,9 +942,17 @@ public partial class gameSystem {
 		}
 	}
 
+	// An owned weapon not kept back, that an upgrade can spend.
 	bool FreeWepChk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 150 && app.scr_hensu[1865 + i] != -1; i++)
+		{
+			if (!wep_lock_chk(app, i))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	// The first free owned trait record (0-based), -1 when all 150 are taken.
@@ -814,9 +985,19 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The place of the next quest under way (flag 1) after start in the list, going dir and
+	// round past its end; -1 when no other is.
 	int get_quest_no_end_num(GameLib app, int mode, int start, int dir)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 1; i <= app.have_item_list_max; i++)
+		{
+			int idx = ((start + i * dir) % app.have_item_list_max + app.have_item_list_max) % app.have_item_list_max;
+			if (idx != start && app.scr_flg[400 + app.have_item_list[idx]] == 1)
+			{
+				return idx;
+			}
+		}
+		return -1;
 	}
 
 	// After the frame: a slot left holding no item number (-1 for none, else 0-391) gets back the
@@ -886,6 +1067,11 @@ public partial class gameSystem {
 	// for all, the others 19 and 20), and the open question (no 21, yes 22; then its answer).
 	void menu_customize_draw_sub(GameLib app, int x, int y)
 	{
+		if (app.selOpt == 2)
+		{
+			menu_kyouka_draw(app, x, y);
+			return;
+		}
 		int chr = app.scr_hensu[1211 + app.show_chr];
 		int slots = (chr == 0) ? 6 : 4;
 		for (int i = 0; i < slots; i++)
@@ -907,9 +1093,35 @@ public partial class gameSystem {
 		}
 	}
 
+	// Back from entry 7's upgrade page: an open auto-upgrade question closes; else the page, the
+	// hero's textures set back where they changed (ChrTexNoKeep at its opening).
+	// Entry 7's upgrade page: the hero's five stats with their levels and values (touch keys
+	// 14-18), the auto-upgrade (19) and its question (no 24, yes 25), and the first-visit help.
+	void menu_kyouka_draw(GameLib app, int x, int y)
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			menu_button_draw(app, x + 40, y + 20 + i * 84, 420, 76, (app.selEqu == i) ? 1 : 0, (app.scr_hensu[3489 + i] == next_para_lv_max(i)) ? KEY_DIR_ANA_ALL : 100, 14 + i, 1, "Lv " + app.scr_hensu[3489 + i] + "  " + get_stat(app, 0, param_idx_get(i), 0));
+		}
+		menu_button_draw(app, x + 40, y + 440, 420, 76, (app.selEqu == 5) ? 1 : 0, (AllCustomizeMaxChk(app) || !FreeWepChk(app)) ? KEY_DIR_ANA_ALL : 100, 19, 1, "");
+		for (int i = 0; app.selOptSta == 1 && i < 2; i++)
+		{
+			menu_button_draw(app, 250 + i * 250, 280, 210, 80, (app.selAsk == i) ? 1 : 0, 100, 24 + i, 1, "");
+		}
+		menu_chart_draw(app);
+	}
+
 	void menu_customize_ret(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.selOptSta == 1)
+		{
+			app.selOptSta = 0;
+			return;
+		}
+		ChrTexReset(app, 0, (app.scr_hensu[1219] != 0) ? 0 : 4, 1);
+		app.customize_jump_flg = false;
+		app.customizeModelLoadFlg = false;
+		kill_menu();
 	}
 
 	void menu_init()
@@ -976,9 +1188,12 @@ public partial class gameSystem {
 		kill_menu();
 	}
 
+	// Entry 3: the message log over the menu (rireki_init; rireki_draw draws, scrolls and closes
+	// it); the entry closes with it.
 	void menu_rireki_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		rireki_init(app);
+		add_menu(a => { menu_ret_req_flg = (a.rireki_disp_flg == 0) ? 1 : 0; }, a => { }, a => { a.rireki_disp_flg = 0; kill_menu(); });
 	}
 
 	// The equipment screen of the shown member, its panel and the first-visit help.

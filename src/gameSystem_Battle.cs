@@ -675,7 +675,7 @@ public partial class gameSystem {
 		}
 	}
 	
-	short[,] sub_quest_mon_cnt;
+	short[,] sub_quest_mon_cnt = new short[0, 4];	// (quest, flag shown, count asked, flag counted) rows; no quest counts monsters yet
 	short[] monsterGroupZukanIdxTbl;
 	string[] emy_anime_name_tbl;
 	float[][] btl_nakama_pos_dat_sub;

@@ -3,9 +3,9 @@ public partial class gameSystem
 {
     // Fields first used in this file (their declarations were missing).
     int[] col_idx_tbl = new int[1];
-    int[] param_up_next_exp;
+    int[] param_up_next_exp = new System.Func<int[]>(() => { int[] t = new int[99]; for (int i = 0; i < 99; i++) t[i] = 10 * (i + 1); return t; })();	// experience of stat level i to i + 1
     int[][] soubi_wep_chk_tbl = new int[][] { new int[3], new int[3], new int[3], new int[3] };
-    int[] wep_add_exp_rate;
+    int[] wep_add_exp_rate = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(10, 80));	// upgrade experience of weapons 90-169 beside their level
     int[] wep_str_tbl = new System.Func<int[]>(() => { int[] t = new int[80]; for (int i = 0; i < 80; i++) t[i] = 5 + 3 * i; return t; })();	// strength of weapons 90-169
     /// <summary>
     /// List indices 0..179 address the owned list at 1865, 180..184 the first equipped weapon of a

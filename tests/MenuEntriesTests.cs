@@ -1,0 +1,167 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The main menu's other entries on the field: weapon upgrade (7), custom (4), tactics (2),
+// notebook (5) and history (3), as the player opens them with the menu key.
+[Collection("persistent data")]
+public class MenuEntriesTests
+{
+	static object call(string method, params object[] args)
+	{
+		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
+	}
+
+	// A new game on the field, its opening read through, with items given (item, count); then
+	// the menu open on items (8).
+	static gameSystem.GameLib menu(params int[] items)
+	{
+		string dir = StartTests.fresh_folder();
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(dir);
+		GameScene.Run(200);
+		press(KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		gameSystem.GameLib app = GameScene.App;
+		Assert.Empty(GameScene.Run(100));
+		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			press(KeyCode.Return);
+		}
+		give(app, items);
+		press(KeyCode.Menu);
+		Assert.Equal(32, app.mnuFlg);
+		return app;
+	}
+
+	static void give(gameSystem.GameLib app, params int[] items)
+	{
+		for (int i = 0; i < items.Length; i += 2)
+		{
+			app.item_chk_cnt = items[i + 1];
+			call("item_chk", app, items[i], 1);
+		}
+		app.item_chk_cnt = 1;
+	}
+
+	static void press(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+	}
+
+	static int attack(gameSystem.GameLib app)
+	{
+		return (int)call("get_stat", app, 0, 2, 0);
+	}
+
+	[Fact]
+	public void upgrade_spends_the_picked_weapon_for_a_level_of_the_stat_and_is_refused_without_one()
+	{
+		gameSystem.GameLib app = menu(90, 1, 91, 1);
+		int atk = attack(app);
+		press(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Contains("menu_chart2", GameScene.DrawnText());
+		// Past the help, the attack row opens its materials: the two weapons and the button.
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.mnuMax);
+		Assert.Contains("Lv 0 > 0  " + atk + " > " + atk, GameScene.DrawnText());
+		// The button with nothing picked is refused; a weapon picked gives a level.
+		press(KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.mnuMax);
+		press(KeyCode.UpArrow, KeyCode.Return);
+		Assert.Contains("Lv 0 > 1  " + atk + " > " + (atk + 4), GameScene.DrawnText());
+		press(KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.scr_hensu[3490]);
+		Assert.Equal(atk + 4, attack(app));
+		Assert.NotEqual(-1, app.scr_hensu[1865]);
+		Assert.Equal(-1, app.scr_hensu[1866]);
+		Assert.Contains("Lv 1  " + (atk + 4), GameScene.DrawnText());
+	}
+
+	[Fact]
+	public void auto_upgrade_asks_only_with_a_weapon_to_spend_and_then_spends_them_all()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
+		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(0, app.selOptSta);
+		give(app, 90, 1, 91, 1, 92, 1);
+		press(KeyCode.Return);
+		Assert.Equal(1, app.selOptSta);
+		press(KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(-1, app.scr_hensu[1865]);
+		// Three weapons of 10 experience or more: three levels, each on the lowest stat.
+		Assert.Equal(new short[] { 1, 1, 1, 0, 0 }, app.scr_hensu[3489..3494]);
+	}
+
+	[Fact]
+	public void custom_entry_opens_the_materials_of_the_stat_last_chosen_and_back_leaves_it()
+	{
+		gameSystem.GameLib app = menu(90, 1);
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return);
+		Assert.Equal(4, app.selMnu);
+		Assert.Equal(1, app.mnuMax);
+		Assert.Contains("Lv 0 > 0  40 > 40", GameScene.DrawnText());
+		press(KeyCode.Escape);
+		Assert.Equal(32, app.mnuFlg);
+		Assert.Equal(0, app.mnuMax);
+	}
+
+	[Fact]
+	public void tactics_set_the_whole_partys_choice_and_are_locked_for_the_hero_alone()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return);
+		Assert.Equal(32, app.mnuFlg);
+		press(KeyCode.Escape);
+		GameScene.Run(10);
+		app.scr_hensu[431] = app.scr_hensu[1212] = 1;
+		press(KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return);
+		Assert.Equal(48, app.mnuFlg);
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.scr_hensu[1174]);
+		Assert.Equal(2, app.scr_hensu[1175]);
+		Assert.Contains("no5265", string.Join(" ", GameScene.DrawnText()));
+	}
+
+	[Fact]
+	public void notebook_shows_the_story_mission_and_a_sub_quest_pays_only_when_its_items_are_held()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Contains("quest_name0", GameScene.DrawnText());
+		press(KeyCode.Escape);
+		// Sub-quest 100 found: its claim refused without item 330, paid with it.
+		app.scr_flg[500] = 1;
+		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow);
+		Assert.Contains("quest_name100", GameScene.DrawnText());
+		Assert.Equal(1, app.selPos);
+		press(KeyCode.Return);
+		Assert.Equal(4, app.selSubQuest);
+		Assert.Equal(1, app.scr_flg[500]);
+		give(app, 330, 1);
+		press(KeyCode.Return, KeyCode.Return);
+		Assert.Equal(3, app.selSubQuest);
+		Assert.Equal(3, app.scr_flg[500]);
+		Assert.Equal(0, app.scr_flg[600]);
+		Assert.Equal(1, app.scr_flg[720]);
+		app.scr_flg[500] = 2;
+		Assert.False((bool)call("SubQuestGetItem", app, 0));
+	}
+
+	[Fact]
+	public void history_entry_shows_the_message_log_and_back_closes_both()
+	{
+		gameSystem.GameLib app = menu();
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(1, app.rireki_disp_flg);
+		Assert.Contains("chr_name0", GameScene.DrawnText());
+		press(KeyCode.Escape);
+		Assert.Equal(0, app.rireki_disp_flg);
+		Assert.Equal(32, app.mnuFlg);
+	}
+}
