@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -59,6 +59,12 @@ static class Program
 				errors.AddRange(GameScene.Press(key));
 			}
 			return errors;
+		}
+		if (w[0] == "type")
+		{
+			// Typing into the name field while it takes input (Unity's InputField); alone, it empties it.
+			if (TextInput.Object != null && TextInput.Active) TextInput.InputText = string.Join(" ", w, 1, w.Length - 1);
+			return GameScene.Run(10);
 		}
 		if (w[0] == "wait" && w.Length > 1 && int.TryParse(w[1], out n))
 		{
@@ -94,6 +100,10 @@ static class Program
 		if (app.mnuFlg != 0)
 		{
 			Console.WriteLine("menu flags " + app.mnuFlg + " entry " + app.selMnu + " list " + app.selSys + " member " + app.show_chr);
+		}
+		if (TextInput.Object != null)
+		{
+			Console.WriteLine("name entry step " + TextInput.Mode + " place " + app.selPos + " text \"" + TextInput.InputText + "\"");
 		}
 		foreach (string text in GameScene.DrawnText())
 		{

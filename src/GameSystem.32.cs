@@ -239,6 +239,12 @@ public partial class gameSystem
 						app.selPos = (sbyte)2;
 					}
 				}
+				else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
+				{
+					// Select on the member: its name entry.
+					snd_req_sub(app, KEY_DIR_10, 1);
+					menu_name_input_init(app, chr);
+				}
 
 				// The shown member changed, so category, list and page state all go back to the
 				// first category of the new member before anything is drawn.

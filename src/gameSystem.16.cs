@@ -77,7 +77,7 @@ partial class gameSystem
 partial class gameSystem
 {
 	
-	string[] checkName;
+	string[] checkName = { };	// words a name may not hold: none in this data
 	
 }
 

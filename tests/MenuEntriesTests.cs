@@ -16,10 +16,15 @@ public class MenuEntriesTests
 	// the menu open on items (8).
 	static gameSystem.GameLib menu(params int[] items)
 	{
+		return menu(SystemLanguage.English, items);
+	}
+
+	static gameSystem.GameLib menu(SystemLanguage language, params int[] items)
+	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
 		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
+		Application.systemLanguage = language;
 		GameScene.Load(dir);
 		GameScene.Run(200);
 		press(KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return);
@@ -163,5 +168,26 @@ public class MenuEntriesTests
 		press(KeyCode.Escape);
 		Assert.Equal(0, app.rireki_disp_flg);
 		Assert.Equal(32, app.mnuFlg);
+	}
+
+	[Fact]
+	public void renaming_from_the_status_member_refuses_an_empty_name_and_stores_a_typed_one()
+	{
+		gameSystem.GameLib app = menu(SystemLanguage.Japanese);
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return);
+		Assert.Equal(1, TextInput.Mode);
+		Assert.Equal("chr_name0", TextInput.InputText);
+		TextInput.InputText = "";
+		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, TextInput.Mode);
+		TextInput.InputText = "Aki";
+		press(KeyCode.Return);
+		Assert.Equal(2, TextInput.Mode);
+		// The question's second button, under the birthday lists, stores it.
+		Assert.Empty(GameScene.Tap(352, 468));
+		Assert.Null(TextInput.Object);
+		Assert.Equal("Aki", app.ply_name_tbl[0]);
+		Assert.Equal(3, app.scr_flg[1272]);
+		Assert.Contains("Aki  Lv 0", GameScene.DrawnText());
 	}
 }
