@@ -343,23 +343,31 @@ public partial class gameSystem {
 		app.ply_name_tbl[chr] = System.Text.Encoding.UTF8.GetString(bytes);
 	}
 
-	// The found quests (scr_flg[400 + quest] not 0) of notebook tab page, in quest_narabi_tbl's
-	// order: tab 0 its places 0-71, tab 1 72-109, tab 2 from 110.
-	void set_quest_list(GameLib app, int page)
+	// Where each notebook tab (story missions, sub-quests, habitat quests) starts in
+	// quest_narabi_tbl, the notebook's order of the quests, as the tab headers number them
+	// (no5401-no5403). A quest's flag is scr_flg[400 + quest]: 0 unknown, 1 found, 2 cleared, 3
+	// reward taken.
+	static readonly short[] quest_tab_tbl = { 0, 72, 110, short.MaxValue };
+
+	// The quests of tab page, in notebook order, for a use of each.
+	System.Collections.Generic.IEnumerable<short> quest_tab(int page)
 	{
-		app.have_item_list_max = 0;
-		for (int i = (page == 0) ? 0 : (page == 1) ? 72 : 110; i < ((page == 0) ? 72 : (page == 1) ? 110 : quest_narabi_tbl.Length) && i < quest_narabi_tbl.Length; i++)
+		for (int i = quest_tab_tbl[page]; i < quest_tab_tbl[page + 1] && i < quest_narabi_tbl.Length; i++)
 		{
-			if (app.scr_flg[400 + quest_narabi_tbl[i]] != 0)
-			{
-				app.have_item_list[app.have_item_list_max++] = quest_narabi_tbl[i];
-			}
+			yield return quest_narabi_tbl[i];
 		}
 	}
 
-	// What member chr can put in slot: first 9999, the piece it wears (nowSoubiIdx, -1 none),
-	// which takes it off; then the held weapons as places in the weapon list, or the held items
-	// of the slot's range (soubi_item_tbl).
+	// The quests of tab page into have_item_list.
+	void set_quest_list(GameLib app, int page)
+	{
+		app.have_item_list_max = 0;
+		foreach (short quest in quest_tab(page))
+		{
+			app.have_item_list[app.have_item_list_max++] = quest;
+		}
+	}
+
 	void soubi_list_set(GameLib app, int chr, int slot)
 	{
 		app.nowSoubiIdx = app.scr_hensu[soubi_idx_tbl[slot] + chr];
@@ -620,13 +628,20 @@ public partial class gameSystem {
 		return 0;
 	}
 
-	// A new day (DQ_RESET, a load on another day): the daily quests' progress and rewards are
-	// open again. Their flags are scr_hensu[221..233], the sub-quests' cleared marks.
+	// On the first load (or DQ_RESET) of a day, the sub-quests (notebook tab 1) whose reward was
+	// taken (3) are found again (1), to be done once more that day.
 	void day_quest_reset(GameLib app)
 	{
-		for (int i = 0; i < 13; i++)
+		if (daily_chk(app, 2) == 0)
 		{
-			app.scr_hensu[221 + i] = 0;
+			return;
+		}
+		foreach (short quest in quest_tab(1))
+		{
+			if (app.scr_flg[400 + quest] == 3)
+			{
+				app.scr_flg[400 + quest] = 1;
+			}
 		}
 	}
 
@@ -972,16 +987,13 @@ public partial class gameSystem {
 		return -1;
 	}
 
-	// The quest the party is on, for the save summary: the first of quest_narabi_tbl's quests
-	// whose cleared flag (flags[quest_flg_base + quest]; the sources do not place them: 4100 on)
-	// is not set; -1 when all are or there are none.
-	const int quest_flg_base = 4100;
-
+	// The quest under way in tab mode of the flags given (a save's own or the game's): the first
+	// found and not yet cleared, -1 when there is none.
 	short get_now_quest(GameLib app, sbyte[] flags, int mode)
 	{
-		foreach (short quest in quest_narabi_tbl)
+		foreach (short quest in quest_tab(mode))
 		{
-			if (flags[quest_flg_base + quest] == 0)
+			if (flags[400 + quest] == 1)
 			{
 				return quest;
 			}
@@ -1338,9 +1350,16 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The notebook icon's clear mark: how many trophies (ranks scr_flg[160..165], trophy_data_chk)
+	// have met a condition.
 	int trophy_jyouken_clear_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = 160; i < 166; i++)
+		{
+			num += (app.scr_flg[i] > 0) ? 1 : 0;
+		}
+		return num;
 	}
 
 	// An empty weapon list (-1 entries), no trait records on the equipped weapons, and every
@@ -1672,24 +1691,46 @@ public partial class gameSystem {
 		return false;
 	}
 
+	// The trophy flag (scr_flg 160-165) that trophy_data_chk is checking, -1 for none, and its
+	// rank before the check.
+	int tropy_req_id;
+	int tropy_req_rank;
+
 	void tropy_data_analytics_achivement_req(GameLib app, int idx, int id)
 	{
-		tropy_analytics_req.Add(new int[] { id, app.scr_flg[id] });
+		tropy_req_id = id;
+		tropy_req_rank = app.scr_flg[id];
 	}
 
+	// The share texts, one a line, to the LINE and Twitter post pages.
 	void line_url_req(GameLib app, string[] parts)
 	{
-		throw new System.NotImplementedException();
+		Application.OpenURL("http://line.me/R/msg/text/?" + System.Uri.EscapeDataString(string.Join("\n", parts)));
 	}
 
 	void twitter_url_req(GameLib app, string[] parts)
 	{
-		throw new System.NotImplementedException();
+		Application.OpenURL("https://twitter.com/intent/tweet?text=" + System.Uri.EscapeDataString(string.Join("\n", parts)));
 	}
 
+	/// <summary>
+	/// 1 the first time in a day that kind is asked for (0 the daily bonus, 1 the share reward,
+	/// 2 the daily quests), else 0. The day of each kind, as yyyymmdd, is kept in save record 1 at
+	/// kind * 4.
+	/// </summary>
 	int daily_chk(GameLib app, int kind)
 	{
-		throw new System.NotImplementedException();
+		sbyte[] days = new sbyte[12];
+		System.DateTime now = System.DateTime.Now;
+		int today = now.Year * 10000 + now.Month * 100 + now.Day;
+		data_idx_load(app, days, 1, 12);
+		if (bdat_get(app, days, kind * 4, 4) == today)
+		{
+			return 0;
+		}
+		bdat_set(app, days, kind * 4, today, 4);
+		data_idx_save(app, days, 1, 0, 12);
+		return 1;
 	}
 
 	/// <summary>
@@ -1735,50 +1776,45 @@ public partial class gameSystem {
 
 	/// <summary>
 	/// The daily bonus: on the first title of a day one more daily stamp (daily_stamp_add keeps
-	/// the count in sys_save[193]). The day, as yyyymmdd, is kept in save record 1, which no other
-	/// record uses.
+	/// the count in sys_save[193]).
 	/// </summary>
 	void reward_daily_bonus_chk(GameLib app)
 	{
-		sbyte[] day = new sbyte[4];
-		System.DateTime now = System.DateTime.Now;
-		int today = now.Year * 10000 + now.Month * 100 + now.Day;
-		data_idx_load(app, day, 1, 4);
-		if (bdat_get(app, day, 0, 4) == today)
+		if (daily_chk(app, 0) != 0)
 		{
-			return;
+			daily_stamp_add(app);
+			data_idx_save(app, app.sys_save, 0, 0, 356);
 		}
-		bdat_set(app, day, 0, today, 4);
-		data_idx_save(app, day, 1, 0, 4);
-		daily_stamp_add(app);
-		data_idx_save(app, app.sys_save, 0, 0, 356);
 	}
 
+	// A trophy whose rank rose is sent as its achievement: events 34-39 for flags 160-165, the
+	// rank in the label.
 	void tropy_data_analytics_achivement_exec(GameLib app)
 	{
-		foreach (int[] req in tropy_analytics_req)
+		if (tropy_req_id >= 0 && app.scr_flg[tropy_req_id] > tropy_req_rank)
 		{
-			if (app.scr_flg[req[0]] > req[1])
-			{
-				analytics_send_idx_label_num(app, 34, app.scr_flg[req[0]], req[0]);
-			}
+			analytics_send_idx_label_num(app, 34 + tropy_req_id - 160, 1, app.scr_flg[tropy_req_id]);
 		}
-		tropy_analytics_req.Clear();
 	}
-
-	// Trophy achievements for the analytics: before a trophy's rank is worked out, req notes its
-	// rank flag and rank; exec then sends each that rose (rank as value, flag as label number).
-	// The sources give the event no number: 34, which no other report uses.
-	System.Collections.Generic.List<int[]> tropy_analytics_req = new System.Collections.Generic.List<int[]>();
 
 	void tropy_data_analytics_achivement_init(GameLib app)
 	{
-		tropy_analytics_req.Clear();
+		tropy_req_id = -1;
 	}
 
+	// The share prompt over the screen: LINE (tag KEY_DIR_16, choice 0) and Twitter (KEY_DIR_17,
+	// choice 1); twitter_ctrl reads them.
 	void twitter_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		string[] names = { "LINE", "Twitter" };
+		fillRectRGB(-screen_ofx, -screen_ofy, 960 + screen_ofx * 2, 640 + screen_ofy * 2, unchecked((int)0x99000000), 0, 1);
+		for (int i = 0; i < 2; i++)
+		{
+			int flg = (twitter_sel_idx == i) ? 1048592 : KEY_DIR_18;
+			int ofs = draw_win_cur_area(app, 150 + i * 340, 270, 320, 100, flg, KEY_DIR_16 + i);
+			__setColor(app, (twitter_sel_idx == i) ? 16776960 : 16777215);
+			drawString_sub(app, names[i], 310 + i * 340 + ofs, 320 - KEY_DIR_6 / 2 + ofs, 5);
+		}
 	}
 
 	// Straight-line distance, truncated.

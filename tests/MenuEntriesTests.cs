@@ -142,7 +142,8 @@ public class MenuEntriesTests
 		press(KeyCode.Escape);
 		// Sub-quest 100 found: its claim refused without item 330, paid with it.
 		app.scr_flg[500] = 1;
-		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow);
+		// The first key on the list is taken by its opening; up again reaches the tabs.
+		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow);
 		Assert.Contains("quest_name100", GameScene.DrawnText());
 		Assert.Equal(1, app.selPos);
 		press(KeyCode.Return);
