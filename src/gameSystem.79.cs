@@ -744,11 +744,15 @@ public partial class gameSystem {
 		{
 			if (app.custom_add_lv == 0)
 			{
-				snd_req_sub(app, KEY_DIR_11, 1);
 				return;
 			}
 			snd_req_sub(app, KEY_DIR_10, 1);
-			custom_wep_del(app, i => System.Array.FindIndex(app.shop_item_list, 0, app.mnuMax, w => w == i) is int j && j >= 0 && app.shop_buy_num_list[j] != 0);
+			bool[] picked = new bool[150];
+			for (int i = 0; i < app.mnuMax; i++)
+			{
+				picked[app.shop_item_list[i]] = app.shop_buy_num_list[i] != 0;
+			}
+			custom_wep_del(app, i => picked[i]);
 			custom_lv_set(app, app.selEquKeep, app.custom_add_lv);
 			menu_custom_ret(app);
 			return;
@@ -756,7 +760,6 @@ public partial class gameSystem {
 		int exp = 0;
 		if (app.shop_buy_num_list[app.itemIdx] == 0 && (wep_lock_chk(app, app.shop_item_list[app.itemIdx]) || app.custom_base_lv + app.custom_add_lv == next_para_lv_max(app.selEquKeep) || get_stat(app, 0, param_idx_get(app.selEquKeep), 0) + param_add_dat_get(app.selEquKeep, app.custom_add_lv + 1) > max_para_get(app.selEquKeep)))
 		{
-			snd_req_sub(app, KEY_DIR_11, 1);
 			return;
 		}
 		snd_req_sub(app, KEY_DIR_10, 1);
