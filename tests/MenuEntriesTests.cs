@@ -160,12 +160,13 @@ public class MenuEntriesTests
 	}
 
 	[Fact]
-	public void history_entry_shows_the_message_log_and_back_closes_both()
+	public void history_entry_shows_the_opening_in_the_message_log_and_back_closes_both()
 	{
 		gameSystem.GameLib app = menu();
 		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(1, app.rireki_disp_flg);
 		Assert.Contains("chr_name0", GameScene.DrawnText());
+		Assert.Contains("This is the first map.", GameScene.DrawnText());
 		press(KeyCode.Escape);
 		Assert.Equal(0, app.rireki_disp_flg);
 		Assert.Equal(32, app.mnuFlg);
