@@ -8,7 +8,7 @@ public partial class gameSystem {
 	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
-	private short [][] map_monster_group_tbl;
+	private short [][] map_monster_group_tbl = { new short[] { 1 } };	// per encounter area, its groups (plainest: area 0, group 1)
 	private short [] map_mayose_dat_tbl;
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
 	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 } };
