@@ -43,12 +43,15 @@ public partial class gameSystem
 
 	//--------
 
-	private short[]	mon_zukan_narabi_tbl2;
-	private short[]	mon_zukan_atama_tbl2;
-	private float[,]	zukan_cam_tbl;
-	private float[,]	zukan_mon_cam_tbl;
-	private float[,]	mon_zukan_scale_tbl;
-	private string[]	seisoku_point_name;
+	// The monster book: its order (a heading -2, which mon_zukan_kaihou_tbl's row 0 opens, then
+	// the monsters), where its headings start, the camera (position, angles, field of view), and
+	// per model the camera and the place of the model. Plainest data: monsters 0 and 1.
+	private short[]	mon_zukan_narabi_tbl2 = { -2, 0, 1 };
+	private short[]	mon_zukan_atama_tbl2 = { 0 };
+	private float[,]	zukan_cam_tbl = { { 0f, 1f, -6f, 0f, 0f, 0f, 30f } };
+	private float[,]	zukan_mon_cam_tbl = { { 0f, 1f }, { 0f, 1f } };
+	private float[,]	mon_zukan_scale_tbl = { { 0.5f, 0.5f }, { 0.5f, 0.5f } };
+	private string[]	seisoku_point_name = names("seisoku_point_name", 1);
 	private string[]	fukidasiShopMessageTable;
 	private string[]	shopPointInMessageTable;
 

@@ -7,7 +7,7 @@ public partial class gameSystem
 	// The first-visit help pages of the menus (modes 1-4: equipment, upgrade, 3, the party's
 	// equipment): one page each, its picture and text (read as its name).
 	MenuChartData[][] MenuChart = { null, new[] { new MenuChartData(101, "menu_chart1") }, new[] { new MenuChartData(102, "menu_chart2") }, new[] { new MenuChartData(103, "menu_chart3") }, new[] { new MenuChartData(104, "menu_chart4") } };
-	int[] mon_zukan_kaihou_tbl;
+	int[] mon_zukan_kaihou_tbl = { -1, 0, 0 };	// per heading: type, index, threshold (-1: open once a monster under it is met)
 	sbyte page_window_touch_id;
 	sbyte page_window_touch_idx;
 	int[] tougijyou_senyou_monster;

@@ -560,8 +560,8 @@ public partial class gameSystem
 		}
 		// The main menu (mnuFlg KEY_DIR_18) under its open screens, unless one hides it: the
 		// leader's bust-up, the party panels and the ten entries in two columns (touch keys 14-23,
-		// 20-29 while a member is picked), the leader change (35) and, with sharing on, the share
-		// button (39); keys only while no screen is open on it.
+		// 20-29 while a member is picked), the monster book (36), the leader change (35) and, with
+		// sharing on, the share button (39); keys only while no screen is open on it.
 		if ((flags & KEY_DIR_18) != 0 && app.sub_cock_draw_cancel_flg == 0)
 		{
 			int key = ((app.mnuFlg & KEY_DIR_2) != 0) ? 0 : (app.show_chr_sel != 0) ? 20 : 14;
@@ -572,6 +572,7 @@ public partial class gameSystem
 				menu_button_draw(app, 560 + i % 2 * 200, 20 + i / 2 * 84, 190, 76, (app.selMnu == i) ? 1 : 0, 100, (key == 0) ? 0 : key + i, 1, "");
 			}
 			menu_button_draw(app, 560, 440, 190, 50, app.top_change_menu_flg, 100, (key == 0) ? 0 : KEY_DIR_21, 1, "");
+			menu_button_draw(app, 360, 440, 190, 50, 0, 100, (key == 0) ? 0 : KEY_DIR_22, 1, "");
 			if (app.sys_save[72] != 0)
 			{
 				menu_button_draw(app, 760, 440, 190, 50, twitter_button_flg, 100, (key == 0) ? 0 : KEY_DIR_25, 1, "");

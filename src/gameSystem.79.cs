@@ -585,9 +585,12 @@ public partial class gameSystem {
 		}
 	}
 
+	// Frees the monster book's model (object 8) and its texture.
 	void zukan_mon_img_del(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		deleteGameObjectRec(8);
+		deleteTexRec(140);
+		GSYS.obj_animator[8] = null;
 	}
 
 	// The skill page of the shown member (mode 4 in the menu, 1 in battle): its tabs (touch keys
@@ -1312,14 +1315,46 @@ public partial class gameSystem {
 		kill_menu();
 	}
 
+	// The monster book: six rows from itemIdxSta (touch keys 26-31), a heading while it is open
+	// (zukan_list_kaihou_chk), a met monster by name, the others blank; the model of the monster
+	// under the cursor with its level and HP; the buttons (22 the next not looked at, 23 the next
+	// heading, 20 its place on the world map).
 	void menu_zukan_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		window_draw(app, 20, 20, 420, 520, 16, 0, 100, 100);
+		for (int i = 0; i < 6 && app.itemIdxSta + i < app.have_item_list_max; i++)
+		{
+			int idx = app.itemIdxSta + i;
+			int mon = app.have_item_list[idx];
+			string label = (mon >= 0) ? app.menu_one_page_data[idx] : (mon < -1 && zukan_list_kaihou_chk(app, app.have_item_list, idx, app.have_item_list_max) != 0) ? "mon_zukan_head" + (-mon - 2) : "";
+			menu_button_draw(app, 40, 40 + i * 80, 380, 70, (idx == app.itemIdx) ? 1 : 0, (app.shop_price_list[idx] != 0) ? KEY_DIR_ANA_ALL : 100, 26 + i, 1, label);
+		}
+		for (int i = 0; i < 3; i++)
+		{
+			int key = (i == 2) ? 20 : 22 + i;
+			menu_button_draw(app, 460 + i * 160, 560, 150, 60, (app.hard_key_now == key - 14) ? 1 : 0, 100, key, 1, "");
+		}
+		if (GSYS.cobj_data_obj[8] != null && app.have_item_list[app.itemIdx] >= 0)
+		{
+			draw3d_start(0, 0, 960, 640, true);
+			draw3d_camera2(_cam, _rot, app._up, field_of_view);
+			g3d_req(GSYS.cobj_data_obj[8], -1);
+			draw3d_end();
+			__setColor(app, 0xffffff);
+			drawString_sub(app, app.menu_one_page_data[app.itemIdx] + "  Lv " + app.monster_dat_tbl[0][3] + "  HP " + app.monster_dat_tbl[0][6], 480, 40);
+		}
 	}
 
+	// Back to the main menu: the model freed and the members' models shown again.
 	void menu_zukan_ret(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		zukan_mon_img_del(app, 0);
+		GSYS.cobj_data_obj[4]?.SetActive(true);
+		GSYS.cobj_data_obj[0]?.SetActive(true);
+		app.sub_cock_draw_cancel_flg = 0;
+		app.have_item_list_max = 0;
+		sel_ctrl_sub_init(app, 2, app.selMnu, 10, 2, 1);
+		kill_menu();
 	}
 
 	// The monster book (bits from scr_flg[2 * 64 * 11 + 41], two a monster): mode 1 marks monster
@@ -1403,9 +1438,19 @@ public partial class gameSystem {
 		add_menu(a => { menu_ret_req_flg = ((a.joyOldOffTrg & _KEY_DIR_20) != 0) ? 1 : 0; }, yousei_list_draw, yousei_list_ret);
 	}
 
+	// The monster book's model: monster (colour << 8 | model) read into object 8 with its texture,
+	// at (x, y) at scale.
 	void zukan_mon_img_get(GameLib app, int monster, int mode, float x, float y, float scale)
 	{
-		throw new System.NotImplementedException();
+		string name = "mon/mon" + (monster & 255).ToString("D2");
+		GSYS.fbx_data_read(8, name);
+		makeTexture_png_sub(8, 140, name + "p" + (monster >> 8), 0, 1, 0);
+		if (GSYS.cobj_data_obj[8] != null)
+		{
+			GSYS.obj_animator[8] = GSYS.cobj_data_obj[8].GetComponent<Animator>();
+			M_postTranslate2(8, x, y, 0f);
+			M_postScale(8, scale, scale, scale);
+		}
 	}
 
 	/// <summary>Whether the save menu runs inside the paid shop (kakin_shop_flg 1 in the shop, 2/3

@@ -34,13 +34,16 @@ public partial class gameSystem
 	// The items each other slot takes: 1 armour, 2 fairies, 3 accessories, 4 the hero's gear.
 	private int[][] soubi_item_tbl = { null, new int[] { 170, 212 }, new int[] { 260, 290 }, new int[] { 212, 226 }, new int[] { 226, 240 } };
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
-	// The cursor layouts of the key-driven screens: rows of touch-key indices (sc_key_tbl). 13 the
-	// upgrade page (stats 0-4, auto-upgrade 5), 19 the
+	// The cursor layouts of the key-driven screens: rows of touch-key indices (sc_key_tbl). 8, 9
+	// and 14 the monster book's buttons on a monster (the next one not looked at 8, the next
+	// heading 9, its place on the world map 6), 10 on a heading; 13 the upgrade page (stats 0-4, auto-upgrade 5), 19 the
 	// field's ring menu as cock_waku_draw lays it out (garden 4 and save 22, world map 3 and
 	// escape 25, the menu 26 below), 20 a member's equipment (slots 0-3, best gear for it 5 or for
 	// all 6), 22 the hero's (slots 0-5, best gear 10 and 11).
 	private short[][][] hard_key_tbl = new System.Func<short[][][]>(() => {
 		short[][][] t = new short[23][][];
+		t[8] = t[9] = t[14] = new short[][] { new short[] { 8, 9, 6 } };
+		t[10] = new short[][] { new short[] { 8, 9 } };
 		t[13] = new short[][] { new short[] { 0 }, new short[] { 1 }, new short[] { 2 }, new short[] { 3 }, new short[] { 4 }, new short[] { 5 } };
 		t[19] = new short[][] { new short[] { 4, 22 }, new short[] { 3, 25 }, new short[] { 26, 26 } };
 		t[20] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 5, 6 } };

@@ -1494,6 +1494,10 @@ public partial class gameSystem
 					{
 						newgs = 3;
 					}
+					else if ((app.joyOldOffTrg & _KEY_DIR_22) != 0)
+					{
+						newgs = 4;
+					}
 					else
 					{
 						slk = get_sc_key_idx(app.joyOldOffTrg & _KEY_DIR_NUM);
@@ -1543,8 +1547,8 @@ public partial class gameSystem
 						}
 					}
 				}
-				// newgs 1 means the cursor only moved, so nothing opens. 2 is the share button and
-				// 3 is the leader change.
+				// newgs 1 means the cursor only moved, so nothing opens. 2 is the share button, 3
+				// is the leader change and 4 the monster book.
 				if ((newgs == 0) || (newgs == 2) || (newgs == 3) || (newgs == 4))
 				{
 					// Indexed by selMnu, so the order must match the menu indexes 0..9.
@@ -1567,6 +1571,12 @@ public partial class gameSystem
 						{
 							snd_req_sub(app, KEY_DIR_10, 1);
 							twitter_req(app, 0);
+						}
+						else if (newgs == 4)
+						{
+							snd_req_sub(app, KEY_DIR_10, 1);
+							app.mnuFlg |= KEY_DIR_2;
+							menu_zukan_init(app);
 						}
 						else if ((app.top_change_menu_flg != 0) && (newgs == 0) || (newgs == 3))
 						{

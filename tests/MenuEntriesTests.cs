@@ -192,4 +192,30 @@ public class MenuEntriesTests
 		Assert.Equal(3, app.scr_flg[1272]);
 		Assert.Contains("Aki  Lv 0", GameScene.DrawnText());
 	}
+
+	[Fact]
+	public void monster_book_button_lists_the_monsters_met_in_battle_and_shows_the_one_chosen()
+	{
+		gameSystem.GameLib app = menu();
+		Assert.Empty(GameScene.Tap(455, 465));
+		Assert.Equal(48, app.mnuFlg);
+		Assert.DoesNotContain("monster_name_tbl0", GameScene.DrawnText());
+		press(KeyCode.Escape, KeyCode.Escape);
+		app.scr_hensu[478] = 1;
+		app.gamPha = 32;
+		for (int i = 0; i < 80 && app.gamPha != 13; i++)
+		{
+			press(KeyCode.Return);
+		}
+		GameScene.Run(60);
+		press(KeyCode.Menu);
+		Assert.Empty(GameScene.Tap(455, 465));
+		Assert.Equal(new[] { "mon_zukan_head0", "monster_name_tbl0", "monster_name_tbl1" }, GameScene.DrawnText());
+		press(KeyCode.DownArrow);
+		Assert.Contains("monster_name_tbl0  Lv 1  HP 100", GameScene.DrawnText());
+		Assert.NotNull(GSYS.cobj_data_obj[8]);
+		press(KeyCode.Escape);
+		Assert.Equal(32, app.mnuFlg);
+		Assert.Null(GSYS.cobj_data_obj[8]);
+	}
 }
