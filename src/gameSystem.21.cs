@@ -17,11 +17,16 @@ public partial class gameSystem
   private short[][] top_obj_make_area_tbl = { new short[] { 0 } };
   private int[] kumo2_col_tbl;
   private int[,,] kumo2_ctrl_tbl;
-  private short[] gatya_price_tbl;
-  private short[] gatya_10_price_tbl;
-  private short[][][] gatya_rare_tbl;
-  private short[][] gatya_atk_tbl;
-  private short[][][][] gatya_item_tbl;
+  // Plainest gacha data. Points of one pull at each level (selOpt 0-2) and of the limited gacha (3).
+  private short[] gatya_price_tbl = { 30, 30, 30, 30 };
+  // Ten-pulls: tickets of the ticket gacha, points of the paid and of the limited eleven-pull.
+  private short[] gatya_10_price_tbl = { 10, 300, 300 };
+  // Weights out of 100 of each rarity, by table (0 equipment) and rank (0 the ticket gacha, 1-3
+  // the paid one by level); the prizes and their attack by rank, kind (selOdr) and rarity: items
+  // 260-263, with no attack.
+  private short[][][] gatya_rare_tbl = { System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[] { 70, 25, 5 }, 4)) };
+  private short[][] gatya_atk_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[3], 4));
+  private short[][][][] gatya_item_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[][][] { new short[][] { new short[] { 260, 261 }, new short[] { 262 }, new short[] { 263 } } }, 4));
   private short[][][][] gatya_seed_item_tbl;
   private short[] amr_def_tbl = { 5, 8, 11, 14, 17, 20, 23, 26, 29, 32, 35, 38, 41, 44, 47, 50, 53, 56, 59, 62, 65, 68, 71, 74, 77, 80, 83, 86, 89, 92, 95, 98, 101, 104, 107, 110, 113, 116, 119, 122, 125, 128, 131, 134, 137, 140, 143, 146, 149, 152, 155, 158, 161, 164, 167, 170, 173, 176, 179, 182, 185, 188, 191, 194, 197, 200, 203, 206, 209, 212, 215, 218, 221, 224, 227, 230, 233, 236, 239, 242, 245, 248, 251, 254, 257, 260, 263, 266, 269, 272 };	// defence of armour 170-259 (plainest: rising by 3)
 
