@@ -1387,9 +1387,15 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The opened chests of map (all its places): their flags from scr_hensu[4100] (tbox_open).
 	int tbx_open_num_get(GameLib app, short map)
 	{
-		throw new System.NotImplementedException();
+		int num = 0;
+		for (int i = get_map_item_num2(app, map, 0, 0); i < get_map_item_num2(app, map, (short)(map_pla_cnt_tbl[map] - 1), 1); i++)
+		{
+			num += sint_bit_get(app, app.scr_hensu, 4100, 8, i);
+		}
+		return num;
 	}
 
 	// The notebook icon's clear mark: how many trophies (ranks scr_flg[160..165], trophy_data_chk)

@@ -122,6 +122,7 @@ public class FieldTests
 		// Made again when the event ended (its flag changes), the chest stands open and no longer
 		// talks: the key gives nothing more.
 		Assert.Equal(1, app.scr_hensu[4100] & 1);
+		Assert.Equal(1, (int)call("tbx_open_num_get", app, (short)1));
 		Assert.Equal(3, app.gchr_image_num[3]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
