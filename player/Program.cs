@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu map [times] | tap X Y | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -45,6 +45,7 @@ static class Program
 		{ "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow },
 		{ "right", KeyCode.RightArrow }, { "enter", KeyCode.Return }, { "escape", KeyCode.Escape },
 		{ "back", KeyCode.Escape }, { "menu", KeyCode.Menu },
+		{ "map", KeyCode.JoystickButton1 },
 	};
 
 	static List<Exception> command(string[] w)

@@ -403,15 +403,38 @@ public partial class gameSystem {
 		gctrl_v2_scr_push(app, idx);
 	}
 
+	// The world map viewer (phase 41, and the monster book's jump to a habitat): the arrows scroll
+	// the picture, the select key opens or closes the name of the place the party is in (genFlg),
+	// and from the book the back key returns to it.
 	void world_map_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0L)
+		{
+			snd_req_sub(app, 24, 1);
+			app.genFlg ^= 1;
+		}
+		else if (app.zukan_jump_flg != 0 && (app.joyOldOffTrg & _KEY_DIR_SOFT1) != 0L)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.zukan_jump_flg = 0;
+			image_delete(app, 1);
+		}
+		else if (app.genFlg == 0)
+		{
+			wmap_x = System.Math.Clamp(wmap_x + ((app.joy & 8L) != 0L ? 8 : 0) - ((app.joy & 1L) != 0L ? 8 : 0), 0, System.Math.Max(0, Iget_image_width(1) - 960));
+			wmap_y = System.Math.Clamp(wmap_y + ((app.joy & 64L) != 0L ? 8 : 0) - ((app.joy & 128L) != 0L ? 8 : 0), 0, System.Math.Max(0, Iget_image_height(1) - 640));
+		}
 	}
 
+	// Loads the world picture ("wmap") into image slot 1, which phase 41 frees on the way out.
 	void world_map_show_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		image_ptn_set_name_png(app, "wmap", 1, null, -1, 0, 0);
+		app.genFlg = 0;
+		wmap_x = wmap_y = 0;
 	}
+
+	int wmap_x, wmap_y;	// the world map viewer's scroll
 
 	int blk_hit_chk(GameLib app, int hit, sbyte pt, int x, int y, int w, int h, int x2, int y2)
 	{
@@ -842,8 +865,25 @@ public partial class gameSystem {
 		app.view_y += System.Math.Clamp(app.view_object_y - app.view_y, -step, step);
 	}
 
+	// The world picture at its scroll, the party's place marked in scale with the map it walks,
+	// the place's name on top and, while genFlg is set, in a window in the middle.
 	void world_map_show(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0);
+		_fillRect(0, 0, 960, 640);
+		SprReqSub(shared_data.all_img[1], -wmap_x, -wmap_y, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0, 100, 100);
+		if (app.map_size_x != 0 && app.map_size_y != 0)
+		{
+			__setColor(app, 0xff0000);
+			_fillRect(Iget_image_width(1) * app.gchr_x[app.plyIdx] / (app.map_size_x * 60) - wmap_x - 4, Iget_image_height(1) * app.gchr_y[app.plyIdx] / (app.map_size_y * 60) - wmap_y - 4, 8, 8);
+		}
+		window_draw(app, 0, 0, 960, 70, 8, 0, 100, 100);
+		__setColor(app, 0xffffff);
+		drawString_sub(app, map_str[app.scr_hensu[421]], 480, 20, 1);
+		if (app.genFlg != 0)
+		{
+			window_draw(app, 180, 270, 600, 100, KEY_DIR_18, 0, 100, 100);
+			drawString_sub(app, map_str[app.scr_hensu[421]] + GTEXT.TEXT.no343 + map_str_sub[app.scr_hensu[421]][app.scr_hensu[407]], 480, 305, 1);
+		}
 	}
 }
