@@ -19,9 +19,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Where item is in have_item_list, -1 when it is not there.
 	int have_item_list_idx_get(GameLib app, int item)
 	{
-		throw new System.NotImplementedException();
+		return System.Array.IndexOf(app.have_item_list, (short)item, 0, app.have_item_list_max);
 	}
 
 	long damage_counter_stop(GameLib app, long damage, int mode)
@@ -56,9 +57,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// SP a skill costs member chr: its table cost (no equipment here lowers it).
 	int ace_shouhi_sp_get(GameLib app, int chr, int base_cost, int skill_no)
 	{
-		throw new System.NotImplementedException();
+		return base_cost;
 	}
 
 	void btl_attack_dat_set(GameLib app)
@@ -143,9 +145,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
 	int heal_hp_damage_get(GameLib app, int mnd, int target, int chr, int item)
 	{
-		throw new System.NotImplementedException();
+		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
 	int jyogai_chk(GameLib app, int side)
