@@ -12,8 +12,9 @@ public partial class gameSystem
 int disp_size_ofs;
 // Soft-key labels by sftKeyChg / sftKeyChg2 number (key_ctrl makes 戻る and やめる the back key,
 // 終了 the end key). Set are those whose use the code shows: 3 back on a page, 4 leaving a screen's
-// top, 9 the end of the clear and trial saves; the others show no label.
-static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = new string[42]; t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
+// top, 9 the end of the clear and trial saves; 0 is no label, the others read as their own name:
+// _setSoftLabel finds the number back by its label (c_menu_return), so each must differ.
+static string[] sftKeyTbl = new System.Func<string[]>(() => { string[] t = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 42), i => i == 0 ? string.Empty : "sftKeyTbl" + i)); t[3] = "戻る"; t[4] = "やめる"; t[9] = "終了"; return t; })();
 bool share_req_flg;
 int twitter_req_stat;
 // The character next to the player, -1 none (gctrl_gchr_init's value).

@@ -464,13 +464,19 @@ public partial class gameSystem {
 		efe_buff_data_mk_wait[slot] = 0;
 	}
 
+	// Plays animation anim on the garden fairy: 0 waits by its grown plot, 1 dances when tapped,
+	// for 60 frames (y_joy_off_time), after which takara_draw calls yousei_ani_end_set.
 	void yousei_obj_animation_req(GameLib app, int anim, int fairy)
 	{
-		throw new System.NotImplementedException();
+		app.y_anime_type[fairy] = (byte)anim;
+		app.y_joy_off_time[fairy] = (byte)(anim == 0 ? 0 : 60);
+		app.y_anime[fairy]?.PlayInFixedTime(anim == 0 ? "bup06_wait01" : "bup06_joy00", -1, 0f);
 	}
 
+	// The fairy's dance has ended: mode 1 marks it ended, so the next frame returns it to its wait.
 	void yousei_ani_end_set(GameLib app, int mode, int fairy)
 	{
-		throw new System.NotImplementedException();
+		app.y_anime_type[fairy] = (byte)mode;
+		app.farm_yend_efe_wait[fairy] = 0;
 	}
 }

@@ -1108,14 +1108,169 @@ public partial class gameSystem {
 		snd_req_sub(app, 23, 1);
 	}
 
+	// The fairy garden (phase 83). Plots view (genCnt 0): a tap, or select on the cursor, on an
+	// empty plot opens the seed list (genCnt 1: seeds 226-229 in the bag), a seed confirmed (genCnt
+	// 2) is planted with its grow time; a grown plot asks whether to harvest (selSubMnu 1) and gives
+	// its crop (items 240-243); a growing one only says so (selSubMnu 3); a tapped fairy dances.
+	// The back key returns to the field.
 	void takara_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int plot = app.selPos;
+		bool decide = (app.joyTrg & _KEY_DIR_SELECT) != 0L;
+		bool back = (app.joyOldOffTrg & _KEY_DIR_SOFT1) != 0L;
+		if (app.genCnt != 0 || app.selSubMnu == 1)
+		{
+			int max = app.genCnt == 1 ? app.have_item_list_max : 2;
+			if ((app.joyCnt & 192L) != 0L)
+			{
+				snd_req_sub(app, 23, 1);
+				ref int sel = ref (app.genCnt == 1 ? ref app.itemIdx : ref app.selAsk);
+				sel = (sel + ((app.joyCnt & 64L) != 0L ? 1 : max - 1)) % max;
+			}
+			else if (back)
+			{
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.genCnt = app.genCnt == 2 ? 1 : 0;
+				app.selSubMnu = 0;
+			}
+			else if (decide && app.genCnt == 1)
+			{
+				snd_req_sub(app, 24, 1);
+				app.genCnt = 2;
+				app.selAsk = 0;
+			}
+			else if (decide && app.genCnt == 2 && app.selAsk != 0)
+			{
+				app.genCnt = 1;
+			}
+			else if (decide && app.genCnt == 2)
+			{
+				int seed = app.have_item_list[app.itemIdx];
+				snd_req_sub(app, 24, 1);
+				item_dat_set2(app, seed, app.scr_flg[720 + seed] - 1);
+				app.scr_hensu[3696 + plot] = (short)(seed - 225);
+				app.scr_hensu[3759 + plot] = 1;
+				app.scr_hensu[3767 + plot] = (short)(60 * (seed - 225));
+				app.scr_hensu[3773 + plot] = 1;
+				set_ueki_time(app, plot);
+				makeTexture_png(146 + plot, "bup06p" + (seed - 226), 1);
+				app.genCnt = 0;
+			}
+			else if (decide)
+			{
+				snd_req_sub(app, 24, 1);
+				app.selSubMnu = 0;
+				if (app.selAsk == 0)
+				{
+					int crop = 239 + app.scr_hensu[3696 + plot];
+					item_dat_set2(app, crop, app.scr_flg[720 + crop] + 1);
+					app.scr_hensu[3696 + plot] = 0;
+					app.scr_hensu[3759 + plot] = 0;
+					app.scr_hensu[3773 + plot] = 0;
+					makeTexture_png(146 + plot, "bup06p0", 1);
+					app.sys_msg[0] = item_nam_tbl[crop];
+					app.sys_msg[1] = string.Empty;
+					app.selSubMnu = 3;
+				}
+			}
+			return;
+		}
+		if (app.selSubMnu == 3)
+		{
+			if (decide || back)
+			{
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selSubMnu = 0;
+			}
+			return;
+		}
+		if (back)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			for (int i = 0; i < 3; i++)
+			{
+				cobj_data_del_flg[KEY_DIR_9 + i] = true;
+			}
+			image_delete(app, KEY_DIR_SHARP);
+			image_delete(app, KEY_DIR_5);
+			bgm_req(app, app.bk_bgm);
+			GSYS.set_fps(Glb.Def.FPS);
+			app.gamPha = app.bk_gamPha;
+			app.sftKeyChg = 2;
+			app.sftKeyChg2 = 5;
+			app.ply_next_pos_wait = 5;
+			app.not_flip_cnt = 1;
+			shared_data.key_spr_not_draw = 0;
+			return;
+		}
+		if ((app.joyCnt & 201L) != 0L)
+		{
+			hard_key_ctrl(app);
+		}
+		else if (decide)
+		{
+			app.joyOldOffTrg |= sc_key_tbl[app.hard_key_now];
+		}
+		for (int i = 0; i < 3; i++)
+		{
+			if (app.sys_save[129 + i] != 0)
+			{
+				continue;
+			}
+			if ((app.joyOldOffTrg & (sc_key_tbl[7 + i])) != 0L && app.scr_hensu[3773 + i] != 0 && app.y_joy_off_time[i] == 0)
+			{
+				yousei_obj_animation_req(app, 1, i);
+			}
+			if ((app.joyOldOffTrg & (sc_key_tbl[4 + i] | sc_key_tbl[10 + i])) == 0L)
+			{
+				continue;
+			}
+			app.selPos = i;
+			if (app.scr_hensu[3696 + i] == 0)
+			{
+				app.have_item_list_max = 0;
+				for (int seed = 226; seed < 230; seed++)
+				{
+					if (app.scr_flg[720 + seed] > 0)
+					{
+						app.have_item_list[app.have_item_list_max++] = (short)seed;
+					}
+				}
+				if (app.have_item_list_max == 0)
+				{
+					snd_req_sub(app, 2, 1);
+					app.sys_msg[0] = GTEXT.TEXT.no510;
+					app.sys_msg[1] = string.Empty;
+					app.selSubMnu = 3;
+				}
+				else
+				{
+					snd_req_sub(app, 24, 1);
+					app.genCnt = 1;
+					app.itemIdx = 0;
+					app.itemIdxSta = 0;
+				}
+			}
+			else if (takara_op_chk(app, i) != 0)
+			{
+				snd_req_sub(app, 24, 1);
+				app.selSubMnu = 1;
+				app.selAsk = 0;
+			}
+			else
+			{
+				snd_req_sub(app, 2, 1);
+				app.sys_msg[0] = GTEXT.TEXT.no508;
+				app.sys_msg[1] = string.Empty;
+				app.selSubMnu = 3;
+			}
+		}
 	}
 
+	// 1 when the crop of plot slot has grown (its grow time has run out), else 0.
 	int takara_op_chk(GameLib app, int slot)
 	{
-		throw new System.NotImplementedException();
+		return ueki_time_get(app, slot, 0) == 0 && ueki_time_get(app, slot, 1) == 0 && ueki_time_get(app, slot, 2) == 0 ? 1 : 0;
 	}
 
 	int tbx_open_num_get(GameLib app, short map)

@@ -296,6 +296,7 @@ public partial class gameSystem
 							app.tmp_hensu[i * 136 + j] = 0;
 						}
 					}
+					sys_save_default_set(app, true);
 					kakin_dat_init(app);
 					InitTicket(app);
 					kakin_dat_read(app);

@@ -39,6 +39,10 @@ public partial class gameSystem
 	// best gear 10 and 11).
 	private short[][][] hard_key_tbl = new System.Func<short[][][]>(() => {
 		short[][][] t = new short[23][][];
+		// 19: the field's quick ring menu (garden 4, save 22; world map 3, escape 25; menu 26);
+		// 12: the garden's three plots (4-6) over their fairies (7-9).
+		t[19] = new short[][] { new short[] { 4, 22 }, new short[] { 3, 25 }, new short[] { 26, 26 } };
+		t[12] = new short[][] { new short[] { 4, 5, 6 }, new short[] { 7, 8, 9 } };
 		t[20] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 5, 6 } };
 		t[22] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 4, 5 }, new short[] { 10, 11 } };
 		return t;
