@@ -431,10 +431,22 @@ public partial class gameSystem {
 		}
 	}
 
-	// Leaving the menu: the texture numbers kept for its two top characters are forgotten, so
-	// ChrTexReset loads them anew next time.
+	// Leaving the menu: the leader's model it loaded (object 4) and its textures go, and the
+	// texture numbers kept for its two top characters are forgotten, so ChrTexReset loads them
+	// anew next time.
 	void menuTopObjRelease(GameLib app)
 	{
+		if (GSYS.cobj_data_obj[4] != null)
+		{
+			GSYS.material_del_tex(4);
+			GSYS.obj_renderer[4] = null;
+			deleteGameObjectRec(4);
+			deleteTexRec(104);
+			deleteTexRec(112);
+			deleteTexRec(KEY_ALL_WORK_IDX);
+			deleteTexRec(128);
+			deleteTexRec(136);
+		}
 		for (int i = 0; i < 2; i++)
 		{
 			app.topChaWepTexNo[i] = app.topChaWep2TexNo[i] = app.topChaBodyTexNo[i] = 255;
