@@ -45,7 +45,7 @@ public partial class gameSystem
 
 	private short[]	mon_zukan_narabi_tbl2;
 	private short[]	mon_zukan_atama_tbl2;
-	private float[,]	zukan_cam_tbl;
+	private float[,]	zukan_cam_tbl = { { 0f, 1f, 10f, 0f, 180f, 0f, 30f } };	// the book's and the garden's camera: position, Euler angles, field of view
 	private float[,]	zukan_mon_cam_tbl;
 	private float[,]	mon_zukan_scale_tbl;
 	private string[]	seisoku_point_name;

@@ -1130,15 +1130,20 @@ public partial class gameSystem {
 	}
 
 	// The fairy garden (phase 83). Plots view (genCnt 0): a tap, or select on the cursor, on an
-	// empty plot opens the seed list (genCnt 1: seeds 226-229 in the bag), a seed confirmed (genCnt
+	// empty plot opens the seed list (genCnt 1: seeds 240-243 in the bag), a seed confirmed (genCnt
 	// 2) is planted with its grow time; a grown plot asks whether to harvest (selSubMnu 1) and gives
-	// its crop (items 240-243); a growing one only says so (selSubMnu 3); a tapped fairy dances.
+	// its crop (items 244-247); a growing one only says so (selSubMnu 3); a tapped fairy dances.
 	// The back key returns to the field.
 	void takara_ctrl(GameLib app)
 	{
 		int plot = app.selPos;
 		bool decide = (app.joyTrg & _KEY_DIR_SELECT) != 0L;
 		bool back = (app.joyOldOffTrg & _KEY_DIR_SOFT1) != 0L;
+		if (app.menu_chart_mode != -1)
+		{
+			menu_chart_ctrl(app, app.menu_chart_mode);
+			return;
+		}
 		if (app.genCnt != 0 || app.selSubMnu == 1)
 		{
 			int max = app.genCnt == 1 ? app.have_item_list_max : 2;
@@ -1169,12 +1174,12 @@ public partial class gameSystem {
 				int seed = app.have_item_list[app.itemIdx];
 				snd_req_sub(app, 24, 1);
 				item_dat_set2(app, seed, app.scr_flg[720 + seed] - 1);
-				app.scr_hensu[3696 + plot] = (short)(seed - 225);
+				app.scr_hensu[3696 + plot] = (short)(seed - 239);
 				app.scr_hensu[3759 + plot] = 1;
-				app.scr_hensu[3767 + plot] = (short)(60 * (seed - 225));
+				app.scr_hensu[3767 + plot] = (short)(60 * (seed - 239));
 				app.scr_hensu[3773 + plot] = 1;
 				set_ueki_time(app, plot);
-				makeTexture_png(146 + plot, "bup06p" + (seed - 226), 1);
+				makeTexture_png(146 + plot, "bup06p" + (seed - 240), 1);
 				app.genCnt = 0;
 			}
 			else if (decide)
@@ -1183,7 +1188,7 @@ public partial class gameSystem {
 				app.selSubMnu = 0;
 				if (app.selAsk == 0)
 				{
-					int crop = 239 + app.scr_hensu[3696 + plot];
+					int crop = 243 + app.scr_hensu[3696 + plot];
 					item_dat_set2(app, crop, app.scr_flg[720 + crop] + 1);
 					app.scr_hensu[3696 + plot] = 0;
 					app.scr_hensu[3759 + plot] = 0;
@@ -1250,7 +1255,7 @@ public partial class gameSystem {
 			if (app.scr_hensu[3696 + i] == 0)
 			{
 				app.have_item_list_max = 0;
-				for (int seed = 226; seed < 230; seed++)
+				for (int seed = 240; seed < 244; seed++)
 				{
 					if (app.scr_flg[720 + seed] > 0)
 					{

@@ -27,7 +27,7 @@ public partial class gameSystem
 	int[][][] nuru_chk_tbl_base;
 	int[][][] nuru_chk_tbl_world;
 	static int otoiawase_wait;
-	static string[][] prologue2_str;
+	static string[][] prologue2_str = { new string[] { "0", "prologue2_str0" }, new string[] { "1", "prologue2_str1" }, new string[] { "0", "prologue2_str2" } };	// the ending's lines: col_tbl colour, text (the texts are not in the sources)
 	static short[] title_new_ptn;
 	static string ver_str2;
 	/// <summary>
@@ -296,7 +296,6 @@ public partial class gameSystem
 							app.tmp_hensu[i * 136 + j] = 0;
 						}
 					}
-					sys_save_default_set(app, true);
 					kakin_dat_init(app);
 					InitTicket(app);
 					kakin_dat_read(app);

@@ -49,4 +49,60 @@ public class WorldMapGardenEndingTests
 		Assert.Empty(GameScene.Press(KeyCode.Escape));
 		Assert.Equal(13, app.gamPha);
 	}
+
+	// The garden from the field's ring menu, its first-visit chart read through.
+	static gameSystem.GameLib garden()
+	{
+		gameSystem.GameLib app = field();
+		// The ring menu option, as the options' reset sets it.
+		app.sys_save[55] = 1;
+		Assert.Empty(GameScene.Tap(911, 314));
+		Assert.Empty(GameScene.Tap(831, 231));
+		Assert.Equal(83, app.gamPha);
+		for (int i = 0; i < 5 && app.menu_chart_mode != -1; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		return app;
+	}
+
+	[Fact]
+	public void a_seed_planted_grows_and_is_harvested_once_grown_and_the_back_key_returns_to_the_field()
+	{
+		gameSystem.GameLib app = garden();
+		app.scr_flg[720 + 240] = 1;
+		// The cursor on the first plot: its seed list, the seed, yes.
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.genCnt);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(0, app.genCnt);
+		Assert.Equal(1, app.scr_hensu[3696]);
+		Assert.Equal(0, app.scr_flg[720 + 240]);
+		// Growing: the plot only says so.
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Contains("no508", GameScene.DrawnText());
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal((0, 1), (app.selSubMnu, (int)app.scr_hensu[3696]));
+		// Its grow time run out, the harvest is asked and gives the crop.
+		app.scr_hensu[3767] = 0;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.selSubMnu);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.scr_flg[720 + 244]);
+		Assert.Equal(0, app.scr_hensu[3696]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Equal(13, app.gamPha);
+	}
+
+	[Fact]
+	public void an_empty_plot_with_no_seed_in_the_bag_plants_nothing()
+	{
+		gameSystem.GameLib app = garden();
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(0, app.genCnt);
+		Assert.Equal(3, app.selSubMnu);
+		Assert.Equal(0, app.scr_hensu[3696]);
+	}
 }
