@@ -276,9 +276,20 @@ public partial class gameSystem
 	// worpMap, the cell worpPosX, Y unless -1) loads through phase 11 with the leader made on that
 	// cell, and the pause waits (2) for the new map, which mode 3 then fades in; else the leader
 	// moves to the cell asked for within the map (efe_wait_worp_x, y) and the field fades in. After
-	// the fade-in the pause ends.
+	// the fade-in the pause ends. The warp's special destinations (192-196, scr_hensu[257] 3) lead
+	// to no map but to the ending (phase 43 from its start).
 	void efe_wait_set(GameLib app, int mode)
 	{
+		if (mode == 2 && app.scr_hensu[257] == 3)
+		{
+			app.scr_hensu[257] = 0;
+			app.efe_wait_pha = 0;
+			app.efe_draw_flg = 0;
+			app.proPha = 0;
+			app.genCnt = 0;
+			app.gamPha = KEY_DIR_29;
+			return;
+		}
 		if (mode == 2 && app.scr_hensu[257] == 6)
 		{
 			app.scr_hensu[257] = 0;
