@@ -92,6 +92,7 @@ static class Program
 		if (app.gamPha == 13) Console.WriteLine("field bgm " + Velroren.SndDrv.bgm_no + " fog " + (Glb.Wk.game_system.GetCamera<WaveFog>().enabled ? "on" : "off") + " chests opened " + app.scr_hensu[4100] + " item 1 held " + app.scr_flg[721] + " encounter gauge " + app.scr_hensu[1268]);
 		if (app.gamPha == 13) Console.WriteLine("gold " + ((app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16) + " items " + System.Linq.Enumerable.Sum(new ArraySegment<sbyte>(app.scr_flg, 720, 330), f => (int)f) + " quick save " + app.sys_save[17]);
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);
+		if (app.gamPha == 83) Console.WriteLine("garden plots " + app.scr_hensu[3696] + " " + app.scr_hensu[3697] + " " + app.scr_hensu[3698] + " seeds " + app.scr_flg[960] + " crops " + app.scr_flg[964]);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
