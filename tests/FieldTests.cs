@@ -219,4 +219,17 @@ public class FieldTests
 		}
 		Assert.Equal(32, app.gamPha);
 	}
+
+	// Pad button 4 turns the mini map on (drawn from the next frame) and off again, kept in the
+	// system save; map 1 has the added picture (slot 56) the button needs.
+	[Fact]
+	public void pad_button_4_turns_the_mini_map_on_and_off()
+	{
+		gameSystem.GameLib app = field();
+		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
+		Assert.Equal(1, app.sys_save[65]);
+		Assert.Empty(GameScene.Press(KeyCode.UpArrow));
+		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
+		Assert.Equal(2, app.sys_save[65]);
+	}
 }
