@@ -232,4 +232,24 @@ public class FieldTests
 		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
 		Assert.Equal(2, app.sys_save[65]);
 	}
+
+	// Once the opening set flag 177, the pad's map button during a message shows the history of
+	// the messages read; escape goes back to the message.
+	[Fact]
+	public void the_map_button_during_a_message_shows_the_history_and_escape_closes_it()
+	{
+		gameSystem.GameLib app = field();
+		for (int i = 0; i < 5; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.RightArrow));
+		}
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.JoystickButton1));
+		Assert.Equal(1, app.rireki_disp_flg);
+		Assert.True(shows("Welcome, traveller."));
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
+		Assert.Equal(0, app.rireki_disp_flg);
+		Assert.False(shows("Welcome, traveller."));
+	}
 }
