@@ -487,9 +487,14 @@ public partial class gameSystem {
 
 	int wmap_x, wmap_y;	// the world map viewer's scroll
 
+	// Block tiles (attributes 16-19): a solid quarter of cell x2, y2 (16 top left, 17 top right, 18
+	// bottom left, 19 bottom right; map_toti_hanten turns each into the L tile it leaves open). 0
+	// when the box at x, y (size w+1, h+1) touches it, -1 when it passes.
 	int blk_hit_chk(GameLib app, int hit, sbyte pt, int x, int y, int w, int h, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int q = hit <= app.atrWlk[KEY_DIR_2] ? 0 : hit <= app.atrWlk[KEY_DIR_3] ? 1 : hit <= app.atrWlk[KEY_DIR_4] ? 2 : 3;
+		int qx = x2 * 60 + (q & 1) * 30, qy = y2 * 60 + (q >> 1) * 30;
+		return x <= qx + 29 && x + w >= qx && y <= qy + 29 && y + h >= qy ? 0 : -1;
 	}
 
 	// For a member who may have left the party: -1 while chr is still in the party order, else the
@@ -634,9 +639,14 @@ public partial class gameSystem {
 		return num;
 	}
 
+	// Hedge tiles (attributes 8-11): a solid half of cell x2, y2 (8 left, 9 right, 10 top, 11
+	// bottom; map_toti_hanten swaps each with the other half). 0 when the probe point top_x, top_y
+	// lies on it, -1 when it lies on the open half.
 	int hedge_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int lx = top_x - x2 * 60, ly = top_y - y2 * 60;
+		bool on = hit <= app.atrWlk[8] ? lx < 30 : hit <= app.atrWlk[9] ? lx >= 30 : hit <= app.atrWlk[10] ? ly < 30 : ly >= 30;
+		return on ? 0 : -1;
 	}
 
 	// 1 when the leader stands on ice (attribute 7), where it slides and takes no diagonal.
@@ -692,9 +702,13 @@ public partial class gameSystem {
 		return 0;
 	}
 
+	// L tiles (attributes 12-15): cell x2, y2 solid but for one quarter, the one the block tile
+	// map_toti_hanten pairs it with fills (12 bottom right open, 13 bottom left, 14 top right, 15
+	// top left). 0 when the probe point top_x, top_y lies on the solid part, -1 on the open quarter.
 	int L_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int open = hit <= app.atrWlk[KEY_DIR_SC_UP] ? 3 : hit <= app.atrWlk[KEY_DIR_SC_DN] ? 2 : hit <= app.atrWlk[14] ? 1 : 0;
+		return ((top_y - y2 * 60) >= 30 ? 2 : 0) + ((top_x - x2 * 60) >= 30 ? 1 : 0) != open ? 0 : -1;
 	}
 
 	// 1 when chr at x, y stands on a moving floor (a character of move type 5 with a speed), whose
