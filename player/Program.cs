@@ -60,6 +60,10 @@ static class Program
 			}
 			return errors;
 		}
+		if (w[0] == "example" && GameScene.App?.gamPha == 34)
+		{
+			return EffectExample.Run();
+		}
 		if (w[0] == "wait" && w.Length > 1 && int.TryParse(w[1], out n))
 		{
 			return GameScene.Run(n);
@@ -101,6 +105,13 @@ static class Program
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 13 || app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("leader level " + (app.scr_hensu[899 + app.scr_hensu[1211]] + 1) + " next " + ((app.scr_hensu[907 + app.scr_hensu[1211] * 2] & 65535) | (app.scr_hensu[908 + app.scr_hensu[1211] * 2] << 16)));
 		if (app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("battle " + app.btl_pha + " hp " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp[..app.btl_chr_max], h => h.ToString())) + " of " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp_max[..app.btl_chr_max], h => h.ToString())) + " party " + app.btl_ply_max);
+		if (app.gamPha == 34)
+		{
+			// The battle camera (_cam) and the battle effects ParticleScript2 made so far, the last one's place.
+			GameObject[] efe = Array.FindAll(SceneRunner.Objects, o => o.name.StartsWith("ef") && o.name.EndsWith("(Clone)"));
+			Vector3 c = Glb.Wk.game_system._cam, e = efe.Length == 0 ? Vector3.zero : efe[^1].transform.position;
+			Console.WriteLine($"camera {c.x:0.00} {c.y:0.00} {c.z:0.00} effects {efe.Length}" + (efe.Length == 0 ? "" : $" last {efe[^1].name} at {e.x:0.00} {e.y:0.00} {e.z:0.00}"));
+		}
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
 			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));

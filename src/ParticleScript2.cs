@@ -403,6 +403,23 @@ public class ParticleScript2 : MonoBehaviour {
 
             }
 
+            // The effect's camera keyframes move the battle camera, offset by the actor (tag) and the
+            // target (tag2); Start reads them.
+            c_cmp = (cam_set)req_obj.GetComponent("cam_set");
+            if (c_cmp != null)
+            {
+                c_cmp.now_cam_obj = Glb.Wk.game_system.GetCamera<Camera>().gameObject;
+                c_cmp.act_ver = tag;
+                c_cmp.tag_ver = tag2;
+            }
+            c_cmp2 = (cam_set2)req_obj.GetComponent("cam_set2");
+            if (c_cmp2 != null)
+            {
+                c_cmp2.now_cam_obj = Glb.Wk.game_system.GetCamera<Camera>().gameObject;
+                c_cmp2.act_ver = tag;
+                c_cmp2.tag_ver = tag2;
+            }
+
             //とりあえず低画質時は照明の投影機能を刷るのをOFF
             if(Glb.Wk.game_system.SysLowQualityChk() == true)
             {

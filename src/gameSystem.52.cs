@@ -8,7 +8,7 @@ public partial class gameSystem
 	byte now_act_ply_obj_idx;
 	public Vector3 now_act_ply_pos;
 	Vector3 now_act_ply_scale;
-	string now_ply_motion_name;
+	public string now_ply_motion_name;
 
 	/// <summary>
 	/// Rows are levels. Columns: 0 hp, 1 str, 2 def, 3 mnd, 4 mdef, 5 agl.

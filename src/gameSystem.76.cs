@@ -214,9 +214,21 @@ public partial class gameSystem
 		eve_field_map_tbl = null;
 	}
 
+	// Ends the field's effect pause of the kinds in mode (efe_wait_pha 1 keeps warps back, 2 pauses
+	// everything after a continue; the warp command ends 1, run_scr any): a warp kept meanwhile
+	// (chara_worp) runs now.
 	void efe_wait_set(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		if ((app.efe_wait_pha & mode) == 0)
+		{
+			return;
+		}
+		app.efe_wait_pha = 0;
+		if (app.efe_wait_worp_x != -1)
+		{
+			chara_worp(app, app.efe_wait_worp_x, app.efe_wait_worp_y, app.efe_wait_worp_muki);
+			app.efe_wait_worp_x = -1;
+		}
 	}
 
 	/// <summary>

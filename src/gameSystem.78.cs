@@ -243,6 +243,8 @@ public partial class gameSystem {
 			btl_chr_2d_pos_set(app, i, obj);
 			if (GSYS.cobj_data_obj[obj] != null && (i < app.btl_ply_max || app.btl_chr_hp[i] > 0)) g3d_req(GSYS.cobj_data_obj[obj], -1);
 		}
+		// The effects requested whose wait has run out are made (ParticleScript2), as the field does.
+		draw_req_effect(0, 500);
 	}
 
 	void btl_chr_flg_set(GameLib app, int idx, int flg)

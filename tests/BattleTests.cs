@@ -9,7 +9,7 @@ public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
 	// monsters); hero_hp > 0 sets the hero's HP before it.
-	static gameSystem.GameLib battle(int hero_hp = 0)
+	internal static gameSystem.GameLib battle(int hero_hp = 0)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -37,7 +37,7 @@ public class BattleTests
 
 	// Waits for the party's command (btl_pha 2) and presses the keys, or for the battle's end
 	// (the result, btl_pha 9, or game over).
-	static void turn(gameSystem.GameLib app, params KeyCode[] keys)
+	internal static void turn(gameSystem.GameLib app, params KeyCode[] keys)
 	{
 		for (int i = 0; i < 400 && app.btl_pha != 2 && app.btl_pha != 9 && app.gamPha == 34; i++) Assert.Empty(GameScene.Run(1));
 		if (app.btl_pha != 2 || app.gamPha != 34) return;

@@ -31,7 +31,7 @@ public class NewGameTests
 	}
 
 	// A new game at level 2 on the field, its opening messages read through.
-	static gameSystem.GameLib field()
+	internal static gameSystem.GameLib field()
 	{
 		gameSystem.GameLib app = difficulty();
 		GameScene.Press(KeyCode.RightArrow);

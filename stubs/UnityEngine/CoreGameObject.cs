@@ -79,7 +79,8 @@ namespace UnityEngine
 			T c = (T)Activator.CreateInstance(typeof(T), true);
 			c.m_gameObject = this;
 			m_components.Add(c);
-			if (activeInHierarchy)
+			// A loaded prefab (not in the scene) is not live: its copies wake when instantiated.
+			if (m_inScene && activeInHierarchy)
 				SceneRunner.Awake(c as MonoBehaviour);
 			return c;
 		}
