@@ -21,14 +21,14 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
-	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long, p2
-	// and p3 kept for its kind (efe_para_fix), wait the message key wait it leaves
-	// (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
+	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long
+	// (efe_draw_st_time, efe_draw_time the frames left: the map's shake (7) reads the frames run
+	// as their difference), p2 and p3 kept for its kind (efe_para_fix), wait the message key wait it
+	// leaves (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
 		app.efe_draw_flg = type & 0x7f;
-		app.efe_draw_time = System.Math.Max(p1, 1);
-		app.efe_draw_st_time = 0;
+		app.efe_draw_st_time = app.efe_draw_time = System.Math.Max(p1, 1);
 		app.efe_para_fix[0] = p1;
 		app.efe_para_fix[1] = p2;
 		app.efe_para_fix[2] = p3;
@@ -40,7 +40,7 @@ public partial class gameSystem
 	// nothing to wait for: it reads as run out.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time))
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && --app.efe_draw_time <= 0))
 		{
 			app.efe_draw_flg |= 0x80;
 		}

@@ -800,7 +800,7 @@ public partial class gameSystem {
 		{
 			return;
 		}
-		int alpha = 255 * System.Math.Min(app.efe_draw_st_time, app.efe_draw_time) / app.efe_draw_time;
+		int alpha = 255 * (app.efe_draw_st_time - System.Math.Max(app.efe_draw_time, 0)) / app.efe_draw_st_time;
 		if (type == KEY_DIR_SC_DN)
 		{
 			alpha = 255 - alpha;
