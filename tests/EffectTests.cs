@@ -42,18 +42,24 @@ public class EffectTests
 			new CamData { PosMode = "end", LookMode = "end", wait = 1, moveTime = 0.5f } };
 		prefab.AddComponent<chr_mov>().mv_dat = new[] { new MoveData { x = -1, time = 0.5f }, new MoveData { mode = 3, wait = 1, time = 0.5f } };
 		prefab.AddComponent<chr_rot>().r_dat = new[] { new RotData { y = 1, angle = 90, time = 0.5f }, new RotData { wait = 1, time = 0.5f } };
-		prefab.AddComponent<shake>().shake_time = 0.5f;
+		// The effect itself flies from the actor (trigger, offset by tag) to its target after its wait.
+		Move mv = prefab.AddComponent<Move>();
+		mv.wait = 0.3f;
+		mv.target = new Vector3(0, 1, 0);
 		GameObject actor = GSYS.cobj_data_obj[app.scr_hensu[1211]];
 		Vector3 home = actor.transform.position, enemy = GSYS.cobj_data_obj[8].transform.position;
 		g.now_act_ply_obj = actor;
 		g.now_act_ply_pos = home;
-		app.particleSclipt2.make_particle2("efe/ef901", 0, 0, 0, 1, 1, 1, 0, 1, home, enemy, Vector3.zero, 1, "", 1, true);
-		Assert.Empty(GameScene.Run(20));
+		app.particleSclipt2.make_particle2("efe/ef901", 0, 0, 0, 1, 1, 1, 0, 1, home, enemy, enemy, 1, "", 1, true);
+		GameObject efe = made("ef901")[0];
+		Assert.Empty(GameScene.Run(2));
+		Assert.Equal(home, efe.transform.position);
+		Assert.Empty(GameScene.Run(18));
+		Assert.Equal(enemy + new Vector3(0, 1, 0), efe.transform.position);
 		Assert.Equal(home + new Vector3(0, 2, -4), g._cam);
 		Assert.Equal(30, g.field_of_view);
 		Assert.Equal(enemy + new Vector3(-1, 0, 0), actor.transform.position);
 		Assert.Equal(90, actor.transform.rotation.eulerAngles.y, 2);
-		Assert.False(g.cam_shake_flg);
 		Assert.Empty(GameScene.Run(40));
 		Assert.Equal(rest, g._cam);
 		Assert.Equal(home, actor.transform.position);
