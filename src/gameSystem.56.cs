@@ -12,7 +12,7 @@ public partial class gameSystem {
 	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 } };	// per group, its monsters (plainest: group 1)
 	short[][] btl_com_tbl;
 	int[] game_lv_late = { 100, 100, 100, 100 };	// per difficulty, percent
-	int[] slv_late;
+	int[] slv_late = { 0, 0, 0, 0 };	// per difficulty, percent added to an enemy's level (2 and 3 read it)
 	int[] game_lv_def_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] game_lv_spd_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] skl_max_tbl;

@@ -4,9 +4,10 @@ using UnityEngine;
 // Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
+	// Status flags flg of character idx (btl_chr_stat) raised, or with clear cleared.
 	void btl_stat_flg_set(GameLib app, int idx, int flg, int clear)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_stat[idx] = (short)(clear != 0 ? app.btl_chr_stat[idx] & ~flg : app.btl_chr_stat[idx] | flg);
 	}
 
 	// A damage (negative) or healing popup request on target for 20 frames after wait frames, kind
@@ -39,7 +40,7 @@ public partial class gameSystem {
 
 	void btl_chr_flg_set3(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg3[idx] |= flg;
 	}
 
 	// How many of a side (0 the party, 1 the enemies) still stand.
@@ -72,9 +73,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The size (%) enemy idx is drawn at against its own base size (btl_chr_scale over _kp).
 	int emy_draw_rate_get(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return (int)(System.Math.Abs(app.btl_chr_scale[idx, 1]) * 100 / System.Math.Max(System.Math.Abs(app.btl_chr_scale_kp[idx, 1]), 0.01f));
 	}
 
 	// SP a skill costs member chr: its table cost (no equipment here lowers it).
@@ -83,9 +85,12 @@ public partial class gameSystem {
 		return base_cost;
 	}
 
+	// The normal attack as the actor's action: its effect (13), command 1 and no skill.
 	void btl_attack_dat_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.btl_effect = 13;
+		app.btl_com_dat = 1;
+		app.skillIdxSta = 0;
 	}
 
 	/// <summary>
@@ -100,9 +105,10 @@ public partial class gameSystem {
 		}
 	}
 
+	// The result's banner for the skill_idx-th skill battle member chr learned: who learned which.
 	string GetSkillSyutokuName(GameLib app, int chr, int skill_idx, string skill_name)
 	{
-		throw new System.NotImplementedException();
+		return get_chr_name(app, app.scr_hensu[1211 + chr]) + " " + skill_name;
 	}
 
 	// Each placed enemy's row of monster_data_tbl into monster_dat_tbl.
@@ -124,9 +130,15 @@ public partial class gameSystem {
 		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 80, 80, 100, 100, 40, 100, 100, -1, 1, -1, 0, 0, 0 },
 	};
 
+	// chr's normal-attack target: target while it can be attacked, else the first enemy that can.
 	int nor_atk_tag_set(GameLib app, int chr, int target)
 	{
-		throw new System.NotImplementedException();
+		for (int i = app.btl_ply_max; target < 0 || target >= app.btl_chr_max || btl_atk_chk(app, target) == 0; i++)
+		{
+			if (i >= app.btl_chr_max) return target;
+			target = i;
+		}
+		return target;
 	}
 
 	void para_all_up_set(GameLib app, int idx, int amount, int mode)
@@ -165,9 +177,10 @@ public partial class gameSystem {
 		return area >= 6 && area < 15 ? app.area_emy_idx_tbl[area - 6] : -1;
 	}
 
+	// 1 when character idx can be attacked: standing, and not hidden in the dark.
 	int btl_atk_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return app.btl_chr_hp[idx] > 0 && ace_shade_chk(app, idx, 0) == 0 ? 1 : 0;
 	}
 
 	// The battle's texts: the message log, and while moji_time runs the first strike's or the
@@ -203,9 +216,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 while character idx reflects (its one-shot reflect flags, 0x20000000 or 0x2000 of
+	// btl_chr_flg, which dam_draw_req spends).
 	int reflect_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return (app.btl_chr_flg[idx] & 0x20002000) != 0 ? 1 : 0;
 	}
 
 	// The members in the formation.
@@ -247,18 +262,20 @@ public partial class gameSystem {
 		draw_req_effect(0, 500);
 	}
 
+	// Raises flags flg of character idx (btl_chr_flg; _set2 btl_chr_flg2, _set3 btl_chr_flg3).
 	void btl_chr_flg_set(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg[idx] |= flg;
 	}
 
 	void btl_chr_flg_set2(GameLib app, int idx, int flg)
 	{
-		throw new System.NotImplementedException();
+		app.btl_chr_flg2[idx] |= flg;
 	}
 
 	// The cockpit: each member's name, HP and SP along the bottom; while a member chooses, its
-	// commands (attack, guard, auto, keys; the chosen one in yellow) and, choosing a target, the
+	// commands (attack, guard, auto, keys, item, skill; the chosen one in yellow) and, choosing a
+	// target, the
 	// enemy's name over it.
 	void btl_cock_draw(GameLib app)
 	{
@@ -284,21 +301,37 @@ public partial class gameSystem {
 	}
 
 	// The cockpit's command names (each reads as its own name: the texts are not in the sources).
-	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3" };
+	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3", "btl_com_str4", "btl_com_str5" };
 
 	void btl_data_ini(GameLib app)
 	{
 		throw new System.NotImplementedException();
 	}
 
+	// The items the bag holds that battle can use (item_effect_no_tbl[0] not -1), numbers below
+	// start, at most max, into have_item_list.
 	void btl_item_list_set(GameLib app, int start, int mode, int max)
 	{
-		throw new System.NotImplementedException();
+		app.have_item_list_max = 0;
+		for (int i = 0; i < start && app.have_item_list_max < max; i++)
+		{
+			if (item_effect_no_tbl[i][0] != -1 && get_have_item_num(app, i, 1) > 0) app.have_item_list[app.have_item_list_max++] = (short)i;
+		}
 	}
 
+	// The actor uses item have_item_list[item_idx] on target: the item effect (14) with the HP its
+	// heal effect gives (item_heal_hp_add_tbl) as btl_damage_point; one leaves the bag.
 	void btl_item_use_dat_set(GameLib app, int item_idx, int mode, int target)
 	{
-		throw new System.NotImplementedException();
+		int item = app.have_item_list[item_idx];
+		int heal = item_dat_tbl[item][2];
+		app.itemIdx = item_idx;
+		app.btl_com_dat = 3;
+		app.btl_effect = 14;
+		app.Attack_Target = (short)target;
+		app.btl_damage_point = heal >= 1 && heal <= item_heal_hp_add_tbl.Length ? item_heal_hp_add_tbl[heal - 1] : 0;
+		app.item_chk_cnt = 1;
+		item_chk(app, item, 0);
 	}
 
 	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
@@ -343,9 +376,11 @@ public partial class gameSystem {
 			}
 			goto case 3;
 		case 2:
-			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys.
-			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % 4);
-			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + 3) % 4);
+			// Commands (down key 8, up 1): 0 attack, 1 guard, 2 auto, 3 back to the keys, 4 an item
+			// (the first the bag holds for battle, on the member; none: refused), 5 a skill (the
+			// member's first, on the first standing enemy; none, or too few SP: refused).
+			if ((app.joyCnt & 8) != 0) app.selBtl = (short)((app.selBtl + 1) % btl_com_str.Length);
+			else if ((app.joyCnt & 1) != 0) app.selBtl = (short)((app.selBtl + btl_com_str.Length - 1) % btl_com_str.Length);
 			else if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
 			{
 				snd_req_sub(app, KEY_DIR_10, 1);
@@ -359,6 +394,25 @@ public partial class gameSystem {
 				{
 					def_action_set(app);
 					app.btl_pha = 5;
+				}
+				else if (app.selBtl == 5)
+				{
+					int c = app.scr_hensu[1211 + a];
+					use_skill_list_set(app, c, c, 0);
+					if (app.have_item_list_max == 0 || skill_use_chk(app, c, app.have_item_list[0], 0, 0, app.btl_chr_sp_write[a], 1) != 0) break;
+					app.skillIdxSta = app.have_item_list[0];
+					app.btl_com_dat = 2;
+					app.Attack_Target = (short)nor_atk_tag_set(app, a, -1);
+					dam_draw_req_sub(app, a, -ace_shouhi_sp_get(app, a, skill_data_tbl[app.skillIdxSta][0], app.skillIdxSta), 0, 1);
+					dam_draw_req_sub(app, app.Attack_Target, -System.Math.Max(btl_damage_get(app, a, app.Attack_Target, 1), 1), KEY_DIR_16, 0);
+					app.btl_pha = KEY_DIR_18;
+				}
+				else if (app.selBtl == 4)
+				{
+					btl_item_list_set(app, 90, 1, KEY_DIR_13);
+					if (app.have_item_list_max == 0) break;
+					btl_item_use_dat_set(app, 0, 0, a);
+					goto case 3;
 				}
 				else
 				{
@@ -387,13 +441,17 @@ public partial class gameSystem {
 			}
 			break;
 		case 3:
+			// An item (btl_com_dat 3, set up by btl_item_use_dat_set) takes effect at once; an
+			// attack rolls its hit, then plays.
 			app.sftKeyChg = 0;
+			app.btl_pha = 4;
+			app.btlaniTime = 0;
+			if (app.btl_com_dat == 3) break;
 			atk_hit_chk(app, a, app.Attack_Target, 0);
 			app.nor_atk_hit_flg[app.Attack_Target] = app.attack_hit_flg;
 			app.nor_atk_cri_flg[app.Attack_Target] = (app.other_flg & SYS_KEY_BUTTON_ON) != 0;
 			app.btl_effect = 13;
 			app.btlaniTime = KEY_DIR_SC_UP;
-			app.btl_pha = 4;
 			break;
 		case 4:
 			btl_efe_draw(app, app.Attack_Target);
@@ -431,7 +489,8 @@ public partial class gameSystem {
 			if (app.result_phase == 0)
 			{
 				// The gold, the drops, and the experience: each next level's need (sint
-				// 907 + chr * 2) that it covers is a level-up, which the result applies.
+				// 907 + chr * 2) that it covers is a level-up, which the result applies with the
+				// skills it teaches.
 				hen_gold_add(app, app.btl_get_gold + app.btl_get_gold_bonus);
 				for (int i = 0; i < app.get_item_cnt; i++) item_chk(app, app.getItem[i], 1);
 				for (int i = 0; i < app.btl_ply_max; i++)
@@ -443,6 +502,11 @@ public partial class gameSystem {
 					{
 						app.lvup_cnt[0][i]++;
 						next += lvup_exp_tbl[0] + lvup_exp_tbl[1] * lv;
+						// The skills this level teaches (bskill_lv_tbl), for the result's banner.
+						for (int k = 0; c < bskill_lv_tbl.Length && k + 1 < bskill_lv_tbl[c].Length; k += 2)
+						{
+							if (bskill_lv_tbl[c][k + 1] == lv) app.btl_get_skill[i][now_get_skill_max(app, i)] = (short)(bskill_lv_tbl[c][k] + 1);
+						}
 					}
 					sint_set(app, app.scr_hensu, 907 + c * 2, next);
 				}
@@ -737,9 +801,20 @@ public partial class gameSystem {
 
 	short[,] semi_auto_dat = new short[6, 2];
 
+	// The targets of an action of range kind tag aimed at idx, into btl_tag_set_tbl
+	// (btl_target_set_sub): for the whole-side kinds (2, 6) every standing one of idx's side, else
+	// idx alone.
 	void skl_target_set_sub(GameLib app, int idx, int tag, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (tag != 2 && tag != 6)
+		{
+			btl_target_set_sub(app, idx, mode);
+			return;
+		}
+		for (int i = idx < app.btl_ply_max ? 0 : app.btl_ply_max; i < (idx < app.btl_ply_max ? app.btl_ply_max : app.btl_chr_max); i++)
+		{
+			if (app.btl_chr_hp[i] > 0) btl_target_set_sub(app, i, mode);
+		}
 	}
 
 	void tag_req_wait_reset(GameLib app)

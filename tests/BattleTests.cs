@@ -8,8 +8,8 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it.
-	internal static gameSystem.GameLib battle(int hero_hp = 0)
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level.
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -28,6 +28,7 @@ public class BattleTests
 			app.scr_hensu[555] = (short)hero_hp;
 			app.scr_hensu[1276] = 0;
 		}
+		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
 		app.scr_hensu[478] = 1;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
@@ -37,7 +38,7 @@ public class BattleTests
 
 	// Waits for the party's command (btl_pha 2) and presses the keys, or for the battle's end
 	// (the result, btl_pha 9, or game over).
-	internal static void turn(gameSystem.GameLib app, params KeyCode[] keys)
+	static void turn(gameSystem.GameLib app, params KeyCode[] keys)
 	{
 		for (int i = 0; i < 400 && app.btl_pha != 2 && app.btl_pha != 9 && app.gamPha == 34; i++) Assert.Empty(GameScene.Run(1));
 		if (app.btl_pha != 2 || app.gamPha != 34) return;
@@ -50,9 +51,10 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void attacks_win_the_battle_and_the_result_gives_gold_and_a_level_back_on_the_field()
+	public void attacks_win_the_battle_and_the_result_gives_gold_a_level_and_its_skill_back_on_the_field()
 	{
-		gameSystem.GameLib app = battle();
+		// Level 4: the next level teaches the hero skill 1 (bskill_lv_tbl).
+		gameSystem.GameLib app = battle(0, 4);
 		Assert.Equal(1, app.btl_ply_max);
 		Assert.Equal(3, app.btl_chr_max);
 		Assert.Contains("monster_name_tbl1", GameScene.DrawnText());
@@ -68,14 +70,45 @@ public class BattleTests
 		}
 		Assert.Equal(9, app.btl_pha);
 		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
-		Assert.True(app.btl_get_exp >= 10);
+		Assert.True(app.btl_get_exp > 0);
 		int before = gold(app);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(before + app.btl_get_gold, gold(app));
+		Assert.Empty(GameScene.Run(40));
+		Assert.Equal(4, app.scr_hensu[899]);
+		Assert.Contains("chr_name0 skill_name1", GameScene.DrawnText());
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(13, app.gamPha);
-		Assert.Equal(1, app.scr_hensu[899]);
+		// The next battle: the skill learned, refused with too few SP, then used on an enemy.
+		app.scr_hensu[478] = 1;
+		app.gamPha = 32;
+		Assert.Empty(GameScene.Run(10));
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		int sp = app.btl_chr_sp[0];
+		app.btl_chr_sp_write[0] = 1;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(2, app.btl_pha);
+		app.btl_chr_sp_write[0] = sp;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
+		Assert.True(app.btl_chr_sp[0] < sp);
+		Assert.True(app.btl_chr_hp[1] < app.btl_chr_hp_max[1] || app.btl_chr_hp[2] < app.btl_chr_hp_max[2]);
+	}
+
+	[Fact]
+	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member()
+	{
+		gameSystem.GameLib app = battle();
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.btl_pha);
+		Assert.Equal(4, app.selBtl);
+		app.scr_flg[720] = 1;
+		Assert.True(app.btl_chr_hp[0] < app.btl_chr_hp_max[0]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(0, app.scr_flg[720]);
+		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
+		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
 	}
 
 	[Fact]

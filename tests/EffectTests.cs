@@ -13,15 +13,26 @@ public class EffectTests
 		return Array.FindAll(SceneRunner.Objects, o => o.name == name + "(Clone)");
 	}
 
+	// The encounter with group 1 (two monsters) from the field, as the field's encounter ends.
+	static gameSystem.GameLib battle()
+	{
+		gameSystem.GameLib app = NewGameTests.field();
+		app.scr_hensu[478] = 1;
+		app.gamPha = 32;
+		Assert.Empty(GameScene.Run(10));
+		Assert.Equal(34, app.gamPha);
+		return app;
+	}
+
 	[Fact]
 	public void a_falling_enemy_s_effect_is_made_where_it_stood()
 	{
-		gameSystem.GameLib app = BattleTests.battle();
+		gameSystem.GameLib app = battle();
 		Assert.Empty(made("ef006"));
-		for (int i = 0; i < 10 && app.btl_pha != 9; i++)
+		// Attacks (the command, then the target) until the result.
+		for (int i = 0; i < 2000 && app.btl_pha != 9; i++)
 		{
-			BattleTests.turn(app, KeyCode.Return);
-			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(app.btl_pha == 2 || app.btl_pha == 7 ? GameScene.Press(KeyCode.Return) : GameScene.Run(1));
 		}
 		GameObject[] efe = made("ef006");
 		Assert.Equal(2, efe.Length);
@@ -33,7 +44,7 @@ public class EffectTests
 	[Fact]
 	public void a_prefab_s_keyframes_move_the_camera_and_the_member_and_bring_them_back()
 	{
-		gameSystem.GameLib app = BattleTests.battle();
+		gameSystem.GameLib app = battle();
 		gameSystem g = Glb.Wk.game_system;
 		Vector3 rest = g._cam;
 		GameObject prefab = (GameObject)Resources.Load("efe/ef901");
@@ -69,7 +80,7 @@ public class EffectTests
 	[Fact]
 	public void the_shake_runs_its_time_and_a_hit_shake_leaves_the_camera_where_it_was()
 	{
-		gameSystem.GameLib app = BattleTests.battle();
+		gameSystem.GameLib app = battle();
 		gameSystem g = Glb.Wk.game_system;
 		GameObject prefab = (GameObject)Resources.Load("efe/ef902");
 		shake s = prefab.AddComponent<shake>();
