@@ -86,13 +86,20 @@ public class EffectTests
 		shake s = prefab.AddComponent<shake>();
 		s.shake_wait = 0.2f;
 		s.shake_time = 0.5f;
+		// cam_set2 turns the camera by Euler angles, and its "end" row hands the battle's pose back.
+		prefab.AddComponent<cam_set2>().c_dat = new[] {
+			new CamData2 { PosMode = "off", LookMode = "abs", LookAngY = 30, camFov = 40, moveTime = 0.2f },
+			new CamData2 { PosMode = "end", LookMode = "end", wait = 1, moveTime = 0 } };
+		Quaternion pose = g._rot;
 		app.particleSclipt2.make_particle2("efe/ef902", 0, 0, 0, 1, 1, 1, 0, 1, Vector3.zero, Vector3.zero, Vector3.zero, 1, "", 1, true);
 		Assert.Empty(GameScene.Run(3));
 		Assert.False(g.cam_shake_flg);
 		Assert.Empty(GameScene.Run(10));
 		Assert.True(g.cam_shake_flg);
+		Assert.Equal(30, g._rot.eulerAngles.y, 2);
 		Assert.Empty(GameScene.Run(30));
 		Assert.False(g.cam_shake_flg);
+		Assert.Equal(pose, g._rot);
 		Vector3 rest = g._cam;
 		g.HitCameraReq();
 		bool moved = false;
