@@ -83,6 +83,12 @@ static class Program
 		return null;
 	}
 
+	// The held count of an item (scr_flg[720 + item], from 330 scr_flg[600 + item - 330]).
+	static int held(gameSystem.GameLib app, int item)
+	{
+		return item >= 330 ? app.scr_flg[600 + item - 330] : app.scr_flg[720 + item];
+	}
+
 	static int sent_shown;
 	static string opened_shown;
 
@@ -114,7 +120,7 @@ static class Program
 		}
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
-			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + " step " + app.shop_sel_flg + " pull " + app.selCurSubPos + " " + app.selEqu + " " + app.selPos + " held " + held(app, app.shop_item_list[app.menu_csr]) + " prize " + app.renzoku_wep_idx_save[0] + " x" + held(app, app.renzoku_wep_idx_save[0]) + " kakin tickets " + held(app, 367) + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
 		// What the game asked of the outside since the last report: plug-in calls, the page opened.
 		if (Binding.Sent.Count > sent_shown || Application.LastOpenedURL != opened_shown)
