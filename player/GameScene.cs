@@ -1,5 +1,6 @@
-// The scene the game expects, as the player loads it: "MainCamera" with its Camera and CHK_GSYS,
-// and "camera 1" with the screen effects. Frames run through the Unity stand-in's SceneRunner.
+// The scene the game expects, as the player loads it: "MainCamera" with its Camera, CHK_GSYS and
+// ParticleScript2, "battle camera" with ItweenCamera, and "camera 1" with the screen effects.
+// Frames run through the Unity stand-in's SceneRunner.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +20,9 @@ public static class GameScene
 		GameObject main_camera = new GameObject("MainCamera");
 		main_camera.AddComponent<Camera>();
 		main_camera.AddComponent<CHK_GSYS>();
+		// The battle's effect maker, and the battle camera mover holding the camera's pose.
+		main_camera.AddComponent<ParticleScript2>();
+		new GameObject("battle camera").AddComponent<ItweenCamera>();
 		// Camera 1 carries the screen effects the game switches (gameSystem.GetCamera).
 		GameObject camera1 = new GameObject("camera 1");
 		camera1.AddComponent<Camera>();

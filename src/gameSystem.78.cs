@@ -704,12 +704,6 @@ public partial class gameSystem {
 		app.btl_esc_flg = true;
 		app.keep_btl_field = btl_map_num_set(app, gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]));
 		btl_map_png_set(app, app.keep_btl_field);
-		if (iCamera == null)
-		{
-			iCamera = new GameObject("battle camera").AddComponent<ItweenCamera>();
-			camPosTrans = iCamera.transform;
-			particleReqObj = app.particleSclipt2 = gameObject.AddComponent<ParticleScript2>();
-		}
 		app.ply_fbx_load_idx = -1;
 		app.gamPha = 75;
 	}

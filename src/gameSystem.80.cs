@@ -17,6 +17,12 @@ public partial class gameSystem
 		Glb.Wk.game_system = this;
 		camera = Glb.Wk.main_camear;
 		gameLibWork = new GameLib();
+		// The scene's effect maker (on the camera with GSYS) and battle camera mover, whose
+		// transform holds the battle camera's pose (camPosTrans); the title's rebuild ends its move
+		// even before any battle.
+		particleReqObj = gameLibWork.particleSclipt2 = gsys.GetComponent<ParticleScript2>();
+		iCamera = GameObject.Find("battle camera").GetComponent<ItweenCamera>();
+		camPosTrans = iCamera.transform;
 		// The directional light of the 3D views (battle, the menu's models), off until one is shown.
 		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		gameLibWork.d_light.enabled = false;
