@@ -50,7 +50,7 @@ public partial class gameSystem {
 	// What stops character chr moving (facing muki) to x, y: the highest map_hit_get of the
 	// cells its box (at least a cell) covers there, and at least atrWlk[1] (blocked) when another
 	// character other than a floor (move type 5) stands there.
-	int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
+	public int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
 	{
 		int hit = 0;
 		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]);
@@ -86,9 +86,17 @@ public partial class gameSystem {
 		}
 	}
 
+	// Character chr appears at x, y (pixels, as the looping map's wrap gives them) facing muki,
+	// at rest.
 	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_old_x[chr] = x;
+		app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_old_y[chr] = y;
+		app.gchr_muki[chr] = app.gchr_move_muki[chr] = (sbyte)muki;
+		if (chr < 2)
+		{
+			gctrl_play_make(app, chr);
+		}
 	}
 
 	// The map character, other than chr, whose box (gchr_atr_size) holds the point x, y; -1 none.
@@ -130,9 +138,14 @@ public partial class gameSystem {
 		gctrl_char_view_change(app, map_no);
 	}
 
+	// The way (muki) from the leader to its next tap-to-move point, -1 with none.
 	int chk_ply_move_dir(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.ply_next_pos_x == -1 || app.ply_next_pos_y == -1)
+		{
+			return -1;
+		}
+		return move_muki_get(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.ply_next_pos_x, app.ply_next_pos_y);
 	}
 
 	// The heights under character chr where it is heading (gchr_hig_get at its target).
@@ -182,9 +195,10 @@ public partial class gameSystem {
 		app.spc_key_on = on ? 1 : 0;
 	}
 
+	// True while the party wears spiked footwear (equipment effect 75): slippery floors hold.
 	bool spike_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return soubi_kouka_chk(app, -1, 75) != 0;
 	}
 
 	// After a finished step: the leader, settled on a whole cell, has the floor under it checked
@@ -223,9 +237,12 @@ public partial class gameSystem {
 		app.ship_chr_idx = chr >= 0 && app.gchr_char_type[chr] == 11 ? chr : -1;
 	}
 
+	// On a slippery floor the leader keeps going the way it moves: that direction key is held
+	// for a step.
 	void srip_spc_key_set(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		long[] keys = { 64L, 1L, 128L, 8L };
+		spc_key_set(app, keys[app.gchr_move_muki[app.plyIdx] & 3], 1, 1);
 	}
 
 	// put_x/put_y are in tiles; the dot sizes are tiles * 60, as in mini_map_write.
@@ -234,9 +251,10 @@ public partial class gameSystem {
 		gctrl_v2_scr_data_set(app, idx, chr, ofs_x, ofs_y, put_x, put_y, put_x * 60, put_y * 60);
 	}
 
+	// True when character to, met by chr going way idx, takes no notice of it (attribute type 1).
 	bool char_atr_chk(GameLib app, int chr, int idx, int to)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_atr_type[to] == 1;
 	}
 
 	// 1 when character chr stands on a cell of attribute mode (the numbers gctrl_map_png_set gave
@@ -253,9 +271,10 @@ public partial class gameSystem {
 		return gctrl_chr_idx_search(app, chr, x, y, mode);
 	}
 
+	// The character other than chr at x, y, the warp character aside; -1 none.
 	int chr_hit_chk2(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search_sub(app, chr, x, y, 0, 1);
 	}
 
 	// 0 when character chr at x, y lies on one of the map's warps (worp_hit_chk), else 1.
@@ -299,9 +318,16 @@ public partial class gameSystem {
 		return 1;
 	}
 
+	// The tile pattern at pixel x, y of layer 0 (the ground), 1 or 2 (the extra layers); -1 off
+	// the map or none.
 	int map_ptn_no_get(GameLib app, int x, int y, int layer)
 	{
-		throw new System.NotImplementedException();
+		int cx = x / 60, cy = y / 60;
+		if (x < 0 || y < 0 || cx >= app.map_size_x || cy >= app.map_size_y)
+		{
+			return -1;
+		}
+		return layer == 0 ? app.map_data_put[cx][cy] & 0xffff : (layer == 1 ? app.map_ex_data : app.map_ex2_data)[cx][cy];
 	}
 
 	// The mini map in the top right corner, 9 x 7 cells at a quarter size, while the option
@@ -320,9 +346,11 @@ public partial class gameSystem {
 		}
 	}
 
+	// The speed of the moving floor (a character of move type 5) under chr, offset x, y; 0 none.
 	int mov_flo_dis_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		int i = gctrl_chr_idx_search_sub(app, chr, app.gchr_x[chr] + x, app.gchr_y[chr] + y, 4, 1);
+		return i >= 0 && app.gchr_move_type[i] == 5 ? app.gchr_spd[i] : 0;
 	}
 
 	// True while the player character chr walks a scripted move (then the keys do not move it).
@@ -331,19 +359,36 @@ public partial class gameSystem {
 		return move_char_chk(app, chr);
 	}
 
+	// A damaging floor: each party member (chr, or all with -1) loses kind HP, keeping 1; 1 when
+	// anyone was hurt.
 	int party_dmg(GameLib app, int chr, int kind)
 	{
-		throw new System.NotImplementedException();
+		int hit = 0;
+		for (int i = 0; i < 6; i++)
+		{
+			int c = app.scr_hensu[430 + i];
+			int hp = c < 0 || (chr != -1 && chr != c) ? 0 : chr_para_get(app, c, 6);
+			if (hp > 1)
+			{
+				sint_set2(app, app.scr_hensu, 555 + c, 1276 + c, System.Math.Max(1, hp - kind));
+				hit = 1;
+			}
+		}
+		return hit;
 	}
 
+	// The party split: the leader's control passes to the other of characters 0 and 1.
 	void ply_main_chg(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.plyIdx = (sbyte)(app.plyIdx ^ 1);
+		app.ply_sub_num = app.plyIdx ^ 1;
 	}
 
+	// The leader's action state (scr_hensu[4084]): mode 0, the partner rides on it (bit 4); other
+	// modes, it does nothing but walk, so floors carry it.
 	bool ply_status_chk(GameLib app, int mode)
 	{
-		throw new System.NotImplementedException();
+		return mode == 0 ? (app.scr_hensu[4084] & 4) != 0 : (app.scr_hensu[4084] & ~KEY_DIR_18) == 0;
 	}
 
 	int sea_monster_group_get(GameLib app, int cx, int cy)
@@ -362,19 +407,23 @@ public partial class gameSystem {
 		return talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_move_muki[app.plyIdx], 1) != -1 ? 2 : 1;
 	}
 
+	// The angle from x1, y1 to x2, y2 in degrees, 0 to the right and 90 up (screen y grows down).
 	short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int deg = (int)System.Math.Round(System.Math.Atan2(y1 - y2, x2 - x1) * 180 / System.Math.PI);
+		return (short)((deg + 360) % 360);
 	}
 
+	// The distance from x1, y1 to x2, y2.
 	int sub_dis_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		return get_sqrt((long)(x2 - x1) * (x2 - x1) + (long)(y2 - y1) * (y2 - y1));
 	}
 
+	// The way character chr turns to talk with target.
 	int talk_dir_chk(GameLib app, int chr, int target)
 	{
-		throw new System.NotImplementedException();
+		return target < 0 ? -1 : move_muki_get(app, app.gchr_x[chr], app.gchr_y[chr], app.gchr_x[target], app.gchr_y[target]);
 	}
 
 	int v2_chr_view_chk(GameLib app, int chr)
@@ -405,15 +454,38 @@ public partial class gameSystem {
 		gctrl_v2_scr_push(app, idx);
 	}
 
+	// The world map viewer (phase 41, and the monster book's jump to a habitat): the arrows scroll
+	// the picture, the select key opens or closes the name of the place the party is in (genFlg),
+	// and from the book the back key returns to it.
 	void world_map_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0L)
+		{
+			snd_req_sub(app, 24, 1);
+			app.genFlg ^= 1;
+		}
+		else if (app.zukan_jump_flg != 0 && (app.joyOldOffTrg & _KEY_DIR_SOFT1) != 0L)
+		{
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.zukan_jump_flg = 0;
+			image_delete(app, 1);
+		}
+		else if (app.genFlg == 0)
+		{
+			wmap_x = System.Math.Clamp(wmap_x + ((app.joy & 8L) != 0L ? 8 : 0) - ((app.joy & 1L) != 0L ? 8 : 0), 0, System.Math.Max(0, Iget_image_width(1) - 960));
+			wmap_y = System.Math.Clamp(wmap_y + ((app.joy & 64L) != 0L ? 8 : 0) - ((app.joy & 128L) != 0L ? 8 : 0), 0, System.Math.Max(0, Iget_image_height(1) - 640));
+		}
 	}
 
+	// Loads the world picture ("wmap") into image slot 1, which phase 41 frees on the way out.
 	void world_map_show_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		image_ptn_set_name_png(app, "wmap", 1, null, -1, 0, 0);
+		app.genFlg = 0;
+		wmap_x = wmap_y = 0;
 	}
+
+	int wmap_x, wmap_y;	// the world map viewer's scroll
 
 	int blk_hit_chk(GameLib app, int hit, sbyte pt, int x, int y, int w, int h, int x2, int y2)
 	{
@@ -454,9 +526,10 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The distance between characters chr1 and chr2.
 	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)
 	{
-		throw new System.NotImplementedException();
+		return sub_dis_get(app, app.gchr_x[chr1], app.gchr_y[chr1], app.gchr_x[chr2], app.gchr_y[chr2]);
 	}
 
 	// The leader's walking speed: a cell in cel_move_cnt frames, twice that on a vehicle
@@ -466,9 +539,10 @@ public partial class gameSystem {
 		return 60 / cel_move_cnt * (app.scr_flg[KEY_DIR_23] != 0 ? 2 : 1);
 	}
 
+	// The character within a cell of chr at x, y; -1 none.
 	int chr_touch_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return chr_idx_search(app, chr, (short)x, (short)y, 2);
 	}
 
 	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt).
@@ -623,14 +697,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when chr at x, y stands on a moving floor (a character of move type 5 with a speed), whose
+	// touch carries it and starts no event.
 	int map_floor_chk(GameLib app, int chr, int x, int y, int muki, int mode)
 	{
-		throw new System.NotImplementedException();
+		int i = gctrl_chr_idx_search_sub(app, chr, x, y, mode, 1);
+		return i >= 0 && app.gchr_move_type[i] == 5 && app.gchr_spd[i] > 0 ? 1 : 0;
 	}
 
+	// True when cell x, y lies past the map's right or bottom edge.
 	bool map_over_chk(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return x >= app.map_size_x || y >= app.map_size_y;
 	}
 
 	// The target mark on the mini map: a cell-sized square at px, py that blinks with sysTim.
@@ -684,9 +762,13 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The step of chr going on its way at speed, cut so it stops on the next cell's edge.
 	int mov_srp_chk(GameLib app, int chr, int speed, int muki_type)
 	{
-		throw new System.NotImplementedException();
+		int muki = app.gchr_move_muki[chr] & 3;
+		int pos = (muki & 1) == 0 ? app.gchr_x[chr] : app.gchr_y[chr];
+		int rest = muki == 0 || muki == 3 ? 60 - pos % 60 : (pos % 60 == 0 ? 60 : pos % 60);
+		return System.Math.Min(speed, rest);
 	}
 
 	// Moving floors: two slots, each the character riding (-1 none) and its x,y step.
@@ -720,9 +802,12 @@ public partial class gameSystem {
 		}
 	}
 
+	// The way (muki: 0 right, 1 up, 2 left, 3 down) from x1, y1 to x2, y2, along the longer axis.
 	sbyte move_muki_get(GameLib app, int x1, int y1, int x2, int y2)
 	{
-		throw new System.NotImplementedException();
+		int dx = x2 - x1;
+		int dy = y2 - y1;
+		return (sbyte)(System.Math.Abs(dx) >= System.Math.Abs(dy) ? (dx >= 0 ? 0 : 2) : (dy > 0 ? 3 : 1));
 	}
 
 	int ply_act_go(GameLib app, int chr)
@@ -730,9 +815,17 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when the leader, blocked at x, y facing muki, can jump down a ledge: the cell ahead is
+	// walkable and lower than the one it stands on.
 	int ply_jump_chk(GameLib app, short x, short y, sbyte muki)
 	{
-		throw new System.NotImplementedException();
+		int cx = app.gchr_x[app.plyIdx] / 60, cy = app.gchr_y[app.plyIdx] / 60;
+		int nx = muki_pos_get(app, 0, (short)cx, muki, 1), ny = muki_pos_get(app, 1, (short)cy, muki, 1);
+		if (nx < 0 || ny < 0 || nx >= app.map_size_x || ny >= app.map_size_y || map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1])
+		{
+			return 0;
+		}
+		return (app.map_dat_height[nx][ny] & KEY_DIR_1) < (app.map_dat_height[cx][cy] & KEY_DIR_1) ? 1 : 0;
 	}
 
 	// The map character standing in for the leader in events: the first after it drawn with the
@@ -767,29 +860,40 @@ public partial class gameSystem {
 		app.gchr_y[chr] = app.gchr_object_y[chr] -= (short)(app.gchr_object_y[chr] % speed);
 	}
 
+	// An action starts: the leader's jump count and slide end.
 	void ply_status_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.ply_jmp_cnt = 0;
+		app.ply_srp_cnt = 0;
+		app.ply_srp_flg = 0;
 	}
 
+	// Whether block chr can be pushed now: it is not moving already.
 	bool psh_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_x[chr] == app.gchr_object_x[chr] && app.gchr_y[chr] == app.gchr_object_y[chr];
 	}
 
+	// The facing (muki) towards x2, y2 from x1, y1; muki when both are the same point.
 	int ptn_sub_deg_get(GameLib app, short x1, short y1, short x2, short y2, sbyte muki)
 	{
-		throw new System.NotImplementedException();
+		return x1 == x2 && y1 == y2 ? muki : (sub_deg_get(app, x1, y1, x2, y2) + KEY_DIR_31) / 90 & 3;
 	}
 
+	// After the looping map wrapped the leader, the tap-to-move route is searched again from
+	// there to its shifted target.
 	void route_search_loop(GameLib app, int target, int speed)
 	{
-		throw new System.NotImplementedException();
+		if (app.ply_next_pos_x != -1)
+		{
+			GSYS.next_map_posi_get(app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.ply_next_pos_x, app.ply_next_pos_y, 0);
+		}
 	}
 
+	// 1 when x, y lies in the scroll area the view is in (scr_min/max), where characters think.
 	int scroll_area_chk(GameLib app, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		return x >= app.scr_min_x && x < app.scr_max_x && y >= app.scr_min_y && y < app.scr_max_y ? 1 : 0;
 	}
 
 	void scroll_base_pos_get(GameLib app, short x, short y)
@@ -818,14 +922,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when chr and prev_chr are the on and off halves of one switch: both switch characters
+	// (move type KEY_DIR_3) on the same cell.
 	int swt_on_off_chr_chk(GameLib app, int chr, int prev_chr)
 	{
-		throw new System.NotImplementedException();
+		return prev_chr >= 0 && app.gchr_move_type[chr] == KEY_DIR_3 && app.gchr_move_type[prev_chr] == KEY_DIR_3 && app.gchr_x[chr] == app.gchr_x[prev_chr] && app.gchr_y[chr] == app.gchr_y[prev_chr] ? 1 : 0;
 	}
 
+	// A treasure chest whose flag (tbox_open) is set stands open.
 	void tbox_tmp_think(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		if (chr >= app.tboxIdx && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
+		{
+			tbx_open_set(app, chr);
+		}
 	}
 
 	void v2_scr_stop_set(GameLib app, int idx, int min_x, int min_y, int max_x, int max_y)
@@ -846,8 +956,25 @@ public partial class gameSystem {
 		app.view_y += System.Math.Clamp(app.view_object_y - app.view_y, -step, step);
 	}
 
+	// The world picture at its scroll, the party's place marked in scale with the map it walks,
+	// the place's name on top and, while genFlg is set, in a window in the middle.
 	void world_map_show(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		__setColor(app, 0);
+		_fillRect(0, 0, 960, 640);
+		SprReqSub(shared_data.all_img[1], -wmap_x, -wmap_y, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0, 100, 100);
+		if (app.map_size_x != 0 && app.map_size_y != 0)
+		{
+			__setColor(app, 0xff0000);
+			_fillRect(Iget_image_width(1) * app.gchr_x[app.plyIdx] / (app.map_size_x * 60) - wmap_x - 4, Iget_image_height(1) * app.gchr_y[app.plyIdx] / (app.map_size_y * 60) - wmap_y - 4, 8, 8);
+		}
+		window_draw(app, 0, 0, 960, 70, 8, 0, 100, 100);
+		__setColor(app, 0xffffff);
+		drawString_sub(app, map_str[app.scr_hensu[421]], 480, 20, 1);
+		if (app.genFlg != 0)
+		{
+			window_draw(app, 180, 270, 600, 100, KEY_DIR_18, 0, 100, 100);
+			drawString_sub(app, map_str[app.scr_hensu[421]] + GTEXT.TEXT.no343 + map_str_sub[app.scr_hensu[421]][app.scr_hensu[407]], 480, 305, 1);
+		}
 	}
 }

@@ -116,9 +116,12 @@ public class EffectTests
 	public void the_field_s_effect_pause_after_a_continue_ends_when_the_field_runs()
 	{
 		gameSystem.GameLib app = NewGameTests.field();
-		// The pause after a continue (2) keeps the cockpit off and warps back until the field runs.
+		// The pause after a continue (2) keeps the cockpit off and warps back until the field runs
+		// and has faded in (efe_draw 13).
 		app.efe_wait_pha = 2;
 		Assert.Empty(GameScene.Run(2));
+		Assert.Equal(13, app.efe_draw_flg & 0x7f);
+		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(0, app.efe_wait_pha);
 	}
 }
