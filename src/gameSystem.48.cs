@@ -2,11 +2,13 @@ using UnityEngine;
 
 public partial class gameSystem {
 	
-	private int[] stat_up_flg_list;
-	private int[] stat_down_flg_list;
-	private int[] stat_icon_list;
-	private int[] stat_darw_list;
-	private short[] stat_darw_icon_tbl;
+	// The status bits of btl_chr_stat (para_chg_dat_set's ups and downs of speed, strength, defence
+	// and magic; the bad statuses of 0xBF00) and their icons (plainest data: patterns of the sheet).
+	private int[] stat_up_flg_list = { 1, 2, 4, 8 };
+	private int[] stat_down_flg_list = { 16, 32, 64, 128 };
+	private int[] stat_icon_list = { 478, 479, 480, 481 };
+	private int[] stat_darw_list = { 0x100, 0x200, 0x400, 0x800, 0x1000, 0x2000, 0x8000 };
+	private short[] stat_darw_icon_tbl = { 482, 483, 484, 485, 486, 487, 488 };
 	private short[] stat_taisei_darw_icon_tbl;
 	
 	private long add_para_hosei_dam_get(GameLib app, int use_idx, int target_idx, long dam, int mode)

@@ -2,7 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem{
 	
-    private short[][] btl_mon_tap_aera_ofs_tbl;
+    // Each monster image's (btl_chr_img_no) tap area and HP bar: x and y offsets, added width, -, the
+    // red variant's y (plainest data: none).
+    private short[][] btl_mon_tap_aera_ofs_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[5], 256));
     
     
     private void fast_tag_set_sub(GameLib app, int mode, int sel_mode, int target){

@@ -161,9 +161,18 @@ public partial class gameSystem {
 		app.btl_chr_death--;
 	}
 
+	// The icons btl_stat_ptn_draw shows for character idx with statuses stat: mode 0 the raised or
+	// lowered stats (arrows), 1 the statuses, 2 the resistances an active status does not hide.
 	int st_icon_draw_num_get(GameLib app, int stat, int mode, int idx)
 	{
-		throw new System.NotImplementedException();
+		int n = 0;
+		int[] list = mode == 0 ? stat_up_flg_list : mode == 1 ? stat_darw_list : stat_taisei_darw_list;
+		for (int k = 0; k < list.Length; k++)
+		{
+			if (mode == 0 ? (stat & (list[k] | stat_down_flg_list[k])) != 0 : mode == 1 ? (stat & list[k]) != 0
+				: (app.btl_chr_flg3[idx] & list[k]) != 0 && (list[k] == 0x20000000 ? (app.btl_chr_flg2[idx] & 0x02000000) == 0 : (stat & stat_darw_list[k]) == 0)) n++;
+		}
+		return n;
 	}
 
 	// 1 while target hides in the dark (btl_chr_flg 0x02000000, set by its equipment at the
@@ -205,14 +214,33 @@ public partial class gameSystem {
 		}
 	}
 
+	// The actor uses skill have_item_list[skill] on target: its SP spent, and the target healed
+	// (a member) or struck by magic damage at the skill's power (bskill_pw_get); the popups show.
 	void btl_skill_use_dat_set(GameLib app, int skill, int target)
 	{
-		throw new System.NotImplementedException();
+		int a = app.btl_act_que_tbl[0];
+		app.skillIdxSta = app.have_item_list[skill];
+		app.btl_com_dat = 2;
+		app.Attack_Target = (short)target;
+		dam_draw_req_sub(app, a, -ace_shouhi_sp_get(app, a, skill_data_tbl[app.skillIdxSta][0], app.skillIdxSta), 0, 1);
+		long dam = target < app.btl_ply_max ? heal_hp_damage_get(app, app.btl_chr_mnd[a], app.skillIdxSta, a, 0)
+			: -System.Math.Max(btl_damage_get(app, a, target, 1) * bskill_pw_get(app, a < app.btl_ply_max ? app.scr_hensu[1211 + a] : -1, app.skillIdxSta, skill_data_tbl[app.skillIdxSta][7], 0) / 100, 1);
+		dam_draw_req_sub(app, target, dam, KEY_DIR_16, 0);
+		app.btl_pha = KEY_DIR_18;
 	}
 
+	// A struck chest (enemy idx) breaks open: what it holds is found (get_takara_set; an empty one
+	// is marked), it stands open with at least 1 HP, no longer counted as treasure, and plays its opening.
 	void hako_break_chk(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		int e = idx - app.btl_ply_max;
+		if (app.kibako_open_chr_flg[e]) return;
+		get_takara_set(app, idx, 0);
+		app.btl_chr_hp[idx] = System.Math.Max(app.btl_chr_hp[idx], 1);
+		app.kibako_open_flg = app.kibako_open_chr_flg[e] = true;
+		app.kibako_idx = (sbyte)idx;
+		app.takara_num--;
+		btl_obj_animation_req(8 + e, emy_anime_name_tbl[1], 0f, 0);
 	}
 
 	// HP a heal skill restores: the healer's mind twice, and ten times the skill's cost.
@@ -221,9 +249,16 @@ public partial class gameSystem {
 		return mnd * 2 + skill_data_tbl[target][0] * 10;
 	}
 
+	// How many of a side (0 the party, 1 the enemies) are down and left out of revival: turned to
+	// stone (btl_chr_flg2 0x02000000).
 	int jyogai_chk(GameLib app, int side)
 	{
-		throw new System.NotImplementedException();
+		int n = 0;
+		for (int i = side == 0 ? 0 : app.btl_ply_max; i < (side == 0 ? app.btl_ply_max : app.btl_chr_max); i++)
+		{
+			if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg2[i] & 0x02000000) != 0) n++;
+		}
+		return n;
 	}
 
 	// 1 while character idx reflects (its one-shot reflect flags, 0x20000000 or 0x2000 of
@@ -252,14 +287,17 @@ public partial class gameSystem {
 		btl_statu_reset(app, idx, 0xBF00);
 	}
 
+	// Skill's power in % for member chr (-1 an enemy): its base power (100 where the table gives
+	// none), 1 more for each 10 uses of the skill by the member (use_skill_count_get).
 	int bskill_pw_get(GameLib app, int chr, int skill, int base_pw, int mode)
 	{
-		throw new System.NotImplementedException();
+		int idx = chr < 0 ? -1 : btl_tairetu_idx_get(app, chr);
+		return (base_pw > 0 ? base_pw : 100) + (idx < 0 ? 0 : use_skill_count_get(app, idx, skill) / 10);
 	}
 
 	// The battle's characters: each member's model (object scr_hensu[1211 + slot]) and each
 	// standing enemy's (object 8 + enemy) into the 3D pass, and their screen places (btl_chr_down_x/y,
-	// where the popups, markers and names go).
+	// where the popups, markers and names go); over each standing enemy its HP bar and status icons.
 	void btl_char_disp(GameLib app)
 	{
 		for (int i = 0; i < app.btl_chr_max; i++)
@@ -268,6 +306,7 @@ public partial class gameSystem {
 			if (obj < 0) continue;
 			btl_chr_2d_pos_set(app, i, obj);
 			if (GSYS.cobj_data_obj[obj] != null && (i < app.btl_ply_max || app.btl_chr_hp[i] > 0)) g3d_req(GSYS.cobj_data_obj[obj], -1);
+			if (i >= app.btl_ply_max && app.btl_chr_hp[i] > 0) emy_hp_bar_draw(app, i);
 		}
 	}
 
@@ -301,6 +340,7 @@ public partial class gameSystem {
 				drawString_sub(app, btl_com_str[i], 40, 460 + i * 36);
 			}
 		}
+		else if (app.btl_pha == 1) btl_skill_item_menu(app);
 		else if (app.btl_pha == 7)
 		{
 			int e = app.selUse + app.btl_ply_max;
@@ -312,9 +352,19 @@ public partial class gameSystem {
 	// The cockpit's command names (each reads as its own name: the texts are not in the sources).
 	string[] btl_com_str = { "btl_com_str0", "btl_com_str1", "btl_com_str2", "btl_com_str3", "btl_com_str4", "btl_com_str5" };
 
+	// The turn's data made fresh (the shortcut's win settles on none): the action's command, skill,
+	// damage and animation, the popup queue, the attack flags, the waits and move requests.
 	void btl_data_ini(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.btl_com_dat = 0;
+		app.skillIdxSta = 0;
+		app.btl_damage_point = 0;
+		app.btlaniTime = 0;
+		for (int i = 0; i < app.dam_req_idx_max; i++) app.req_dam_tbl[i][0] = -1;
+		app.dam_req_idx_max = 0;
+		nor_atk_flg_reset(app);
+		tag_req_wait_reset(app);
+		mov_rol_req_reset(app);
 	}
 
 	// The items the bag holds that battle can use (item_effect_no_tbl[0] not -1), numbers below
@@ -375,7 +425,7 @@ public partial class gameSystem {
 			else if (app.btl_auto_flg)
 			{
 				auto_brain_set(app, a);
-				if (app.btl_pha == 5) break;
+				if (app.btl_pha == 5 || app.btl_pha == KEY_DIR_18) break;
 			}
 			else
 			{
@@ -404,24 +454,20 @@ public partial class gameSystem {
 					def_action_set(app);
 					app.btl_pha = 5;
 				}
-				else if (app.selBtl == 5)
+				else if (app.selBtl >= 4)
 				{
+					// The skill (5) or item (4) list of the member, as btl_skill_item_menu shows it
+					// (btl_pha 1); none: refused.
 					int c = app.scr_hensu[1211 + a];
-					use_skill_list_set(app, c, c, 0);
-					if (app.have_item_list_max == 0 || skill_use_chk(app, c, app.have_item_list[0], 0, 0, app.btl_chr_sp_write[a], 1) != 0) break;
-					app.skillIdxSta = app.have_item_list[0];
-					app.btl_com_dat = 2;
-					app.Attack_Target = (short)nor_atk_tag_set(app, a, -1);
-					dam_draw_req_sub(app, a, -ace_shouhi_sp_get(app, a, skill_data_tbl[app.skillIdxSta][0], app.skillIdxSta), 0, 1);
-					dam_draw_req_sub(app, app.Attack_Target, -System.Math.Max(btl_damage_get(app, a, app.Attack_Target, 1), 1), KEY_DIR_16, 0);
-					app.btl_pha = KEY_DIR_18;
-				}
-				else if (app.selBtl == 4)
-				{
-					btl_item_list_set(app, 90, 1, KEY_DIR_13);
+					app.item_show_mode = app.selBtl == 4 ? 1 : 0;
+					if (app.selBtl == 5) use_skill_list_set(app, c, c, 0);
+					else btl_item_list_set(app, 90, 1, KEY_DIR_13);
 					if (app.have_item_list_max == 0) break;
-					btl_item_use_dat_set(app, 0, 0, a);
-					goto case 3;
+					app.show_chr = (sbyte)a;
+					app.itemIdx = app.itemIdxSta = app.selGrp = 0;
+					app.selPos = app.selSys = 1;
+					app.sftKeyChg = 3;
+					app.btl_pha = 1;
 				}
 				else
 				{
@@ -429,6 +475,26 @@ public partial class gameSystem {
 					app.btl_chr_turn[a]--;
 					app.btl_pha = 0;
 				}
+			}
+			break;
+		case 1:
+			// The list: the cursor moves, the back key returns to the commands; an item is used on
+			// the member, a skill (refused with too few SP, skill_use_chk) on the first standing enemy.
+			if ((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				app.sftKeyChg = 0;
+				app.btl_pha = 2;
+			}
+			else if ((app.joyTrg & _KEY_DIR_SELECT) == 0) item_csr_ctrl3(app, app.item_show_mode == 1 ? 1 : 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+			else if (app.item_show_mode == 1)
+			{
+				btl_item_use_dat_set(app, app.itemIdx, 0, a);
+				goto case 3;
+			}
+			else if (skill_use_chk(app, app.scr_hensu[1211 + a], app.have_item_list[app.itemIdx], 0, 0, app.btl_chr_sp_write[a], 1) == 0)
+			{
+				app.sftKeyChg = 0;
+				btl_skill_use_dat_set(app, app.itemIdx, nor_atk_tag_set(app, a, -1));
 			}
 			break;
 		case 7:
@@ -533,9 +599,12 @@ public partial class gameSystem {
 	// Experience to the next level: [0] + [1] × the level reached (plainest data).
 	short[] lvup_exp_tbl = { 10, 10 };
 
+	// The normal attack's hit (effect 1) of atk_chr on character tag - 1, after wait frames, towards
+	// pos (zero: the target); its effect slot, which btl_efe_draw waits on.
 	int btl_nor_atk_efe_set(GameLib app, int atk_chr, int tag, int mode, UnityEngine.Vector3 pos, int wait)
 	{
-		throw new System.NotImplementedException();
+		efe_pos_set(app, tag - 1, 0);
+		return effect_request(1, app.efe_pos[0], app.efe_pos[1], app.efe_pos[2], tag, wait, btl_efe_size_get(app, tag - 1), tag_pos_vec_get(app, atk_chr), pos.Equals(UnityEngine.Vector3.zero) ? tag_pos_vec_get(app, tag - 1) : pos, 0, 1);
 	}
 
 	// The formation place of character slot counting empty places too (tairetu_idx_get).

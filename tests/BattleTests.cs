@@ -80,16 +80,22 @@ public class BattleTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(13, app.gamPha);
-		// The next battle: the skill learned, refused with too few SP, then used on an enemy.
+		// The next battle: the skill learned in the skill list, refused with too few SP, the back
+		// key returns to the commands, then used on an enemy.
 		app.scr_hensu[478] = 1;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
-		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.btl_pha);
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("skill_name1"));
 		int sp = app.btl_chr_sp[0];
 		app.btl_chr_sp_write[0] = 1;
 		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.btl_pha);
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
 		Assert.Equal(2, app.btl_pha);
 		app.btl_chr_sp_write[0] = sp;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
 		Assert.True(app.btl_chr_sp[0] < sp);
@@ -97,7 +103,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member()
+	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member_from_the_item_list()
 	{
 		gameSystem.GameLib app = battle();
 		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
@@ -105,6 +111,8 @@ public class BattleTests
 		Assert.Equal(4, app.selBtl);
 		app.scr_flg[720] = 1;
 		Assert.True(app.btl_chr_hp[0] < app.btl_chr_hp_max[0]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.btl_pha);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(0, app.scr_flg[720]);
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
