@@ -8,8 +8,9 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level.
-	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0)
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
+	// battle shortcut option (sys_save[45]).
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -29,6 +30,7 @@ public class BattleTests
 			app.scr_hensu[1276] = 0;
 		}
 		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
+		app.sys_save[45] = (sbyte)shortcut;
 		app.scr_hensu[478] = 1;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
@@ -117,6 +119,29 @@ public class BattleTests
 		Assert.Equal(0, app.scr_flg[720]);
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
 		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
+	}
+
+	[Fact]
+	public void the_first_weapon_lowers_the_stats_of_the_enemy_it_strikes()
+	{
+		gameSystem.GameLib app = battle();
+		for (int i = 0; i < 10 && (app.btl_chr_stat[1] & 0xF0) == 0; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(GameScene.Run(30));
+		}
+		Assert.Equal(0xF0, app.btl_chr_stat[1] & 0xF0);
+	}
+
+	[Fact]
+	public void with_the_shortcut_on_a_far_stronger_party_wins_at_once()
+	{
+		gameSystem.GameLib app = battle(0, 30, 1);
+		for (int i = 0; i < 100 && app.btl_pha != 9; i++) Assert.Empty(GameScene.Run(1));
+		Assert.Equal(9, app.btl_pha);
+		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
+		Assert.Equal(0, app.btl_chr_turn[0]);
 	}
 
 	[Fact]
