@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -60,6 +60,12 @@ static class Program
 			}
 			return errors;
 		}
+		if (w[0] == "type")
+		{
+			// Typing into the name field while it takes input (Unity's InputField); alone, it empties it.
+			if (TextInput.Object != null && TextInput.Active) TextInput.InputText = string.Join(" ", w, 1, w.Length - 1);
+			return GameScene.Run(10);
+		}
 		if (w[0] == "wait" && w.Length > 1 && int.TryParse(w[1], out n))
 		{
 			return GameScene.Run(n);
@@ -77,6 +83,12 @@ static class Program
 			return GameScene.Tap(x, y);
 		}
 		return null;
+	}
+
+	// The held count of an item (scr_flg[720 + item], from 330 scr_flg[600 + item - 330]).
+	static int held(gameSystem.GameLib app, int item)
+	{
+		return item >= 330 ? app.scr_flg[600 + item - 330] : app.scr_flg[720 + item];
 	}
 
 	static int sent_shown;
@@ -103,7 +115,7 @@ static class Program
 		if (app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("battle " + app.btl_pha + " hp " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp[..app.btl_chr_max], h => h.ToString())) + " of " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp_max[..app.btl_chr_max], h => h.ToString())) + " party " + app.btl_ply_max + " status " + string.Join(" ", Array.ConvertAll(app.btl_chr_stat[..app.btl_chr_max], h => h.ToString())));
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
-			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + " step " + app.shop_sel_flg + " pull " + app.selCurSubPos + " " + app.selEqu + " " + app.selPos + " held " + held(app, app.shop_item_list[app.menu_csr]) + " prize " + app.renzoku_wep_idx_save[0] + " x" + held(app, app.renzoku_wep_idx_save[0]) + " kakin tickets " + held(app, 367) + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
 		// What the game asked of the outside since the last report: plug-in calls, the page opened.
 		if (Binding.Sent.Count > sent_shown || Application.LastOpenedURL != opened_shown)
@@ -112,6 +124,10 @@ static class Program
 		if (app.mnuFlg != 0)
 		{
 			Console.WriteLine("menu flags " + app.mnuFlg + " entry " + app.selMnu + " list " + app.selSys + " member " + app.show_chr);
+		}
+		if (TextInput.Object != null)
+		{
+			Console.WriteLine("name entry step " + TextInput.Mode + " place " + app.selPos + " text \"" + TextInput.InputText + "\"");
 		}
 		foreach (string text in GameScene.DrawnText())
 		{

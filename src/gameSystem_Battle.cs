@@ -675,7 +675,7 @@ public partial class gameSystem {
 		}
 	}
 	
-	short[,] sub_quest_mon_cnt;
+	short[,] sub_quest_mon_cnt = new short[0, 4];	// (quest, flag shown, count asked, flag counted) rows; no quest counts monsters yet
 	short[] monsterGroupZukanIdxTbl;
 	string[] emy_anime_name_tbl = { "Wait", "Open", "Attack", "Damage", "Skill", "Auto", "Box_Wait" };	// the enemies' animator states
 	float[][] btl_nakama_pos_dat_sub;
