@@ -9,7 +9,7 @@ public partial class gameSystem
 	int idxSaveCharHyo;
 	bool isCheckKakinPoint;
 	bool isDrawButtonKakinPointShop;
-	string[] monster_name_tbl = { "monster_name_tbl0", "monster_name_tbl1" };	// the names are not in the sources
+	string[] monster_name_tbl = { "monster_name_tbl0", "monster_name_tbl1", "monster_name_tbl2" };	// the names are not in the sources
 	int phaThanksDialog;
 	float timerNotifySaveNow;
 	float timerThanksDialog;

@@ -9,7 +9,7 @@ public partial class gameSystem {
 	public Shader standardShader;
 
 
-	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 } };	// per group, its monsters (plainest: group 1)
+	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 }, new short[] { 0, 2 } };	// per group, its monsters (plainest: group 1, and 2 with a chest)
 	short[][] btl_com_tbl;
 	int[] game_lv_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] slv_late;

@@ -124,10 +124,11 @@ public partial class gameSystem {
 	// Per monster: 0 model (colour << 8 | image), 1 size kind, 2 scale %, 3 level, 4 element, 5 -,
 	// 6 HP, 7 SP, 8 attack, 9 defence, 10 magic, 11 magic defence, 12 speed (each % of emy_stat_tbl
 	// at its level), 13 experience %, 14 gold %, 15-17 drops (-1 none), 18 think, 19 skill row + 1,
-	// 20 flags. Plainest data: two monsters.
+	// 20 flags (256 a treasure chest). Plainest data: two monsters and a chest.
 	short[][] monster_data_tbl = {
 		new short[] { 0, 0, 100, 1, 0, 0, 100, 0, 40, 100, 100, 100, 30, 100, 100, 0, -1, -1, 0, 0, 0 },
 		new short[] { 1, 0, 100, 1, 0, 0, 80, 0, 80, 80, 100, 100, 40, 100, 100, -1, 1, -1, 0, 0, 0 },
+		new short[] { 1, 0, 100, 1, 0, 0, 300, 0, 0, 100, 100, 100, 0, 100, 100, -1, -1, -1, 0, 0, 256 },
 	};
 
 	// chr's normal-attack target: target while it can be attacked, else the first enemy that can.

@@ -9,8 +9,8 @@ public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
 	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
-	// battle shortcut option (sys_save[45]).
-	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0)
+	// battle shortcut option (sys_save[45]), group another enemy group.
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -31,7 +31,7 @@ public class BattleTests
 		}
 		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
 		app.sys_save[45] = (sbyte)shortcut;
-		app.scr_hensu[478] = 1;
+		app.scr_hensu[478] = (short)group;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
 		Assert.Equal(34, app.gamPha);
@@ -142,6 +142,19 @@ public class BattleTests
 		Assert.Equal(9, app.btl_pha);
 		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
 		Assert.Equal(0, app.btl_chr_turn[0]);
+	}
+
+	[Fact]
+	public void a_struck_chest_breaks_open()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 2);
+		Assert.Equal(1, app.takara_num);
+		turn(app, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < 300 && !app.kibako_open_chr_flg[1]; i++) Assert.Empty(GameScene.Run(1));
+		// The blow leaves it standing (90 HP), opened and marked as found.
+		Assert.True(app.btl_chr_hp[2] > 0);
+		Assert.Equal(0, app.takara_num);
+		Assert.NotEqual(0, app.btl_chr_flg[2] & (1 << 17));
 	}
 
 	[Fact]
