@@ -112,9 +112,12 @@ public class BattleTests
 		Assert.Equal(2, app.btl_pha);
 		Assert.Equal(4, app.selBtl);
 		app.scr_flg[720] = 1;
+		app.scr_flg[722] = 1;
 		Assert.True(app.btl_chr_hp[0] < app.btl_chr_hp_max[0]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(1, app.btl_pha);
+		// The list: the heal item and the revive item (greyed: no one is down, jyogai_chk).
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("item_nam2"));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(0, app.scr_flg[720]);
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
