@@ -19,8 +19,9 @@ public partial class gameSystem {
 	short[] hanten_emy_model_tbl = { };	// models drawn mirrored (none)
 	short[] hanten_otomo_model_tbl = { };
 	// Per equipment (item - 90): effects 0 and 1 and their strengths 2 and 3 (plainest: the first
-	// weapon lowers each stat of the enemy it strikes by 1, effect 95; the others none).
-	int[][] soubi_kouka_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 281), i => i == 0 ? new int[] { 95, -1, 1, 0 } : new int[] { -1, -1, 0, 0 }));
+	// weapon lowers each stat of the enemy it strikes by 1, effect 95; the second's holder joins the
+	// others' attacks, effect 79; the others none).
+	int[][] soubi_kouka_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 281), i => i == 0 ? new int[] { 95, -1, 1, 0 } : i == 1 ? new int[] { 79, -1, 1, 0 } : new int[] { -1, -1, 0, 0 }));
 
 	/// <summary>
 	/// Sums the strength of every equipped item whose table row carries effect chk_kouka. Columns 0

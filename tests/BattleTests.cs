@@ -9,8 +9,9 @@ public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
 	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
-	// battle shortcut option (sys_save[45]), group another enemy group.
-	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1)
+	// battle shortcut option (sys_save[45]), group another enemy group, pair: member 1 joins with
+	// weapon 91.
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1, bool pair = false)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -31,6 +32,7 @@ public class BattleTests
 		}
 		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
 		app.sys_save[45] = (sbyte)shortcut;
+		if (pair) { app.scr_hensu[431] = app.scr_hensu[1212] = 1; app.scr_hensu[676] = 91; }
 		app.scr_hensu[478] = (short)group;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
@@ -158,6 +160,20 @@ public class BattleTests
 		Assert.True(app.btl_chr_hp[2] > 0);
 		Assert.Equal(0, app.takara_num);
 		Assert.NotEqual(0, app.btl_chr_flg[2] & (1 << 17));
+	}
+
+	[Fact]
+	public void a_member_with_the_chain_weapon_joins_the_attack()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 1, true);
+		Assert.Equal(2, app.btl_ply_max);
+		for (int i = 0; i < 20 && app.btl_pha != 9 && !app.renkei_atk_clr_flg[1] && app.renkei_atk_chr_idx[1] <= 0; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(GameScene.Run(5));
+		}
+		Assert.True(app.renkei_atk_chr_idx[1] > 0);
 	}
 
 	[Fact]
