@@ -44,7 +44,7 @@ public partial class gameSystem
 	//--------
 
 	// The monster book: its order (a heading -2, which mon_zukan_kaihou_tbl's row 0 opens, then
-	// the monsters), where its headings start, the camera (position, angles, field of view), and
+	// the monsters), where its headings start, the camera of the book and the garden (position, angles, field of view), and
 	// per model the camera and the place of the model. Plainest data: monsters 0 and 1.
 	private short[]	mon_zukan_narabi_tbl2 = { -2, 0, 1 };
 	private short[]	mon_zukan_atama_tbl2 = { 0 };
