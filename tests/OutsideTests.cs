@@ -6,12 +6,13 @@ using Xunit;
 [Collection("persistent data")]
 public class OutsideTests
 {
-	static gameSystem.GameLib title_menu()
+	// The title menu in key control, on a fresh save folder unless one is given.
+	static gameSystem.GameLib title_menu(string dir = null)
 	{
 		Application.systemLanguage = SystemLanguage.English;
 		Application.LastOpenedURL = null;
 		Binding.Sent.Clear();
-		GameScene.Load(StartTests.fresh_folder());
+		GameScene.Load(dir ?? StartTests.fresh_folder());
 		GameScene.Run(200);
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);
@@ -24,37 +25,37 @@ public class OutsideTests
 		return typeof(gameSystem).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
 	}
 
-	// A save folder whose system save has the licence accepted (analytics on, sys_save 48 and 199)
-	// and sharing on (72), or a fresh one.
-	static string folder(bool consent)
+	// New game on a first launch asks for the licence: accepted (the second answer) it goes on to
+	// the difficulty select, refused back to the title.
+	static gameSystem.GameLib licence(bool accept)
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		if (consent)
+		gameSystem.GameLib app = title_menu();
+		GameScene.Press(KeyCode.Return, 20);
+		Assert.Equal(113, app.gamPha);
+		if (accept)
 		{
-			System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-			byte[] sys = new byte[356];
-			sys[0] = sys[48] = sys[72] = sys[199] = 1;
-			System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "savedata0"), sys);
+			GameScene.Press(KeyCode.DownArrow, 20);
 		}
-		return dir;
+		Assert.Empty(GameScene.Press(KeyCode.Return, 20));
+		Assert.Equal(accept ? 57 : 7, app.gamPha);
+		return app;
 	}
 
-	// New game on the first difficulty, into the field, the opening message's wait (which the
-	// field's message window does not yet close) taken as over.
+	// New game on the first difficulty into the field, the licence accepted on the first launch,
+	// and the share option (sys_save 72, options item 12) on. The opening message's wait, which
+	// the field's message window does not yet close, is taken as over.
 	static gameSystem.GameLib field(string dir = null)
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		Application.LastOpenedURL = null;
-		GameScene.Load(dir ?? folder(true));
-		GameScene.Run(200);
-		for (int i = 0; i < 5; i++)
+		gameSystem.GameLib app = dir == null ? licence(true) : title_menu(dir);
+		if (dir != null)
 		{
-			GameScene.Press(KeyCode.Return);
+			GameScene.Press(KeyCode.Return, 20);
 		}
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
 		Assert.Empty(GameScene.Run(100));
-		gameSystem.GameLib app = GameScene.App;
 		Assert.Equal(13, app.gamPha);
+		app.sys_save[72] = 1;
 		app.scr_msg_wait = 0;
 		return app;
 	}
@@ -141,10 +142,11 @@ public class OutsideTests
 	[Fact]
 	public void the_menu_share_gives_its_item_once_a_day()
 	{
-		string dir = folder(true);
+		string dir = null;
 		for (int i = 0; i < 2; i++)
 		{
 			gameSystem.GameLib app = field(dir);
+			dir = Application.persistentDataPath;
 			call("twitter_req", app, 0);
 			GameScene.Run(10);
 			Assert.Empty(GameScene.Press(KeyCode.Return));
@@ -158,11 +160,8 @@ public class OutsideTests
 	[Fact]
 	public void a_trophy_rank_reached_is_sent_once_while_the_licence_is_accepted()
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(folder(true));
-		GameScene.Run(200);
+		gameSystem.GameLib app = licence(true);
 		Binding.Sent.Clear();
-		gameSystem.GameLib app = GameScene.App;
 		app.scr_hensu[1267] = 60;
 		call("trophy_data_chk", app, -1);
 		call("trophy_data_chk", app, -1);
@@ -171,13 +170,10 @@ public class OutsideTests
 	}
 
 	[Fact]
-	public void nothing_is_sent_to_analytics_before_the_licence_is_accepted()
+	public void nothing_is_sent_to_analytics_when_the_licence_is_refused()
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(folder(false));
-		GameScene.Run(200);
+		gameSystem.GameLib app = licence(false);
 		Binding.Sent.Clear();
-		gameSystem.GameLib app = GameScene.App;
 		app.scr_hensu[1267] = 60;
 		call("trophy_data_chk", app, -1);
 		Assert.Equal(1, app.scr_flg[161]);
