@@ -1139,10 +1139,10 @@ public partial class gameSystem {
 		fillRectRGB(-screen_ofx, -screen_ofy, 960 + screen_ofx * 2, 640 + screen_ofy * 2, unchecked((int)0x99000000), 0, 1);
 		for (int i = 0; i < 2; i++)
 		{
-			int flg = (twitter_sel_idx == i) ? 1048592 : KEY_DIR_18;
-			int ofs = draw_win_cur_area(app, 150 + i * 340, 270, 320, 100, flg, KEY_DIR_16 + i);
-			__setColor(app, (twitter_sel_idx == i) ? 16776960 : 16777215);
-			drawString_sub(app, names[i], 310 + i * 340 + ofs, 320 - KEY_DIR_6 / 2 + ofs, 5);
+			bool sel = twitter_sel_idx == i;
+			int ofs = draw_win_cur_area(app, 150 + i * 340, 270, 320, 100, sel ? 1048592 : KEY_DIR_18, KEY_DIR_16 + i);
+			__setColor(app, sel ? 16776960 : 16777215);
+			drawString_sub(app, names[i], 310 + i * 340 + ofs, 270 + (100 - KEY_DIR_6) / 2 + ofs, sel ? 5 : 1);
 		}
 	}
 
