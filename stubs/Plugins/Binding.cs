@@ -123,7 +123,7 @@ public static class Binding
 	}
 
 	// Analytics sends go out only between analytics_create and analytics_destroy.
-	public static bool AnalyticsOn = false;
+	public static bool AnalyticsOn { get; private set; }
 
 	public static void analytics_create()
 	{
