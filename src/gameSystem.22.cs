@@ -25,7 +25,9 @@ public partial class gameSystem{
 		new string[] { "", "", "", "", "", "", "", "" },
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
 	};
-	private string[] gatya_rare_str_tbl;
+	// The rarity names the gacha share texts read (at rarity + 1); the strings are not in the
+	// sources, so each reads as its own name.
+	private string[] gatya_rare_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 5), i => "gatya_rare_str_tbl" + i));
 	private short[,] item_icon_idx_tbl;
 	private short[][] item_tokubetu_icon_tbl;
 	private void map_top_obj_draw2(gameSystem.GameLib app)

@@ -155,6 +155,20 @@ public class OutsideTests
 		}
 	}
 
+	// The share after a top-rarity gacha (twitter_req mode 2) adds 10 points when the pull was paid.
+	[Fact]
+	public void sharing_a_paid_gacha_pull_gives_ten_points()
+	{
+		gameSystem.GameLib app = field();
+		int before = points(app);
+		app.kakin_gatya_flg = 2;
+		call("twitter_req", app, 2);
+		GameScene.Run(10);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.StartsWith("http://line.me/R/msg/text/?no1010", Application.LastOpenedURL);
+		Assert.Equal(before + 10, points(app));
+	}
+
 	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as achievement 35
 	// when the load's check (trophy_data_chk) sees it, and only the first time.
 	[Fact]
