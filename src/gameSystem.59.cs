@@ -9,7 +9,9 @@ public partial class gameSystem {
 	int analytics_item_cnt;
 	int[] analytics_item_req_idx = new int[95];
 	int[] analytics_item_req_val = new int[95];
-	int[][] analytics_item_send_idx_tbl;
+	// The purchase event of the paid item in each row of kakin_item_para, counted up (1): row i
+	// sends event i + 1 (events 1-32, which nothing else sends), then the -1 end.
+	int[][] analytics_item_send_idx_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 33), i => i < 32 ? new int[] { i + 1, 1 } : new int[] { -1 }));
 	sbyte[][] analytics_option_mem = new sbyte[5][];
 	// Category, action and label of the 95 analytics events; the strings are not in the sources,
 	// so each reads as its own name. The trophy events 34-39 (tropy_data_analytics_achivement_exec)
