@@ -18,7 +18,9 @@ public partial class gameSystem{
 	private short[][] face_pos_tbl;
 	private short[] face_ptn_ofs_tbl;
 	private short[] rwep_icon_tbl;
-	private int[][] top_half_area_tbl;
+	// Areas whose upper half is drawn over the characters (flag, map, ..., stop areas from 5 on):
+	// none on the first map.
+	private int[][] top_half_area_tbl = { };
 	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
 	// 4 warps, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map, map 1.
 	private string[][] map_ptn_file_tbl = {
@@ -28,8 +30,10 @@ public partial class gameSystem{
 	// The rarity names the gacha share texts read (at rarity + 1); the strings are not in the
 	// sources, so each reads as its own name.
 	private string[] gatya_rare_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 5), i => "gatya_rare_str_tbl" + i));
-	private short[,] item_icon_idx_tbl;
-	private short[][] item_tokubetu_icon_tbl;
+	// The icon pattern of each item range {pattern, first, past the last} (items, weapons, armour,
+	// the rest, key items), and of single items {item, pattern} (none).
+	private short[,] item_icon_idx_tbl = { { 40, 0, 90 }, { 41, 90, 170 }, { 42, 170, 226 }, { 43, 226, 330 }, { 44, 330, 392 } };
+	private short[][] item_tokubetu_icon_tbl = new short[0][];
 	private void map_top_obj_draw2(gameSystem.GameLib app)
 	{
 		int num = 0;

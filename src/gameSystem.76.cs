@@ -21,14 +21,28 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
+	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long, p2
+	// and p3 kept for its kind (efe_para_fix), wait the message key wait it leaves
+	// (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
-		throw new System.NotImplementedException();
+		app.efe_draw_flg = type & 0x7f;
+		app.efe_draw_time = System.Math.Max(p1, 1);
+		app.efe_draw_st_time = 0;
+		app.efe_para_fix[0] = p1;
+		app.efe_para_fix[1] = p2;
+		app.efe_para_fix[2] = p3;
+		app.efe_draw_key_wait = wait;
 	}
 
+	// A frame of the running effect; true once it has run its frames.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time)
+		{
+			app.efe_draw_flg |= 0x80;
+		}
+		return (app.efe_draw_flg & 0x80) != 0;
 	}
 
 	/// <summary>
@@ -43,7 +57,8 @@ public partial class gameSystem
 			return;
 		}
 		move_chr_tbl[slot] = -1;
-		app.move_chr_cnt--;
+		// The skip of a conversation zeroes the count before it ends the player's move.
+		app.move_chr_cnt = System.Math.Max(0, app.move_chr_cnt - 1);
 		if (chr < 190)
 		{
 			app.gchr_object_x[chr] = app.gchr_x[chr];
@@ -76,9 +91,16 @@ public partial class gameSystem
 		return Scr_event_go_chk_sub(app, chr_idx, 0);
 	}
 
+	// Keeps where the two player characters (0 the leader, 1 its partner) stand for the save:
+	// map place map, sub packed as gctrl_play_make packs it, and their cells' pixels.
 	void sp_chr_save(GameLib app, int map, int sub)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < 2; i++)
+		{
+			app.scr_hensu[3890 + i] = (short)((map & 63) << 2 | sub);
+			app.scr_hensu[3892 + i] = app.gchr_object_x[i];
+			app.scr_hensu[3894 + i] = app.gchr_object_y[i];
+		}
 	}
 
 	/// <summary>
@@ -484,16 +506,23 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Non-zero while a message or a screen effect holds the field (paint_scr then draws the effects).
-	/// Plays the typing sound on channel 1 in the frames that put out new characters (time_f).
+	/// Each frame of a message page: carries out the page's % commands (scr_msg_code_set; each
+	/// marks itself done so it acts once a page) and plays the typing sound on channel 1 in the frames
+	/// that put out new characters (time_f). Non-zero while a message or a screen effect holds the
+	/// field (paint_scr then draws the effects).
 	/// </summary>
 	int msg_game_ctrl(GameLib app)
 	{
+		bool msg = app.scr_msg_idx != -1 || app.scr_msg_wait != 0;
+		if (msg)
+		{
+			scr_msg_code_set(app);
+		}
 		if (app.time_f == Time.time)
 		{
 			snd_req_sub(app, 9, 1);
 		}
-		return (app.scr_msg_idx != -1 || app.scr_msg_wait != 0 || (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0)) ? 1 : 0;
+		return (msg || (app.efe_draw_flg != 0 && (app.efe_draw_flg & 0x80) == 0)) ? 1 : 0;
 	}
 
 	/// <summary>
@@ -610,15 +639,11 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// draw_chr with a seventh argument. Its meaning is not known; the only call passes 0, which
-	/// is the 6-argument draw.
+	/// draw_chr with a seventh argument, which the draw does not use: it forwards to the
+	/// 6-argument draw.
 	/// </summary>
 	void draw_chr(GameLib app, int idx, int x, int y, int pat, int pri, int flg)
 	{
-		if (flg != 0)
-		{
-			throw new System.NotImplementedException();
-		}
 		draw_chr(app, idx, x, y, pat, pri);
 	}
 
@@ -628,6 +653,6 @@ public partial class gameSystem
 	/// </summary>
 	int skill_use_chk(GameLib app, int chr, int skill, int tbl_idx, int nakama_idx, int sp, int mode)
 	{
-		throw new System.NotImplementedException();
+		return (sp < ace_shouhi_sp_get(app, chr, skill_data_tbl[skill][0], skill)) ? 1 : 0;
 	}
 }

@@ -4,34 +4,86 @@ using UnityEngine;
 // Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
+	// The leader sets off from its cell: the followers' trail (fairy_log, newest first) takes
+	// that cell and the way it leaves it, and each follower f makes for trail point f, facing the
+	// way the leader left the point behind it. speed and mode (the push speed) are the leader's.
 	void fairy_move_chk(GameLib app, int speed, int mode)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 3; i > 0; i--)
+		{
+			app.fairy_log_x[i] = app.fairy_log_x[i - 1];
+			app.fairy_log_y[i] = app.fairy_log_y[i - 1];
+			app.fairy_vec_log[i] = app.fairy_vec_log[i - 1];
+			app.fairy_vec_dis[i] = app.fairy_vec_dis[i - 1];
+		}
+		app.fairy_log_x[0] = app.gchr_x[app.plyIdx];
+		app.fairy_log_y[0] = app.gchr_y[app.plyIdx];
+		app.fairy_vec_log[0] = app.gchr_move_muki[app.plyIdx];
+		app.fairy_vec_dis[0] = System.Math.Max(speed, mode);
+		for (int f = 0; f < 3; f++)
+		{
+			if (app.fairy_log_x[f] != -1)
+			{
+				app.fairy_obj_x[f] = (short)app.fairy_log_x[f];
+				app.fairy_obj_y[f] = (short)app.fairy_log_y[f];
+			}
+			if (app.fairy_vec_log[f + 1] >= 0)
+			{
+				app.fairy_muki[f] = app.fairy_disp_muki[f] = app.fairy_vec_log[f + 1];
+			}
+		}
 	}
 
+	// Whether map character chr is on the map (made and not removed).
 	bool gchr_chk_life(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_flg[chr] != 0;
 	}
 
+	// The monster group met on cell cx, cy (the map's monster layer map_emy_data), -1 none. Land
+	// (mode 0) and sea (sea_monster_group_get) read the same layer.
 	int monster_group_get(GameLib app, int cx, int cy, int mode)
 	{
-		throw new System.NotImplementedException();
+		return cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y ? -1 : app.map_emy_data[cx][cy];
 	}
 
+	// What stops character chr moving (facing muki) to x, y: the highest map_hit_get of the
+	// cells its box (at least a cell) covers there, and at least atrWlk[1] (blocked) when another
+	// character other than a floor (move type 5) stands there.
 	int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
 	{
-		throw new System.NotImplementedException();
+		int hit = 0;
+		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]);
+		int h = System.Math.Max(60, app.gchr_atr_size_y[chr]);
+		for (int cx = x / 60; cx <= (x + w - 1) / 60; cx++)
+		{
+			for (int cy = y / 60; cy <= (y + h - 1) / 60; cy++)
+			{
+				hit = System.Math.Max(hit, map_hit_get(app, chr, cx, cy, mode));
+			}
+		}
+		int other = gctrl_chr_idx_search(app, chr, x, y, mode);
+		if (other != -1 && app.gchr_move_type[other] != 5)
+		{
+			hit = System.Math.Max(hit, app.atrWlk[1]);
+		}
+		return hit;
 	}
 
+	// Member chr's place in the party order (scr_hensu[430..435]), -1 when it is not in it.
 	int btl_narabi_idx_get(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = System.Array.IndexOf(app.scr_hensu, (short)chr, 430, 6);
+		return (i < 0) ? -1 : i - 430;
 	}
 
+	// The followers are the party members after the leader, in party order (-1 none).
 	void fairy_narabi_reset(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int f = 0; f < 3; f++)
+		{
+			app.fairy_narabi[f] = app.scr_hensu[431 + f];
+		}
 	}
 
 	void gctrl_chara_worp(GameLib app, int chr, short x, short y, int muki)
@@ -39,19 +91,38 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The map character, other than chr, whose box (gchr_atr_size) holds the point x, y; -1 none.
+	// Every mode of the callers (0 moving into, 1 landing on, 4 standing on) searches alike.
 	int gctrl_chr_idx_search(GameLib app, int chr, int x, int y, int mode)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search_sub(app, chr, x, y, mode, 0);
 	}
 
+	// On ice: a diagonal dir (4-7) becomes the straight way of it the leader is already sliding,
+	// else its up or down part; with no dir, a leader that stopped on ice after a step slides on
+	// a cell the way it went. Gives the way taken.
 	int ice_yuka_mov_chk(GameLib app, int dir = 0)
 	{
-		throw new System.NotImplementedException();
+		int muki = app.gchr_move_muki[app.plyIdx];
+		if (dir >= 4)
+		{
+			int[][] parts = { new int[] { 0, 1 }, new int[] { 2, 1 }, new int[] { 2, 3 }, new int[] { 0, 3 } };
+			int[] part = parts[dir - 4];
+			return muki == part[1] ? part[1] : part[0];
+		}
+		if (ice_yuka_chk(app) != 0 && app.gchr_stp_cnt[app.plyIdx] == 0 && muki >= 0 && muki < 4
+			&& app.gchr_x[app.plyIdx] == app.gchr_object_x[app.plyIdx] && app.gchr_y[app.plyIdx] == app.gchr_object_y[app.plyIdx]
+			&& (app.gchr_x[app.plyIdx] != app.ply_old_x || app.gchr_y[app.plyIdx] != app.ply_old_y))
+		{
+			gctrl_gchr_move(app, app.plyIdx, (sbyte)muki, 60, 0, 60 / cel_move_cnt, 1);
+		}
+		return muki;
 	}
 
+	// 1 while a special key is held.
 	int spc_key_info(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.spc_key_on;
 	}
 
 	void char_view_change(GameLib app, int map_no)
@@ -64,24 +135,51 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The heights under character chr where it is heading (gchr_hig_get at its target).
 	void chr_height_set(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		gchr_hig_get(app, chr, app.gchr_object_x[chr], app.gchr_object_y[chr]);
 	}
 
+	// Arms the encounter gauges: a battle is rolled after 8 to 31 steps at the normal rate (8 a
+	// step, scr_hensu[1268]), and the gauge re-arms 4 steps later (1253).
 	void encounter_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[1268] = (short)(8 * (8 + srnd(app) % 24));
+		app.scr_hensu[1253] = (short)(app.scr_hensu[1268] + 8 * 4);
 	}
 
+	// The followers stand on the leader's cell facing its way, with no trail yet.
 	void fairy_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int f = 0; f < 3; f++)
+		{
+			app.fairy_x[f] = app.fairy_obj_x[f] = app.gchr_x[app.plyIdx];
+			app.fairy_y[f] = app.fairy_obj_y[f] = app.gchr_y[app.plyIdx];
+			app.fairy_muki[f] = app.fairy_disp_muki[f] = app.gchr_muki[app.plyIdx];
+		}
+		for (int i = 0; i < 4; i++)
+		{
+			app.fairy_log_x[i] = app.fairy_log_y[i] = -1;
+			app.fairy_vec_log[i] = -1;
+			app.fairy_vec_dis[i] = 0;
+		}
+		app.fairy_end_flg = 0;
+		fairy_narabi_reset(app);
 	}
+
+	// The special key: a direction (dir, key bits) held for the leader for count steps, as where
+	// the floor makes it slip. Kind 1 sets it; any other kind (2 every fifth step, 4 when the
+	// leader is stopped) lets it go.
+	long spc_key_dir;
+	int spc_key_cnt;
 
 	void spc_key_set(GameLib app, long dir, int count, int kind)
 	{
-		throw new System.NotImplementedException();
+		bool on = kind == 1 && dir != 0L && count > 0;
+		spc_key_dir = on ? dir : 0L;
+		spc_key_cnt = on ? count : 0;
+		app.spc_key_on = on ? 1 : 0;
 	}
 
 	bool spike_chk(GameLib app)
@@ -89,14 +187,21 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// After a finished step: the leader, settled on a whole cell, has the floor under it checked
+	// for damage (dmg_yuka_chk, worked at the end of gctrl_player_main).
 	void boots_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.sys_save[KEY_DIR_16] == 0 && app.gchr_x[app.plyIdx] % 60 == 0 && app.gchr_y[app.plyIdx] % 60 == 0)
+		{
+			app.dmg_yuka_chk = 1;
+		}
 	}
 
+	// 1 while character chr is being carried by a moving floor this frame (its slot has a step).
 	int mov_yuka_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int i = mov_yuka_ctrl_idx_get(app, chr);
+		return i != -1 && (app.mov_yuka_x[i] != 0 || app.mov_yuka_y[i] != 0) ? 1 : 0;
 	}
 
 	int mov_yuka_ctrl_idx_get(GameLib app, int chr)
@@ -111,9 +216,11 @@ public partial class gameSystem {
 		return -1;
 	}
 
+	// The vehicle (a type 11 character) the leader faces, for the boarding button: its index in
+	// ship_chr_idx, -1 when chr is none.
 	void ship_btn_ctrl(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		app.ship_chr_idx = chr >= 0 && app.gchr_char_type[chr] == 11 ? chr : -1;
 	}
 
 	void srip_spc_key_set(GameLib app)
@@ -132,14 +239,18 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when character chr stands on a cell of attribute mode (the numbers gctrl_map_png_set gave
+	// that attribute run up to atrWlk[mode], atrWlkCnt[mode] of them), else 0.
 	int chk_ply_spc(GameLib app, int chr, int mode)
 	{
-		throw new System.NotImplementedException();
+		int atr = map_data_get(app, app.gchr_x[chr] / 60, app.gchr_y[chr] / 60);
+		return app.atrWlkCnt[mode] > 0 && atr > app.atrWlk[mode] - app.atrWlkCnt[mode] && atr <= app.atrWlk[mode] ? 1 : 0;
 	}
 
+	// The map character, other than chr, on the point x, y (gctrl_chr_idx_search); -1 none.
 	int chr_hit_chk(GameLib app, int chr, short x, short y, int mode)
 	{
-		throw new System.NotImplementedException();
+		return gctrl_chr_idx_search(app, chr, x, y, mode);
 	}
 
 	int chr_hit_chk2(GameLib app, int chr, short x, short y)
@@ -147,24 +258,45 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 0 when character chr at x, y lies on one of the map's warps (worp_hit_chk), else 1.
 	int gctrl_ex_worp_hit_chk(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		return app.worp_chr_cnt > 0 && worp_hit_chk(app, chr, x, y, 0) >= 0 ? 0 : 1;
 	}
 
+	// The tile-art index of the loaded map (map_file_tbl_idx_get, kept by gctrl_map_png_set).
 	int gctrl_map_png_idx_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.map_png_num;
 	}
 
+	// The warp (worp_x, _y and its box) at the point x, y that character chr could take; -1 none.
 	int gctrl_worp_idx_search(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.worp_chr_cnt; i++)
+		{
+			if (app.worp_flg[i] != 0 && x >= app.worp_x[i] && x < app.worp_x[i] + System.Math.Max(60, (int)app.worp_atr_size_x[i])
+				&& y >= app.worp_y[i] && y < app.worp_y[i] + System.Math.Max(60, (int)app.worp_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
+	// 1 when character chr, settled on its cell, stands over a hole (attribute 22, the one a map
+	// without holes still numbers); the leader then starts to fall (ply_fal_flg 1).
 	int map_fal_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		if (app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr] || chk_ply_spc(app, chr, KEY_DIR_8) == 0)
+		{
+			return 0;
+		}
+		if (chr == app.plyIdx)
+		{
+			app.ply_fal_flg = 1;
+		}
+		return 1;
 	}
 
 	int map_ptn_no_get(GameLib app, int x, int y, int layer)
@@ -172,9 +304,20 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The mini map in the top right corner, 9 x 7 cells at a quarter size, while the option
+	// sys_save[65] has it on (1). It is held back mini_map_wait frames after the leader steps.
 	void mini_map_draw(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.mini_map_wait > 0)
+		{
+			app.mini_map_wait--;
+			return;
+		}
+		if (app.sys_save[65] == 1 && app.map_size_x != 0)
+		{
+			app.mini_map_zoom = 4;
+			mini_map_write(app, 960 - 9 * 60 / 4 - 8, 8, 9, 7);
+		}
 	}
 
 	int mov_flo_dis_chk(GameLib app, int chr, int x, int y)
@@ -182,9 +325,10 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// True while the player character chr walks a scripted move (then the keys do not move it).
 	bool move_play_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return move_char_chk(app, chr);
 	}
 
 	int party_dmg(GameLib app, int chr, int kind)
@@ -204,7 +348,7 @@ public partial class gameSystem {
 
 	int sea_monster_group_get(GameLib app, int cx, int cy)
 	{
-		throw new System.NotImplementedException();
+		return monster_group_get(app, cx, cy, 1);
 	}
 
 	// The on-screen select button the field shows: 0 none (off the field or in a menu), 2 when
@@ -238,9 +382,17 @@ public partial class gameSystem {
 		return gctrl_v2_chr_view_chk(app, chr);
 	}
 
+	// One view (split 0) or two side by side (1): scr_hensu[451]. Each view scrolls within the
+	// scroll-stop area around the leader (gctrl_map_stop_set), and the next draw places it anew.
 	void v2_scr_cnt_set(GameLib app, int split)
 	{
-		throw new System.NotImplementedException();
+		app.scr_hensu[451] = (short)split;
+		gctrl_map_stop_set(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
+		for (int i = 0; i <= split; i++)
+		{
+			gctrl_v2_scr_stop_set(app, i, app.scr_min_x, app.scr_min_y, app.scr_max_x, app.scr_max_y);
+		}
+		app.next_sroll_init = 2;
 	}
 
 	void v2_scr_pop(GameLib app, int idx)
@@ -273,14 +425,31 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// While the leader stands idle: whether it is in a town, on the floors of attributes 0 and 4
+	// (town_in_flg, which the next step's controls read).
 	void chk_ply_spc_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.town_in_flg = chk_ply_spc(app, app.plyIdx, 0) | chk_ply_spc(app, app.plyIdx, 4);
 	}
 
+	// The map's treasure chest (the characters from tboxIdx, get_map_item_cnt of them) whose box
+	// holds x, y; -1 none.
 	int chr_box_hit_chk(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		if (app.tboxIdx < 0)
+		{
+			return -1;
+		}
+		int last = System.Math.Min(app.tboxIdx + get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]), app.eveChrCnt);
+		for (int i = app.tboxIdx; i < last; i++)
+		{
+			if (i != chr && gchr_chk_life(app, i) && x >= app.gchr_x[i] && x < app.gchr_x[i] + System.Math.Max(60, app.gchr_atr_size_x[i])
+				&& y >= app.gchr_y[i] && y < app.gchr_y[i] + System.Math.Max(60, app.gchr_atr_size_y[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	int chr_dis_get(GameLib app, int chr1, int chr2, int mode)
@@ -288,9 +457,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The leader's walking speed: a cell in cel_move_cnt frames, twice that on a vehicle
+	// (scr_flg[23]).
 	int chr_mov_spd_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return 60 / cel_move_cnt * (app.scr_flg[KEY_DIR_23] != 0 ? 2 : 1);
 	}
 
 	int chr_touch_chk(GameLib app, int chr, int x, int y)
@@ -298,39 +469,93 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt).
 	void fairy_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int step = 60 / cel_move_cnt;
+		for (int f = 0; f < 3; f++)
+		{
+			if (app.fairy_narabi[f] >= 0)
+			{
+				app.fairy_x[f] += (short)System.Math.Clamp(app.fairy_obj_x[f] - app.fairy_x[f], -step, step);
+				app.fairy_y[f] += (short)System.Math.Clamp(app.fairy_obj_y[f] - app.fairy_y[f], -step, step);
+			}
+		}
 	}
 
+	// Follower fairy (party member fairy_narabi[fairy]) drawn where the map draws its characters,
+	// with the pattern of its facing from the leader's image (image_ptn[1]).
 	void fairy_draw(GameLib app, int fairy)
 	{
-		throw new System.NotImplementedException();
+		if (app.fairy_narabi[fairy] < 0)
+		{
+			return;
+		}
+		int x = app.fairy_x[fairy] - app.scr_x + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
+		int y = app.fairy_y[fairy] - app.scr_y + app.map_write_ofy - screen_ofy;
+		gchr_draw_chr(app, chr_ptn_idx_tbl[0][1], x, y, app.image_ptn[1] + app.fairy_disp_muki[fairy], 100, 100, 0, 0);
 	}
 
+	// The map heights (low four bits of map_dat_height) under the four corners of character
+	// chr's box at x, y, by corner bit: 1 top left, 2 top right, 4 bottom right, 8 bottom left.
 	void gchr_hig_get(GameLib app, int chr, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]) - 1;
+		int h = System.Math.Max(60, app.gchr_atr_size_y[chr]) - 1;
+		app.gchr_height[chr] ??= new sbyte[9];
+		int[][] corner = { new int[] { 1, 0, 0 }, new int[] { 2, w, 0 }, new int[] { 4, w, h }, new int[] { 8, 0, h } };
+		foreach (int[] c in corner)
+		{
+			int cx = (x + c[1]) / 60;
+			int cy = (y + c[2]) / 60;
+			bool on = x + c[1] >= 0 && y + c[2] >= 0 && cx < app.map_size_x && cy < app.map_size_y;
+			app.gchr_height[chr][c[0]] = (sbyte)(on ? app.map_dat_height[cx][cy] & KEY_DIR_1 : KEY_DIR_1);
+		}
 	}
 
+	// Map character lvl back where and as it was made: position, target, facing and speed.
 	void gchr_Reset(GameLib app, int lvl)
 	{
-		throw new System.NotImplementedException();
+		app.gchr_x[lvl] = app.gchr_old_x[lvl] = app.gchr_object_x[lvl] = app.gchr_make_x[lvl];
+		app.gchr_y[lvl] = app.gchr_old_y[lvl] = app.gchr_object_y[lvl] = app.gchr_make_y[lvl];
+		app.gchr_z[lvl] = app.gchr_object_z[lvl] = app.gchr_make_z[lvl];
+		app.gchr_muki[lvl] = app.gchr_move_muki[lvl] = app.gchr_make_muki[lvl];
+		app.gchr_spd[lvl] = app.gchr_bas_spd[lvl];
+		app.gchr_think_cnt[lvl] = 0;
 	}
 
+	// gctrl_chr_idx_search; opt 1 passes over the warp character worp_chr_idx.
 	int gctrl_chr_idx_search_sub(GameLib app, int chr, int x, int y, int mode, int opt)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.eveChrCnt; i++)
+		{
+			if (i != chr && gchr_chk_life(app, i) && !(opt == 1 && i == app.worp_chr_idx)
+				&& x >= app.gchr_x[i] && x < app.gchr_x[i] + app.gchr_atr_size_x[i]
+				&& y >= app.gchr_y[i] && y < app.gchr_y[i] + app.gchr_atr_size_y[i])
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
+	// The number of treasure chests of map place map, sub (map_item_max_tbl).
 	int get_map_item_cnt(GameLib app, short map, short sub)
 	{
-		throw new System.NotImplementedException();
+		return map_item_max_tbl[gctrl_map_idx_get(app, map, sub)];
 	}
 
+	// The number of the first chest of map place map, sub among all the maps' chests: the chests
+	// of the places before it; mode 1 counts its own chests too (the number after its last).
 	int get_map_item_num2(GameLib app, short map, short sub, int mode)
 	{
-		throw new System.NotImplementedException();
+		int idx = gctrl_map_idx_get(app, map, sub) + (mode == 1 ? 1 : 0);
+		int num = 0;
+		for (int i = 0; i < idx; i++)
+		{
+			num += map_item_max_tbl[i];
+		}
+		return num;
 	}
 
 	int hedge_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
@@ -338,24 +563,57 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// 1 when the leader stands on ice (attribute 7), where it slides and takes no diagonal.
 	int ice_yuka_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return chk_ply_spc(app, app.plyIdx, 7);
 	}
 
+	// The change-leader button works with more than one in the party and off vehicles.
 	bool isEnableChangeFrontCharacter()
 	{
-		throw new System.NotImplementedException();
+		return player_num_get(gameLibWork) > 1 && gameLibWork.scr_flg[KEY_DIR_23] == 0;
 	}
 
+	// Moving floors (attributes 12-15, carrying towards facing 0-3): each character registered
+	// for them (MYCS) that stands settled on one is carried a cell that way, its step kept in
+	// mov_yuka_x, _y; off them the step is 0.
 	void jidou_yuka_mov_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int step = 60 / cel_move_cnt;
+		for (int i = 0; i < 2; i++)
+		{
+			int chr = app.mov_yuka_chk_chr[i];
+			if (chr < 0 || app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr])
+			{
+				continue;
+			}
+			app.mov_yuka_x[i] = app.mov_yuka_y[i] = 0;
+			for (int muki = 0; muki < 4; muki++)
+			{
+				if (chk_ply_spc(app, chr, KEY_DIR_SC_UP + muki) != 0)
+				{
+					app.mov_yuka_x[i] = (short)(muki_pos_get(app, 0, 0, muki, step));
+					app.mov_yuka_y[i] = (short)(muki_pos_get(app, 1, 0, muki, step));
+					gctrl_gchr_move(app, chr, (sbyte)muki, 60, 0, step, 1);
+				}
+			}
+		}
 	}
 
+	// 1 when a floor character (move type 5) stands still on cell x, y: the leader may walk on
+	// it whatever the map there.
 	int kotei_flo_chk(GameLib app, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		for (int i = 0; i < app.eveChrCnt; i++)
+		{
+			if (gchr_chk_life(app, i) && app.gchr_move_type[i] == 5 && app.gchr_x[i] == app.gchr_object_x[i] && app.gchr_y[i] == app.gchr_object_y[i]
+				&& app.gchr_x[i] / 60 == x && app.gchr_y[i] / 60 == y)
+			{
+				return 1;
+			}
+		}
+		return 0;
 	}
 
 	int L_hit_chk(GameLib app, int hit, sbyte pt, int ch_x, int ch_y, int top_x, int top_y, int x2, int y2)
@@ -373,19 +631,40 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The target mark on the mini map: a cell-sized square at px, py that blinks with sysTim.
 	void mini_map_obj_pos_draw(GameLib app, int px, int py, int step)
 	{
-		throw new System.NotImplementedException();
+		if ((app.sysTim >> 3 & 1) == 1)
+		{
+			__setColor(app, 0xffff00);
+			_fillRect(px, py, step, step);
+		}
 	}
 
+	// Marks the mini map's target (map scr_hensu[3868], cell 3869/3870) at x, y; mode -1 instead
+	// clears the mark when it lies on the box of size kind x col at x, y (a chest just opened).
 	void mini_map_point_set(GameLib app, short x, short y, int kind, int col, int mode)
 	{
-		throw new System.NotImplementedException();
+		if (mode != -1)
+		{
+			app.scr_hensu[3868] = (short)app.mapNum;
+			app.scr_hensu[3869] = (short)(x / 60);
+			app.scr_hensu[3870] = (short)(y / 60);
+		}
+		else if (app.scr_hensu[3868] == app.mapNum && app.scr_hensu[3869] * 60 >= x && app.scr_hensu[3869] * 60 < x + System.Math.Max(kind, 60)
+			&& app.scr_hensu[3870] * 60 >= y && app.scr_hensu[3870] * 60 < y + System.Math.Max(col, 60))
+		{
+			app.scr_hensu[3868] = -1;
+		}
 	}
+
+	// While the repel item works: 1 when monster group group (its level in monster_group_lv_tbl)
+	// is not below the leader's level, so it still attacks; 0 when it keeps away.
+	short[] monster_group_lv_tbl = { };
 
 	int monster_lv_chk(GameLib app, int group)
 	{
-		throw new System.NotImplementedException();
+		return group >= 0 && group < monster_group_lv_tbl.Length && monster_group_lv_tbl[group] >= app.scr_hensu[899 + app.scr_hensu[430]] ? 1 : 0;
 	}
 
 	void mov_flor_flg_chk(GameLib app, int chr)
@@ -454,19 +733,36 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// The map character standing in for the leader in events: the first after it drawn with the
+	// leader's image; -1 when there is none.
 	int ply_npc_get(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		for (int i = app.plyIdx + 1; i < app.eveChrCnt; i++)
+		{
+			if (app.gchr_flg[i] != 0 && app.gchr_image_num[i] == app.gchr_image_num[app.plyIdx])
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
+	// A new map: no stand-in has turned yet.
 	void ply_npc_init(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		app.ply_npc_muki = -1;
 	}
 
+	// Before a step: a settled character off the grid of its speed is put back on it (as the fall
+	// code does), so the step ends on a cell.
 	void ply_pos_correct(GameLib app, int chr, int speed)
 	{
-		throw new System.NotImplementedException();
+		if (speed <= 0 || app.gchr_x[chr] != app.gchr_object_x[chr] || app.gchr_y[chr] != app.gchr_object_y[chr])
+		{
+			return;
+		}
+		app.gchr_x[chr] = app.gchr_object_x[chr] -= (short)(app.gchr_object_x[chr] % speed);
+		app.gchr_y[chr] = app.gchr_object_y[chr] -= (short)(app.gchr_object_y[chr] % speed);
 	}
 
 	void ply_status_init(GameLib app)
@@ -499,14 +795,20 @@ public partial class gameSystem {
 		gctrl_scroll_base_pos_get(app, x, y);
 	}
 
+	// One step of the special key used: it lets go after its last.
 	void spc_key_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (spc_key_cnt > 0 && --spc_key_cnt == 0)
+		{
+			spc_key_set(app, 0L, 0, 0);
+		}
 	}
 
+	// 1 while the leader moves faster than a walk (a cell in cel_move_cnt frames), as when it
+	// slides or is pushed; the camera then follows at double speed.
 	int speed_max_chk(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		return app.gchr_spd[app.plyIdx] > 60 / cel_move_cnt ? 1 : 0;
 	}
 
 	void switch_on_chr_chk(GameLib app, int chr)
@@ -529,9 +831,17 @@ public partial class gameSystem {
 		gctrl_v2_scr_stop_set(app, idx, min_x, min_y, max_x, max_y);
 	}
 
+	// While the view is locked off the leader (scr_flg[13], VLOCK), it moves a step a frame
+	// (60 / cel_move_cnt, as scripted moves) towards its target view_object_x, _y.
 	void view_scrl_ctrl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		if (app.scr_flg[KEY_DIR_SC_DN] == 0)
+		{
+			return;
+		}
+		int step = 60 / cel_move_cnt;
+		app.view_x += System.Math.Clamp(app.view_object_x - app.view_x, -step, step);
+		app.view_y += System.Math.Clamp(app.view_object_y - app.view_y, -step, step);
 	}
 
 	void world_map_show(GameLib app)

@@ -169,8 +169,8 @@ public class OutsideTests
 		Assert.Equal(before + 10, points(app));
 	}
 
-	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as achievement 35
-	// when the load's check (trophy_data_chk) sees it, and only the first time.
+	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as the achievement
+	// event when the load's check (trophy_data_chk) sees it, and only the first time.
 	[Fact]
 	public void a_trophy_rank_reached_is_sent_once_while_the_licence_is_accepted()
 	{
@@ -180,7 +180,7 @@ public class OutsideTests
 		call("trophy_data_chk", app, -1);
 		call("trophy_data_chk", app, -1);
 		Assert.Equal(1, app.scr_flg[161]);
-		Assert.Equal(new[] { "analytics_send(analytics_send_str35_0, analytics_send_str35_1, analytics_send_str35_2 1, 1)" }, Binding.Sent);
+		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 161, 1)" }, Binding.Sent);
 	}
 
 	[Fact]
