@@ -42,8 +42,7 @@ public class OutsideTests
 	}
 
 	// New game on the first difficulty into the field, the licence accepted on the first launch,
-	// and the share option (sys_save 72, options item 12) on. The opening message's wait, which
-	// the field's message window does not yet close, is taken as over.
+	// the opening event's messages read, and the share option (sys_save 72, options item 12) on.
 	static gameSystem.GameLib field(string dir = null)
 	{
 		gameSystem.GameLib app = dir == null ? licence(true) : title_menu(dir);
@@ -53,10 +52,15 @@ public class OutsideTests
 		}
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);
-		Assert.Empty(GameScene.Run(100));
+		GameScene.Run(100);
+		for (int i = 0; i < 10; i++)
+		{
+			GameScene.Press(KeyCode.Return);
+		}
+		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(13, app.gamPha);
+		Assert.Equal(0, app.scr_msg_wait);
 		app.sys_save[72] = 1;
-		app.scr_msg_wait = 0;
 		return app;
 	}
 
@@ -137,8 +141,8 @@ public class OutsideTests
 		Assert.Equal(13, app.gamPha);
 	}
 
-	// The menu's share button (twitter_req mode 0): a share opens the page, and the first of the
-	// day also gives 3 of item 367; a new game the same day gets the page only.
+	// The menu's share button (right of the last entry): a share opens the page, and the first of
+	// the day also gives 3 of item 367; a new game the same day gets the page only.
 	[Fact]
 	public void the_menu_share_gives_its_item_once_a_day()
 	{
@@ -147,8 +151,10 @@ public class OutsideTests
 		{
 			gameSystem.GameLib app = field(dir);
 			dir = Application.persistentDataPath;
-			call("twitter_req", app, 0);
-			GameScene.Run(10);
+			GameScene.Press(KeyCode.Menu, 20);
+			GameScene.Press(KeyCode.RightArrow);
+			GameScene.Press(KeyCode.Return);
+			Assert.Contains("LINE  Twitter", GameScene.DrawnText());
 			Assert.Empty(GameScene.Press(KeyCode.Return));
 			Assert.StartsWith("http://line.me/R/msg/text/?no1007", Application.LastOpenedURL);
 			Assert.Equal(i == 0 ? 3 : 0, call("get_have_item_num", app, 367, 0));
