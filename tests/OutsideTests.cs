@@ -175,18 +175,18 @@ public class OutsideTests
 		Assert.Equal(before + 10, points(app));
 	}
 
-	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as the achievement
-	// event when the load's check (trophy_data_chk) sees it, and only the first time.
+	// The 5,000th step (the count in scr_hensu 1258/1259) reaches rank 1 of the walking trophy
+	// (scr_flg 160), sent as the achievement event; later steps send nothing more.
 	[Fact]
 	public void a_trophy_rank_reached_is_sent_once_while_the_licence_is_accepted()
 	{
-		gameSystem.GameLib app = licence(true);
+		gameSystem.GameLib app = field();
+		app.scr_hensu[1258] = 4999;
 		Binding.Sent.Clear();
-		app.scr_hensu[1267] = 60;
-		call("trophy_data_chk", app, -1);
-		call("trophy_data_chk", app, -1);
-		Assert.Equal(1, app.scr_flg[161]);
-		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 161, 1)" }, Binding.Sent);
+		GameScene.Press(KeyCode.RightArrow, 20);
+		GameScene.Press(KeyCode.LeftArrow, 20);
+		Assert.Equal(1, app.scr_flg[160]);
+		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 160, 1)" }, Binding.Sent);
 	}
 
 	[Fact]
