@@ -186,7 +186,7 @@ public class OutsideTests
 		GameScene.Press(KeyCode.RightArrow, 20);
 		GameScene.Press(KeyCode.LeftArrow, 20);
 		Assert.Equal(1, app.scr_flg[160]);
-		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 160, 1)" }, Binding.Sent);
+		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 1, 1)" }, Binding.Sent);
 	}
 
 	[Fact]
