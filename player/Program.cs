@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -60,15 +60,35 @@ static class Program
 			}
 			return errors;
 		}
+		if (w[0] == "type")
+		{
+			// Typing into the name field while it takes input (Unity's InputField); alone, it empties it.
+			if (TextInput.Object != null && TextInput.Active) TextInput.InputText = string.Join(" ", w, 1, w.Length - 1);
+			return GameScene.Run(10);
+		}
 		if (w[0] == "wait" && w.Length > 1 && int.TryParse(w[1], out n))
 		{
 			return GameScene.Run(n);
+		}
+		if (w[0] == "encounter" && w.Length > 1 && int.TryParse(w[1], out n))
+		{
+			// The field's random encounter as encounter_chk ends it: the enemy group in scr_hensu[478],
+			// then the end of its effect (run_scr: map_effect_mode 1) starts the battle, phase 32.
+			GameScene.App.scr_hensu[478] = (short)n;
+			GameScene.App.gamPha = 32;
+			return GameScene.Run(1);
 		}
 		if (w[0] == "tap" && w.Length > 2 && int.TryParse(w[1], out int x) && int.TryParse(w[2], out int y))
 		{
 			return GameScene.Tap(x, y);
 		}
 		return null;
+	}
+
+	// The held count of an item (scr_flg[720 + item], from 330 scr_flg[600 + item - 330]).
+	static int held(gameSystem.GameLib app, int item)
+	{
+		return item >= 330 ? app.scr_flg[600 + item - 330] : app.scr_flg[720 + item];
 	}
 
 	static int sent_shown;
@@ -91,9 +111,11 @@ static class Program
 		if (app.gamPha == 13) Console.WriteLine("gold " + ((app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16) + " items " + System.Linq.Enumerable.Sum(new ArraySegment<sbyte>(app.scr_flg, 720, 330), f => (int)f) + " quick save " + app.sys_save[17]);
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
+		if (app.gamPha == 13 || app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("leader level " + (app.scr_hensu[899 + app.scr_hensu[1211]] + 1) + " next " + ((app.scr_hensu[907 + app.scr_hensu[1211] * 2] & 65535) | (app.scr_hensu[908 + app.scr_hensu[1211] * 2] << 16)));
+		if (app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("battle " + app.btl_pha + " hp " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp[..app.btl_chr_max], h => h.ToString())) + " of " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp_max[..app.btl_chr_max], h => h.ToString())) + " party " + app.btl_ply_max);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{
-			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
+			Console.WriteLine("shop page " + app.selSys + " group " + app.selGrp + " item " + app.selItm + " answer " + app.selAsk + " step " + app.shop_sel_flg + " pull " + app.selCurSubPos + " " + app.selEqu + " " + app.selPos + " held " + held(app, app.shop_item_list[app.menu_csr]) + " prize " + app.renzoku_wep_idx_save[0] + " x" + held(app, app.renzoku_wep_idx_save[0]) + " kakin tickets " + held(app, 367) + (Application.LastOpenedURL == null ? "" : " opened " + Application.LastOpenedURL));
 		}
 		// What the game asked of the outside since the last report: plug-in calls, the page opened.
 		if (Binding.Sent.Count > sent_shown || Application.LastOpenedURL != opened_shown)
@@ -102,6 +124,10 @@ static class Program
 		if (app.mnuFlg != 0)
 		{
 			Console.WriteLine("menu flags " + app.mnuFlg + " entry " + app.selMnu + " list " + app.selSys + " member " + app.show_chr);
+		}
+		if (TextInput.Object != null)
+		{
+			Console.WriteLine("name entry step " + TextInput.Mode + " place " + app.selPos + " text \"" + TextInput.InputText + "\"");
 		}
 		foreach (string text in GameScene.DrawnText())
 		{
