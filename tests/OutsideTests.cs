@@ -175,6 +175,40 @@ public class OutsideTests
 		Assert.Equal(before + 10, points(app));
 	}
 
+	// The shop's legal notice (its group 4, from the menu's shop after the first visit's save)
+	// opens its page in the web view with the network up; the down key pages it, back closes it.
+	[Fact]
+	public void the_shops_legal_notice_opens_in_the_web_view_and_back_closes_it()
+	{
+		gameSystem.GameLib app = field();
+		GSYS gsys = Glb.Wk.game_system.GSYS;
+		GameScene.Press(KeyCode.Menu, 20);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		Assert.Equal(1, app.kakin_shop_flg);
+		try
+		{
+			Binding.NetworkUp = true;
+			GameScene.Tap(480, 505);
+			Assert.Empty(GameScene.Tap(480, 505));
+			Assert.Equal("http://www.publisher.example/asct/asct.html", gsys.web_view_url);
+			Assert.Empty(GameScene.Press(KeyCode.DownArrow));
+			Assert.Equal(1, gsys.web_view_page);
+			Assert.Empty(GameScene.Press(KeyCode.Escape));
+			Assert.Null(gsys.web_view_url);
+			Assert.Equal(0, app.selSys);
+		}
+		finally
+		{
+			Binding.NetworkUp = false;
+		}
+	}
+
 	// The 5,000th step (the count in scr_hensu 1258/1259) reaches rank 1 of the walking trophy
 	// (scr_flg 160), sent as the achievement event; later steps send nothing more.
 	[Fact]
