@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu [times] | tap X Y | type TEXT | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu map [times] | tap X Y | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -45,6 +45,7 @@ static class Program
 		{ "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow },
 		{ "right", KeyCode.RightArrow }, { "enter", KeyCode.Return }, { "escape", KeyCode.Escape },
 		{ "back", KeyCode.Escape }, { "menu", KeyCode.Menu },
+		{ "map", KeyCode.JoystickButton1 },
 	};
 
 	static List<Exception> command(string[] w)
@@ -108,8 +109,10 @@ static class Program
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
+		if (app.gamPha == 13) Console.WriteLine("field bgm " + Velroren.SndDrv.bgm_no + " fog " + (Glb.Wk.game_system.GetCamera<WaveFog>().enabled ? "on" : "off") + " chests opened " + app.scr_hensu[4100] + " item 1 held " + app.scr_flg[721] + " encounter gauge " + app.scr_hensu[1268] + " follower " + (app.scr_flg[74] != 0 ? app.fairy_x[0] / 60 + " " + app.fairy_y[0] / 60 : "none"));
 		if (app.gamPha == 13) Console.WriteLine("gold " + ((app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16) + " items " + System.Linq.Enumerable.Sum(new ArraySegment<sbyte>(app.scr_flg, 720, 330), f => (int)f) + " quick save " + app.sys_save[17]);
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);
+		if (app.gamPha == 83) Console.WriteLine("garden plots " + app.scr_hensu[3696] + " " + app.scr_hensu[3697] + " " + app.scr_hensu[3698] + " seeds " + app.scr_flg[960] + " crops " + app.scr_flg[964]);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 13 || app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("leader level " + (app.scr_hensu[899 + app.scr_hensu[1211]] + 1) + " next " + ((app.scr_hensu[907 + app.scr_hensu[1211] * 2] & 65535) | (app.scr_hensu[908 + app.scr_hensu[1211] * 2] << 16)));
 		if (app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("battle " + app.btl_pha + " hp " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp[..app.btl_chr_max], h => h.ToString())) + " of " + string.Join(" ", Array.ConvertAll(app.btl_chr_hp_max[..app.btl_chr_max], h => h.ToString())) + " party " + app.btl_ply_max);
