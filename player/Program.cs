@@ -90,6 +90,8 @@ static class Program
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
 		if (app.gamPha == 13) Console.WriteLine("gold " + ((app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16) + " items " + System.Linq.Enumerable.Sum(new ArraySegment<sbyte>(app.scr_flg, 720, 330), f => (int)f) + " quick save " + app.sys_save[17]);
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);
+		if (app.gamPha == 13 && app.scr_hensu[462] != 0) Console.WriteLine("field shop " + app.scr_hensu[462] + " mode " + app.shop_mode + " step " + app.shop_sel_flg + " row " + app.menu_csr + " basket " + app.shop_buy_num_list[app.menu_csr] + " total " + app.shop_all_price + " guild " + ((app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16));
+		if (app.gamPha == 13) Console.WriteLine("leader hp " + ((app.scr_hensu[555 + app.scr_hensu[430]] & 0xffff) | app.scr_hensu[1276 + app.scr_hensu[430]] << 16) + " sp " + app.scr_hensu[571 + app.scr_hensu[430]]);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 81 || app.kakin_shop_flg != 0)
 		{

@@ -577,6 +577,20 @@ public partial class gameSystem
 				menu_button_draw(app, 760, 440, 190, 50, twitter_button_flg, 100, (key == 0) ? 0 : KEY_DIR_25, 1, "");
 			}
 		}
+		// The field shop (select_shop_item sets 0x1000 each frame it runs): the list with prices and
+		// the counts held and in the basket (touch keys 14-21), the purse (the guild's in mode 4) and
+		// the basket's total; over it No/Yes (keys 34/35) of the count drum with its count (steps
+		// 1-10), of the purchase (11 up) and of leaving (KEY_DIR_7).
+		if ((flags & 0x1000) != 0 && app.scr_hensu[462] != 0)
+		{
+			item_list_draw2(app, 86, 86, 380, 80, 408, 84, (app.shop_mode == 1 && app.shop_sell_type == 0) ? app.have_item_list : app.shop_item_list, item_nam_tbl, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
+			__setColor(app, 0xffffff);
+			drawString_sub(app, get_str_large_num(app, sint_get(app, app.scr_hensu, (app.shop_mode == 4) ? 416 : 469), 1) + " " + app.shop_all_price, 900, 20, 2);
+			if (app.shop_sel_flg > 0 && app.shop_sel_flg < KEY_DIR_8)
+			{
+				sel_window_draw(app, 5, 220, (app.shop_sel_flg < 11) ? new string[] { "" + app.have_item_list2[app.itemIdx] } : new string[0], ask_str, 2, (app.shop_sel_flg < 11) ? app.selMnu : app.selAsk, KEY_DIR_20, 0);
+			}
+		}
 		// The paid shop opened from the menu (menu_kakin_draw asks for it with bit 26), drawn as
 		// over the title.
 		if ((flags & (1 << 26)) != 0 && app.kakin_shop_flg != 0)

@@ -1362,9 +1362,24 @@ public partial class gameSystem {
 		}
 	}
 
+	/// <summary>
+	/// The count drum of a list (drag id mode, set by dram_roll_init): up (1) rolls it one entry on,
+	/// down (8) one back, round the list, and a drag moves it; returns the list index at the drum's
+	/// select row.
+	/// </summary>
 	int dram_item_list_ctrl(GameLib app, int mode, long joy)
 	{
-		throw new System.NotImplementedException();
+		int all = drag_btn_list_all_num[mode];
+		if ((joy & 9L) != 0L)
+		{
+			drag_btn_idx[mode] = (drag_btn_idx[mode] + (((joy & 1L) != 0L) ? 1 : all - 1)) % all;
+			snd_req_sub(app, KEY_DIR_9, 1);
+		}
+		int start = app.itemIdxSta;
+		int idx = app.itemIdx;
+		dram_button_ctrl(mode, ref start, ref idx, true, joy & _KEY_DIR_SELECT);
+		app.itemIdxSta = drag_btn_idx[mode];
+		return (drag_btn_idx[mode] + drag_btn_select_idx[mode]) % all;
 	}
 
 	/// <summary>The shop closes (menu_kakin_ret): its pages, gacha and thanks dialog end.</summary>
@@ -1464,9 +1479,10 @@ public partial class gameSystem {
 		}
 	}
 
+	/// <summary>The filled slots of a shop weapon's record idx (shop_wep_data_set keeps them beside the owned ones).</summary>
 	int shop_wep_slot_num(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return get_wep_slot_num(app, idx);
 	}
 
 	/// <summary>

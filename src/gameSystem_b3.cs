@@ -45,7 +45,7 @@ public partial class gameSystem
 		t[22] = new short[][] { new short[] { 0, 1 }, new short[] { 2, 3 }, new short[] { 4, 5 }, new short[] { 10, 11 } };
 		return t;
 	})();
-	// Each item: [0] kind bits (0x80 held in the bag list, 0x10 usable from the menu), [1] grade,
+	// Each item: [0] kind bits (1 a weapon, 0x80 held in the bag list, 0x10 usable from the menu), [1] grade,
 	// [2] effect (1-8 heals HP by item_heal_hp_add_tbl[effect - 1]), [3] the members (bits) who
 	// can hold a weapon. Plainest data: item 0 heals, item 1 is held but has no use in the menu,
 	// every weapon suits every member.
@@ -53,7 +53,7 @@ public partial class gameSystem
 		int[][] t = new int[392][];
 		for (int i = 0; i < t.Length; i++)
 		{
-			t[i] = new int[] { 0, 0, 0, (i >= 90 && i < 170) ? 0xf : 0 };
+			t[i] = new int[] { (i >= 90 && i < 170) ? 1 : 0, 0, 0, (i >= 90 && i < 170) ? 0xf : 0 };
 		}
 		t[0] = new int[] { 0x90, 0, 1, 0 };
 		t[1] = new int[] { 0x80, 0, 0, 0 };

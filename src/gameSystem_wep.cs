@@ -2,7 +2,7 @@ using System;
 public partial class gameSystem
 {
     // Fields first used in this file (their declarations were missing).
-    int[] col_idx_tbl = new int[1];
+    int[] col_idx_tbl = new int[5];	// the colour (col_tbl) of a weapon's name by its filled slots
     int[] param_up_next_exp;
     int[][] soubi_wep_chk_tbl = new int[][] { new int[3], new int[3], new int[3], new int[3] };
     int[] wep_add_exp_rate;
