@@ -66,7 +66,9 @@ public partial class gameSystem {
 	short[] quest_narabi_tbl = { };
 	// The colour of each speaker's name plate (0-10, 11 for the rest): plain white.
 	int[] chr_name_col = { 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff, 0xffffff };
-	string[,] shop_sel_msg_tbl;
+	// The shop's line over its question (a row for each scr_hensu[250], by kind: inn, items, weapons,
+	// guild); the texts read as their names.
+	string[,] shop_sel_msg_tbl = { { "shop_sel_msg0", "shop_sel_msg1", "shop_sel_msg2", "shop_sel_msg3" } };
 	short[] hensu_min_max_chk_tbl = { };	// (variable, min, max) rows; no variable has a range yet
 
 	void scr_msg_draw(GameLib app) {

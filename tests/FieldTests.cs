@@ -99,7 +99,7 @@ public class FieldTests
 		GameScene.Press(KeyCode.DownArrow);
 		GameScene.Press(KeyCode.DownArrow);
 		Assert.Equal((2, 4), cell(app));
-		Assert.Equal(2, app.tboxIdx);
+		Assert.Equal(4, app.tboxIdx);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("You open the chest and find an item."));
@@ -111,7 +111,7 @@ public class FieldTests
 		// Made again when the event ended (its flag changes), the chest stands open and no longer
 		// talks: the key gives nothing more.
 		Assert.Equal(1, app.scr_hensu[4100] & 1);
-		Assert.Equal(3, app.gchr_image_num[2]);
+		Assert.Equal(3, app.gchr_image_num[4]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(1, app.scr_flg[720 + 1]);

@@ -82,8 +82,8 @@ public class NewGameTests
 		Assert.Equal(10, app.map_size_x);
 		Assert.Equal(8, app.map_size_y);
 		Assert.Equal((2, 2), cell(app));
-		// The leader, then the script's person, chest and warp character.
-		Assert.Equal(4, app.eveChrCnt);
+		// The leader, then the script's person, shopkeeper, innkeeper, chest and warp character.
+		Assert.Equal(6, app.eveChrCnt);
 	}
 
 	[Fact]

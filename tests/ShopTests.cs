@@ -1,0 +1,122 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The shopkeeper (cell (1, 2), beside the start) and the innkeeper ((3, 1)) of map 1.
+[Collection("persistent data")]
+public class ShopTests
+{
+	// New game with consent given, the opening read through: the leader on (2, 2) with 3000 gold.
+	static gameSystem.GameLib field()
+	{
+		string dir = StartTests.fresh_folder();
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = SystemLanguage.English;
+		GameScene.Load(dir);
+		GameScene.Run(200);
+		for (int i = 0; i < 4; i++)
+		{
+			GameScene.Press(KeyCode.Return);
+		}
+		Assert.Empty(GameScene.Run(120));
+		gameSystem.GameLib app = GameScene.App;
+		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Empty(GameScene.Run(30));
+		return app;
+	}
+
+	static void press(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+	}
+
+	static int gold(gameSystem.GameLib app)
+	{
+		return (app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16;
+	}
+
+	static bool shows(string text)
+	{
+		return GameScene.DrawnText().Any(line => line.Contains(text));
+	}
+
+	// Beside a keeper, the key talks to it, up to its question.
+	static void talk(gameSystem.GameLib app)
+	{
+		for (int i = 0; i < 10 && app.scr_msg_wait != 2; i++)
+		{
+			press(KeyCode.Return);
+		}
+		Assert.Equal(2, app.scr_msg_wait);
+	}
+
+	[Fact]
+	public void buying_takes_the_gold_of_the_count_on_the_drum_and_a_row_the_purse_cannot_pay_opens_nothing()
+	{
+		gameSystem.GameLib app = field();
+		talk(app);
+		press(KeyCode.Return);
+		Assert.Equal(1, app.scr_hensu[462]);
+		Assert.Equal(2, app.mnuMax);
+		Assert.True(shows("item_nam1"));
+		// Item 1 at 1000 gold: the drum counts 1, 2, 3 (all that 3000 gold pays), then yes.
+		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.UpArrow);
+		Assert.Equal(3000, app.shop_all_price);
+		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(0, gold(app));
+		Assert.Equal(3, app.scr_flg[720 + 1]);
+		press(KeyCode.Return);
+		Assert.Equal(0, app.shop_sel_flg);
+		// Nothing left to pay with: the row's key opens no drum.
+		press(KeyCode.Return);
+		Assert.Equal(0, app.shop_sel_flg);
+		Assert.Equal(0, app.shop_all_price);
+		// The back key leaves the list for the shopkeeper's question.
+		press(KeyCode.Escape);
+		Assert.Equal(0, app.scr_hensu[462]);
+	}
+
+	[Fact]
+	public void a_night_at_the_inn_costs_ten_gold_and_fills_hp_and_sp_and_too_little_gold_is_refused()
+	{
+		gameSystem.GameLib app = field();
+		int chr = app.scr_hensu[430];
+		app.scr_hensu[555 + chr] = 1;
+		app.scr_hensu[571 + chr] = 0;
+		// A step right (the first key after the opening may be taken by its end) to the innkeeper.
+		for (int i = 0; i < 2 && app.gchr_x[app.plyIdx] == 120; i++)
+		{
+			press(KeyCode.RightArrow);
+		}
+		talk(app);
+		press(KeyCode.Return);
+		for (int i = 0; i < 10 && app.scr_msg_idx != -1; i++)
+		{
+			press(KeyCode.Return);
+		}
+		Assert.Equal(2990, gold(app));
+		Assert.Equal(40, app.scr_hensu[555 + chr]);
+		Assert.Equal(10, app.scr_hensu[571 + chr]);
+
+		app.scr_hensu[469] = 5;
+		app.scr_hensu[555 + chr] = 1;
+		talk(app);
+		press(KeyCode.Return);
+		bool refused = false;
+		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			press(KeyCode.Return);
+			refused |= shows("You have too little gold.");
+		}
+		Assert.True(refused);
+		Assert.Equal(5, gold(app));
+		Assert.Equal(1, app.scr_hensu[555 + chr]);
+	}
+}
