@@ -4,7 +4,9 @@ public partial class gameSystem {
     bool isGetItemTbox;
     short[,] kakin_item_para;
     int msg_skip_wait;
-    private short[] item_guild_shop_tbl = { 5, 0, 8, 1 };	// the guild shop's (price, item) pairs
+    // The guild shop's (price in coins, item) pairs: items 0-25 at 5-30 coins (the short list of
+    // shop_menu_make takes the first 25).
+    private short[] item_guild_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Range(0, 26), i => new short[] { (short)(5 + i), (short)i }));
     // The shops (bit i for shop i) that sell each item: items 0 and 1 in shop 0, the first weapon,
     // 90, in all eight.
     private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : item < 2 ? 1 : 0));

@@ -57,12 +57,31 @@ public class ShopTests
 		Assert.Equal(2, app.scr_msg_wait);
 	}
 
+	// The shopkeeper's counter (0 items, 1 weapons, 2 the guild), then its answer (0 buy, 1 sell).
+	static void counter(gameSystem.GameLib app, int kind, int answer)
+	{
+		talk(app);
+		for (int i = 0; i < kind; i++)
+		{
+			press(KeyCode.DownArrow);
+		}
+		press(KeyCode.Return);
+		for (int i = 0; i < 10 && app.scr_msg_wait != 2; i++)
+		{
+			press(KeyCode.Return);
+		}
+		for (int i = 0; i < answer; i++)
+		{
+			press(KeyCode.DownArrow);
+		}
+		press(KeyCode.Return);
+	}
+
 	[Fact]
 	public void buying_takes_the_gold_of_the_count_on_the_drum_and_a_row_the_purse_cannot_pay_opens_nothing()
 	{
 		gameSystem.GameLib app = field();
-		talk(app);
-		press(KeyCode.Return);
+		counter(app, 0, 0);
 		Assert.Equal(1, app.scr_hensu[462]);
 		Assert.Equal(2, app.mnuMax);
 		Assert.True(shows("item_nam1"));
@@ -118,5 +137,68 @@ public class ShopTests
 		Assert.True(refused);
 		Assert.Equal(5, gold(app));
 		Assert.Equal(1, app.scr_hensu[555 + chr]);
+	}
+
+	[Fact]
+	public void selling_pays_half_the_price_a_piece_for_items_and_exchange_items()
+	{
+		gameSystem.GameLib app = field();
+		app.scr_flg[720] = 4;
+		app.scr_flg[615] = 2;
+		counter(app, 0, 1);
+		Assert.Equal(2, app.scr_hensu[462]);
+		// Item 387, an exchange item a new game holds, comes last.
+		Assert.Equal(3, app.mnuMax);
+		Assert.Equal(new short[] { 0, 345 }, app.shop_item_list.Take(2));
+		// All four of item 0 at 5 gold: the drum counts up to what is held.
+		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		Assert.Equal(5, app.shop_all_price);
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		Assert.Equal(20, app.shop_all_price);
+		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(3020, gold(app));
+		Assert.Equal(0, app.scr_flg[720]);
+		// The list is made again without the item sold: the exchange item, 25 gold.
+		press(KeyCode.Return);
+		Assert.Equal(2, app.mnuMax);
+		press(KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(3045, gold(app));
+		Assert.Equal(1, app.scr_flg[615]);
+	}
+
+	[Fact]
+	public void the_guild_sells_for_its_coins_and_leaves_the_gold()
+	{
+		gameSystem.GameLib app = field();
+		counter(app, 2, 0);
+		Assert.Equal(7, app.scr_hensu[462]);
+		Assert.Equal(4, app.shop_mode);
+		Assert.Equal(20, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
+		// Two of item 0 at 5 coins.
+		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(10, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
+		Assert.Equal(2, app.scr_flg[720]);
+		Assert.Equal(3000, gold(app));
+	}
+
+	[Fact]
+	public void a_special_weapon_with_its_slots_is_sold_once_and_sells_back_with_five_percent_a_slot()
+	{
+		gameSystem.GameLib app = field();
+		counter(app, 1, 0);
+		// The first weapon, then the shop's three special weapons (150 + slot).
+		Assert.Equal(4, app.mnuMax);
+		Assert.Equal(new short[] { 0, 150, 151, 152 }, app.have_item_list.Take(4));
+		int price = app.shop_price_list[1];
+		press(KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(1, app.shop_sel_flg);
+		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(3000 - price, gold(app));
+		Assert.Equal(1, app.scr_hensu[4320] & 1);
+		int slot = app.scr_hensu[1865];
+		Assert.Equal(app.scr_hensu[2015] & 0xff, slot & 0xff);
+		press(KeyCode.Return, KeyCode.Return);
+		Assert.Equal(0, app.shop_sel_flg);
+		Assert.Equal(150, app.have_item_list[1]);
 	}
 }
