@@ -987,6 +987,9 @@ public partial class gameSystem
                 {
                     /* shop window set */
                     app.sftKeyChg = 3;
+                    // The label at once: under the field's menu label the cockpit's menu icon
+                    // (cock_waku_draw) would make have_item_list the quest list over the shop's.
+                    _setSoftLabel(app, 0, sftKeyTbl[3]);
                 }
 
                 select_shop_item(app, (int)app.scr_hensu[462]);

@@ -436,9 +436,11 @@ public partial class gameSystem {
 		throw new System.NotImplementedException();
 	}
 
+	// For a member who may have left the party: -1 while chr is still in the party order, else the
+	// place (0, the first member) that takes its part.
 	int btl_narabi_idx_get2(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		return btl_narabi_idx_get(app, chr) == -1 ? 0 : -1;
 	}
 
 	// While the leader stands idle: whether it is in a town, on the floors of attributes 0 and 4

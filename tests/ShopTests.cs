@@ -86,7 +86,7 @@ public class ShopTests
 		Assert.Equal(2, app.mnuMax);
 		Assert.True(shows("item_nam1"));
 		// Item 1 at 1000 gold: the drum counts 1, 2, 3 (all that 3000 gold pays), then yes.
-		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.UpArrow);
+		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow);
 		Assert.Equal(3000, app.shop_all_price);
 		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(0, gold(app));
@@ -151,9 +151,9 @@ public class ShopTests
 		Assert.Equal(3, app.mnuMax);
 		Assert.Equal(new short[] { 0, 345 }, app.shop_item_list.Take(2));
 		// All four of item 0 at 5 gold: the drum counts up to what is held.
-		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
 		Assert.Equal(5, app.shop_all_price);
-		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
+		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
 		Assert.Equal(20, app.shop_all_price);
 		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(3020, gold(app));
@@ -175,7 +175,7 @@ public class ShopTests
 		Assert.Equal(4, app.shop_mode);
 		Assert.Equal(20, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
 		// Two of item 0 at 5 coins.
-		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(10, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
 		Assert.Equal(2, app.scr_flg[720]);
 		Assert.Equal(3000, gold(app));
