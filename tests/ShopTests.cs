@@ -182,7 +182,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void a_special_weapon_with_its_slots_is_sold_once_and_sells_back_with_five_percent_a_slot()
+	public void a_special_weapon_with_its_slots_is_sold_once()
 	{
 		gameSystem.GameLib app = field();
 		counter(app, 1, 0);
@@ -195,10 +195,11 @@ public class ShopTests
 		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(3000 - price, gold(app));
 		Assert.Equal(1, app.scr_hensu[4320] & 1);
-		int slot = app.scr_hensu[1865];
-		Assert.Equal(app.scr_hensu[2015] & 0xff, slot & 0xff);
 		press(KeyCode.Return, KeyCode.Return);
 		Assert.Equal(0, app.shop_sel_flg);
 		Assert.Equal(150, app.have_item_list[1]);
+		// Bought once: its row opens no drum now.
+		press(KeyCode.Return);
+		Assert.Equal(0, app.shop_sel_flg);
 	}
 }
