@@ -29,7 +29,9 @@ public partial class gameSystem{
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
 		new string[] { "map/map02_ptn", "", "", "map/map02_stop", "map/map01_warp", "map/map02_emy", "", "map/map02_height" },
 	};
-	private string[] gatya_rare_str_tbl;
+	// The rarity names the gacha share texts read (at rarity + 1); the strings are not in the
+	// sources, so each reads as its own name.
+	private string[] gatya_rare_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 5), i => "gatya_rare_str_tbl" + i));
 	// The icon pattern of each item range {pattern, first, past the last} (items, weapons, armour,
 	// the rest, key items), and of single items {item, pattern} (none).
 	private short[,] item_icon_idx_tbl = { { 40, 0, 90 }, { 41, 90, 170 }, { 42, 170, 226 }, { 43, 226, 330 }, { 44, 330, 392 } };

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -10,17 +9,19 @@ public partial class gameSystem {
 	public Shader standardShader;
 
 
-	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 } };	// per group, its monsters (plainest: group 1)
+	short[][] monster_group_tbl = { new short[] { }, new short[] { 0, 1 }, new short[] { 0, 2 } };	// per group, its monsters (plainest: group 1, and 2 with a chest)
 	short[][] btl_com_tbl;
 	int[] game_lv_late = { 100, 100, 100, 100 };	// per difficulty, percent
-	int[] slv_late;
+	int[] slv_late = { 0, 0, 0, 0 };	// per difficulty, percent added to an enemy's level (2 and 3 read it)
 	int[] game_lv_def_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] game_lv_spd_late = { 100, 100, 100, 100 };	// per difficulty, percent
 	int[] skl_max_tbl;
 	short[] hanten_emy_model_tbl = { };	// models drawn mirrored (none)
 	short[] hanten_otomo_model_tbl = { };
-	// Per equipment (item - 90): effects 0 and 1 and their strengths 2 and 3 (plainest: no effects).
-	int[][] soubi_kouka_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new int[] { -1, -1, 0, 0 }, 281));
+	// Per equipment (item - 90): effects 0 and 1 and their strengths 2 and 3 (plainest: the first
+	// weapon lowers each stat of the enemy it strikes by 1, effect 95; the second's holder joins the
+	// others' attacks, effect 79; the others none).
+	int[][] soubi_kouka_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 281), i => i == 0 ? new int[] { 95, -1, 1, 0 } : i == 1 ? new int[] { 79, -1, 1, 0 } : new int[] { -1, -1, 0, 0 }));
 
 	/// <summary>
 	/// Sums the strength of every equipped item whose table row carries effect chk_kouka. Columns 0

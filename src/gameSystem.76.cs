@@ -21,14 +21,14 @@ public partial class gameSystem
 		return app.scr_msg_idx != -1;
 	}
 
-	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long, p2
-	// and p3 kept for its kind (efe_para_fix), wait the message key wait it leaves
-	// (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
+	// Starts screen effect type (efe_draw_flg, bit 7 set once it has run): p1 frames long
+	// (efe_draw_st_time, efe_draw_time the frames left: the map's shake (7) reads the frames run
+	// as their difference), p2 and p3 kept for its kind (efe_para_fix), wait the message key wait it
+	// leaves (efe_draw_key_wait). Type 13 fades in from black, 14 fades out to black.
 	void efe_set(GameLib app, int type, int p1, int p2, int p3, int wait)
 	{
 		app.efe_draw_flg = type & 0x7f;
-		app.efe_draw_time = System.Math.Max(p1, 1);
-		app.efe_draw_st_time = 0;
+		app.efe_draw_st_time = app.efe_draw_time = System.Math.Max(p1, 1);
 		app.efe_para_fix[0] = p1;
 		app.efe_para_fix[1] = p2;
 		app.efe_para_fix[2] = p3;
@@ -40,7 +40,7 @@ public partial class gameSystem
 	// nothing to wait for: it reads as run out.
 	bool disp_efe_ctrl(GameLib app)
 	{
-		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && ++app.efe_draw_st_time >= app.efe_draw_time))
+		if ((app.efe_draw_flg & 0x7f) == 0 || ((app.efe_draw_flg & 0x80) == 0 && --app.efe_draw_time <= 0))
 		{
 			app.efe_draw_flg |= 0x80;
 		}
@@ -113,7 +113,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Makes the field characters of the script's make list (scr_hensu[252]; entries of tbl_make_base[0]
 	/// bytes: the separator, then cell x, y, kind &lt;&lt; 4 | facing, image, type, talk type). The 0xff
-	/// entries (makFlgIdx) are character 1 + their place in the list: one whose conditions hold stands
+	/// entries (makFlgIdx) are character 2 + their place in the list (0 and 1 are the two player
+	/// characters): one whose conditions hold stands
 	/// on its cell, the others leave the field. The last get_map_item_cnt of them are the map's
 	/// treasure chests, from tboxIdx, an opened one open. The warps (0xe6 entries of kind 13,
 	/// makWorpIdx; width and height in cells in the image and type bytes, the map name in the talk
@@ -125,15 +126,12 @@ public partial class gameSystem
 		{
 			return;
 		}
-		app.tboxIdx = 1 + app.makFlgCnt - get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]);
-		int chr = 1;
+		app.tboxIdx = 2 + app.makFlgCnt - get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461]);
+		int chr = 2;
 		for (int i = 0; i < app.makFlgCnt; i++, chr++)
 		{
-			chr_make_set(app, chr, app.makFlgIdx[i], chr < app.tboxIdx ? 0 : KEY_DIR_5);
-			if (chr >= app.tboxIdx && app.makFlgIdx[i] != 0 && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
-			{
-				tbx_open_set(app, chr);
-			}
+			chr_make_set(app, chr, app.makFlgIdx[i], chr >= app.tboxIdx);
+			tbox_tmp_think(app, chr);
 		}
 		app.worp_chr_cnt = 0;
 		for (int i = 0; i < app.makWorpCnt; i++)
@@ -169,9 +167,10 @@ public partial class gameSystem
 		app.eveChrCnt = System.Math.Max(app.eveChrCnt, chr + 1);
 	}
 
-	// Character chr with move type move from the make entry at p (0: it leaves the field); a
-	// character newly made stands on its cell.
-	void chr_make_set(GameLib app, int chr, int p, int move)
+	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
+	// says (move type: 0 stands, 10-13 walk on the way it faces, 11 turning back where it is
+	// stopped), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell.
+	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
 		{
@@ -184,14 +183,15 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
-		app.gchr_move_type[chr] = (sbyte)move;
+		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : get_byte_code(app, p + 3) >> 4);
+		app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)
 		{
 			app.gchr_flg[chr] = 1;
 			app.gchr_old_x[chr] = app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
 			app.gchr_old_y[chr] = app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
-			app.gchr_muki[chr] = app.gchr_make_muki[chr];
+			app.gchr_muki[chr] = app.gchr_move_muki[chr] = app.gchr_make_muki[chr];
 		}
 	}
 
@@ -276,9 +276,20 @@ public partial class gameSystem
 	// worpMap, the cell worpPosX, Y unless -1) loads through phase 11 with the leader made on that
 	// cell, and the pause waits (2) for the new map, which mode 3 then fades in; else the leader
 	// moves to the cell asked for within the map (efe_wait_worp_x, y) and the field fades in. After
-	// the fade-in the pause ends.
+	// the fade-in the pause ends. The warp's special destinations (192-196, scr_hensu[257] 3) lead
+	// to no map but to the ending (phase 43 from its start).
 	void efe_wait_set(GameLib app, int mode)
 	{
+		if (mode == 2 && app.scr_hensu[257] == 3)
+		{
+			app.scr_hensu[257] = 0;
+			app.efe_wait_pha = 0;
+			app.efe_draw_flg = 0;
+			app.proPha = 0;
+			app.genCnt = 0;
+			app.gamPha = KEY_DIR_29;
+			return;
+		}
 		if (mode == 2 && app.scr_hensu[257] == 6)
 		{
 			app.scr_hensu[257] = 0;

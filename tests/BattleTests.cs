@@ -8,8 +8,10 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level.
-	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0)
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
+	// battle shortcut option (sys_save[45]), group another enemy group, pair: member 1 joins with
+	// weapon 91.
+	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1, bool pair = false)
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -29,7 +31,9 @@ public class BattleTests
 			app.scr_hensu[1276] = 0;
 		}
 		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
-		app.scr_hensu[478] = 1;
+		app.sys_save[45] = (sbyte)shortcut;
+		if (pair) { app.scr_hensu[431] = app.scr_hensu[1212] = 1; app.scr_hensu[676] = 91; }
+		app.scr_hensu[478] = (short)group;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
 		Assert.Equal(34, app.gamPha);
@@ -80,16 +84,22 @@ public class BattleTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(20));
 		Assert.Equal(13, app.gamPha);
-		// The next battle: the skill learned, refused with too few SP, then used on an enemy.
+		// The next battle: the skill learned in the skill list, refused with too few SP, the back
+		// key returns to the commands, then used on an enemy.
 		app.scr_hensu[478] = 1;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
-		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.btl_pha);
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("skill_name1"));
 		int sp = app.btl_chr_sp[0];
 		app.btl_chr_sp_write[0] = 1;
 		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.btl_pha);
+		Assert.Empty(GameScene.Press(KeyCode.Escape));
 		Assert.Equal(2, app.btl_pha);
 		app.btl_chr_sp_write[0] = sp;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
 		Assert.True(app.btl_chr_sp[0] < sp);
@@ -97,18 +107,73 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member()
+	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member_from_the_item_list()
 	{
 		gameSystem.GameLib app = battle();
 		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 		Assert.Equal(2, app.btl_pha);
 		Assert.Equal(4, app.selBtl);
 		app.scr_flg[720] = 1;
+		app.scr_flg[722] = 1;
 		Assert.True(app.btl_chr_hp[0] < app.btl_chr_hp_max[0]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Equal(1, app.btl_pha);
+		// The list: the heal item and the revive item (greyed: no one is down, jyogai_chk).
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("item_nam2"));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(0, app.scr_flg[720]);
 		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
 		Assert.Equal(app.btl_chr_hp_max[0], app.btl_chr_hp[0]);
+	}
+
+	[Fact]
+	public void the_first_weapon_lowers_the_stats_of_the_enemy_it_strikes()
+	{
+		gameSystem.GameLib app = battle();
+		for (int i = 0; i < 10 && (app.btl_chr_stat[1] & 0xF0) == 0; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(GameScene.Run(30));
+		}
+		Assert.Equal(0xF0, app.btl_chr_stat[1] & 0xF0);
+	}
+
+	[Fact]
+	public void with_the_shortcut_on_a_far_stronger_party_wins_at_once()
+	{
+		gameSystem.GameLib app = battle(0, 30, 1);
+		for (int i = 0; i < 100 && app.btl_pha != 9; i++) Assert.Empty(GameScene.Run(1));
+		Assert.Equal(9, app.btl_pha);
+		Assert.Equal(0, app.btl_chr_hp[1] + app.btl_chr_hp[2]);
+		Assert.Equal(0, app.btl_chr_turn[0]);
+	}
+
+	[Fact]
+	public void a_struck_chest_breaks_open()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 2);
+		Assert.Equal(1, app.takara_num);
+		turn(app, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		for (int i = 0; i < 300 && !app.kibako_open_chr_flg[1]; i++) Assert.Empty(GameScene.Run(1));
+		// The blow leaves it standing (90 HP), opened and marked as found.
+		Assert.True(app.btl_chr_hp[2] > 0);
+		Assert.Equal(0, app.takara_num);
+		Assert.NotEqual(0, app.btl_chr_flg[2] & (1 << 17));
+	}
+
+	[Fact]
+	public void a_member_with_the_chain_weapon_joins_the_attack()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 1, true);
+		Assert.Equal(2, app.btl_ply_max);
+		for (int i = 0; i < 20 && app.btl_pha != 9 && !app.renkei_atk_clr_flg[1] && app.renkei_atk_chr_idx[1] <= 0; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(GameScene.Run(5));
+		}
+		Assert.True(app.renkei_atk_chr_idx[1] > 0);
 	}
 
 	[Fact]

@@ -75,20 +75,31 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void the_person_next_to_the_leader_shows_a_bubble_and_talks_on_the_key()
+	public void the_person_next_to_the_leader_talks_on_the_key_and_joins_as_a_follower()
 	{
 		gameSystem.GameLib app = field();
 		for (int i = 0; i < 5; i++)
 		{
 			Assert.Empty(GameScene.Press(KeyCode.RightArrow));
 		}
-		// The person of the script's make list stands on (7, 2): the leader stops beside it.
+		// The person of the script's make list stands on (7, 2): the leader stops beside it, under
+		// a speech bubble.
 		Assert.Equal((6, 2), cell(app));
-		Assert.Equal(1, (int)call("check_up_ptn", app, 1));
+		Assert.Equal(1, (int)call("check_up_ptn", app, 2));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.True(shows("Hello! The warp in the corner leads to a foggy place."));
-		Assert.Equal(1, app.eve_chr_num);
+		Assert.True(shows("Hello! I will walk with you."));
+		Assert.Equal(2, app.eve_chr_num);
+		Assert.Empty(GameScene.Press(KeyCode.Return, 30));
+		Assert.Equal(0, app.scr_msg_wait);
+		Assert.Equal(0, app.scr_hensu[251]);
+		// Member 1 joined (CON) and follows (%z): a cell behind the leader as it walks.
+		Assert.Equal(1, app.scr_hensu[431]);
+		Assert.Equal(1, app.scr_flg[74]);
+		Assert.Empty(GameScene.Press(KeyCode.LeftArrow));
+		Assert.Empty(GameScene.Press(KeyCode.LeftArrow));
+		Assert.Equal((4, 2), cell(app));
+		Assert.Equal((300, 120), (app.fairy_x[0], app.fairy_y[0]));
 	}
 
 	[Fact]
@@ -99,7 +110,7 @@ public class FieldTests
 		GameScene.Press(KeyCode.DownArrow);
 		GameScene.Press(KeyCode.DownArrow);
 		Assert.Equal((2, 4), cell(app));
-		Assert.Equal(4, app.tboxIdx);
+		Assert.Equal(5, app.tboxIdx);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("You open the chest and find an item."));
@@ -111,10 +122,42 @@ public class FieldTests
 		// Made again when the event ended (its flag changes), the chest stands open and no longer
 		// talks: the key gives nothing more.
 		Assert.Equal(1, app.scr_hensu[4100] & 1);
-		Assert.Equal(3, app.gchr_image_num[4]);
+		Assert.Equal(1, (int)call("tbx_open_num_get", app, (short)1));
+		Assert.Equal(3, app.gchr_image_num[5]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(1, app.scr_flg[720 + 1]);
+	}
+
+	[Fact]
+	public void an_opened_chest_is_still_open_when_the_map_is_loaded_again()
+	{
+		gameSystem.GameLib app = field();
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		GameScene.Press(KeyCode.DownArrow);
+		for (int i = 0; i < 5; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Equal(1, app.scr_flg[720 + 1]);
+		// To map 2 and back through the warps.
+		Assert.Empty(GameScene.Tap(690, 470, 120));
+		Assert.Empty(GameScene.Run(60));
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		app.scr_hensu[1268] = 999;
+		Assert.Empty(GameScene.Tap(330, 410, 90));
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(1, app.scr_hensu[460]);
+		Assert.Equal(3, app.gchr_image_num[5]);
+		Assert.Equal(0, app.gchr_spc_type[5]);
 	}
 
 	[Fact]
@@ -126,6 +169,16 @@ public class FieldTests
 		WaveFog fog = Glb.Wk.game_system.GetCamera<WaveFog>();
 		Assert.True(fog.enabled);
 		Assert.Equal(new float[] { 0.5f, 10f, 0.025f }, fog.param);
+		// The person penned in (5..6, 4) paces: move type 11 walks on and turns back at the walls.
+		System.Collections.Generic.HashSet<int> xs = new System.Collections.Generic.HashSet<int>();
+		for (int i = 0; i < 20; i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+			xs.Add(app.gchr_x[2]);
+		}
+		Assert.Contains(300, xs);
+		Assert.Contains(360, xs);
+		Assert.True(xs.All(x => x >= 300 && x <= 360));
 		// (5, 2) is walled in: a tap on it moves nobody.
 		Assert.Empty(GameScene.Tap(570, 290, 60));
 		Assert.Equal((2, 2), cell(app));
@@ -149,12 +202,21 @@ public class FieldTests
 		gameSystem.GameLib app = second_map();
 		// The map's message armed the gauge: 8 to 31 steps at 8 a step.
 		Assert.InRange(app.scr_hensu[1268], 64, 248);
-		for (int i = 0; i < 40 && app.gamPha == 13; i++)
+		for (int i = 0; i < 40 && app.scr_hensu[1268] >= 0; i++)
 		{
-			GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+			Assert.Empty(GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow, 1));
+			for (int f = 0; f < 9 && app.scr_hensu[1268] >= 0; f++)
+			{
+				Assert.Empty(GameScene.Run(1));
+			}
 		}
-		GameScene.Run(30);
-		Assert.Equal(32, app.gamPha);
+		// The encounter's effect runs, then the battle starts (32) with the area's group.
+		Assert.Equal(13, app.gamPha);
 		Assert.Equal(1, app.scr_hensu[478]);
+		for (int i = 0; i < 60 && app.gamPha == 13; i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+		}
+		Assert.Equal(32, app.gamPha);
 	}
 }

@@ -31,7 +31,7 @@ public class NewGameTests
 	}
 
 	// A new game at level 2 on the field, its opening messages read through.
-	static gameSystem.GameLib field()
+	internal static gameSystem.GameLib field()
 	{
 		gameSystem.GameLib app = difficulty();
 		GameScene.Press(KeyCode.RightArrow);
@@ -82,8 +82,8 @@ public class NewGameTests
 		Assert.Equal(10, app.map_size_x);
 		Assert.Equal(8, app.map_size_y);
 		Assert.Equal((2, 2), cell(app));
-		// The leader, then the script's person, shopkeeper, innkeeper, chest and warp character.
-		Assert.Equal(6, app.eveChrCnt);
+		// The two player characters, then the script's person, shopkeeper, innkeeper, chest and warp character.
+		Assert.Equal(7, app.eveChrCnt);
 	}
 
 	[Fact]

@@ -6,12 +6,13 @@ using Xunit;
 [Collection("persistent data")]
 public class OutsideTests
 {
-	static gameSystem.GameLib title_menu()
+	// The title menu in key control, on a fresh save folder unless one is given.
+	static gameSystem.GameLib title_menu(string dir = null)
 	{
 		Application.systemLanguage = SystemLanguage.English;
 		Application.LastOpenedURL = null;
 		Binding.Sent.Clear();
-		GameScene.Load(StartTests.fresh_folder());
+		GameScene.Load(dir ?? StartTests.fresh_folder());
 		GameScene.Run(200);
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);
@@ -24,38 +25,42 @@ public class OutsideTests
 		return typeof(gameSystem).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
 	}
 
-	// A save folder whose system save has the licence accepted (analytics on, sys_save 48 and 199)
-	// and sharing on (72), or a fresh one.
-	static string folder(bool consent)
+	// New game on a first launch asks for the licence: accepted (the second answer) it goes on to
+	// the difficulty select, refused back to the title.
+	static gameSystem.GameLib licence(bool accept)
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		if (consent)
+		gameSystem.GameLib app = title_menu();
+		GameScene.Press(KeyCode.Return, 20);
+		Assert.Equal(113, app.gamPha);
+		if (accept)
 		{
-			System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-			byte[] sys = new byte[356];
-			sys[0] = sys[48] = sys[72] = sys[199] = 1;
-			System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "savedata0"), sys);
+			GameScene.Press(KeyCode.DownArrow, 20);
 		}
-		return dir;
+		Assert.Empty(GameScene.Press(KeyCode.Return, 20));
+		Assert.Equal(accept ? 57 : 7, app.gamPha);
+		return app;
 	}
 
-	// New game on the first difficulty, into the field, the opening message's wait (which the
-	// field's message window does not yet close) taken as over.
+	// New game on the first difficulty into the field, the licence accepted on the first launch,
+	// the opening event's messages read, and the share option (sys_save 72, options item 12) on.
 	static gameSystem.GameLib field(string dir = null)
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		Application.LastOpenedURL = null;
-		GameScene.Load(dir ?? folder(true));
-		GameScene.Run(200);
-		for (int i = 0; i < 5; i++)
+		gameSystem.GameLib app = dir == null ? licence(true) : title_menu(dir);
+		if (dir != null)
+		{
+			GameScene.Press(KeyCode.Return, 20);
+		}
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Run(100);
+		for (int i = 0; i < 10; i++)
 		{
 			GameScene.Press(KeyCode.Return);
 		}
-		Assert.Empty(GameScene.Run(100));
-		gameSystem.GameLib app = GameScene.App;
+		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(13, app.gamPha);
-		app.scr_msg_wait = 0;
+		Assert.Equal(0, app.scr_msg_wait);
+		app.sys_save[72] = 1;
 		return app;
 	}
 
@@ -136,48 +141,93 @@ public class OutsideTests
 		Assert.Equal(13, app.gamPha);
 	}
 
-	// The menu's share button (twitter_req mode 0): a share opens the page, and the first of the
-	// day also gives 3 of item 367; a new game the same day gets the page only.
+	// The menu's share button (right of the last entry): a share opens the page, and the first of
+	// the day also gives 3 of item 367; a new game the same day gets the page only.
 	[Fact]
 	public void the_menu_share_gives_its_item_once_a_day()
 	{
-		string dir = folder(true);
+		string dir = null;
 		for (int i = 0; i < 2; i++)
 		{
 			gameSystem.GameLib app = field(dir);
-			call("twitter_req", app, 0);
-			GameScene.Run(10);
+			dir = Application.persistentDataPath;
+			GameScene.Press(KeyCode.Menu, 20);
+			GameScene.Press(KeyCode.RightArrow);
+			GameScene.Press(KeyCode.Return);
+			Assert.Contains("LINE  Twitter", GameScene.DrawnText());
 			Assert.Empty(GameScene.Press(KeyCode.Return));
 			Assert.StartsWith("http://line.me/R/msg/text/?no1007", Application.LastOpenedURL);
 			Assert.Equal(i == 0 ? 3 : 0, call("get_have_item_num", app, 367, 0));
 		}
 	}
 
-	// 60 monster kinds met (scr_hensu 1267) reach rank 1 of trophy 161, sent as achievement 35
-	// when the load's check (trophy_data_chk) sees it, and only the first time.
+	// The share after a top-rarity gacha (twitter_req mode 2) adds 10 points when the pull was paid.
+	[Fact]
+	public void sharing_a_paid_gacha_pull_gives_ten_points()
+	{
+		gameSystem.GameLib app = field();
+		int before = points(app);
+		app.kakin_gatya_flg = 2;
+		call("twitter_req", app, 2);
+		GameScene.Run(10);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.StartsWith("http://line.me/R/msg/text/?no1010", Application.LastOpenedURL);
+		Assert.Equal(before + 10, points(app));
+	}
+
+	// The shop's legal notice (its group 4, from the menu's shop after the first visit's save)
+	// opens its page in the web view with the network up; the down key pages it, back closes it.
+	[Fact]
+	public void the_shops_legal_notice_opens_in_the_web_view_and_back_closes_it()
+	{
+		gameSystem.GameLib app = field();
+		GSYS gsys = Glb.Wk.game_system.GSYS;
+		GameScene.Press(KeyCode.Menu, 20);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		Assert.Equal(1, app.kakin_shop_flg);
+		try
+		{
+			Binding.NetworkUp = true;
+			GameScene.Tap(480, 505);
+			Assert.Empty(GameScene.Tap(480, 505));
+			Assert.Equal("http://www.publisher.example/asct/asct.html", gsys.web_view_url);
+			Assert.Empty(GameScene.Press(KeyCode.DownArrow));
+			Assert.Equal(1, gsys.web_view_page);
+			Assert.Empty(GameScene.Press(KeyCode.Escape));
+			Assert.Null(gsys.web_view_url);
+			Assert.Equal(0, app.selSys);
+		}
+		finally
+		{
+			Binding.NetworkUp = false;
+		}
+	}
+
+	// The 5,000th step (the count in scr_hensu 1258/1259) reaches rank 1 of the walking trophy
+	// (scr_flg 160), sent as the achievement event; later steps send nothing more.
 	[Fact]
 	public void a_trophy_rank_reached_is_sent_once_while_the_licence_is_accepted()
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(folder(true));
-		GameScene.Run(200);
+		gameSystem.GameLib app = field();
+		app.scr_hensu[1258] = 4999;
 		Binding.Sent.Clear();
-		gameSystem.GameLib app = GameScene.App;
-		app.scr_hensu[1267] = 60;
-		call("trophy_data_chk", app, -1);
-		call("trophy_data_chk", app, -1);
-		Assert.Equal(1, app.scr_flg[161]);
-		Assert.Equal(new[] { "analytics_send(analytics_send_str35_0, analytics_send_str35_1, analytics_send_str35_2 1, 1)" }, Binding.Sent);
+		GameScene.Press(KeyCode.RightArrow, 20);
+		GameScene.Press(KeyCode.LeftArrow, 20);
+		Assert.Equal(1, app.scr_flg[160]);
+		Assert.Equal(new[] { "analytics_send(analytics_send_str34_0, analytics_send_str34_1, analytics_send_str34_2 1, 1)" }, Binding.Sent);
 	}
 
 	[Fact]
-	public void nothing_is_sent_to_analytics_before_the_licence_is_accepted()
+	public void nothing_is_sent_to_analytics_when_the_licence_is_refused()
 	{
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(folder(false));
-		GameScene.Run(200);
+		gameSystem.GameLib app = licence(false);
 		Binding.Sent.Clear();
-		gameSystem.GameLib app = GameScene.App;
 		app.scr_hensu[1267] = 60;
 		call("trophy_data_chk", app, -1);
 		Assert.Equal(1, app.scr_flg[161]);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The shopkeeper (cell (1, 2), beside the start) and the innkeeper ((3, 1)) of map 1.
+// The shopkeeper (cell (1, 6)) and the innkeeper ((5, 1)) of map 1.
 [Collection("persistent data")]
 public class ShopTests
 {
@@ -60,6 +60,7 @@ public class ShopTests
 	// The shopkeeper's counter (0 items, 1 weapons, 2 the guild), then its answer (0 buy, 1 sell).
 	static void counter(gameSystem.GameLib app, int kind, int answer)
 	{
+		to_shop(app);
 		talk(app);
 		for (int i = 0; i < kind; i++)
 		{
@@ -75,6 +76,21 @@ public class ShopTests
 			press(KeyCode.DownArrow);
 		}
 		press(KeyCode.Return);
+	}
+
+	// From the start down, left of the chest, beside the shopkeeper on (1, 5) (the first key after
+	// the opening may be taken by its end).
+	static void to_shop(gameSystem.GameLib app)
+	{
+		foreach ((KeyCode key, int x, int y) in new[] { (KeyCode.DownArrow, 2, 3), (KeyCode.DownArrow, 2, 4), (KeyCode.LeftArrow, 1, 4), (KeyCode.DownArrow, 1, 5) })
+		{
+			for (int i = 0; i < 2 && (app.gchr_x[app.plyIdx] != x * 60 || app.gchr_y[app.plyIdx] != y * 60); i++)
+			{
+				press(key);
+			}
+		}
+		Assert.Equal(60, app.gchr_x[app.plyIdx]);
+		Assert.Equal(300, app.gchr_y[app.plyIdx]);
 	}
 
 	[Fact]
@@ -109,8 +125,8 @@ public class ShopTests
 		int chr = app.scr_hensu[430];
 		app.scr_hensu[555 + chr] = 1;
 		app.scr_hensu[571 + chr] = 0;
-		// A step right (the first key after the opening may be taken by its end) to the innkeeper.
-		for (int i = 0; i < 2 && app.gchr_x[app.plyIdx] == 120; i++)
+		// Two steps right, beside the innkeeper (the first key after the opening may be taken by its end).
+		for (int i = 0; i < 3 && app.gchr_x[app.plyIdx] < 240; i++)
 		{
 			press(KeyCode.RightArrow);
 		}
