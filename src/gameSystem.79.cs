@@ -1907,9 +1907,10 @@ public partial class gameSystem {
 		}
 	}
 
+	/// <summary>The filled slots of a shop weapon's record idx (shop_wep_data_set keeps them beside the owned ones).</summary>
 	int shop_wep_slot_num(GameLib app, int idx)
 	{
-		throw new System.NotImplementedException();
+		return get_wep_slot_num(app, idx);
 	}
 
 	/// <summary>

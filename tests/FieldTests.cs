@@ -110,7 +110,7 @@ public class FieldTests
 		GameScene.Press(KeyCode.DownArrow);
 		GameScene.Press(KeyCode.DownArrow);
 		Assert.Equal((2, 4), cell(app));
-		Assert.Equal(3, app.tboxIdx);
+		Assert.Equal(5, app.tboxIdx);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("You open the chest and find an item."));
@@ -123,7 +123,7 @@ public class FieldTests
 		// talks: the key gives nothing more.
 		Assert.Equal(1, app.scr_hensu[4100] & 1);
 		Assert.Equal(1, (int)call("tbx_open_num_get", app, (short)1));
-		Assert.Equal(3, app.gchr_image_num[3]);
+		Assert.Equal(3, app.gchr_image_num[5]);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Equal(1, app.scr_flg[720 + 1]);
@@ -156,8 +156,8 @@ public class FieldTests
 		}
 		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(1, app.scr_hensu[460]);
-		Assert.Equal(3, app.gchr_image_num[3]);
-		Assert.Equal(0, app.gchr_spc_type[3]);
+		Assert.Equal(3, app.gchr_image_num[5]);
+		Assert.Equal(0, app.gchr_spc_type[5]);
 	}
 
 	[Fact]

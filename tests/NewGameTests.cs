@@ -82,8 +82,8 @@ public class NewGameTests
 		Assert.Equal(10, app.map_size_x);
 		Assert.Equal(8, app.map_size_y);
 		Assert.Equal((2, 2), cell(app));
-		// The two player characters, then the script's person, chest and warp character.
-		Assert.Equal(5, app.eveChrCnt);
+		// The two player characters, then the script's person, shopkeeper, innkeeper, chest and warp character.
+		Assert.Equal(7, app.eveChrCnt);
 	}
 
 	[Fact]
