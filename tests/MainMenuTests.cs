@@ -129,6 +129,21 @@ public class MainMenuTests
 		Assert.Equal(1, app.scr_flg[720]);
 	}
 
+	// Map 1's damage floor on (1, 3) costs 15 HP on entering; the heal from the menu mends it.
+	[Fact]
+	public void damage_floor_hurts_the_leader_and_a_healing_item_mends_it()
+	{
+		gameSystem.GameLib app = menu(0, 1);
+		GameScene.Run(30);
+		// The first key after the menu closes is taken by its end.
+		press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow);
+		Assert.Equal((60, 180), ((int)app.gchr_x[app.plyIdx], (int)app.gchr_y[app.plyIdx]));
+		Assert.Equal(25, hp(app));
+		press(KeyCode.Menu, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Equal(40, hp(app));
+		Assert.Equal(0, app.scr_flg[720]);
+	}
+
 	[Fact]
 	public void equipping_a_weapon_and_best_gear_change_the_attack_shown()
 	{
