@@ -443,7 +443,10 @@ public partial class gameSystem {
         app.msg_null_flg = (sbyte)1;
         if (app.scr_msg_wait != 0) {
             if (app.gamPha == KEY_DIR_SC_DN) {
+                // The key that went on is spent, in this frame too: the field reads its press
+                // (joyNowTrg) after the script, and would talk again to whom it faces.
                 app.joy_wait = 3L;
+                app.joyNowTrg = 0;
             } else {
                 app.not_flip_cnt = 2;
             }

@@ -87,6 +87,29 @@ public class MenuEntriesTests
 		Assert.Contains("Lv 1  " + (atk + 4), GameScene.DrawnText());
 	}
 
+	// A special weapon bought at map 1's Weapons counter: the key that closes the goodbye talks
+	// to the shopkeeper no more, so the menu opens and the weapon is spent on the attack.
+	[Fact]
+	public void a_bought_weapon_upgrades_once_the_key_that_closed_the_goodbye_is_spent()
+	{
+		gameSystem.GameLib app = ShopTests.field();
+		ShopTests.counter(app, 1, 0);
+		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Escape);
+		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			press(KeyCode.Return);
+		}
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(0, app.scr_hensu[462]);
+		Assert.Equal(-1, app.scr_msg_idx);
+		int atk = attack(app);
+		press(KeyCode.Menu, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.mnuMax);
+		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(atk + 4, attack(app));
+		Assert.Equal(-1, app.scr_hensu[1865]);
+	}
+
 	[Fact]
 	public void auto_upgrade_asks_only_with_a_weapon_to_spend_and_then_spends_them_all()
 	{

@@ -7,7 +7,7 @@ using Xunit;
 public class ShopTests
 {
 	// New game with consent given, the opening read through: the leader on (2, 2) with 3000 gold.
-	static gameSystem.GameLib field()
+	internal static gameSystem.GameLib field()
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);
@@ -58,7 +58,7 @@ public class ShopTests
 	}
 
 	// The shopkeeper's counter (0 items, 1 weapons, 2 the guild), then its answer (0 buy, 1 sell).
-	static void counter(gameSystem.GameLib app, int kind, int answer)
+	internal static void counter(gameSystem.GameLib app, int kind, int answer)
 	{
 		to_shop(app);
 		talk(app);
