@@ -15,7 +15,7 @@ public class FieldTests
 
 	// New game with consent given, the opening read through: the leader on cell (2, 2) of map 1,
 	// whose view starts at -180, -80 (a cell's centre on the screen: x * 60 + 210, y * 60 + 110).
-	static gameSystem.GameLib field()
+	internal static gameSystem.GameLib field()
 	{
 		string dir = StartTests.fresh_folder();
 		System.IO.Directory.CreateDirectory(dir);

@@ -9,23 +9,8 @@ public class ShopTests
 	// New game with consent given, the opening read through: the leader on (2, 2) with 3000 gold.
 	internal static gameSystem.GameLib field()
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		for (int i = 0; i < 4; i++)
-		{
-			GameScene.Press(KeyCode.Return);
-		}
-		Assert.Empty(GameScene.Run(120));
-		gameSystem.GameLib app = GameScene.App;
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
-		Assert.Empty(GameScene.Run(30));
+		gameSystem.GameLib app = FieldTests.field();
+		Assert.Empty(GameScene.Run(20));
 		return app;
 	}
 

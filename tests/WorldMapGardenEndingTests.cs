@@ -10,24 +10,7 @@ public class WorldMapGardenEndingTests
 	// file).
 	static gameSystem.GameLib field()
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		GameScene.Press(KeyCode.Return);
-		GameScene.Press(KeyCode.Return);
-		GameScene.Press(KeyCode.Return);
-		GameScene.Press(KeyCode.RightArrow);
-		GameScene.Press(KeyCode.Return);
-		GameScene.Run(100);
-		gameSystem.GameLib app = GameScene.App;
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			GameScene.Press(KeyCode.Return);
-		}
-		Assert.Empty(GameScene.Run(10));
+		gameSystem.GameLib app = NewGameTests.field();
 		Assert.Equal(13, app.gamPha);
 		return app;
 	}
