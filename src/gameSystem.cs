@@ -349,10 +349,12 @@ public partial class gameSystem
 				goto case 1;
 			case 1:
 				// sys_save[0] is written as 1 and saved only if it differs, which avoids a save on
-				// every start.
+				// every start; that first start also gives every setting its default.
 				if (app.sys_save[0] != 1)
 				{
 					app.sys_save[0] = 1;
+					app.selOpt = 99;
+					opt_default_set(app);
 					this.data_idx_save(app, app.sys_save, 0, 0, 356);
 				}
 				app.gamMod = 2;

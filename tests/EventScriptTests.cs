@@ -22,7 +22,10 @@ public class EventScriptTests
 		{
 			GameScene.Press(KeyCode.Return);
 		}
-		Assert.Empty(GameScene.Run(120));
+		for (int i = 0; i < 200 && !(GameScene.App.gamPha == 13 && shows("Welcome, traveller.")); i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+		}
 		Assert.Equal(13, GameScene.App.gamPha);
 		return GameScene.App;
 	}

@@ -220,17 +220,18 @@ public class FieldTests
 		Assert.Equal(32, app.gamPha);
 	}
 
-	// Pad button 4 turns the mini map on (drawn from the next frame) and off again, kept in the
-	// system save; map 1 has the added picture (slot 56) the button needs.
+	// The mini map is on from the first start; pad button 4 turns it off and on again (drawn from
+	// the next frame), kept in the system save; map 1 has the added picture (slot 56) it needs.
 	[Fact]
-	public void pad_button_4_turns_the_mini_map_on_and_off()
+	public void pad_button_4_turns_the_mini_map_off_and_on()
 	{
 		gameSystem.GameLib app = field();
-		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
 		Assert.Equal(1, app.sys_save[65]);
-		Assert.Empty(GameScene.Press(KeyCode.UpArrow));
 		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
 		Assert.Equal(2, app.sys_save[65]);
+		Assert.Empty(GameScene.Press(KeyCode.UpArrow));
+		Assert.Empty(GameScene.Press(KeyCode.JoystickButton4));
+		Assert.Equal(1, app.sys_save[65]);
 	}
 
 	// Once the opening set flag 177, the pad's map button during a message shows the history of
