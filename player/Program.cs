@@ -113,6 +113,7 @@ static class Program
 		}
 		Console.WriteLine("phase " + app.gamPha + " mod " + app.gamMod + " cursor " + app.selNum);
 		if (app.gamPha == 13) Console.WriteLine("map " + app.scr_hensu[460] + " cell " + app.gchr_x[app.plyIdx] / 60 + " " + app.gchr_y[app.plyIdx] / 60);
+		if (app.gamPha == 13) Console.WriteLine("vehicle " + app.scr_flg[gameSystem.KEY_DIR_23] + " ship place " + app.scr_hensu[414] / 60 + " " + app.scr_hensu[415] / 60);
 		if (app.gamPha == 13) Console.WriteLine("field bgm " + Velroren.SndDrv.bgm_no + " fog " + (Glb.Wk.game_system.GetCamera<WaveFog>().enabled ? "on" : "off") + " chests opened " + app.scr_hensu[4100] + " item 1 held " + app.scr_flg[721] + " encounter gauge " + app.scr_hensu[1268] + " follower " + (app.scr_flg[74] != 0 ? app.fairy_x[0] / 60 + " " + app.fairy_y[0] / 60 : "none") + " mini map " + app.sys_save[65] + " history " + app.rireki_disp_flg + " ring " + app.menu_open_flg);
 		if (app.gamPha == 13) Console.WriteLine("gold " + ((app.scr_hensu[469] & 0xffff) | app.scr_hensu[470] << 16) + " items " + System.Linq.Enumerable.Sum(new ArraySegment<sbyte>(app.scr_flg, 720, 330), f => (int)f) + " quick save " + app.sys_save[17]);
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);

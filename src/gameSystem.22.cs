@@ -13,8 +13,11 @@ public partial class gameSystem{
 	int twitter_req_mode;
 	int twitter_req_time;
 	int twitter_sel_idx;
-	private short[] world_ride_map_flg_idx_tbl;
-	private short[] world_ride_pos_idx_tbl;
+	// The world map's vehicles, as B_OFF and scr_flg_set keep them: the flag of each (1 ship, 2
+	// airship, 3 dragon) that it stands on the world map; the variables of the place of each (x, y
+	// of 0 ship, 1 airship, 2 dragon), then the flag of its facing (6 + vehicle). -1 none.
+	private short[] world_ride_map_flg_idx_tbl = { -1, 54, 58, 65 };
+	private short[] world_ride_pos_idx_tbl = { 414, 415, 405, 406, -1, -1, KEY_DIR_25, KEY_DIR_26, -1 };
 	private short[][] face_pos_tbl;
 	private short[] face_ptn_ofs_tbl;
 	private short[] rwep_icon_tbl;
@@ -22,10 +25,10 @@ public partial class gameSystem{
 	// none on the first map.
 	private int[][] top_half_area_tbl = { };
 	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
-	// 4 warps, 5 monsters, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map,
+	// 4 warps, 5 monsters, 7 heights; "" none. Place 0 is map 0 (the world map), place 1 the first map,
 	// map 1, place 2 map 2.
 	private string[][] map_ptn_file_tbl = {
-		new string[] { "", "", "", "", "", "", "", "" },
+		new string[] { "map/map00_ptn", "", "", "map/map00_stop", "map/map01_warp", "", "", "map/map00_height" },
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
 		new string[] { "map/map02_ptn", "", "", "map/map02_stop", "map/map01_warp", "map/map02_emy", "", "map/map02_height" },
 	};

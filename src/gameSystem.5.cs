@@ -1417,7 +1417,7 @@ public partial class gameSystem
             return;
         }
 
-        gctrl_chara_worp(app, app.plyIdx, (short)chipx, (short)chipy, (sbyte)muki);
+        gctrl_chara_worp(app, app.plyIdx, (short)(chipx * 60), (short)(chipy * 60), (sbyte)muki);
         ply_next_pos_init(app);
         /* after process blackout */
         if (app.sys_save[KEY_DIR_16] == 0)

@@ -11,8 +11,8 @@ public partial class gameSystem {
 	int[] def_face_tere;
 	int[] def_face_type;
 	int kumo_stop;
-	// By map (map_file_tbl_idx_get): the attribute file, then the two tile sheets; map 0 has none.
-	int[][] map_atr_file_table = { new int[] { 0, 0, 0 }, new int[] { 100, 101, 102, 103 }, new int[] { 100, 101, 102 } };
+	// By map (map_file_tbl_idx_get): the attribute file, then the two tile sheets.
+	int[][] map_atr_file_table = { new int[] { 104, 101, 102 }, new int[] { 100, 101, 102, 103 }, new int[] { 100, 101, 102 } };
 	// Maps whose places use another map's files: (map << 2 | place, map); none, ended by -1.
 	int[][] map_file_chg_tbl = { new int[] { -1, 0 } };
 	// The number of places of each map: maps 0, 1 and 2, one each.

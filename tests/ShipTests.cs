@@ -1,0 +1,86 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Map 0, the world map: its ship is boarded from the shore and left on the shore again.
+[Collection("persistent data")]
+public class ShipTests
+{
+	// The field of map 1, then map 0 as the warp command leads to it (worpMap 0, cell 17, 15,
+	// facing left): the leader on the shore's land, the ship (character 2) at sea on 15, 15.
+	static gameSystem.GameLib world_map()
+	{
+		gameSystem.GameLib app = FieldTests.field();
+		app.worpMap = 0;
+		app.worpPosX = 17;
+		app.worpPosY = 15;
+		app.worpMuki = 2;
+		app.scr_hensu[257] = 6;
+		typeof(gameSystem).GetMethod("efe_wait_set", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, new object[] { app, 1 });
+		Assert.Empty(GameScene.Run(120));
+		Assert.Equal(0, app.scr_hensu[460]);
+		return app;
+	}
+
+	static (int, int) cell(gameSystem.GameLib app)
+	{
+		return (app.gchr_x[app.plyIdx] / 60, app.gchr_y[app.plyIdx] / 60);
+	}
+
+	static void press(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+	}
+
+	// On the shore facing the ship (a first key on foot only turns the leader), the talk that
+	// boards it.
+	static gameSystem.GameLib aboard()
+	{
+		gameSystem.GameLib app = world_map();
+		press(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Empty(GameScene.Run(30));
+		return app;
+	}
+
+	// Talking to the ship boards it (the leader on its cell, the ship gone with it); the select
+	// key towards land leaves it there, its place kept, and the leader walks ashore.
+	[Fact]
+	public void the_ship_is_boarded_from_the_shore_and_left_on_the_shore()
+	{
+		gameSystem.GameLib app = aboard();
+		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal((15, 15), cell(app));
+		Assert.Equal(0, app.gchr_flg[2]);
+		press(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(0, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal((900, 840), (app.scr_hensu[414], app.scr_hensu[415]));
+		press(KeyCode.Return);
+		Assert.Contains("You leave the ship.", GameScene.DrawnText());
+		press(KeyCode.Return, KeyCode.RightArrow);
+		Assert.Equal((16, 14), cell(app));
+		Assert.Equal(0, app.scr_hensu[254]);
+	}
+
+	// Aboard, the land stops the ship and the select key towards the sea lands nowhere; ashore,
+	// the sea stops the leader.
+	[Fact]
+	public void the_ship_keeps_to_the_sea_lands_only_on_land_and_the_leader_keeps_to_the_land()
+	{
+		gameSystem.GameLib app = aboard();
+		press(KeyCode.RightArrow);
+		Assert.Equal((15, 15), cell(app));
+		press(KeyCode.LeftArrow, KeyCode.Return);
+		Assert.Equal((14, 15), cell(app));
+		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal(0, app.scr_hensu[254]);
+		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.LeftArrow, KeyCode.LeftArrow);
+		Assert.Equal((15, 15), cell(app));
+		Assert.Equal(0, app.scr_flg[gameSystem.KEY_DIR_23]);
+		press(KeyCode.RightArrow);
+		Assert.Equal((16, 15), cell(app));
+	}
+}
