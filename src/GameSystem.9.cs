@@ -4,8 +4,8 @@ public partial class gameSystem {
 	// Fields first used in this file (their declarations were missing).
 	// The names of the map areas (scr_hensu[421]) and of their parts, shown in the banner on
 	// entering; the texts are not in the sources, so each reads as its own name.
-	string[] map_str = { "map_str0", "map_str1" };
-	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" } };
+	string[] map_str = { "map_str0", "map_str1", "map_str2" };
+	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" }, new string[] { "map_str_sub2_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
 	private short [][] map_monster_group_tbl = { new short[] { 1 } };	// per encounter area, its groups (plainest: area 0, group 1)

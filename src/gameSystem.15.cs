@@ -20,8 +20,9 @@ int twitter_req_stat;
 // The character next to the player, -1 none (gctrl_gchr_init's value).
 private int gchr_rinsetu_idx = -1;
 // The dungeon escape of each place (scr_hensu[421]): map, cell x, y, next place; 9999 picks rows
-// of map_escape_ex_tbl; a negative map, no escape. Plainest data: the two places have none.
-private short[][] map_escape_tbl = { new short[] { -1, 0, 0, -1 }, new short[] { -1, 0, 0, -1 } };
+// of map_escape_ex_tbl; a negative map, no escape. Plainest data: place 2 (the second map, as map 1's
+// warp names it) leads out to map 1's cell (7, 6), place 1 again; the others have none.
+private short[][] map_escape_tbl = { new short[] { -1, 0, 0, -1 }, new short[] { -1, 0, 0, -1 }, new short[] { 1, 7, 6, 1 } };
 // The large (full-width) digits 0 to 9 that get_str_large_num builds numbers from.
 private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
 // The menus' confirmation boxes by number: a question line and two answers, each reading as its

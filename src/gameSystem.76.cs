@@ -273,7 +273,7 @@ public partial class gameSystem
 
 	// The pause of a warp (efe_wait_pha 1 while its fade runs). Mode 1 fades the field out. Mode 2
 	// comes when the fade has run: after the fade-out, another map asked for (scr_hensu[257] 6:
-	// worpMap, the cell worpPosX, Y unless -1) loads through phase 11 with the leader made on that
+	// worpMap, worpPosX, Y in pixels unless -1) loads through phase 11 with the leader made on that
 	// cell, and the pause waits (2) for the new map, which mode 3 then fades in; else the leader
 	// moves to the cell asked for within the map (efe_wait_worp_x, y) and the field fades in. After
 	// the fade-in the pause ends. The warp's special destinations (192-196, scr_hensu[257] 3) lead
@@ -297,8 +297,6 @@ public partial class gameSystem
 			app.scr_hensu[461] = (short)(app.worpMap & 3);
 			if (app.worpPosX != -1)
 			{
-				app.worpPosX *= 60;
-				app.worpPosY *= 60;
 				worp_char_make_set(app);
 			}
 			app.efe_wait_pha = 2;
@@ -575,7 +573,8 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// A warp the message asked for (mes_worp_flg) ends the message's wait so the warp runs.
+	/// A warp the message asked for (mes_worp_flg: worpMap, worpPosX, Y) ends the message's wait and
+	/// starts: the pause fades out and the map changes (efe_wait_set).
 	/// </summary>
 	void mes_worp_chk(GameLib app)
 	{
@@ -584,6 +583,8 @@ public partial class gameSystem
 			app.mes_worp_flg = 0;
 			app.scr_msg_wait = 0;
 			app.scr_msg_idx = -1;
+			app.scr_hensu[257] = 6;
+			efe_wait_set(app, 1);
 		}
 	}
 
