@@ -1379,8 +1379,9 @@ public partial class gameSystem {
 
 	// The fairy garden (phase 83). Plots view (genCnt 0): a tap, or select on the cursor, on an
 	// empty plot opens the seed list (genCnt 1: seeds 240-243 in the bag), a seed confirmed (genCnt
-	// 2) is planted with its grow time; a grown plot asks whether to harvest (selSubMnu 1) and gives
-	// its crop (items 244-247); a growing one only says so (selSubMnu 3); a tapped fairy dances.
+	// 2) is planted with its grow time (seed 240 a minute, each next one a minute more); a grown
+	// plot asks whether to harvest (selSubMnu 1) and gives its crop (items 244-247); a growing one
+	// only says so (selSubMnu 3); a tapped fairy dances.
 	// The back key returns to the field.
 	void takara_ctrl(GameLib app)
 	{
@@ -1424,7 +1425,7 @@ public partial class gameSystem {
 				item_dat_set2(app, seed, app.scr_flg[720 + seed] - 1);
 				app.scr_hensu[3696 + plot] = (short)(seed - 239);
 				app.scr_hensu[3759 + plot] = 1;
-				app.scr_hensu[3767 + plot] = (short)(60 * (seed - 239));
+				app.scr_hensu[3767 + plot] = (short)(seed - 239);
 				app.scr_hensu[3773 + plot] = 1;
 				set_ueki_time(app, plot);
 				makeTexture_png(146 + plot, "bup06p" + (seed - 240), 1);

@@ -56,7 +56,8 @@ public partial class gameSystem
 	// Each item: [0] kind bits (1 a weapon, 0x80 held in the bag list, 0x10 usable from the menu), [1] grade,
 	// [2] effect (1-8 heals HP by item_heal_hp_add_tbl[effect - 1]), [3] the members (bits) who
 	// can hold a weapon. Plainest data: item 0 heals, item 1 is held but has no use in the menu,
-	// item 2 revives (27: shown greyed in battle while no one is down), every weapon suits every member.
+	// item 2 revives (27: shown greyed in battle while no one is down), item 240 (a garden seed) is held,
+	// every weapon suits every member.
 	private int[][] item_dat_tbl = new System.Func<int[][]>(() => {
 		int[][] t = new int[392][];
 		for (int i = 0; i < t.Length; i++)
@@ -66,6 +67,7 @@ public partial class gameSystem
 		t[0] = new int[] { 0x90, 0, 1, 0 };
 		t[1] = new int[] { 0x80, 0, 0, 0 };
 		t[2] = new int[] { 0x90, 0, 27, 0 };
+		t[240] = new int[] { 0x80, 0, 0, 0 };
 		return t;
 	})();
 	private byte[] wep_tex_chg_tbl = new byte[80];	// texture number of weapons 90-169 (all the first)

@@ -9,9 +9,9 @@ public partial class gameSystem {
     // The guild shop's (price in coins, item) pairs: items 0-25 at 5-30 coins (the short list of
     // shop_menu_make takes the first 25).
     private short[] item_guild_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Range(0, 26), i => new short[] { (short)(5 + i), (short)i }));
-    // The shops (bit i for shop i) that sell each item: items 0 and 1 in shop 0, the first weapon,
-    // 90, in all eight.
-    private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : item < 2 ? 1 : 0));
+    // The shops (bit i for shop i) that sell each item: items 0 and 1 and the first garden seed,
+    // 240, in shop 0, the first weapon, 90, in all eight.
+    private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : item < 2 || item == 240 ? 1 : 0));
     // Price of each item: 10 gold an item (1000 item 1), 100 a piece of gear (90-329), 50 an
     // exchange item.
     private int[] item_price_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 1 ? 1000 : item < 90 ? 10 : item < 330 ? 100 : 50));

@@ -84,7 +84,7 @@ public class ShopTests
 		gameSystem.GameLib app = field();
 		counter(app, 0, 0);
 		Assert.Equal(1, app.scr_hensu[462]);
-		Assert.Equal(2, app.mnuMax);
+		Assert.Equal(3, app.mnuMax);
 		Assert.True(shows("item_nam1"));
 		// Item 1 at 1000 gold: the drum counts 1, 2, 3 (all that 3000 gold pays), then yes.
 		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow);

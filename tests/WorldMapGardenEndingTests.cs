@@ -50,8 +50,6 @@ public class WorldMapGardenEndingTests
 	static gameSystem.GameLib garden()
 	{
 		gameSystem.GameLib app = field();
-		// The ring menu option, as the options' reset sets it.
-		app.sys_save[55] = 1;
 		Assert.Empty(GameScene.Tap(911, 314));
 		Assert.Empty(GameScene.Tap(831, 231));
 		Assert.Equal(83, app.gamPha);
