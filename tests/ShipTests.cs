@@ -13,8 +13,8 @@ public class ShipTests
 	{
 		gameSystem.GameLib app = FieldTests.field();
 		app.worpMap = 0;
-		app.worpPosX = 17;
-		app.worpPosY = 15;
+		app.worpPosX = 17 * 60;
+		app.worpPosY = 15 * 60;
 		app.worpMuki = 2;
 		app.scr_hensu[257] = 6;
 		typeof(gameSystem).GetMethod("efe_wait_set", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, new object[] { app, 1 });
