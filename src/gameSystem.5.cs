@@ -1041,7 +1041,9 @@ public partial class gameSystem
                         num = 1;
                         if ((move_char_chk(app, lop) || ((app.scr_msg_idx == -1) && (app.scr_msg_wait == 0))))
                         {
-                            num = gchr_think(app, lop, 0);
+                            // Floors and switches think in the field's character think, which
+                            // holds their moves (gchr_think has none).
+                            num = app.gchr_move_type[lop] == 5 || app.gchr_move_type[lop] == KEY_DIR_3 ? gctrl_gchr_think(app, lop, 0) : gchr_think(app, lop, 0);
                             if (lop == app.plyIdx)
                             {
                                 app.map_rewrite_flg = 1;

@@ -168,8 +168,9 @@ public partial class gameSystem
 	}
 
 	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
-	// says (move type: 0 stands, 10-13 walk on the way it faces, 11 turning back where it is
-	// stopped), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell.
+	// says (move type: 0 stands, 5 a moving floor, 10-13 walk on the way it faces, 11 turning back
+	// where it is stopped; a touch character, type 2, from KEY_DIR_2: 16 a touch event, 17 a
+	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk.
 	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
@@ -183,12 +184,12 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
-		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : get_byte_code(app, p + 3) >> 4);
-		app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
+		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : (get_byte_code(app, p + 3) >> 4) + (app.gchr_char_type[chr] == 2 ? KEY_DIR_2 : 0));
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)
 		{
 			app.gchr_flg[chr] = 1;
+			app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
 			app.gchr_old_x[chr] = app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
 			app.gchr_old_y[chr] = app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
 			app.gchr_muki[chr] = app.gchr_move_muki[chr] = app.gchr_make_muki[chr];

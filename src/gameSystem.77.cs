@@ -49,7 +49,8 @@ public partial class gameSystem {
 
 	// What stops character chr moving (facing muki) to x, y: the highest map_hit_get of the
 	// cells its box (at least a cell) covers there, and at least atrWlk[1] (blocked) when another
-	// character other than a floor (move type 5) stands there.
+	// character stands there, but for a floor (move type 5) and those one steps onto (types 2, 9,
+	// 11 and KEY_DIR_SC_UP, as squ_hit_chk passes them).
 	public int mov_hit_chk(GameLib app, int chr, int x, int y, sbyte muki, int mode)
 	{
 		int hit = 0;
@@ -63,7 +64,7 @@ public partial class gameSystem {
 			}
 		}
 		int other = gctrl_chr_idx_search(app, chr, x, y, mode);
-		if (other != -1 && app.gchr_move_type[other] != 5)
+		if (other != -1 && app.gchr_move_type[other] != 5 && app.gchr_char_type[other] != 2 && app.gchr_char_type[other] != 9 && app.gchr_char_type[other] != 11 && app.gchr_char_type[other] != KEY_DIR_SC_UP)
 		{
 			hit = System.Math.Max(hit, app.atrWlk[1]);
 		}
@@ -761,19 +762,57 @@ public partial class gameSystem {
 		return group >= 0 && group < monster_group_lv_tbl.Length && monster_group_lv_tbl[group] >= app.scr_hensu[899 + app.scr_hensu[430]] ? 1 : 0;
 	}
 
+	// A moving floor (move type 5) at rest (speed 0) sets off along its way when a character has
+	// come to stand on it; one still aboard from its last ride (think count 1) must step off first.
 	void mov_flor_flg_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int rider = gctrl_chr_idx_search(app, chr, app.gchr_x[chr], app.gchr_y[chr], 4);
+		if (rider == -1 || app.gchr_x[rider] != app.gchr_x[chr] || app.gchr_y[rider] != app.gchr_y[chr] || app.gchr_x[rider] != app.gchr_object_x[rider] || app.gchr_y[rider] != app.gchr_object_y[rider])
+		{
+			app.gchr_think_cnt[chr] = 0;
+		}
+		else if (app.gchr_think_cnt[chr] == 0)
+		{
+			app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
+		}
 	}
 
+	// Floor chr at x, y, before its step: on a whole cell whose next cell in its way is ground
+	// (below atrWlk[1]: nobody needs carrying there) or off the map, its way ends: it stops
+	// (speed 0, so the step is none) and turns back, its rider aboard (think count 1). Else the
+	// character standing on it rides: it moves the floor's step with it.
 	void mov_flor_hit_chk(GameLib app, int chr, short x, short y, int mode)
 	{
-		throw new System.NotImplementedException();
+		int muki = app.gchr_move_muki[chr];
+		int nx = muki_pos_get(app, 0, x / 60, muki, 1), ny = muki_pos_get(app, 1, y / 60, muki, 1);
+		if (x % 60 == 0 && y % 60 == 0 && (nx < 0 || ny < 0 || nx >= app.map_size_x || ny >= app.map_size_y || map_hit_get(app, chr, nx, ny) < app.atrWlk[1]))
+		{
+			app.gchr_spd[chr] = 0;
+			app.gchr_move_muki[chr] = (sbyte)((muki + 2) & 3);
+			app.gchr_think_cnt[chr] = 1;
+			return;
+		}
+		int rider = gctrl_chr_idx_search(app, chr, x, y, mode);
+		if (rider != -1 && app.gchr_x[rider] == x && app.gchr_y[rider] == y)
+		{
+			app.gchr_x[rider] = app.gchr_object_x[rider] = muki_pos_get(app, 0, x, muki, app.gchr_spd[chr]);
+			app.gchr_y[rider] = app.gchr_object_y[rider] = muki_pos_get(app, 1, y, muki, app.gchr_spd[chr]);
+			if (rider < 2)
+			{
+				app.ply_fmov_x[rider] = app.gchr_x[rider] * 65536;
+				app.ply_fmov_y[rider] = app.gchr_y[rider] * 65536;
+			}
+		}
 	}
 
+	// After floor chr set off for x, y: one that stopped (speed 0) keeps its cell.
 	void mov_flor_think(GameLib app, int chr, short x, short y)
 	{
-		throw new System.NotImplementedException();
+		if (app.gchr_spd[chr] == 0)
+		{
+			app.gchr_object_x[chr] = app.gchr_x[chr];
+			app.gchr_object_y[chr] = app.gchr_y[chr];
+		}
 	}
 
 	// The step of chr going on its way at speed, cut so it stops on the next cell's edge.
@@ -931,9 +970,19 @@ public partial class gameSystem {
 		return app.gchr_spd[app.plyIdx] > 60 / cel_move_cnt ? 1 : 0;
 	}
 
+	// A switch (move type KEY_DIR_3) is on while a character stands on it (the image after its
+	// own, as an opened chest's); each arrival on it starts its event once (think count 1 while
+	// pressed, which a rebuild of the map's characters keeps).
 	void switch_on_chr_chk(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int on = gctrl_chr_idx_search(app, chr, app.gchr_x[chr], app.gchr_y[chr], 4);
+		on = on != -1 && app.gchr_x[on] == app.gchr_x[chr] && app.gchr_y[on] == app.gchr_y[chr] && app.gchr_x[on] == app.gchr_object_x[on] && app.gchr_y[on] == app.gchr_object_y[on] ? 1 : 0;
+		if (on != 0 && app.gchr_think_cnt[chr] == 0 && !Scr_event_go_chk(app, chr))
+		{
+			return;
+		}
+		app.gchr_think_cnt[chr] = (sbyte)on;
+		app.gchr_image_num[chr] = (short)(app.gchr_image_num[chr] & ~1 | on);
 	}
 
 	// 1 when chr and prev_chr are the on and off halves of one switch: both switch characters
