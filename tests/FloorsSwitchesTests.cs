@@ -97,7 +97,8 @@ public class FloorsSwitchesTests
 	}
 
 	// Standing on the switch after its event starts nothing more; leaving turns it off, and the
-	// next arrival presses it again.
+	// next arrival presses it again: its event remakes the map's characters, and the floor made
+	// before stays at rest.
 	[Fact]
 	public void the_switch_fires_once_for_each_arrival()
 	{
@@ -111,5 +112,9 @@ public class FloorsSwitchesTests
 		Assert.Empty(GameScene.Run(30));
 		Assert.Equal(1, app.gchr_image_num[3] & 1);
 		Assert.NotEqual(0, app.scr_msg_wait);
+		close(app);
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal((2, 5), cell(app, 4));
+		Assert.Equal(0, app.gchr_spd[4]);
 	}
 }
