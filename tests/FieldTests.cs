@@ -48,10 +48,9 @@ public class FieldTests
 	}
 
 	// Map 2 through the warp in map 1's corner (8, 6), its fog message read: the leader on (2, 2).
-	static gameSystem.GameLib second_map()
+	internal static gameSystem.GameLib second_map(gameSystem.GameLib app = null)
 	{
-		gameSystem.GameLib app = field();
-		app.sys_save[2] = 50;
+		app ??= field();
 		Assert.Empty(GameScene.Tap(690, 470, 120));
 		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(2, app.scr_hensu[460]);

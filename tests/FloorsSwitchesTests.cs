@@ -9,10 +9,7 @@ public class FloorsSwitchesTests
 	// Map 2 through map 1's warp, its message read, the encounters held off: the leader on (2, 2).
 	static gameSystem.GameLib second_map()
 	{
-		gameSystem.GameLib app = FieldTests.field();
-		Assert.Empty(GameScene.Tap(690, 470, 120));
-		Assert.Empty(GameScene.Run(60));
-		close(app);
+		gameSystem.GameLib app = FieldTests.second_map();
 		app.scr_hensu[1268] = 999;
 		return app;
 	}

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -6,19 +5,21 @@ using Xunit;
 [Collection("persistent data")]
 public class ShipTests
 {
-	// The field of map 1, then map 0 as the warp command leads to it (worpMap 0, cell 17, 15,
-	// facing left): the leader on the shore's land, the ship (character 2) at sea on 15, 15.
+	// Map 0 through map 2's warp on (1, 1), its message read: the leader on the shore's land
+	// (17, 15), the ship (character 2) at sea on 15, 15.
 	static gameSystem.GameLib world_map()
 	{
-		gameSystem.GameLib app = FieldTests.field();
-		app.worpMap = 0;
-		app.worpPosX = 17 * 60;
-		app.worpPosY = 15 * 60;
-		app.worpMuki = 2;
-		app.scr_hensu[257] = 6;
-		typeof(gameSystem).GetMethod("efe_wait_set", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, new object[] { app, 1 });
+		gameSystem.GameLib app = FieldTests.second_map();
+		app.scr_hensu[1268] = 999;
+		press(KeyCode.LeftArrow, KeyCode.UpArrow);
+		Assert.Empty(GameScene.Run(60));
+		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
 		Assert.Empty(GameScene.Run(120));
 		Assert.Equal(0, app.scr_hensu[460]);
+		Assert.Equal((17, 15), cell(app));
 		return app;
 	}
 

@@ -18,12 +18,7 @@ public class WorldMapGardenEndingTests
 	// Map 2 through map 1's warp (8, 6), its fog message read, the encounter gauge held off.
 	static void second_map(gameSystem.GameLib app)
 	{
-		Assert.Empty(GameScene.Tap(690, 470, 120));
-		Assert.Empty(GameScene.Run(60));
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
+		FieldTests.second_map(app);
 		app.scr_hensu[1268] = 999;
 	}
 
