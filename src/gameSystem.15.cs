@@ -212,6 +212,10 @@ void cock_waku_draw(GameLib app, int mode)
                             work = draw_win_cur_area(app,x+12,y+8,70,48,64, 0, 100, dt_icon_alpha,9);
                             draw_ptn_sub2(app,363,x+12+35-get_ptn_width(app,363)/2+work,y+8+24-get_ptn_height(app,363)/2+work,100,100,0,dt_icon_alpha,100,0,0,0,0,180,0);
                             sys_key_req(9,x+12,y,70,68,1,2);
+                            // Below it, with a party, the button that splits the party or rejoins it.
+                            if(isEnableChangeFrontCharacter()){
+                                draw_win_cur_area(app,x+12,y+164,70,48,64, 0, 100, dt_icon_alpha,KEY_DIR_10);
+                            }
                             if(farm_syuukaku_chk(app) != 0){
                                 draw_ptn_sub2(app,216,x+12+work,y+8+work,90,90,0,dt_icon_alpha,100,0,0,0,0,0,0);
                             }

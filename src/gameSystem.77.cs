@@ -550,11 +550,13 @@ public partial class gameSystem {
 		return chr_idx_search(app, chr, (short)x, (short)y, 2);
 	}
 
-	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt).
+	// Each follower walks towards its trail point at the leader's step (60 / cel_move_cnt). While
+	// the party is split (scr_hensu[4084] bit 2) they stay, the first standing for the partner
+	// (ply_sub_num) whom the leader rejoins.
 	void fairy_ctrl(GameLib app)
 	{
 		int step = 60 / cel_move_cnt;
-		for (int f = 0; f < 3; f++)
+		for (int f = 0; f < 3 && (app.scr_hensu[4084] & 2) == 0; f++)
 		{
 			if (app.fairy_narabi[f] >= 0)
 			{
@@ -562,6 +564,8 @@ public partial class gameSystem {
 				app.fairy_y[f] += (short)System.Math.Clamp(app.fairy_obj_y[f] - app.fairy_y[f], -step, step);
 			}
 		}
+		app.gchr_x[app.ply_sub_num] = app.gchr_object_x[app.ply_sub_num] = app.fairy_x[0];
+		app.gchr_y[app.ply_sub_num] = app.gchr_object_y[app.ply_sub_num] = app.fairy_y[0];
 	}
 
 	// Follower fairy (party member fairy_narabi[fairy]) drawn where the map draws its characters,

@@ -44,9 +44,10 @@ public partial class gameSystem
         // rest.
         app.gchr_old_x[num] = (app.gchr_object_x[num] = (app.gchr_x[num] = (app.gchr_make_x[num] = (short)num2)));
         app.gchr_old_y[num] = (app.gchr_object_y[num] = (app.gchr_y[num] = (app.gchr_make_y[num] = (short)num3)));
+        // The other of characters 0 and 1 is the partner (its slots 3874 + sub ... are the pair's).
         if (num == (int)app.plyIdx)
         {
-            app.ply_sub_num = 189;
+            app.ply_sub_num = num ^ 1;
         }
         // ply_fmov holds 16.16 fixed point: x 120 becomes 7864320.
         app.ply_fmov_x[num] = (int)app.gchr_x[num] * 65536;
