@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu map pad4 [times] | tap X Y | type TEXT | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu map pad4 [times] | hold KEY FRAMES | tap X Y | warp MAP | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -61,6 +61,15 @@ static class Program
 			}
 			return errors;
 		}
+		if (w[0] == "hold" && w.Length > 2 && keys.TryGetValue(w[1], out key) && int.TryParse(w[2], out n))
+		{
+			// The key held down for N frames, then the frames the screen takes to answer.
+			Input.SetKey(key, true);
+			List<Exception> errors = GameScene.Run(n);
+			Input.SetKey(key, false);
+			errors.AddRange(GameScene.Run(10));
+			return errors;
+		}
 		if (w[0] == "example" && GameScene.App?.gamPha == 34)
 		{
 			return EffectExample.Run();
@@ -82,6 +91,15 @@ static class Program
 			GameScene.App.scr_hensu[478] = (short)n;
 			GameScene.App.gamPha = 32;
 			return GameScene.Run(1);
+		}
+		if (w[0] == "warp" && w.Length > 1 && int.TryParse(w[1], out n) && GameScene.App?.gamPha == 13)
+		{
+			// A warp to map N's start cell as a script's WORP ends it (efe_wait_set): the map in
+			// scr_hensu[460], then its loading phase 11 (map 3, which no warp of maps 1 and 2 leads to yet).
+			GameScene.App.scr_hensu[460] = (short)n;
+			GameScene.App.scr_hensu[461] = 0;
+			GameScene.App.gamPha = 11;
+			return GameScene.Run(60);
 		}
 		if (w[0] == "tap" && w.Length > 2 && int.TryParse(w[1], out int x) && int.TryParse(w[2], out int y))
 		{
@@ -118,7 +136,7 @@ static class Program
 		if (app.scr_msg_wait == 2) Console.WriteLine("choice " + app.sel_idx);
 		if (app.gamPha == 13 && app.scr_hensu[462] != 0) Console.WriteLine("field shop " + app.scr_hensu[462] + " mode " + app.shop_mode + " step " + app.shop_sel_flg + " row " + app.menu_csr + " basket " + app.shop_buy_num_list[app.menu_csr] + " total " + app.shop_all_price + " guild " + ((app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16));
 		if (app.gamPha == 13) Console.WriteLine("leader hp " + ((app.scr_hensu[555 + app.scr_hensu[430]] & 0xffff) | app.scr_hensu[1276 + app.scr_hensu[430]] << 16) + " sp " + app.scr_hensu[571 + app.scr_hensu[430]]);
-		if (app.gamPha == 13) Console.WriteLine("party split " + (app.scr_hensu[4084] >> 1 & 1) + " partner " + app.gchr_x[app.ply_sub_num] / 60 + " " + app.gchr_y[app.ply_sub_num] / 60 + " action " + app.ply_act_flg);
+		if (app.gamPha == 13) Console.WriteLine("party split " + (app.scr_hensu[4084] >> 1 & 1) + " partner " + app.gchr_x[app.ply_sub_num] / 60 + " " + app.gchr_y[app.ply_sub_num] / 60 + " action " + app.ply_act_flg + (app.tboxIdx >= 0 ? " chest picture " + app.gchr_image_num[app.tboxIdx] : ""));
 		if (app.gamPha == 83) Console.WriteLine("garden plots " + app.scr_hensu[3696] + " " + app.scr_hensu[3697] + " " + app.scr_hensu[3698] + " seeds " + app.scr_flg[960] + " crops " + app.scr_flg[964]);
 		Console.WriteLine("volume " + Velroren.SndDrv.src[0].volume.ToString("0.00") + " se " + Velroren.SndDrv.src[1].volume.ToString("0.00") + " consent " + app.sys_save[199] + " terms viewed " + Glb.Wk.game_system.GSYS.eula_view_cnt + " tickets " + Glb.Wk.game_system.GetTicket(app) + " icade " + app.sys_save[101]);
 		if (app.gamPha == 13 || app.gamPha == 34 || app.gamPha == 39) Console.WriteLine("leader level " + (app.scr_hensu[899 + app.scr_hensu[1211]] + 1) + " next " + ((app.scr_hensu[907 + app.scr_hensu[1211] * 2] & 65535) | (app.scr_hensu[908 + app.scr_hensu[1211] * 2] << 16)));

@@ -13,10 +13,10 @@ public partial class gameSystem {
 	// second value.
 	private short [] map_mayose_dat_tbl = { -1, -1 };
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
-	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
+	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
 	private short [] item_base_tbl = { 0, 90, 170, 226 };	// first item of groups 0-2 (group 2: 170-225)
-	// The treasure chests of each map place (gctrl_map_idx_get): one on the first map.
-	private int[] map_item_max_tbl = { 0, 1, 0 };
+	// The treasure chests of each map place (gctrl_map_idx_get): one on the first map and map 3.
+	private int[] map_item_max_tbl = { 0, 1, 0, 1 };
 	private void encounter_chk(GameLib app) {
 		int iKeyRot	=0;
 		int msgSkipFlg	=1;

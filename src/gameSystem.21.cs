@@ -14,7 +14,7 @@ public partial class gameSystem
   private int[,] top_obj_make_tbl;
   // Per map from map 1: the type of the objects drawn over it, then the scroll-stop areas that
   // show them; the first map shows none.
-  private short[][] top_obj_make_area_tbl = { new short[] { 0 }, new short[] { 0 } };
+  private short[][] top_obj_make_area_tbl = { new short[] { 0 }, new short[] { 0 }, new short[] { 0 } };
   private int[] kumo2_col_tbl;
   private int[,,] kumo2_ctrl_tbl;
   // Plainest gacha data. Points of one pull at each level (selOpt 0-2) and of the limited gacha (3).

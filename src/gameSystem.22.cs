@@ -23,11 +23,12 @@ public partial class gameSystem{
 	private int[][] top_half_area_tbl = { };
 	// The data files of each map place (gctrl_map_idx_get), by type: 0 tiles, 3 scroll stops,
 	// 4 warps, 5 monsters, 7 heights; "" none. Place 0 is map 0 (none here), place 1 the first map,
-	// map 1, place 2 map 2.
+	// map 1, place 2 map 2, place 3 map 3.
 	private string[][] map_ptn_file_tbl = {
 		new string[] { "", "", "", "", "", "", "", "" },
 		new string[] { "map/map01_ptn", "", "", "map/map01_stop", "map/map01_warp", "", "", "map/map01_height" },
 		new string[] { "map/map02_ptn", "", "", "map/map02_stop", "map/map01_warp", "map/map02_emy", "", "map/map02_height" },
+		new string[] { "map/map03_ptn", "", "", "map/map03_stop", "map/map01_warp", "", "", "map/map03_height" },
 	};
 	// The rarity names the gacha share texts read (at rarity + 1); the strings are not in the
 	// sources, so each reads as its own name.

@@ -30,7 +30,8 @@ public partial class gameSystem {
 	short[][] map_over_ptn_tbl = new short[][] {
 		new short[] { -1 }, //なし
 		new short[] { 348, 500, 361, 500 }, //始まり神殿
-		new short[] { 348, 501, 361, 501 }//氷の神殿
+		new short[] { 348, 501, 361, 501 },//氷の神殿
+		new short[] { -1 } // map 3: none
 	};
 	//上書きパターン番号定義
 	short[][] map_over_loop_ptn_tbl;

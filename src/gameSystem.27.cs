@@ -11,7 +11,7 @@ public partial class gameSystem
 	int mag_trg_flg;
 	// Per map art (gctrl_map_png_idx_get): the first and last damage-floor pattern and the layer
 	// they are on; -1: the map has none.
-	int[,] map_dmg_ptn_tbl = { { -1, -1, 0 }, { 2, 2, 0 }, { -1, -1, 0 } };
+	int[,] map_dmg_ptn_tbl = { { -1, -1, 0 }, { 2, 2, 0 }, { -1, -1, 0 }, { -1, -1, 0 } };
 	int old_select_out_flg;
 	int pinch_flg;
 	/// <summary>

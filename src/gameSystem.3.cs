@@ -14,8 +14,9 @@ public partial class gameSystem{
 	//	キャラクター別のＰＴＮ情報のテーブル
 	private short[][] chr_ptn_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new short[16], 128));	// the game's rows are not in the sources: every row is pattern 0, which never ends a loop
 	// Per character type {image pattern base, talk pattern}; the game's rows are not in the
-	// sources: type 0 (the leader), 1 (a person), 2 and 3 (a chest, closed and open) stand here.
-	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 } };
+	// sources: type 0 (the leader), 1 (a person), 2 and 3 (a chest, closed and open), 4 and 5 (a
+	// chest of gold, item_tbx_pic_change_tbl) stand here.
+	private short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 } };
 	
 	
 	//	ふきだし

@@ -375,10 +375,21 @@ public partial class gameSystem
 		return g;
 	}
 
-	// The colour index the name of item takes in a message: its group's.
+	// The chests' pictures by what they hold: closed and open picture, first and last item, the
+	// colour of the item's name. Plainest data: coins (4000, 4001) come in a chest of their own.
+	ItemTbxPicChangeTbl[] item_tbx_pic_change_tbl = { new ItemTbxPicChangeTbl(4, 5, 4000, 4001, 14) };
+
+	ItemTbxPicChangeTbl item_tbx_pic_change_get(int item)
+	{
+		return System.Array.Find(item_tbx_pic_change_tbl, r => item >= r.itemSt && item <= System.Math.Max(r.itemSt, r.itemEd));
+	}
+
+	// The colour index the name of item takes in a message: that of its row of
+	// item_tbx_pic_change_tbl, else its group's.
 	int getColIdxItemTbxPicChangeTbl(GameLib app, int item, int mode)
 	{
-		return 10 + get_item_group(app, item);
+		ItemTbxPicChangeTbl row = item_tbx_pic_change_get(item);
+		return row != null ? row.colIdx : 10 + get_item_group(app, item);
 	}
 
 	/// <summary>
@@ -550,6 +561,7 @@ public partial class gameSystem
 	/// </summary>
 	void initScrSub(GameLib app)
 	{
+		item_num_tbx_tbl = new int[0];
 		app.chr_mov_flg = 0;
 		app.npc_eve_req = -1;
 		app.scr_hensu[455] = app.scr_hensu[456] = -1;
@@ -569,9 +581,24 @@ public partial class gameSystem
 		eve_field_map_tbl = tbl.ToArray();
 	}
 
+	// The item each treasure chest of the map holds (from tboxIdx), as makeItemNumTbxTbl read them
+	// (none until the map's script asks).
+	int[] item_num_tbx_tbl = { };
+
+	/// <summary>
+	/// Script command 46, kind 1: the items of the map's treasure chests (item_num_tbx_tbl). A chest's
+	/// record in tbox_data is its number among all the maps' chests (get_map_item_num2, as its open
+	/// flag); -1 when there is none. Each chest then shows what it holds (tbox_tmp_think).
+	/// </summary>
 	void makeItemNumTbxTbl(GameLib app)
 	{
-		throw new System.NotImplementedException();
+		int first = get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0);
+		item_num_tbx_tbl = new int[get_map_item_cnt(app, app.scr_hensu[460], app.scr_hensu[461])];
+		for (int c = 0; c < item_num_tbx_tbl.Length; c++)
+		{
+			item_num_tbx_tbl[c] = (first + c + 1) * 14 <= tbox_data.Length ? tbox_data[(first + c) * 14 + 3] : -1;
+			tbox_tmp_think(app, app.tboxIdx + c);
+		}
 	}
 
 	/// <summary>

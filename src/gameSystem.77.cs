@@ -828,22 +828,66 @@ public partial class gameSystem {
 		return (sbyte)(System.Math.Abs(dx) >= System.Math.Abs(dy) ? (dx >= 0 ? 0 : 2) : (dy > 0 ? 3 : 1));
 	}
 
+	// The action ply_act_init gave character chr, a frame at a time: 1 while it runs, 0
+	// once it has ended. Across (7) it moves gchr_spd_x a frame for ply_act_ach_max frames; up or
+	// down (6) it goes at gchr_spd_y to the top of its arc (ply_act_mov_sub), then on a step a
+	// frame; an event walk (11-13) goes at its speed to the event point. Each lands on its
+	// ply_act_mov_pos, where the character walks on.
 	int ply_act_go(GameLib app, int chr)
 	{
-		throw new System.NotImplementedException();
+		int cp = chr < 2 ? (chr + 1) * 2 : 0, step = 60 / cel_move_cnt;
+		short lx = app.ply_act_mov_pos[cp], ly = app.ply_act_mov_pos[cp + 1];
+		if (app.ply_act_flg == 7 && ++app.ply_act_ach_cnt < app.ply_act_ach_max)
+		{
+			app.gchr_x[chr] += (short)app.gchr_spd_x[chr];
+			return 1;
+		}
+		if (app.ply_act_flg == 6 && app.gchr_y[chr] != ly)
+		{
+			if (app.gchr_spd_y[chr] < 0)
+			{
+				app.gchr_y[chr] = (short)System.Math.Max(app.ply_act_mov_sub[cp + 1], app.gchr_y[chr] + app.gchr_spd_y[chr]);
+				app.gchr_spd_y[chr] = app.gchr_y[chr] == app.ply_act_mov_sub[cp + 1] ? 0 : app.gchr_spd_y[chr];
+				return 1;
+			}
+			app.gchr_y[chr] += (short)System.Math.Clamp(ly - app.gchr_y[chr], -step, step);
+			return 1;
+		}
+		if (app.ply_act_flg >= 11 && app.ply_act_flg <= KEY_DIR_SC_DN && (app.gchr_x[chr] != lx || app.gchr_y[chr] != ly))
+		{
+			app.gchr_x[chr] += (short)System.Math.Clamp(lx - app.gchr_x[chr], -System.Math.Abs(app.gchr_spd_x[chr]) - 1, System.Math.Abs(app.gchr_spd_x[chr]) + 1);
+			app.gchr_y[chr] += (short)System.Math.Clamp(ly - app.gchr_y[chr], -System.Math.Abs(app.gchr_spd_y[chr]) - 1, System.Math.Abs(app.gchr_spd_y[chr]) + 1);
+			return 1;
+		}
+		app.gchr_x[chr] = app.gchr_object_x[chr] = lx;
+		app.gchr_y[chr] = app.gchr_object_y[chr] = ly;
+		if (chr < 2)
+		{
+			app.ply_fmov_x[chr] = lx * 65536;
+			app.ply_fmov_y[chr] = ly * 65536;
+		}
+		app.gchr_spd_x[chr] = app.gchr_spd_y[chr] = 0;
+		app.gchr_flg[chr] &= ~USER_KEY_BUTTON_MAX;
+		app.scr_hensu[4084] &= ~(KEY_DIR_2 | KEY_DIR_18);
+		app.ply_act_flg = app.ply_act_num = -1;
+		return 0;
 	}
 
-	// 1 when the leader, blocked at x, y facing muki, can jump down a ledge: the cell ahead is
-	// walkable and lower than the one it stands on.
+	// 1 when the leader, blocked facing muki by the ledge at x, y (the cell ahead), can jump down
+	// it: the cell beyond is walkable and lower than the one it stands on. That cell is where it
+	// lands (its ply_act_mov_pos).
 	int ply_jump_chk(GameLib app, short x, short y, sbyte muki)
 	{
 		int cx = app.gchr_x[app.plyIdx] / 60, cy = app.gchr_y[app.plyIdx] / 60;
-		int nx = muki_pos_get(app, 0, (short)cx, muki, 1), ny = muki_pos_get(app, 1, (short)cy, muki, 1);
-		if (nx < 0 || ny < 0 || nx >= app.map_size_x || ny >= app.map_size_y || map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1])
+		int nx = muki_pos_get(app, 0, (short)cx, muki, 2), ny = muki_pos_get(app, 1, (short)cy, muki, 2);
+		if (nx < 0 || ny < 0 || nx >= app.map_size_x || ny >= app.map_size_y || map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1]
+			|| (app.map_dat_height[nx][ny] & KEY_DIR_1) >= (app.map_dat_height[cx][cy] & KEY_DIR_1))
 		{
 			return 0;
 		}
-		return (app.map_dat_height[nx][ny] & KEY_DIR_1) < (app.map_dat_height[cx][cy] & KEY_DIR_1) ? 1 : 0;
+		app.ply_act_mov_pos[(app.plyIdx + 1) * 2] = (short)(nx * 60);
+		app.ply_act_mov_pos[(app.plyIdx + 1) * 2 + 1] = (short)(ny * 60);
+		return 1;
 	}
 
 	// The map character standing in for the leader in events: the first after it drawn with the
@@ -947,9 +991,15 @@ public partial class gameSystem {
 		return prev_chr >= 0 && app.gchr_move_type[chr] == KEY_DIR_3 && app.gchr_move_type[prev_chr] == KEY_DIR_3 && app.gchr_x[chr] == app.gchr_x[prev_chr] && app.gchr_y[chr] == app.gchr_y[prev_chr] ? 1 : 0;
 	}
 
-	// A treasure chest whose flag (tbox_open) is set stands open.
+	// A treasure chest shows what it holds (the closed picture of its item's row of
+	// item_tbx_pic_change_tbl, item_num_tbx_tbl); one whose flag (tbox_open) is set stands open.
 	void tbox_tmp_think(GameLib app, int chr)
 	{
+		ItemTbxPicChangeTbl row = chr >= app.tboxIdx && chr - app.tboxIdx < item_num_tbx_tbl.Length ? item_tbx_pic_change_get(item_num_tbx_tbl[chr - app.tboxIdx]) : null;
+		if (row != null)
+		{
+			app.gchr_image_num[chr] = (short)row.picCl;
+		}
 		if (chr >= app.tboxIdx && sint_bit_get(app, app.scr_hensu, 4100, 8, get_map_item_num2(app, app.scr_hensu[460], app.scr_hensu[461], 0) + chr - app.tboxIdx) != 0)
 		{
 			tbx_open_set(app, chr);

@@ -12,13 +12,13 @@ public partial class gameSystem {
 	int[] def_face_type;
 	int kumo_stop;
 	// By map (map_file_tbl_idx_get): the attribute file, then the two tile sheets; map 0 has none.
-	int[][] map_atr_file_table = { new int[] { 0, 0, 0 }, new int[] { 100, 101, 102, 103 }, new int[] { 100, 101, 102 } };
+	int[][] map_atr_file_table = { new int[] { 0, 0, 0 }, new int[] { 100, 101, 102, 103 }, new int[] { 100, 101, 102 }, new int[] { 100, 101, 102 } };
 	// Maps whose places use another map's files: (map << 2 | place, map); none, ended by -1.
 	int[][] map_file_chg_tbl = { new int[] { -1, 0 } };
-	// The number of places of each map: maps 0, 1 and 2, one each.
-	int[] map_pla_cnt_tbl = { 1, 1, 1 };
+	// The number of places of each map: maps 0 to 3, one each.
+	int[] map_pla_cnt_tbl = { 1, 1, 1, 1 };
 	// The cell a new game's leader starts on, for each map place (gctrl_map_idx_get).
-	int[][] map_start_pos_tbl = { new int[] { 0, 0 }, new int[] { 2, 2 }, new int[] { 2, 2 } };
+	int[][] map_start_pos_tbl = { new int[] { 0, 0 }, new int[] { 2, 2 }, new int[] { 2, 2 }, new int[] { 2, 1 } };
 	int mini_map_wait;
 	int[][] shake_pos_tbl;
 	int[] worp_data_get_tbl = new int[11];

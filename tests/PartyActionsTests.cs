@@ -53,4 +53,99 @@ public class PartyActionsTests
 		Assert.Equal((4, 2), cell(app, app.plyIdx));
 		Assert.Equal((300, 120), (app.fairy_x[0], app.fairy_y[0]));
 	}
+
+	[Fact]
+	public void with_a_party_of_one_the_button_splits_nothing()
+	{
+		gameSystem.GameLib app = FieldTests.field();
+		GameScene.Tap(911, 468);
+		Assert.Equal(0, app.scr_hensu[4084] & 2);
+	}
+
+	// Map 3 (script scr12) loaded as a warp loads it (phase 11): the leader on (2, 1), above the
+	// ledge row 2; below it the low ground with a chest of coins on (4, 3).
+	static gameSystem.GameLib map3()
+	{
+		gameSystem.GameLib app = FieldTests.field();
+		app.scr_hensu[460] = 3;
+		app.gamPha = 11;
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal((2, 1), cell(app, app.plyIdx));
+		return app;
+	}
+
+	static void hold(KeyCode key, int frames)
+	{
+		Input.SetKey(key, true);
+		GameScene.Run(frames);
+		Input.SetKey(key, false);
+		GameScene.Run(10);
+	}
+
+	[Fact]
+	public void held_against_the_ledge_the_leader_jumps_down_over_it_in_an_arc()
+	{
+		gameSystem.GameLib app = map3();
+		Input.SetKey(KeyCode.DownArrow, true);
+		int top = 60;
+		for (int i = 0; i < 8; i++)
+		{
+			Assert.Empty(GameScene.Run(1));
+			top = System.Math.Min(top, app.gchr_y[app.plyIdx]);
+		}
+		Assert.Equal(6, app.ply_act_flg);
+		Input.SetKey(KeyCode.DownArrow, false);
+		Assert.Empty(GameScene.Run(20));
+		Assert.Equal(45, top);
+		Assert.Equal((2, 3), cell(app, app.plyIdx));
+		Assert.Equal(-1, app.ply_act_flg);
+		Assert.Equal(0, app.scr_hensu[4084] & 16);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.RightArrow);
+		Assert.Equal((3, 3), cell(app, app.plyIdx));
+	}
+
+	[Fact]
+	public void a_wall_with_no_lower_ground_beyond_is_no_ledge()
+	{
+		gameSystem.GameLib app = map3();
+		hold(KeyCode.UpArrow, 12);
+		Assert.Equal((2, 1), cell(app, app.plyIdx));
+		Assert.Equal(-1, app.ply_act_flg);
+		hold(KeyCode.DownArrow, 40);
+		Assert.Equal((2, 3), cell(app, app.plyIdx));
+		// From the low ground the wall below leads off the map.
+		hold(KeyCode.DownArrow, 12);
+		Assert.Equal((2, 3), cell(app, app.plyIdx));
+	}
+
+	[Fact]
+	public void the_chest_of_coins_shows_its_own_picture_closed_and_open()
+	{
+		gameSystem.GameLib app = map3();
+		Assert.Equal(4, app.tboxIdx > 0 ? app.gchr_image_num[app.tboxIdx] : -1);
+		hold(KeyCode.DownArrow, 40);
+		GameScene.Press(KeyCode.RightArrow);
+		GameScene.Press(KeyCode.RightArrow);
+		int coins = app.scr_hensu[416];
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		Assert.Contains("You open the chest and find coins.", GameScene.DrawnText());
+		for (int i = 0; i < 3; i++)
+		{
+			GameScene.Press(KeyCode.Return);
+		}
+		Assert.Equal(coins + 50, app.scr_hensu[416]);
+		Assert.Equal(5, app.gchr_image_num[app.tboxIdx]);
+	}
+
+	[Fact]
+	public void another_maps_chests_keep_their_plain_picture()
+	{
+		gameSystem.GameLib app = map3();
+		app.scr_hensu[460] = 1;
+		app.gamPha = 11;
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(2, app.gchr_image_num[app.tboxIdx]);
+	}
 }
