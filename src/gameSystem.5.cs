@@ -1041,7 +1041,9 @@ public partial class gameSystem
                         num = 1;
                         if ((move_char_chk(app, lop) || ((app.scr_msg_idx == -1) && (app.scr_msg_wait == 0))))
                         {
-                            num = gchr_think(app, lop, 0);
+                            // Floors and switches think in the field's character think, which
+                            // holds their moves (gchr_think has none).
+                            num = app.gchr_move_type[lop] == 5 || app.gchr_move_type[lop] == KEY_DIR_3 ? gctrl_gchr_think(app, lop, 0) : gchr_think(app, lop, 0);
                             if (lop == app.plyIdx)
                             {
                                 app.map_rewrite_flg = 1;
@@ -1417,7 +1419,7 @@ public partial class gameSystem
             return;
         }
 
-        gctrl_chara_worp(app, app.plyIdx, (short)chipx, (short)chipy, (sbyte)muki);
+        gctrl_chara_worp(app, app.plyIdx, (short)(chipx * 60), (short)(chipy * 60), (sbyte)muki);
         ply_next_pos_init(app);
         /* after process blackout */
         if (app.sys_save[KEY_DIR_16] == 0)

@@ -168,8 +168,9 @@ public partial class gameSystem
 	}
 
 	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
-	// says (move type: 0 stands, 10-13 walk on the way it faces, 11 turning back where it is
-	// stopped), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell.
+	// says (move type: 0 stands, 5 a moving floor, 10-13 walk on the way it faces, 11 turning back
+	// where it is stopped; a touch character, type 2, from KEY_DIR_2: 16 a touch event, 17 a
+	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk.
 	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
@@ -183,12 +184,12 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
-		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : get_byte_code(app, p + 3) >> 4);
-		app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
+		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : (get_byte_code(app, p + 3) >> 4) + (app.gchr_char_type[chr] == 2 ? KEY_DIR_2 : 0));
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)
 		{
 			app.gchr_flg[chr] = 1;
+			app.gchr_spd[chr] = (short)(60 / cel_move_cnt);
 			app.gchr_old_x[chr] = app.gchr_x[chr] = app.gchr_object_x[chr] = app.gchr_make_x[chr];
 			app.gchr_old_y[chr] = app.gchr_y[chr] = app.gchr_object_y[chr] = app.gchr_make_y[chr];
 			app.gchr_muki[chr] = app.gchr_move_muki[chr] = app.gchr_make_muki[chr];
@@ -273,7 +274,7 @@ public partial class gameSystem
 
 	// The pause of a warp (efe_wait_pha 1 while its fade runs). Mode 1 fades the field out. Mode 2
 	// comes when the fade has run: after the fade-out, another map asked for (scr_hensu[257] 6:
-	// worpMap, the cell worpPosX, Y unless -1) loads through phase 11 with the leader made on that
+	// worpMap, worpPosX, Y in pixels unless -1) loads through phase 11 with the leader made on that
 	// cell, and the pause waits (2) for the new map, which mode 3 then fades in; else the leader
 	// moves to the cell asked for within the map (efe_wait_worp_x, y) and the field fades in. After
 	// the fade-in the pause ends. The warp's special destinations (192-196, scr_hensu[257] 3) lead
@@ -297,8 +298,6 @@ public partial class gameSystem
 			app.scr_hensu[461] = (short)(app.worpMap & 3);
 			if (app.worpPosX != -1)
 			{
-				app.worpPosX *= 60;
-				app.worpPosY *= 60;
 				worp_char_make_set(app);
 			}
 			app.efe_wait_pha = 2;
@@ -602,7 +601,8 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// A warp the message asked for (mes_worp_flg) ends the message's wait so the warp runs.
+	/// A warp the message asked for (mes_worp_flg: worpMap, worpPosX, Y) ends the message's wait and
+	/// starts: the pause fades out and the map changes (efe_wait_set).
 	/// </summary>
 	void mes_worp_chk(GameLib app)
 	{
@@ -611,6 +611,8 @@ public partial class gameSystem
 			app.mes_worp_flg = 0;
 			app.scr_msg_wait = 0;
 			app.scr_msg_idx = -1;
+			app.scr_hensu[257] = 6;
+			efe_wait_set(app, 1);
 		}
 	}
 
