@@ -870,8 +870,7 @@ public partial class gameSystem {
 	// The action ply_act_init gave character chr, a frame at a time: 1 while it runs, 0
 	// once it has ended. Across (7) it moves gchr_spd_x a frame for ply_act_ach_max frames; up or
 	// down (6) it goes at gchr_spd_y to the top of its arc (ply_act_mov_sub), then on a step a
-	// frame; an event walk (11-13) goes at its speed to the event point. Each lands on its
-	// ply_act_mov_pos, where the character walks on.
+	// frame. It lands on its ply_act_mov_pos (another action at once), where it walks on.
 	int ply_act_go(GameLib app, int chr)
 	{
 		int cp = chr < 2 ? (chr + 1) * 2 : 0, step = 60 / cel_move_cnt;
@@ -890,12 +889,6 @@ public partial class gameSystem {
 				return 1;
 			}
 			app.gchr_y[chr] += (short)System.Math.Clamp(ly - app.gchr_y[chr], -step, step);
-			return 1;
-		}
-		if (app.ply_act_flg >= 11 && app.ply_act_flg <= KEY_DIR_SC_DN && (app.gchr_x[chr] != lx || app.gchr_y[chr] != ly))
-		{
-			app.gchr_x[chr] += (short)System.Math.Clamp(lx - app.gchr_x[chr], -System.Math.Abs(app.gchr_spd_x[chr]) - 1, System.Math.Abs(app.gchr_spd_x[chr]) + 1);
-			app.gchr_y[chr] += (short)System.Math.Clamp(ly - app.gchr_y[chr], -System.Math.Abs(app.gchr_spd_y[chr]) - 1, System.Math.Abs(app.gchr_spd_y[chr]) + 1);
 			return 1;
 		}
 		app.gchr_x[chr] = app.gchr_object_x[chr] = lx;
