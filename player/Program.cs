@@ -31,7 +31,7 @@ static class Program
 			List<Exception> errors = command(w);
 			if (errors == null)
 			{
-				Console.WriteLine("? keys: up down left right enter escape menu map pad4 [times] | hold KEY FRAMES | tap X Y | warp MAP | type TEXT | wait FRAMES | quit");
+				Console.WriteLine("? keys: up down left right enter escape menu map pad4 [times] | hold KEY FRAMES | tap X Y | type TEXT | wait FRAMES | quit");
 				continue;
 			}
 			report(errors);
@@ -91,15 +91,6 @@ static class Program
 			GameScene.App.scr_hensu[478] = (short)n;
 			GameScene.App.gamPha = 32;
 			return GameScene.Run(1);
-		}
-		if (w[0] == "warp" && w.Length > 1 && int.TryParse(w[1], out n) && GameScene.App?.gamPha == 13)
-		{
-			// A warp to map N's start cell as a script's WORP ends it (efe_wait_set): the map in
-			// scr_hensu[460], then its loading phase 11 (map 3, which no warp of maps 1 and 2 leads to yet).
-			GameScene.App.scr_hensu[460] = (short)n;
-			GameScene.App.scr_hensu[461] = 0;
-			GameScene.App.gamPha = 11;
-			return GameScene.Run(60);
 		}
 		if (w[0] == "tap" && w.Length > 2 && int.TryParse(w[1], out int x) && int.TryParse(w[2], out int y))
 		{

@@ -62,14 +62,13 @@ public class PartyActionsTests
 		Assert.Equal(0, app.scr_hensu[4084] & 2);
 	}
 
-	// Map 3 (script scr12) loaded as a warp loads it (phase 11): the leader on (2, 1), above the
-	// ledge row 2; below it the low ground with a chest of coins on (4, 3).
+	// Map 3 (script scr12) through map 1's warp on (8, 1): the leader on (2, 1), above the ledge
+	// row 2; below it the low ground with a chest of coins on (4, 3) and the warp back on (1, 3).
 	static gameSystem.GameLib map3()
 	{
 		gameSystem.GameLib app = FieldTests.field();
-		app.scr_hensu[460] = 3;
-		app.gamPha = 11;
-		Assert.Empty(GameScene.Run(60));
+		Assert.Empty(GameScene.Tap(690, 170, 150));
+		Assert.Equal(3, app.scr_hensu[460]);
 		Assert.Equal((2, 1), cell(app, app.plyIdx));
 		return app;
 	}
@@ -143,9 +142,10 @@ public class PartyActionsTests
 	public void another_maps_chests_keep_their_plain_picture()
 	{
 		gameSystem.GameLib app = map3();
-		app.scr_hensu[460] = 1;
-		app.gamPha = 11;
-		Assert.Empty(GameScene.Run(60));
+		hold(KeyCode.DownArrow, 40);
+		GameScene.Press(KeyCode.LeftArrow);
+		Assert.Empty(GameScene.Run(120));
+		Assert.Equal((1, 7, 1), (app.scr_hensu[460], app.gchr_x[app.plyIdx] / 60, app.gchr_y[app.plyIdx] / 60));
 		Assert.Equal(2, app.gchr_image_num[app.tboxIdx]);
 	}
 }
