@@ -382,6 +382,7 @@ public partial class gameSystem {
 	void ply_main_chg(GameLib app)
 	{
 		app.plyIdx = (sbyte)(app.plyIdx ^ 1);
+		app.scr_hensu[4085] = app.plyIdx;
 		app.ply_sub_num = app.plyIdx ^ 1;
 	}
 
