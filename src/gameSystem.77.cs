@@ -354,10 +354,11 @@ public partial class gameSystem {
 		return i >= 0 && app.gchr_move_type[i] == 5 ? app.gchr_spd[i] : 0;
 	}
 
-	// True while the player character chr walks a scripted move (then the keys do not move it).
+	// True while the keys do not move the player character chr: it walks a scripted move, or a
+	// message waits for its key or its answer (waits 1 and 2).
 	bool move_play_chk(GameLib app, int chr)
 	{
-		return move_char_chk(app, chr);
+		return move_char_chk(app, chr) || app.scr_msg_wait == 1 || app.scr_msg_wait == 2;
 	}
 
 	// A damaging floor: each party member (chr, or all with -1) loses kind HP, keeping 1; 1 when

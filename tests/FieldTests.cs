@@ -89,6 +89,9 @@ public class FieldTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.True(shows("Hello! I will walk with you."));
 		Assert.Equal(2, app.eve_chr_num);
+		// While the message waits for its key, the arrow keys move nobody.
+		Assert.Empty(GameScene.Press(KeyCode.DownArrow));
+		Assert.Equal((6, 2), cell(app));
 		Assert.Empty(GameScene.Press(KeyCode.Return, 30));
 		Assert.Equal(0, app.scr_msg_wait);
 		Assert.Equal(0, app.scr_hensu[251]);
