@@ -422,22 +422,10 @@ public partial class gameSystem
 		/// <summary>
 		/// A named image (str) at x,y, type 5; scale, alpha and rgb are 100.
 		/// </summary>
-		public LayoutItem(int x, int y, string name)
+		public LayoutItem(int x, int y, string name) : this(x, y, 100, 100, 100, 100)
 		{
 			type = 5;
-			ptn = 0;
 			str = name;
-			this.x = x;
-			this.y = y;
-			scax = 100;
-			scay = 100;
-			alp = 100;
-			rgb = 100;
-			fsize = 0;
-			col = 0;
-			dtype = 0;
-			cols = 0;
-			key = 0;
 		}
 	}
 
