@@ -13,17 +13,7 @@ public class BattleTests
 	// weapon 91.
 	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1, bool pair = false)
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		// Keys on, New game, the difficulty chosen twice.
-		for (int i = 0; i < 4; i++) GameScene.Press(KeyCode.Return);
-		GameScene.Run(100);
-		gameSystem.GameLib app = GameScene.App;
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++) GameScene.Press(KeyCode.Return);
+		gameSystem.GameLib app = FieldTests.field();
 		Assert.Equal(13, app.gamPha);
 		if (hero_hp > 0)
 		{

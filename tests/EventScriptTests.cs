@@ -7,21 +7,11 @@ using Xunit;
 [Collection("persistent data")]
 public class EventScriptTests
 {
-	// New game with consent already given (the "eula" file GSYS.eulaCheck reads): the first press
-	// switches the title to key control, the second picks New game, two more the difficulty; then the
-	// map load and the field, where the opening's first page types out.
+	// New game with consent already given, then the map load and the field, where the opening's
+	// first page types out.
 	static gameSystem.GameLib opening()
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		for (int i = 0; i < 4; i++)
-		{
-			GameScene.Press(KeyCode.Return);
-		}
+		FieldTests.new_game();
 		for (int i = 0; i < 200 && !(GameScene.App.gamPha == 13 && shows("Welcome, traveller.")); i++)
 		{
 			Assert.Empty(GameScene.Run(1));

@@ -1,34 +1,32 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // The field after a new game: walking and tap-to-move, the person, the treasure chest and the
 // warp of the first map, the second map with its fog and its random encounters.
 [Collection("persistent data")]
 public class FieldTests
 {
-	static object call(string method, params object[] args)
+	// New game with consent given: the first press switches the title to key control, the second
+	// picks New game, two more the difficulty.
+	internal static gameSystem.GameLib new_game(SystemLanguage language = SystemLanguage.English)
 	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
-	// New game with consent given, the opening read through: the leader on cell (2, 2) of map 1,
-	// whose view starts at -180, -80 (a cell's centre on the screen: x * 60 + 210, y * 60 + 110).
-	internal static gameSystem.GameLib field()
-	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
+		load_consented(fresh_folder(), language);
 		GameScene.Run(200);
 		for (int i = 0; i < 4; i++)
 		{
 			GameScene.Press(KeyCode.Return);
 		}
+		return GameScene.App;
+	}
+
+	// New game with consent given, the opening read through: the leader on cell (2, 2) of map 1,
+	// whose view starts at -180, -80 (a cell's centre on the screen: x * 60 + 210, y * 60 + 110).
+	internal static gameSystem.GameLib field(SystemLanguage language = SystemLanguage.English)
+	{
+		gameSystem.GameLib app = new_game(language);
 		Assert.Empty(GameScene.Run(120));
-		gameSystem.GameLib app = GameScene.App;
 		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
 		{
 			Assert.Empty(GameScene.Press(KeyCode.Return));

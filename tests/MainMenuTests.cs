@@ -1,37 +1,17 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // The main menu on the field: its list and system list, status, items and equipment, as the
 // player opens them with the menu key.
 [Collection("persistent data")]
 public class MainMenuTests
 {
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
 	// A new game on the field, its opening read through, with items given first (item, count),
 	// then the menu open on its first entry, items (8).
 	static gameSystem.GameLib menu(params int[] items)
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return })
-		{
-			GameScene.Press(key);
-		}
-		gameSystem.GameLib app = GameScene.App;
-		Assert.Empty(GameScene.Run(100));
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			GameScene.Press(KeyCode.Return);
-		}
+		gameSystem.GameLib app = FieldTests.field();
 		for (int i = 0; i < items.Length; i += 2)
 		{
 			app.item_chk_cnt = items[i + 1];

@@ -1,17 +1,12 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // The main menu's other entries on the field: weapon upgrade (7), custom (4), tactics (2),
 // notebook (5) and history (3), as the player opens them with the menu key.
 [Collection("persistent data")]
 public class MenuEntriesTests
 {
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
 	// A new game on the field, its opening read through, with items given (item, count); then
 	// the menu open on items (8).
 	static gameSystem.GameLib menu(params int[] items)
@@ -21,19 +16,7 @@ public class MenuEntriesTests
 
 	static gameSystem.GameLib menu(SystemLanguage language, params int[] items)
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = language;
-		GameScene.Load(dir);
-		GameScene.Run(200);
-		press(KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return);
-		gameSystem.GameLib app = GameScene.App;
-		Assert.Empty(GameScene.Run(100));
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			press(KeyCode.Return);
-		}
+		gameSystem.GameLib app = FieldTests.field(language);
 		give(app, items);
 		press(KeyCode.Menu);
 		Assert.Equal(32, app.mnuFlg);

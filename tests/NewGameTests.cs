@@ -1,26 +1,17 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // New game: the difficulty select, the game data it starts, the first map's load and walking on
 // it, as the player plays them.
 [Collection("persistent data")]
 public class NewGameTests
 {
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
 	// The difficulty select, reached from the title's New game with consent given (the "eula"
 	// file GSYS.eulaCheck reads).
 	static gameSystem.GameLib difficulty()
 	{
-		string dir = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
+		load_consented(fresh_folder());
 		GameScene.Run(200);
 		// The first press at the title only switches the game to key control.
 		GameScene.Press(KeyCode.Return);

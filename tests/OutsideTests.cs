@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // The jobs that ask the outside (contact, publisher page, news, share, analytics), through the
 // Binding and Application stand-ins, from the title as the player reaches it.
@@ -18,11 +19,6 @@ public class OutsideTests
 		GameScene.Press(KeyCode.Return);
 		Assert.Empty(GameScene.Run(30));
 		return GameScene.App;
-	}
-
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
 	}
 
 	// New game on a first launch asks for the licence: accepted (the second answer) it goes on to

@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // The paid shop: the title's shop button (phases 80/81, kakin_chk_ctrl on its page 5, the question
 // whose first answer goes to the store page), and the shop of menu entry 9 on the field with its
@@ -93,11 +94,6 @@ public class PaidShopTests
 		}
 	}
 
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
 	static void press(params KeyCode[] keys)
 	{
 		foreach (KeyCode key in keys)
@@ -121,10 +117,7 @@ public class PaidShopTests
 	static gameSystem.GameLib field(int given, bool open = true, bool trial = false)
 	{
 		folder = StartTests.fresh_folder();
-		System.IO.Directory.CreateDirectory(folder);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(folder);
+		load_consented(folder);
 		// A trial build: the flag is up before the system images load.
 		GameScene.Run(1);
 		typeof(gameSystem).GetField("kakin_taiken_flg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Glb.Wk.game_system, trial);

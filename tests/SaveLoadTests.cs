@@ -1,24 +1,16 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static StartTests;
 
 // Saving and loading through the game's save and load screens, the title's Continue and Resume,
 // and the clear save.
 [Collection("persistent data")]
 public class SaveLoadTests
 {
-	static object call(string method, params object[] args)
-	{
-		return typeof(gameSystem).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
-	}
-
 	// A new game on the first map with the opening event done, consent given in the folder.
 	static gameSystem.GameLib field(string dir)
 	{
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
-		Application.systemLanguage = SystemLanguage.English;
-		GameScene.Load(dir);
+		load_consented(dir);
 		GameScene.Run(200);
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);

@@ -10,6 +10,22 @@ public class StartTests
 		return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-" + System.Guid.NewGuid().ToString("N"));
 	}
 
+	// The game loaded on save folder dir holding "eula" = "1.0" (consent given, as GSYS.eulaCheck
+	// reads it), in the language given.
+	internal static void load_consented(string dir, SystemLanguage language = SystemLanguage.English)
+	{
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "eula"), "1.0");
+		Application.systemLanguage = language;
+		GameScene.Load(dir);
+	}
+
+	// A non-public method of the game's gameSystem component, called on it.
+	internal static object call(string method, params object[] args)
+	{
+		return typeof(gameSystem).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Glb.Wk.game_system, args);
+	}
+
 	[Fact]
 	public void first_launch_in_english_stores_language_and_system_save_and_reaches_the_title()
 	{
