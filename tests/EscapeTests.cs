@@ -24,10 +24,7 @@ public class EscapeTests
 		Assert.Equal(1, app.riremito_pha);
 		Assert.Empty(GameScene.Press(KeyCode.RightArrow));
 		Assert.Empty(GameScene.Press(KeyCode.Return, 30));
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
+		FieldTests.read_messages(app);
 		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(13, app.gamPha);
 		Assert.Equal(1, app.scr_hensu[460]);

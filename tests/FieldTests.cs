@@ -27,12 +27,18 @@ public class FieldTests
 	{
 		gameSystem.GameLib app = new_game(language);
 		Assert.Empty(GameScene.Run(120));
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
+		read_messages(app, 30);
+		Assert.Empty(GameScene.Run(10));
+		return app;
+	}
+
+	// Return pressed until the field's message has closed, at most presses times.
+	internal static void read_messages(gameSystem.GameLib app, int presses = 10)
+	{
+		for (int i = 0; i < presses && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
 		{
 			Assert.Empty(GameScene.Press(KeyCode.Return));
 		}
-		Assert.Empty(GameScene.Run(10));
-		return app;
 	}
 
 	static (int, int) cell(gameSystem.GameLib app)
@@ -52,10 +58,7 @@ public class FieldTests
 		Assert.Empty(GameScene.Tap(690, 470, 120));
 		Assert.Empty(GameScene.Run(60));
 		Assert.Equal(2, app.scr_hensu[460]);
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
+		read_messages(app);
 		return app;
 	}
 

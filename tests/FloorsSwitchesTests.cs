@@ -14,14 +14,6 @@ public class FloorsSwitchesTests
 		return app;
 	}
 
-	static void close(gameSystem.GameLib app)
-	{
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
-	}
-
 	static void walk(params KeyCode[] keys)
 	{
 		foreach (KeyCode key in keys)
@@ -44,7 +36,7 @@ public class FloorsSwitchesTests
 		Assert.Equal((3, 4), cell(app, app.plyIdx));
 		Assert.Empty(GameScene.Run(30));
 		Assert.Equal(3, app.scr_hensu[261]);
-		close(app);
+		FieldTests.read_messages(app);
 		Assert.Equal(1, app.scr_flg[120]);
 		Assert.Equal(1, app.gchr_image_num[3] & 1);
 		Assert.Equal((2, 5), cell(app, 4));
@@ -109,7 +101,7 @@ public class FloorsSwitchesTests
 		Assert.Empty(GameScene.Run(30));
 		Assert.Equal(1, app.gchr_image_num[3] & 1);
 		Assert.NotEqual(0, app.scr_msg_wait);
-		close(app);
+		FieldTests.read_messages(app);
 		Assert.Empty(GameScene.Run(30));
 		Assert.Equal((2, 5), cell(app, 4));
 		Assert.Equal(0, app.gchr_spd[4]);

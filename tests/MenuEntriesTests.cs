@@ -78,10 +78,7 @@ public class MenuEntriesTests
 		gameSystem.GameLib app = ShopTests.field();
 		ShopTests.counter(app, 1, 0);
 		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Escape);
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			press(KeyCode.Return);
-		}
+		FieldTests.read_messages(app);
 		Assert.Empty(GameScene.Run(30));
 		Assert.Equal(0, app.scr_hensu[462]);
 		Assert.Equal(-1, app.scr_msg_idx);

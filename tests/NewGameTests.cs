@@ -28,10 +28,7 @@ public class NewGameTests
 		GameScene.Press(KeyCode.RightArrow);
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Run(100));
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
+		FieldTests.read_messages(app, 30);
 		Assert.Empty(GameScene.Run(10));
 		return app;
 	}

@@ -125,10 +125,7 @@ public class PaidShopTests
 		press(KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return);
 		gameSystem.GameLib app = GameScene.App;
 		Assert.Empty(GameScene.Run(100));
-		for (int i = 0; i < 30 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			GameScene.Press(KeyCode.Return);
-		}
+		FieldTests.read_messages(app, 30);
 		call("kakin_point_add", app, given, 0);
 		if (open)
 		{

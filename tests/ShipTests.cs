@@ -13,10 +13,7 @@ public class ShipTests
 		app.scr_hensu[1268] = 999;
 		press(KeyCode.LeftArrow, KeyCode.UpArrow);
 		Assert.Empty(GameScene.Run(60));
-		for (int i = 0; i < 10 && (app.scr_msg_idx != -1 || app.scr_msg_wait != 0); i++)
-		{
-			Assert.Empty(GameScene.Press(KeyCode.Return));
-		}
+		FieldTests.read_messages(app);
 		Assert.Empty(GameScene.Run(120));
 		Assert.Equal(0, app.scr_hensu[460]);
 		Assert.Equal((17, 15), cell(app));
