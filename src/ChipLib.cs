@@ -1,6 +1,6 @@
 // ChipLib: event counter keys and values passed to Update_Counter. The values are chosen here
 // (the real ones are not known): GATYA matches no counter of Update_Counter, so a count is
-// dropped until a later issue picks the counter.
+// dropped.
 
 public static class ChipLib
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // Named constants of gameSystem and the enum-like types the code uses but no file declared.
-// Values from /work/shared/gaps/fields.md section C unless a comment says otherwise.
 public partial class gameSystem : MonoBehaviour
 {
     // Key table indexes (touch-key slots and bit numbers of the 64-bit key words). Elsewhere the

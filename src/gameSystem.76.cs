@@ -3,8 +3,7 @@ using System.Text;
 using UnityEngine;
 
 // Missing methods of gameSystem: script/event engine and messages, and the overloads of existing
-// methods that are called in another form. The forwarding overloads are real; every other body is
-// a placeholder that a later issue fills.
+// methods that are called in another form.
 public partial class gameSystem
 {
 	//==================================================================

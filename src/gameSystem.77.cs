@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // Missing methods: map/field, characters and movement.
-// Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
 	// The leader sets off from its cell: the followers' trail (fairy_log, newest first) takes

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // Missing methods: battle, 3D objects and effects.
-// Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
 	// Status flags flg of character idx (btl_chr_stat) raised, or with clear cleared.

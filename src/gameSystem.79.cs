@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // Missing methods: menus, shops/kakin/gacha, network/analytics/SNS/web view, other.
-// Bodies that throw NotImplementedException are placeholders: the signatures come from the call sites.
 public partial class gameSystem {
 
 	// How many of item the party holds: weapons (90-169) from the weapon list, with mode 0 also
@@ -1117,8 +1116,6 @@ public partial class gameSystem {
 		}
 	}
 
-	// Back from entry 7's upgrade page: an open auto-upgrade question closes; else the page, the
-	// hero's textures set back where they changed (ChrTexNoKeep at its opening).
 	// Entry 7's upgrade page: the hero's five stats with their levels and values (touch keys
 	// 14-18), the auto-upgrade (19) and its question (no 24, yes 25), and the first-visit help.
 	void menu_kyouka_draw(GameLib app, int x, int y)
@@ -1135,6 +1132,8 @@ public partial class gameSystem {
 		menu_chart_draw(app);
 	}
 
+	// Back from entry 7's upgrade page: an open auto-upgrade question closes; else the page, the
+	// hero's textures set back where they changed (ChrTexNoKeep at its opening).
 	void menu_customize_ret(GameLib app)
 	{
 		if (app.selOptSta == 1)

@@ -101,8 +101,6 @@ public class SaveLoadTests
 	public void the_ring_menus_save_icon_opens_the_save_screen_which_back_leaves()
 	{
 		gameSystem.GameLib app = field(StartTests.fresh_folder());
-		// The ring menu option, as the options' reset sets it.
-		app.sys_save[55] = 1;
 		Assert.Empty(GameScene.Tap(911, 314));
 		Assert.Equal(1, app.menu_open_flg);
 		Assert.Empty(GameScene.Tap(911, 231));
