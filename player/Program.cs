@@ -84,14 +84,6 @@ static class Program
 		{
 			return GameScene.Run(n);
 		}
-		if (w[0] == "encounter" && w.Length > 1 && int.TryParse(w[1], out n))
-		{
-			// The field's random encounter as encounter_chk ends it: the enemy group in scr_hensu[478],
-			// then the end of its effect (run_scr: map_effect_mode 1) starts the battle, phase 32.
-			GameScene.App.scr_hensu[478] = (short)n;
-			GameScene.App.gamPha = 32;
-			return GameScene.Run(1);
-		}
 		if (w[0] == "tap" && w.Length > 2 && int.TryParse(w[1], out int x) && int.TryParse(w[2], out int y))
 		{
 			return GameScene.Tap(x, y);

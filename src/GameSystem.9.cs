@@ -8,10 +8,10 @@ public partial class gameSystem {
 	string[][] map_str_sub = { new string[] { "map_str_sub0_0" }, new string[] { "map_str_sub1_0" }, new string[] { "map_str_sub2_0" } };
 	int screen_shot_timer;
 	int screen_shot_timer2;
-	private short [][] map_monster_group_tbl = { new short[] { 1 } };	// per encounter area, its groups (plainest: area 0, group 1)
+	private short [][] map_monster_group_tbl = { new short[] { 1 }, new short[] { 2 } };	// per encounter area, its groups (plainest: area 0, group 1; area 1, group 2)
 	// Per encounter area: the scr_hensu[1396 + n] state that limits its encounters (-1 none), and a
 	// second value.
-	private short [] map_mayose_dat_tbl = { -1, -1 };
+	private short [] map_mayose_dat_tbl = { -1, -1, -1, -1 };
 	// Per map: (scroll-stop area, part name) pairs; -1 first: the map has no named parts.
 	private short [][] map_area_name_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
 	private short [] item_base_tbl = { 0, 90, 170, 226 };	// first item of groups 0-2 (group 2: 170-225)

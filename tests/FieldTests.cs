@@ -199,23 +199,31 @@ public class FieldTests
 		Assert.Equal(1, Velroren.SndDrv.bgm_no);
 	}
 
+	// Steps the leader (on column 2) between rows row and row + 1 until the gauge has run out (-1),
+	// at most 40 steps.
+	static void walk_to_encounter(gameSystem.GameLib app, int row)
+	{
+		for (int i = 0; i < 40 && app.scr_hensu[1268] >= 0; i++)
+		{
+			Assert.Empty(GameScene.Press(app.gchr_y[app.plyIdx] / 60 <= row ? KeyCode.DownArrow : KeyCode.UpArrow, 1));
+			for (int f = 0; f < 9 && app.scr_hensu[1268] >= 0; f++)
+			{
+				Assert.Empty(GameScene.Run(1));
+			}
+		}
+	}
+
 	[Fact]
 	public void steps_in_the_monster_area_count_the_gauge_down_to_the_battle_start()
 	{
 		gameSystem.GameLib app = second_map();
 		// The map's message armed the gauge: 8 to 31 steps at 8 a step.
 		Assert.InRange(app.scr_hensu[1268], 64, 248);
-		for (int i = 0; i < 40 && app.scr_hensu[1268] >= 0; i++)
-		{
-			Assert.Empty(GameScene.Press(i % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow, 1));
-			for (int f = 0; f < 9 && app.scr_hensu[1268] >= 0; f++)
-			{
-				Assert.Empty(GameScene.Run(1));
-			}
-		}
-		// The encounter's effect runs, then the battle starts (32) with the area's group.
+		walk_to_encounter(app, 3);
+		// The encounter's effect runs, then the battle starts (32) with the area's group: rows 3-4
+		// are area 1, group 2 (a monster and a chest).
 		Assert.Equal(13, app.gamPha);
-		Assert.Equal(1, app.scr_hensu[478]);
+		Assert.Equal(2, app.scr_hensu[478]);
 		for (int i = 0; i < 60 && app.gamPha == 13; i++)
 		{
 			Assert.Empty(GameScene.Run(1));
