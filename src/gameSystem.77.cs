@@ -760,8 +760,10 @@ public partial class gameSystem {
 	}
 
 	// While the repel item works: 1 when monster group group (its level in monster_group_lv_tbl)
-	// is not below the leader's level, so it still attacks; 0 when it keeps away.
-	short[] monster_group_lv_tbl = { };
+	// is not below the leader's level, so it still attacks; 0 when it keeps away. Per encounter
+	// area (map_emy_data), the level as scr_hensu[899 + chr] keeps it (one less): map 2's areas 0
+	// and 1, whose monsters are level 1.
+	short[] monster_group_lv_tbl = { 0, 0 };
 
 	int monster_lv_chk(GameLib app, int group)
 	{

@@ -231,6 +231,17 @@ public class FieldTests
 		Assert.Equal(32, app.gamPha);
 	}
 
+	// While the repel item works (scr_hensu[1255]), a group whose level is not below the leader's
+	// still attacks: the level-1 leader on rows 1-2 meets area 0's group 1.
+	[Fact]
+	public void with_the_repel_item_working_monsters_not_below_the_leaders_level_still_attack()
+	{
+		gameSystem.GameLib app = second_map();
+		app.scr_hensu[1255] = 400;
+		walk_to_encounter(app, 1);
+		Assert.Equal(1, app.scr_hensu[478]);
+	}
+
 	// The mini map is on from the first start; pad button 4 turns it off and on again (drawn from
 	// the next frame), kept in the system save; map 1 has the added picture (slot 56) it needs.
 	[Fact]
