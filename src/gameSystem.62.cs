@@ -711,6 +711,7 @@ public partial class gameSystem
     public void priritec_kakin_init()
     {
         Binding.priritec_point_max_set(14999);
+        kakin_taiken_flg = !story_buy_chk();
     }
     /// <summary>
     /// One frame. Input is read only when rendering is not suppressed, and sys_key_req(-2, ...) and

@@ -114,14 +114,11 @@ public class PaidShopTests
 
 	// A new game on the field, its opening read through, given points by the game's own point
 	// method; with open, the menu's shop (entry 9) after its first visit's save, on its top menu.
-	static gameSystem.GameLib field(int given, bool open = true, bool trial = false)
+	static gameSystem.GameLib field(int given, bool open = true)
 	{
 		folder = StartTests.fresh_folder();
 		load_consented(folder);
-		// A trial build: the flag is up before the system images load.
-		GameScene.Run(1);
-		typeof(gameSystem).GetField("kakin_taiken_flg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Glb.Wk.game_system, trial);
-		GameScene.Run(199);
+		GameScene.Run(200);
 		press(KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.Return);
 		gameSystem.GameLib app = GameScene.App;
 		Assert.Empty(GameScene.Run(100));
@@ -244,34 +241,48 @@ public class PaidShopTests
 	[Fact]
 	public void buying_points_is_cancelled_by_the_store_and_thanks_only_after_a_purchase()
 	{
-		gameSystem.GameLib app = field(0);
 		try
 		{
+			// Bought: the store's answer at start-up; the scripts' paid-member check (12) says so.
+			Binding.ItemBought = true;
+			gameSystem.GameLib app = field(0);
+			Assert.Equal(1, (int)call("hensu_chk_data_get", app, 12, 0));
 			press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 			Assert.Equal(2, app.selGrp);
 			Assert.Contains("No  Yes", GameScene.DrawnText());
 			press(KeyCode.RightArrow, KeyCode.Return);
-			Assert.Equal("priritec_point_buy(0, 0)", Binding.LastCall);
-			Assert.Equal(0, points());
+			Assert.Contains("priritec_point_buy(0, 0)", Binding.Sent);
+			// The first purchase check gives the bought story's 800 points, once (sys_save[158]).
+			Assert.Equal(800, points());
+			Assert.Equal(1, app.sys_save[158]);
+			GameScene.Run(200);
 			Assert.Equal(0, app.selSys);
+			Assert.Equal("", typeof(gameSystem).GetField("codeThanksDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Glb.Wk.game_system));
+			// A cancelled purchase gives nothing.
+			press(KeyCode.Return, KeyCode.RightArrow);
+			Assert.Equal("priritec_point_buy(0, 0)", Binding.LastCall);
+			Assert.Equal(800, points());
 			Assert.Equal("", typeof(gameSystem).GetField("codeThanksDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Glb.Wk.game_system));
 			// The test's own purchase of 500 points.
 			Binding.PointsOnBuy = 500;
 			press(KeyCode.Return, KeyCode.RightArrow);
 			Assert.Empty(GameScene.Run(3));
-			Assert.Equal(500, points());
+			Assert.Equal(1300, points());
 			Assert.Equal("ThanksDialog", typeof(gameSystem).GetField("codeThanksDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Glb.Wk.game_system));
 		}
 		finally
 		{
 			Binding.PointsOnBuy = 0;
+			Binding.ItemBought = false;
 		}
 	}
 
 	[Fact]
 	public void trial_icon_opens_the_shops_point_page_after_a_save_and_ownership_stays_unpaid()
 	{
-		gameSystem.GameLib app = field(0, false, true);
+		// A trial: the store answers the story unbought; the scripts' paid-member check (12) says so.
+		gameSystem.GameLib app = field(0, false);
+		Assert.Equal(0, (int)call("hensu_chk_data_get", app, 12, 0));
 		Assert.Empty(GameScene.Tap(900, 60));
 		Assert.Equal(2, app.kakin_shop_flg);
 		// The first key after a touch only switches to the keys.
@@ -282,7 +293,7 @@ public class PaidShopTests
 		press(KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal("priritec_point_buy(0, 1)", Binding.LastCall);
 		GameScene.Run(10);
-		Assert.True((bool)typeof(gameSystem).GetField("kakin_taiken_flg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Glb.Wk.game_system));
+		Assert.Equal(0, (int)call("hensu_chk_data_get", app, 12, 0));
 		Assert.Equal(0, app.sys_save[158]);
 		Assert.Equal(0, points());
 	}
