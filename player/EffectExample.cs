@@ -1,7 +1,8 @@
-// The example of an effect prefab's data (cam_set c_dat, chr_mov mv_dat, chr_rot r_dat: only a
-// prefab holds them): in battle, the blank prefab "efe/ef900" gets the components with their data,
-// as Unity loads it; the game's ParticleScript2 makes it for the leader against the first enemy as
-// a battle effect request does; its frames run and the battle camera and the leader are printed.
+// The example of an effect prefab's data (cam_set c_dat, chr_mov mv_dat, chr_rot r_dat, shake's
+// wait and time: only a prefab holds them): in battle, the blank prefab "efe/ef900" gets the
+// components with their data, as Unity loads it; the game's ParticleScript2 makes it for the leader
+// against the first enemy as a battle effect request does; its frames run and the battle camera,
+// the shake and the view camera it moves ("camera 1"), and the leader are printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,7 +25,12 @@ static class EffectExample
 		prefab.AddComponent<chr_rot>().r_dat = new[] {
 			new RotData { y = 1, angle = 90, time = 0.5f },
 			new RotData { wait = 1, time = 0.5f } };
+		// The view shakes from 0.2 s for 0.5 s.
+		shake sh = prefab.AddComponent<shake>();
+		sh.shake_wait = 0.2f;
+		sh.shake_time = 0.5f;
 		GameObject actor = GSYS.cobj_data_obj[app.scr_hensu[1211]];
+		Transform view = GameObject.Find("camera 1").transform;
 		Vector3 tag = actor.transform.position, tag2 = GSYS.cobj_data_obj[8].transform.position;
 		g.now_act_ply_obj = actor;
 		g.now_act_ply_pos = tag;
@@ -37,8 +43,8 @@ static class EffectExample
 		{
 			errors.AddRange(GameScene.Run(1));
 			if (f % 8 != 0) continue;
-			Vector3 a = actor.transform.position;
-			Console.WriteLine($"frame {f} camera {g._cam.x:0.00} {g._cam.y:0.00} {g._cam.z:0.00} fov {g.field_of_view:0.0} leader {a.x:0.00} {a.y:0.00} {a.z:0.00} turn {actor.transform.rotation.eulerAngles.y:0}");
+			Vector3 a = actor.transform.position, v = view.position;
+			Console.WriteLine($"frame {f} camera {g._cam.x:0.00} {g._cam.y:0.00} {g._cam.z:0.00} fov {g.field_of_view:0.0} shake {(g.cam_shake_flg ? 1 : 0)} view {v.x:0.00} {v.y:0.00} {v.z:0.00} leader {a.x:0.00} {a.y:0.00} {a.z:0.00} turn {actor.transform.rotation.eulerAngles.y:0}");
 		}
 		return errors;
 	}
