@@ -106,6 +106,28 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void the_persons_first_talk_starts_the_sub_quest_and_a_later_talk_leaves_it()
+	{
+		gameSystem.GameLib app = field();
+		for (int i = 0; i < 5; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.RightArrow));
+		}
+		Assert.Equal(0, app.scr_flg[500]);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		read_messages(app);
+		// Sub-quest 100 found (its notebook flag, 400 + quest).
+		Assert.Equal(1, app.scr_flg[500]);
+		// Its reward taken, a later talk does not start it again.
+		app.scr_flg[500] = 3;
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.True(shows("Hello! I will walk with you."));
+		read_messages(app);
+		Assert.Equal(3, app.scr_flg[500]);
+	}
+
+	[Fact]
 	public void the_chest_gives_its_item_once_and_stays_open()
 	{
 		gameSystem.GameLib app = field();
