@@ -7,8 +7,9 @@ public partial class gameSystem {
     short[,] kakin_item_para = { { 10, 0, 0, 1, 99 }, { 50, 0, 367, 1, 99 } };
     int msg_skip_wait;
     // The guild shop's (price in coins, item) pairs: items 0-25 at 5-30 coins, the revive item 379
-    // in item 1's place (the short list of shop_menu_make takes the first 25).
-    private short[] item_guild_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Range(0, 26), i => new short[] { (short)(5 + i), (short)(i == 1 ? 379 : i) }));
+    // in item 1's place and sub-quest 100's item 330 in item 2's (the short list of shop_menu_make
+    // takes the first 25).
+    private short[] item_guild_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Range(0, 26), i => new short[] { (short)(5 + i), (short)(i == 1 ? 379 : i == 2 ? 330 : i) }));
     // The shops (bit i for shop i) that sell each item: items 0 and 1 and the first garden seed,
     // 240, in shop 0, the first weapon, 90, in all eight.
     private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : item < 2 || item == 240 ? 1 : 0));

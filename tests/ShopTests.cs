@@ -168,7 +168,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void the_guild_sells_for_its_coins_the_revive_item_too_and_leaves_the_gold()
+	public void the_guild_sells_for_its_coins_the_revive_and_sub_quest_items_too_and_leaves_the_gold()
 	{
 		gameSystem.GameLib app = field();
 		counter(app, 2, 0);
@@ -180,8 +180,9 @@ public class ShopTests
 		Assert.Equal(10, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
 		Assert.Equal(2, app.scr_flg[720]);
 		Assert.Equal(3000, gold(app));
-		// The second row is the revive item 379 at 6 coins.
+		// The second row is the revive item 379 at 6 coins, the third sub-quest 100's item 330.
 		Assert.True(shows("item_nam379"));
+		Assert.True(shows("item_nam330"));
 		press(KeyCode.Return, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(4, (app.scr_hensu[416] & 0xffff) | app.scr_hensu[417] << 16);
 		Assert.Equal(1, app.scr_flg[600 + 379 - 330]);
