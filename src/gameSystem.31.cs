@@ -77,6 +77,11 @@ private string[] help_head_setumei = new string[]{ /* 見出し下の説明*/
 	"関連付けと構造化",
 	"GTISTAR最終日から出場を募集",
 	"ポイントを20上げる",
+	"help_head_setumei10", "help_head_setumei11",	// topics 5-9: their lines are not in the sources, each reads as its own name
+	"help_head_setumei12", "help_head_setumei13",
+	"help_head_setumei14", "help_head_setumei15",
+	"help_head_setumei16", "help_head_setumei17",
+	"help_head_setumei18", "help_head_setumei19",
 };
  
 #region Menu設定画面

@@ -83,6 +83,20 @@ public class TitleScreensTests
 	}
 
 	[Fact]
+	public void help_topics_past_the_fifth_show_their_lines()
+	{
+		gameSystem.GameLib app = title();
+		press(KeyCode.DownArrow);
+		press(KeyCode.LeftArrow);
+		press(KeyCode.Return);
+		// Topic 1, then down twice: topic 5, its two lines under the heading.
+		press(KeyCode.RightArrow);
+		press(KeyCode.DownArrow, 2);
+		Assert.Equal(5, app.help_sub_idx);
+		Assert.Contains("help_head_setumei10", GameScene.DrawnText());
+	}
+
+	[Fact]
 	public void options_are_saved_and_in_force_after_a_restart()
 	{
 		gameSystem.GameLib app = title();
