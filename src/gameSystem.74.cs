@@ -283,7 +283,8 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Button of width w (haba) and height h with caption in the caller's colour and shadow; mode 1
-	/// greys it (name input with an invalid name).
+	/// greys it (name input with an invalid name). It joins no key-cursor grid: the name entry moves
+	/// its own cursor (selPos, selSubPos) and takes the select key.
 	/// </summary>
 	void draw_ptn_key_haba(GameLib app, string label, int x, int y, int w, int h, int key, int idx, int sel, int mode = 0)
 	{
@@ -299,6 +300,10 @@ public partial class gameSystem
 	{
 		int col = shared_data.now_col;
 		__setColor(app, (idx == sel && app.sys_save[KEY_DIR_17] != 0) ? 0xffff00 : 0xffffff);
+		if (key != 0)
+		{
+			sys_key_req_num_tag(idx, 1);	// as draw_ptn_key2
+		}
 		draw_ptn_key_btn(app, label, x, y, w, h, key, idx, sel, kx, ky, kw, kh, (mode != 0) ? 9 : 1, 0);
 		__setColor(app, col);
 	}
@@ -446,6 +451,10 @@ public partial class gameSystem
 	{
 		int col = shared_data.now_col;
 		__setColor(app, (grey != 0) ? 0x949494 : (idx == sel && app.sys_save[KEY_DIR_17] != 0) ? 0xffff00 : 0xffffff);
+		if (key != 0)
+		{
+			sys_key_req_num_tag(idx, 1);	// entry idx joins the title's key-cursor grid (as gameSystem.cs 1353 and 59.cs 218 do before their keys)
+		}
 		draw_ptn_key_btn(app, label, x, y, 222, KEY_DIR_ANA_ALL, key, idx, sel, 0, 0, 0, 0, 5, grey);
 		__setColor(app, col);
 	}
@@ -467,10 +476,6 @@ public partial class gameSystem
 		if (grey != 0)
 		{
 			flg |= 0x200000;
-		}
-		if (key != 0)
-		{
-			sys_key_req_num_tag(idx, 1);	// entry idx joins the key-cursor grid (as gameSystem.cs 1348 and 59.cs 211 do before their keys)
 		}
 		int ofs = draw_win_cur_area(app, x, y, w, h, flg, 0, 100, key, kx, ky, kw, kh);
 		drawString_sub(app, label, x + w / 2 + ofs, y + (h - font_size) / 2 + ofs, str_flg);

@@ -197,6 +197,21 @@ public class MenuEntriesTests
 	}
 
 	[Fact]
+	public void the_name_entry_takes_the_select_key_at_its_own_cursor_place()
+	{
+		gameSystem.GameLib app = menu(SystemLanguage.Japanese);
+		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return);
+		TextInput.InputText = "Aki";
+		// Select on the text field keeps the entry; on the month list below it opens the list.
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, TextInput.Mode);
+		Assert.True(DropDown.GetOpen(0));
+		// The list closed, down twice to OK, then the question's right-hand answer stores the name.
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal("Aki", app.ply_name_tbl[0]);
+	}
+
+	[Fact]
 	public void monster_book_button_lists_the_monsters_met_in_battle_and_shows_the_one_chosen()
 	{
 		gameSystem.GameLib app = menu();
