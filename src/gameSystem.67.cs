@@ -257,13 +257,13 @@ public partial class gameSystem
 		}
 		// A value of 1 means the press frame: it becomes 2 and holds keys off for two frames. A
 		// negative value means release, which calls sys_key_chk with action 2 for the index stored
-		// at press time.
+		// at press time. On a cell with no key (its button not drawn now) the press is the plain key.
 		if (this.sys_menu_csr_select == 1)
 		{
 			this.sys_key_clr_time = 2;
 			this.sys_key_flg = 0;
 			this.sys_menu_csr_select = 2;
-			if (dimKeyFlg != 0)
+			if (dimKeyFlg != 0 && this.check_key_dim_tbl[this.check_dim_key_csr_x][this.check_dim_key_csr_y] != -1)
 			{
 				this.sys_menu_csr_select_idx = tblIdx = this.check_key_dim_tbl[this.check_dim_key_csr_x][this.check_dim_key_csr_y];
 				this.sys_key_chk((int)this.sys_button_key[tblIdx, 0], (int)this.sys_button_key[tblIdx, 1], 1);

@@ -85,6 +85,17 @@ public class OutsideTests
 	}
 
 	[Fact]
+	public void select_on_the_contact_button_again_while_it_is_hidden_sends_nothing_more()
+	{
+		title_menu();
+		GameScene.Press(KeyCode.UpArrow);
+		Assert.Empty(GameScene.Press(KeyCode.Return, 5));
+		// The button is hidden for 8 frames after its request: the key cursor's cell is empty.
+		Assert.Empty(GameScene.Press(KeyCode.Return, 20));
+		Assert.Single(Binding.Sent.FindAll(call => call.StartsWith("otoiawase_req")));
+	}
+
+	[Fact]
 	public void publisher_icon_opens_the_publisher_page_and_returns_to_the_title()
 	{
 		gameSystem.GameLib app = title_menu();
