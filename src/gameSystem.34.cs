@@ -45,8 +45,9 @@ public partial class gameSystem
 
 	// The monster book: its order (a heading -2, which mon_zukan_kaihou_tbl's row 0 opens, then
 	// the monsters), where its headings start, the camera of the book and the garden (position, angles, field of view), and
-	// per model the camera and the place of the model. Plainest data: monsters 0 and 1.
-	private short[]	mon_zukan_narabi_tbl2 = { -2, 0, 1 };
+	// per model the camera and the place of the model. Plainest data: monsters 0 and 1, and 2-4
+	// (never met: blank rows) to fill the page of six rows the book's scroll keeps.
+	private short[]	mon_zukan_narabi_tbl2 = { -2, 0, 1, 2, 3, 4 };
 	private short[]	mon_zukan_atama_tbl2 = { 0 };
 	private float[,]	zukan_cam_tbl = { { 0f, 1f, -6f, 0f, 0f, 0f, 30f } };
 	private float[,]	zukan_mon_cam_tbl = { { 0f, 1f }, { 0f, 1f } };

@@ -1319,7 +1319,7 @@ public partial class gameSystem {
 
 	// The monster book: six rows from itemIdxSta (touch keys 26-31), a heading while it is open
 	// (zukan_list_kaihou_chk), a met monster by name, the others blank; the model of the monster
-	// under the cursor with its level and HP; the buttons (22 the next not looked at, 23 the next
+	// under the cursor with its level and HP (at that level, as a battle makes it); the buttons (22 the next not looked at, 23 the next
 	// heading, 20 its place on the world map).
 	void menu_zukan_draw(GameLib app)
 	{
@@ -1343,7 +1343,7 @@ public partial class gameSystem {
 			g3d_req(GSYS.cobj_data_obj[8], -1);
 			draw3d_end();
 			__setColor(app, 0xffffff);
-			drawString_sub(app, app.menu_one_page_data[app.itemIdx] + "  Lv " + app.monster_dat_tbl[0][3] + "  HP " + app.monster_dat_tbl[0][6], 480, 40);
+			drawString_sub(app, app.menu_one_page_data[app.itemIdx] + "  Lv " + app.monster_dat_tbl[0][3] + "  HP " + btl_emy_stat_get(app.monster_dat_tbl[0][6], app.monster_dat_tbl[0][3], 0), 480, 40);
 		}
 	}
 

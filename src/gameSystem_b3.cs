@@ -37,14 +37,15 @@ public partial class gameSystem
 	private int[] item_type_tbl = { 1, 0, 0, 0, 0, 1 };
 	// The cursor layouts of the key-driven screens: rows of touch-key indices (sc_key_tbl). 8, 9
 	// and 14 the monster book's buttons on a monster (the next one not looked at 8, the next
-	// heading 9, its place on the world map 6), 10 on a heading; 12 the fairy garden's three plots
+	// heading 9, its place on the world map 6; twice, as the jump to the next one not looked at
+	// puts the cursor on row 1 of 8 or 9), 10 on a heading; 12 the fairy garden's three plots
 	// (4-6) over their fairies (7-9); 13 the upgrade page (stats 0-4, auto-upgrade 5), 19 the
 	// field's ring menu as cock_waku_draw lays it out (garden 4 and save 22, world map 3 and
 	// escape 25, the menu 26 below), 20 a member's equipment (slots 0-3, best gear for it 5 or for
 	// all 6), 22 the hero's (slots 0-5, best gear 10 and 11).
 	private short[][][] hard_key_tbl = new System.Func<short[][][]>(() => {
 		short[][][] t = new short[23][][];
-		t[8] = t[9] = t[14] = new short[][] { new short[] { 8, 9, 6 } };
+		t[8] = t[9] = t[14] = new short[][] { new short[] { 8, 9, 6 }, new short[] { 8, 9, 6 } };
 		t[10] = new short[][] { new short[] { 8, 9 } };
 		t[13] = new short[][] { new short[] { 0 }, new short[] { 1 }, new short[] { 2 }, new short[] { 3 }, new short[] { 4 }, new short[] { 5 } };
 		t[12] = new short[][] { new short[] { 4, 5, 6 }, new short[] { 7, 8, 9 } };

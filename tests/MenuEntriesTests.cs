@@ -212,6 +212,20 @@ public class MenuEntriesTests
 	}
 
 	[Fact]
+	public void monster_book_select_on_a_monster_shows_the_next_one_not_looked_at()
+	{
+		gameSystem.GameLib app = menu();
+		call("mon_zukan_set", app, (short)0, 1);
+		call("mon_zukan_set", app, (short)1, 1);
+		Assert.Empty(GameScene.Tap(455, 465));
+		press(KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(2, app.itemIdx);
+		Assert.Contains("monster_name_tbl1  Lv 1  HP 24", GameScene.DrawnText());
+		// Back frees the model (a static slot the next game would meet).
+		press(KeyCode.Escape);
+	}
+
+	[Fact]
 	public void monster_book_button_lists_the_monsters_met_in_battle_and_shows_the_one_chosen()
 	{
 		gameSystem.GameLib app = menu();
@@ -230,7 +244,8 @@ public class MenuEntriesTests
 		Assert.Empty(GameScene.Tap(455, 465));
 		Assert.Equal(new[] { "mon_zukan_head0", "monster_name_tbl0", "monster_name_tbl1" }, GameScene.DrawnText());
 		press(KeyCode.DownArrow);
-		Assert.Contains("monster_name_tbl0  Lv 1  HP 100", GameScene.DrawnText());
+		// The HP at its level, as the battle gave it (30).
+		Assert.Contains("monster_name_tbl0  Lv 1  HP 30", GameScene.DrawnText());
 		Assert.NotNull(GSYS.cobj_data_obj[8]);
 		press(KeyCode.Escape);
 		Assert.Equal(32, app.mnuFlg);
