@@ -558,7 +558,7 @@ public partial class gameSystem {
 			int py = ofy + 500 - y * 140;
 			window_draw(app, px, py, 226, 130, (mode != 0 && i == app.show_chr) ? SYS_KEY_BUTTON_ON : 8, 0, 100, 100);
 			__setColor(app, 0xffffff);
-			drawString_sub(app, get_chr_name(app, chr) + "  Lv " + app.scr_hensu[899 + chr], px + 10, py + 8);
+			drawString_sub(app, get_chr_name(app, chr) + "  Lv " + (app.scr_hensu[899 + chr] + 1), px + 10, py + 8);
 			drawString_sub(app, "HP " + chr_para_get(app, chr, 6) + "/" + chr_para_get(app, chr, 8), px + 10, py + 38);
 			drawString_sub(app, "SP " + app.scr_hensu[571 + chr] + "/" + get_stat(app, chr, 1, 2), px + 10, py + 68);
 			drawString_sub(app, "ATK " + (get_stat(app, chr, 2, 2) + get_equ_wep_atk(app, chr, 1)), px + 10, py + 98);

@@ -42,6 +42,8 @@ public class MainMenuTests
 	{
 		gameSystem.GameLib app = menu();
 		Assert.Contains("HP 40/40", GameScene.DrawnText());
+		// The party panel gives the level as every other screen does: the stored 0-based one + 1.
+		Assert.Contains("chr_name0  Lv 1", GameScene.DrawnText());
 		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow);
 		Assert.Equal(1, app.selMnu);
 		press(KeyCode.Return);
@@ -73,7 +75,7 @@ public class MainMenuTests
 		Assert.Equal(1, app.top_change_menu_flg);
 		press(KeyCode.Return);
 		Assert.Equal(1, app.scr_hensu[1219]);
-		Assert.Contains("chr_name1  Lv 0", string.Join("\n", GameScene.DrawnText()));
+		Assert.Contains("chr_name1  Lv 1", string.Join("\n", GameScene.DrawnText()));
 	}
 
 	[Fact]

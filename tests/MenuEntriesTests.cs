@@ -193,7 +193,7 @@ public class MenuEntriesTests
 		Assert.Null(TextInput.Object);
 		Assert.Equal("Aki", app.ply_name_tbl[0]);
 		Assert.Equal(3, app.scr_flg[1272]);
-		Assert.Contains("Aki  Lv 0", GameScene.DrawnText());
+		Assert.Contains("Aki  Lv 1", GameScene.DrawnText());
 	}
 
 	[Fact]
