@@ -436,7 +436,9 @@ public partial class gameSystem {
                     app.quest_gray_flg = false;
                 }
                 _code_drawString(app, app.scr_msg [idx], 0, 65535, x + sum_y_2, y + (idx * (a_msg_y5 + sum_y)), 0, k_scr_msg_cnt, 0, 0);
-                app.now_scr_msg[idx + 1] = app.a_msg[idx].ToString();	// the line as the log keeps it (msg_rireki_set)
+                StringBuilder log_sb = new StringBuilder();
+                del_msg_str(app, log_sb, app.a_msg[idx].ToString());
+                app.now_scr_msg[idx + 1] = log_sb.ToString();	// the line as the log keeps it, without its % commands (msg_rireki_set)
 
                 app.quest_gray_flg = false;
                 sum += app.scr_msg_cnt [idx];

@@ -170,6 +170,8 @@ public class MenuEntriesTests
 		Assert.Equal(1, app.rireki_disp_flg);
 		Assert.Contains("chr_name0", GameScene.DrawnText());
 		Assert.Contains("This is the first map.", GameScene.DrawnText());
+		// Without the script's % commands (the line is "%N000%h001Welcome, traveller.").
+		Assert.Contains("Welcome, traveller.", GameScene.DrawnText());
 		press(KeyCode.Escape);
 		Assert.Equal(0, app.rireki_disp_flg);
 		Assert.Equal(32, app.mnuFlg);
