@@ -584,7 +584,7 @@ public partial class gameSystem
 		// 1-10), of the purchase (11 up) and of leaving (KEY_DIR_7).
 		if ((flags & 0x1000) != 0 && app.scr_hensu[462] != 0)
 		{
-			item_list_draw2(app, 86, 86, 380, 80, 408, 84, (app.shop_mode == 1 && app.shop_sell_type == 0) ? app.have_item_list : app.shop_item_list, item_nam_tbl, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
+			item_list_draw2(app, 86, 86, 380, 80, 408, 84, (app.shop_mode == 1 && app.shop_sell_type == 0) ? app.have_item_list : app.shop_item_list, app.menu_one_page_data, app.menu_idx_start, 8, app.mnuMax, 2, app.menu_csr, 0, 6, 0, 14);
 			__setColor(app, 0xffffff);
 			drawString_sub(app, get_str_large_num(app, sint_get(app, app.scr_hensu, (app.shop_mode == 4) ? 416 : 469), 1) + " " + app.shop_all_price, 900, 20, 2);
 			if (app.shop_sel_flg > 0 && app.shop_sel_flg < KEY_DIR_8)

@@ -86,6 +86,8 @@ public class ShopTests
 		Assert.Equal(1, app.scr_hensu[462]);
 		Assert.Equal(3, app.mnuMax);
 		Assert.True(shows("item_nam1"));
+		// Each row under its own item's name: the seed, 240, on row 2.
+		Assert.True(shows("item_nam240"));
 		// Item 1 at 1000 gold: the drum counts 1, 2, 3 (all that 3000 gold pays), then yes.
 		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow);
 		Assert.Equal(3000, app.shop_all_price);
