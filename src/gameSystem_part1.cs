@@ -13,8 +13,8 @@ public partial class gameSystem {
     // 240, in shop 0, the first weapon, 90, in all eight.
     private int[] item_shop_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 90 ? 255 : item < 2 || item == 240 ? 1 : 0));
     // Price of each item: 10 gold an item (1000 item 1), 100 a piece of gear (90-329), 50 an
-    // exchange item.
-    private int[] item_price_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 1 ? 1000 : item < 90 ? 10 : item < 330 ? 100 : 50));
+    // exchange item; none (-1, never sold) the daily stamp 387, the count of days sys_save[193] restores.
+    private int[] item_price_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 392), item => item == 1 ? 1000 : item < 90 ? 10 : item < 330 ? 100 : item == 387 ? -1 : 50));
 
     void msg_game_set(GameLib app) {	// シナリオからの命令を処理
         int finish_flg;

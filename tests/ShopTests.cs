@@ -143,15 +143,16 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void selling_pays_half_the_price_a_piece_for_items_and_exchange_items()
+	public void selling_pays_half_the_price_a_piece_for_items_and_exchange_items_but_not_the_daily_stamp()
 	{
 		gameSystem.GameLib app = field();
 		app.scr_flg[720] = 4;
 		app.scr_flg[615] = 2;
 		counter(app, 0, 1);
 		Assert.Equal(2, app.scr_hensu[462]);
-		// Item 387, an exchange item a new game holds, comes last.
-		Assert.Equal(3, app.mnuMax);
+		// The daily stamp (387), which a new game holds, has no price and is not offered.
+		Assert.Equal(1, app.scr_flg[600 + 387 - 330]);
+		Assert.Equal(2, app.mnuMax);
 		Assert.Equal(new short[] { 0, 345 }, app.shop_item_list.Take(2));
 		// All four of item 0 at 5 gold: the drum counts up to what is held.
 		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow);
@@ -163,7 +164,7 @@ public class ShopTests
 		Assert.Equal(0, app.scr_flg[720]);
 		// The list is made again without the item sold: the exchange item, 25 gold.
 		press(KeyCode.Return);
-		Assert.Equal(2, app.mnuMax);
+		Assert.Equal(1, app.mnuMax);
 		press(KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
 		Assert.Equal(3045, gold(app));
 		Assert.Equal(1, app.scr_flg[615]);
