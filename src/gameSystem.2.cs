@@ -54,6 +54,7 @@ public partial class gameSystem
 				app.dialogFlg = 0;
 				app.dialog_disp_flg = 0;
 				app.joy_wait = 5L;
+				app.joyTrg = 0L;	// the closing key, else next frame's joyOldOffTrg for the screen beneath
 				// dialog() saved sysTim in diaTim when the dialog opened. Restoring it here means
 				// time does not advance while the dialog was shown.
 				app.sysTim = app.diaTim;

@@ -138,7 +138,8 @@ public class OutsideTests
 	}
 
 	// The menu's share button (right of the last entry): a share opens the page, and the first of
-	// the day also gives 3 of item 367; a new game the same day gets the page only.
+	// the day also gives 3 of item 367, whose notice the key closes back to the menu; a new game
+	// the same day gets the page only.
 	[Fact]
 	public void the_menu_share_gives_its_item_once_a_day()
 	{
@@ -154,6 +155,14 @@ public class OutsideTests
 			Assert.Empty(GameScene.Press(KeyCode.Return));
 			Assert.StartsWith("http://line.me/R/msg/text/?no1007", Application.LastOpenedURL);
 			Assert.Equal(i == 0 ? 3 : 0, call("get_have_item_num", app, 367, 0));
+			if (i == 0)
+			{
+				Assert.Contains("no1009", GameScene.DrawnText());
+				Assert.Empty(GameScene.Run(20));
+				Assert.Empty(GameScene.Press(KeyCode.Return, 20));
+				Assert.DoesNotContain("no1009", GameScene.DrawnText());
+				Assert.DoesNotContain("LINE  Twitter", GameScene.DrawnText());
+			}
 		}
 	}
 
