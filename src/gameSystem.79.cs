@@ -2114,13 +2114,14 @@ public partial class gameSystem {
 	/// One frame of drawing: the requests are reset and the 2D camera of layer 1 started, the
 	/// phase runs (moving up a layer at each req_flush), and the last layer is flushed and noted.
 	/// On the title screens (5, 6, 7) a quit request takes the frame instead: the dialog shares the
-	/// title's key tags; the field and the battle run game_end_chk themselves.
+	/// title's key tags; the field and the battle open it with game_end_chk themselves, and once it
+	/// is open (2 up) it takes their frames too, so nothing beneath moves.
 	/// </summary>
 	void paint(GameLib app)
 	{
 		req_init();
 		g2d_req_init(layer_zoom[cam_layer]);
-		if (app.game_end_flg != 0 && app.gamPha >= 5 && app.gamPha <= 7)
+		if (app.game_end_flg != 0 && app.gamPha >= 5 && app.gamPha <= 7 || app.game_end_flg >= 2)
 		{
 			game_end_chk(app);
 		}

@@ -121,6 +121,8 @@ public class SaveLoadTests
 		Assert.Empty(GameScene.Press(KeyCode.Escape, 20));
 		Assert.Contains("Return to title?", GameScene.DrawnText());
 		GameScene.Press(KeyCode.RightArrow, 20);
+		// The question takes the arrow: the leader stays on (2, 2).
+		Assert.Equal(120, app.gchr_x[app.plyIdx]);
 		Assert.Empty(GameScene.Press(KeyCode.Return, 60));
 		Assert.Equal(7, app.gamPha);
 	}
