@@ -557,7 +557,7 @@ public partial class gameSystem {
 			int py = ofy + 500 - y * 140;
 			window_draw(app, px, py, 226, 130, (mode != 0 && i == app.show_chr) ? SYS_KEY_BUTTON_ON : 8, 0, 100, 100);
 			__setColor(app, 0xffffff);
-			drawString_sub(app, get_chr_name(app, chr) + "  Lv " + app.scr_hensu[899 + chr], px + 10, py + 8);
+			drawString_sub(app, get_chr_name(app, chr) + "  Lv " + (app.scr_hensu[899 + chr] + 1), px + 10, py + 8);
 			drawString_sub(app, "HP " + chr_para_get(app, chr, 6) + "/" + chr_para_get(app, chr, 8), px + 10, py + 38);
 			drawString_sub(app, "SP " + app.scr_hensu[571 + chr] + "/" + get_stat(app, chr, 1, 2), px + 10, py + 68);
 			drawString_sub(app, "ATK " + (get_stat(app, chr, 2, 2) + get_equ_wep_atk(app, chr, 1)), px + 10, py + 98);
@@ -2113,13 +2113,14 @@ public partial class gameSystem {
 	/// One frame of drawing: the requests are reset and the 2D camera of layer 1 started, the
 	/// phase runs (moving up a layer at each req_flush), and the last layer is flushed and noted.
 	/// On the title screens (5, 6, 7) a quit request takes the frame instead: the dialog shares the
-	/// title's key tags; the field and the battle run game_end_chk themselves.
+	/// title's key tags; the field and the battle open it with game_end_chk themselves, and once it
+	/// is open (2 up) it takes their frames too, so nothing beneath moves.
 	/// </summary>
 	void paint(GameLib app)
 	{
 		req_init();
 		g2d_req_init(layer_zoom[cam_layer]);
-		if (app.game_end_flg != 0 && app.gamPha >= 5 && app.gamPha <= 7)
+		if (app.game_end_flg != 0 && app.gamPha >= 5 && app.gamPha <= 7 || app.game_end_flg >= 2)
 		{
 			game_end_chk(app);
 		}

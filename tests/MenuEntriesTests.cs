@@ -170,6 +170,8 @@ public class MenuEntriesTests
 		Assert.Equal(1, app.rireki_disp_flg);
 		Assert.Contains("chr_name0", GameScene.DrawnText());
 		Assert.Contains("This is the first map.", GameScene.DrawnText());
+		// Without the script's % commands (the line is "%N000%h001Welcome, traveller.").
+		Assert.Contains("Welcome, traveller.", GameScene.DrawnText());
 		press(KeyCode.Escape);
 		Assert.Equal(0, app.rireki_disp_flg);
 		Assert.Equal(32, app.mnuFlg);
@@ -193,7 +195,7 @@ public class MenuEntriesTests
 		Assert.Null(TextInput.Object);
 		Assert.Equal("Aki", app.ply_name_tbl[0]);
 		Assert.Equal(3, app.scr_flg[1272]);
-		Assert.Contains("Aki  Lv 0", GameScene.DrawnText());
+		Assert.Contains("Aki  Lv 1", GameScene.DrawnText());
 	}
 
 	[Fact]
