@@ -11,7 +11,10 @@ public partial class gameSystem
   static string pack_name;
   bool ticket_zero;
   int zoom_normal_flg;
-  private int[,] top_obj_make_tbl;
+  // The clouds drawn over a map of object type 0 (the world map), one row drawn at random of 8
+  // every 600 frames: x from the scroll, the first of the three cloud patterns (kumo, 567-569),
+  // the speeds x and y (65535 a pixel a frame); plainest: spread over the screen, drifting down.
+  private int[,] top_obj_make_tbl = { { 0, 567, 0, 65535 }, { 120, 567, 0, 65535 }, { 240, 567, 0, 65535 }, { 360, 567, 0, 65535 }, { 480, 567, 0, 65535 }, { 600, 567, 0, 65535 }, { 720, 567, 0, 65535 }, { 840, 567, 0, 65535 } };
   // Per map from map 1: the type of the objects drawn over it, then the scroll-stop areas that
   // show them; the first map shows none.
   private short[][] top_obj_make_area_tbl = { new short[] { 0 }, new short[] { 0 }, new short[] { 0 } };

@@ -80,4 +80,14 @@ public class ShipTests
 		press(KeyCode.RightArrow);
 		Assert.Equal((16, 15), cell(app));
 	}
+
+	// The world map's clouds (top_obj_make_tbl): one is made every 600 frames.
+	[Fact]
+	public void the_world_map_makes_a_cloud_every_600_frames()
+	{
+		gameSystem.GameLib app = world_map();
+		Assert.Empty(GameScene.Run(600));
+		Assert.Contains((sbyte)0, app.map_top_obj_use);
+	}
+
 }
