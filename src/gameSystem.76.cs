@@ -118,7 +118,8 @@ public partial class gameSystem
 	/// on its cell, the others leave the field. The last get_map_item_cnt of them are the map's
 	/// treasure chests, from tboxIdx, an opened one open. The warps (0xe6 entries of kind 13,
 	/// makWorpIdx; width and height in cells in the image and type bytes, the map name in the talk
-	/// type byte, where they lead in their 0xec parameters) have the warp character after them.
+	/// type byte, where they lead in their 0xec parameters) have the warp character after them (type 2,
+	/// standing: no move type kept from the last map's character of its number).
 	/// </summary>
 	void char_make_ctrl(GameLib app)
 	{
@@ -164,6 +165,7 @@ public partial class gameSystem
 		app.worp_chr_idx = chr;
 		app.gchr_flg[chr] = 0;
 		app.gchr_char_type[chr] = 2;
+		app.gchr_move_type[chr] = 0;
 		app.eveChrCnt = System.Math.Max(app.eveChrCnt, chr + 1);
 	}
 

@@ -90,4 +90,15 @@ public class ShipTests
 		Assert.Contains((sbyte)0, app.map_top_obj_use);
 	}
 
+	// The warp on (19, 15) leads to map 2 (its warp character, 3, was map 2's switch before).
+	[Fact]
+	public void the_warp_on_the_shore_leads_to_map_2()
+	{
+		gameSystem.GameLib app = world_map();
+		press(KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.Empty(GameScene.Run(120));
+		Assert.Equal(2, app.scr_hensu[460]);
+		Assert.Equal((2, 2), cell(app));
+	}
+
 }
