@@ -1403,6 +1403,13 @@ public partial class gameSystem
     }
     private void chara_worp(global::gameSystem.GameLib app, short chipx, short chipy, sbyte muki)
     {
+        // Boarding (the script has set the leader aboard) a ship left on the world map: onto the
+        // place kept of it, where it is made.
+        if (app.scr_flg[KEY_DIR_23] == 1 && world_flg_ride_map_get(app, 1) != 0)
+        {
+            chipx = (short)(world_ride_pos_get(app, 0, 0) / 60);
+            chipy = (short)(world_ride_pos_get(app, 0, 1) / 60);
+        }
         if ((app.scr_hensu[422] == 0))
         {
             app.q_save_flg = true;

@@ -172,7 +172,8 @@ public partial class gameSystem
 	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
 	// says (move type: 0 stands, 5 a moving floor, 10-13 walk on the way it faces, 11 turning back
 	// where it is stopped; a touch character, type 2, from KEY_DIR_2: 16 a touch event, 17 a
-	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk.
+	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk;
+	// the ship (type 11), once left on the world map (B_OFF), on the place kept of it (414, 415).
 	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
@@ -186,6 +187,11 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
+		if (app.gchr_char_type[chr] == 11 && world_flg_ride_map_get(app, 1) != 0)
+		{
+			app.gchr_make_x[chr] = world_ride_pos_get(app, 0, 0);
+			app.gchr_make_y[chr] = world_ride_pos_get(app, 0, 1);
+		}
 		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : (get_byte_code(app, p + 3) >> 4) + (app.gchr_char_type[chr] == 2 ? KEY_DIR_2 : 0));
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)

@@ -101,4 +101,17 @@ public class ShipTests
 		Assert.Equal((2, 2), cell(app));
 	}
 
+	// Left on (15, 14), the ship is made there and boarded there again.
+	[Fact]
+	public void the_ship_is_made_and_boarded_again_where_it_was_left()
+	{
+		gameSystem.GameLib app = aboard();
+		press(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow);
+		Assert.Equal((16, 14), cell(app));
+		Assert.Equal((900, 840), (app.gchr_x[2], app.gchr_y[2]));
+		press(KeyCode.LeftArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal((15, 14), cell(app));
+	}
 }
