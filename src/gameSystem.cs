@@ -276,11 +276,13 @@ public partial class gameSystem
 				this.data_idx_load(app, app.any_buff, 0, app.sys_save.Length);
 				app.gage_disp_flg = 1;
 				// A forced init or a zero first byte of the index data counts as no valid save:
-				// all script flags, variables and the temp slots (5 x 136) are zeroed and the
-				// purchase data is rebuilt.
+				// all script flags, variables and the temp slots (5 x 136) are zeroed, the
+				// game's generator (state 1) is seeded from the clock as below and the purchase
+				// data is rebuilt.
 				if (app.gamIniFlg || app.any_buff[0] == 0)
 				{
 					app.gamIniFlg = false;
+					set_seed(app, 1, DateTime.Now.Millisecond + 1);
 					for (int i = 0; i < 7000; i++)
 					{
 						app.scr_flg[i] = 0;

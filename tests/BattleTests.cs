@@ -24,6 +24,9 @@ public class BattleTests
 		app.sys_save[45] = (sbyte)shortcut;
 		if (pair) { app.scr_hensu[431] = app.scr_hensu[1212] = 1; app.scr_hensu[676] = 91; }
 		app.scr_hensu[478] = (short)group;
+		// The same battle each run: the game's generator (state 1) all zero, whose draw seeds the
+		// battle's with 0.
+		app.srnd_x[1] = app.srnd_y[1] = app.srnd_z[1] = app.srnd_w[1] = 0;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
 		Assert.Equal(34, app.gamPha);

@@ -40,6 +40,16 @@ public class StartTests
 		Assert.Equal(1, GameScene.App.sys_save[0]);
 	}
 
+	// The first launch seeds the game's generator (state 1), which each battle's starts from.
+	[Fact]
+	public void first_launch_seeds_the_games_generator()
+	{
+		GameScene.Load(fresh_folder());
+		Assert.Empty(GameScene.Run(200));
+		gameSystem.GameLib app = GameScene.App;
+		Assert.NotEqual(0, app.srnd_x[1] | app.srnd_y[1] | app.srnd_z[1] | app.srnd_w[1]);
+	}
+
 	[Fact]
 	public void second_launch_keeps_the_language_and_reads_the_system_save()
 	{
