@@ -460,7 +460,8 @@ public partial class gameSystem {
 
 	// The base stats of member chr at its level scr_hensu[899 + chr] from its row of
 	// lvup_dat_tbl (each stat: value at level 0, gain a level); mode 1 (a level gained in battle)
-	// also gives the gained HP and SP.
+	// also gives the gained HP and SP, mode 2 (a new game's party, a level set) the experience to
+	// the next level (sint 907 + chr * 2, lvup_exp_tbl).
 	void lvup_dat_set(GameLib app, int chr, int mode)
 	{
 		int lv = app.scr_hensu[899 + chr];
@@ -471,6 +472,10 @@ public partial class gameSystem {
 		for (int para = 1; para < 6; para++)
 		{
 			app.scr_hensu[stat_idx_tbl[para][0] + chr] = (short)(tbl[para * 2] + tbl[para * 2 + 1] * lv);
+		}
+		if (mode == 2)
+		{
+			sint_set(app, app.scr_hensu, 907 + chr * 2, lvup_exp_tbl[0] + lvup_exp_tbl[1] * lv);
 		}
 		if (mode == 1)
 		{

@@ -8,9 +8,9 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
-	// battle shortcut option (sys_save[45]), group another enemy group, pair: member 1 joins with
-	// weapon 91.
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level (the next one a
+	// point of experience away), shortcut the battle shortcut option (sys_save[45]), group another
+	// enemy group, pair: member 1 joins with weapon 91.
 	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1, bool pair = false)
 	{
 		gameSystem.GameLib app = FieldTests.field();
@@ -20,7 +20,7 @@ public class BattleTests
 			app.scr_hensu[555] = (short)hero_hp;
 			app.scr_hensu[1276] = 0;
 		}
-		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
+		if (level > 0) { app.scr_hensu[899] = (short)(level - 1); app.scr_hensu[907] = 1; }
 		app.sys_save[45] = (sbyte)shortcut;
 		if (pair) { app.scr_hensu[431] = app.scr_hensu[1212] = 1; app.scr_hensu[676] = 91; }
 		app.scr_hensu[478] = (short)group;

@@ -138,4 +138,13 @@ public class NewGameTests
 		Assert.Equal(48, (int)call("chr_para_get", app, 0, 6));
 		Assert.Equal(10, (int)call("get_stat", app, 0, 2, 0));
 	}
+
+	// The first level costs experience: each member of the new game needs lvup_exp_tbl's 10.
+	[Fact]
+	public void a_new_games_members_need_experience_for_their_first_level()
+	{
+		gameSystem.GameLib app = field();
+		Assert.Equal(10, (int)call("sint_get", app, app.scr_hensu, 907));
+		Assert.Equal(10, (int)call("sint_get", app, app.scr_hensu, 909));
+	}
 }
