@@ -117,7 +117,8 @@ public partial class gameSystem
 	/// on its cell, the others leave the field. The last get_map_item_cnt of them are the map's
 	/// treasure chests, from tboxIdx, an opened one open. The warps (0xe6 entries of kind 13,
 	/// makWorpIdx; width and height in cells in the image and type bytes, the map name in the talk
-	/// type byte, where they lead in their 0xec parameters) have the warp character after them.
+	/// type byte, where they lead in their 0xec parameters) have the warp character after them (type 2,
+	/// standing: no move type kept from the last map's character of its number).
 	/// </summary>
 	void char_make_ctrl(GameLib app)
 	{
@@ -163,13 +164,15 @@ public partial class gameSystem
 		app.worp_chr_idx = chr;
 		app.gchr_flg[chr] = 0;
 		app.gchr_char_type[chr] = 2;
+		app.gchr_move_type[chr] = 0;
 		app.eveChrCnt = System.Math.Max(app.eveChrCnt, chr + 1);
 	}
 
 	// Character chr from the make entry at p (0: it leaves the field): a person moves as its kind
 	// says (move type: 0 stands, 5 a moving floor, 10-13 walk on the way it faces, 11 turning back
 	// where it is stopped; a touch character, type 2, from KEY_DIR_2: 16 a touch event, 17 a
-	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk.
+	// switch), a chest is a chest (KEY_DIR_5). A character newly made stands on its cell at a walk;
+	// the ship (type 11), once left on the world map (B_OFF), on the place kept of it (414, 415).
 	void chr_make_set(GameLib app, int chr, int p, bool chest)
 	{
 		if (p == 0)
@@ -183,6 +186,11 @@ public partial class gameSystem
 		app.gchr_image_num[chr] = (short)get_byte_code(app, p + 4);
 		app.gchr_char_type[chr] = (sbyte)get_byte_code(app, p + 5);
 		app.gchr_spc_type[chr] = (sbyte)get_byte_code(app, p + 6);
+		if (app.gchr_char_type[chr] == 11 && world_flg_ride_map_get(app, 1) != 0)
+		{
+			app.gchr_make_x[chr] = world_ride_pos_get(app, 0, 0);
+			app.gchr_make_y[chr] = world_ride_pos_get(app, 0, 1);
+		}
 		app.gchr_move_type[chr] = (sbyte)(chest ? KEY_DIR_5 : (get_byte_code(app, p + 3) >> 4) + (app.gchr_char_type[chr] == 2 ? KEY_DIR_2 : 0));
 		app.gchr_atr_size_x[chr] = app.gchr_atr_size_y[chr] = 60;
 		if (app.gchr_flg[chr] == 0)

@@ -8,9 +8,9 @@ using Xunit;
 public class BattleTests
 {
 	// A new game on the first map, its opening read through, then the encounter with group 1 (two
-	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level, shortcut the
-	// battle shortcut option (sys_save[45]), group another enemy group, pair: member 1 joins with
-	// weapon 91.
+	// monsters); hero_hp > 0 sets the hero's HP before it, level > 0 its level (the next one a
+	// point of experience away), shortcut the battle shortcut option (sys_save[45]), group another
+	// enemy group, pair: member 1 joins with weapon 91.
 	static gameSystem.GameLib battle(int hero_hp = 0, int level = 0, int shortcut = 0, int group = 1, bool pair = false)
 	{
 		gameSystem.GameLib app = FieldTests.field();
@@ -20,10 +20,13 @@ public class BattleTests
 			app.scr_hensu[555] = (short)hero_hp;
 			app.scr_hensu[1276] = 0;
 		}
-		if (level > 0) app.scr_hensu[899] = (short)(level - 1);
+		if (level > 0) { app.scr_hensu[899] = (short)(level - 1); app.scr_hensu[907] = 1; }
 		app.sys_save[45] = (sbyte)shortcut;
 		if (pair) { app.scr_hensu[431] = app.scr_hensu[1212] = 1; app.scr_hensu[676] = 91; }
 		app.scr_hensu[478] = (short)group;
+		// The same battle each run: the game's generator (state 1) all zero, whose draw seeds the
+		// battle's with 0.
+		app.srnd_x[1] = app.srnd_y[1] = app.srnd_z[1] = app.srnd_w[1] = 0;
 		app.gamPha = 32;
 		Assert.Empty(GameScene.Run(10));
 		Assert.Equal(34, app.gamPha);

@@ -80,4 +80,38 @@ public class ShipTests
 		press(KeyCode.RightArrow);
 		Assert.Equal((16, 15), cell(app));
 	}
+
+	// The world map's clouds (top_obj_make_tbl): one is made every 600 frames.
+	[Fact]
+	public void the_world_map_makes_a_cloud_every_600_frames()
+	{
+		gameSystem.GameLib app = world_map();
+		Assert.Empty(GameScene.Run(600));
+		Assert.Contains((sbyte)0, app.map_top_obj_use);
+	}
+
+	// The warp on (19, 15) leads to map 2 (its warp character, 3, was map 2's switch before).
+	[Fact]
+	public void the_warp_on_the_shore_leads_to_map_2()
+	{
+		gameSystem.GameLib app = world_map();
+		press(KeyCode.RightArrow, KeyCode.RightArrow);
+		Assert.Empty(GameScene.Run(120));
+		Assert.Equal(2, app.scr_hensu[460]);
+		Assert.Equal((2, 2), cell(app));
+	}
+
+	// Left on (15, 14), the ship is made there and boarded there again.
+	[Fact]
+	public void the_ship_is_made_and_boarded_again_where_it_was_left()
+	{
+		gameSystem.GameLib app = aboard();
+		press(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow);
+		Assert.Equal((16, 14), cell(app));
+		Assert.Equal((900, 840), (app.gchr_x[2], app.gchr_y[2]));
+		press(KeyCode.LeftArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal((15, 14), cell(app));
+	}
 }
