@@ -766,8 +766,8 @@ public partial class gameSystem {
 	void pha_btl_ini(GameLib app)
 	{
 		app.btl_retry_flg = 0;
-		// The battle's generator (srnd, state 0) starts from the game's (state 1, seeded at
-		// start-up): nothing else seeds it, and an all-zero state only ever yields 0.
+		// The battle's generator (srnd, state 0) starts again from the game's (state 1, seeded at
+		// start-up).
 		set_seed(app, 0, srnd_i(app, 1, int.MaxValue));
 		btl_init(app);
 		app.btl_esc_flg = true;

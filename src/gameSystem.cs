@@ -362,6 +362,8 @@ public partial class gameSystem
 				app.gamMod = 2;
 				goto case 2;
 			case 2:
+				// The field's generator (srnd, state 0) starts from the game's, seeded above.
+				set_seed(app, 0, srnd_i(app, 1, int.MaxValue));
 				app.get_res_mode = 1;
 				app.get_res_mode_idx = 0;
 				app.draw_gage_len = 0;

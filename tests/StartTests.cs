@@ -40,14 +40,16 @@ public class StartTests
 		Assert.Equal(1, GameScene.App.sys_save[0]);
 	}
 
-	// The first launch seeds the game's generator (state 1), which each battle's starts from.
+	// The first launch seeds the game's generator (state 1), which the field's (state 0, the
+	// encounter gauge) and each battle's start from.
 	[Fact]
-	public void first_launch_seeds_the_games_generator()
+	public void first_launch_seeds_the_games_and_the_fields_generators()
 	{
 		GameScene.Load(fresh_folder());
 		Assert.Empty(GameScene.Run(200));
 		gameSystem.GameLib app = GameScene.App;
 		Assert.NotEqual(0, app.srnd_x[1] | app.srnd_y[1] | app.srnd_z[1] | app.srnd_w[1]);
+		Assert.NotEqual(0, app.srnd_x[0] | app.srnd_y[0] | app.srnd_z[0] | app.srnd_w[0]);
 	}
 
 	[Fact]
