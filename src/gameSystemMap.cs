@@ -411,8 +411,8 @@ public partial class gameSystem {
 
     // The party on the loaded map: every character cleared, then the leader made at the warp
     // point (chr_make_pos_typ 1), at the cell it was saved on when that is on this map, else at the
-    // map's start cell, its followers on its cell, with one view following it. The script's
-    // characters (char_make_ctrl) follow it.
+    // map's start cell, with the heights there, its followers on its cell, with one view following
+    // it. The script's characters (char_make_ctrl) follow it.
     private void gctrl_party_make(GameLib app) {
         int        map = (app.scr_hensu[460] & 63) << 2 | app.scr_hensu[461];
         int        idx = gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]);
@@ -429,6 +429,7 @@ public partial class gameSystem {
         app.gchr_atr_size_x[app.plyIdx] = app.gchr_atr_size_y[app.plyIdx] = 60;
         app.gchr_hp[app.plyIdx] = (short)System.Math.Min(chr_para_get(app, app.scr_hensu[430], 6), short.MaxValue);
         gctrl_play_make(app, app.plyIdx);
+        chr_height_set(app, app.plyIdx);
         fairy_init(app);
         app.eveChrCnt = app.plyIdx + 1;
         v2_scr_cnt_set(app, 0);

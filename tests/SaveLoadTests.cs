@@ -28,7 +28,7 @@ public class SaveLoadTests
 	}
 
 	// The menu key, the system entry (up four, right), its first place Save, then File 1 and Yes.
-	static void save_to_file_1(gameSystem.GameLib app)
+	internal static void save_to_file_1(gameSystem.GameLib app)
 	{
 		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return })
 		{
@@ -44,7 +44,7 @@ public class SaveLoadTests
 	}
 
 	// A new launch on the same folder, then the title menu (two presses: key control, then the menu).
-	static gameSystem.GameLib title(string dir)
+	internal static gameSystem.GameLib title(string dir)
 	{
 		GameScene.Load(dir);
 		Assert.Empty(GameScene.Run(200));

@@ -114,4 +114,20 @@ public class ShipTests
 		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
 		Assert.Equal((15, 14), cell(app));
 	}
+
+	// Saved aboard and loaded after a restart (Continue, File 1, Yes): the leader, made aboard on
+	// the loaded map with the heights of its cell, leaves the ship towards land at once.
+	[Fact]
+	public void a_game_saved_aboard_and_loaded_leaves_the_ship_towards_land()
+	{
+		gameSystem.GameLib app = aboard();
+		press(KeyCode.UpArrow);
+		SaveLoadTests.save_to_file_1(app);
+		app = SaveLoadTests.title(Application.persistentDataPath);
+		press(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return);
+		Assert.Empty(GameScene.Run(200));
+		Assert.Equal((15, 14), cell(app));
+		press(KeyCode.RightArrow, KeyCode.Return);
+		Assert.Equal(0, app.scr_flg[gameSystem.KEY_DIR_23]);
+	}
 }
