@@ -398,7 +398,7 @@ public partial class gameSystem {
 	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
 	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target, where the
 	// back key's label makes it return) unless
-	// auto is on (auto_brain_set), an enemy by its target think; 4 the attack plays (btlaniTime) and
+	// auto is on (auto_brain_set) and not asked off, an enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
 	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
 	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38).
@@ -406,12 +406,22 @@ public partial class gameSystem {
 	{
 		int a = app.btl_act_que_tbl[0];
 		btl_msg_log_ctrl(app);
+		// The select key under auto asks for the keys back at the party's next turn.
+		if (app.btl_auto_flg && (app.joyTrg & _KEY_DIR_SELECT) != 0) app.btl_auto_flg_chg_chk_flg = true;
 		switch (app.btl_pha)
 		{
 		case 0:
 			if (app.btl_start_mov_wait > 0)
 			{
 				app.btl_start_mov_wait--;
+				break;
+			}
+			// A guard (btl_chr_flg bit 0) lasts until the guard's next turn; a closed chest (a
+			// treasure enemy with 0 agility) takes none.
+			app.btl_chr_flg[a] &= ~1;
+			if (a >= app.btl_ply_max && (app.monster_dat_tbl[a - app.btl_ply_max][KEY_DIR_6] & SYS_KEY_BUTTON_ON) != 0 && app.btl_chr_agl[a] == 0)
+			{
+				app.btl_pha = 5;
 				break;
 			}
 			app.btl_chr_turn[a]++;
@@ -424,13 +434,14 @@ public partial class gameSystem {
 					if (app.btl_chr_hp[t] > 0 && k-- == 0) app.Attack_Target = (short)t;
 				}
 			}
-			else if (app.btl_auto_flg)
+			else if (app.btl_auto_flg && !app.btl_auto_flg_chg_chk_flg)
 			{
 				auto_brain_set(app, a);
 				if (app.btl_pha == 5 || app.btl_pha == KEY_DIR_18) break;
 			}
 			else
 			{
+				app.btl_auto_flg = app.btl_auto_flg_chg_chk_flg = false;
 				app.btl_pha = 2;
 				app.selBtl = 0;
 				break;

@@ -156,6 +156,30 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void a_guard_lasts_until_the_next_turn_and_the_closed_chest_takes_none()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 2);
+		turn(app, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.btl_chr_flg[0] & 1);
+		turn(app);
+		Assert.Equal(2, app.btl_pha);
+		Assert.Equal(0, app.btl_chr_flg[0] & 1);
+		Assert.Equal(0, app.btl_chr_turn[2]);
+	}
+
+	[Fact]
+	public void the_select_key_under_auto_gives_the_keys_back_at_the_next_turn()
+	{
+		gameSystem.GameLib app = battle();
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(app.btl_auto_flg);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		turn(app);
+		Assert.Equal(2, app.btl_pha);
+		Assert.False(app.btl_auto_flg);
+	}
+
+	[Fact]
 	public void a_member_with_the_chain_weapon_joins_the_attack()
 	{
 		gameSystem.GameLib app = battle(0, 0, 0, 1, true);
