@@ -835,6 +835,7 @@ public partial class gameSystem
 									{
 										app.shop_sel_flg = KEY_DIR_SC_UP;
 										this.snd_req_sub(app, KEY_DIR_10, 1);
+										app.selAsk = 0;
 										app.selMnu = 1;
 										this.sel_ctrl_init(app, 1, app.selMnu, 2);
 									}

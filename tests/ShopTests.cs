@@ -192,6 +192,24 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void selling_a_weapon_asks_from_no_whatever_the_purchase_answered()
+	{
+		gameSystem.GameLib app = field();
+		counter(app, 1, 0);
+		// One of the first weapon, yes (the answer left on 1), then out of the list.
+		press(KeyCode.Return, KeyCode.Return, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Escape);
+		for (int i = 0; i < 10 && app.scr_msg_idx != -1; i++) press(KeyCode.Return);
+		int paid = gold(app);
+		counter(app, 1, 1);
+		// The weapon marked, the sell button, its question: no is chosen until the keys move.
+		press(KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(gameSystem.KEY_DIR_SC_UP, app.shop_sel_flg);
+		Assert.Equal(0, app.selAsk);
+		press(KeyCode.Return);
+		Assert.Equal(paid, gold(app));
+	}
+
+	[Fact]
 	public void a_special_weapon_with_its_slots_is_sold_once()
 	{
 		gameSystem.GameLib app = field();
