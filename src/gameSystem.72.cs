@@ -539,8 +539,8 @@ public partial class gameSystem : MonoBehaviour
         public long menu_act_time;
         public int menu_csr;
         public bool menu_fbx_load_flg;
-        public int menu_flick_jump_csr;
-        public int menu_flick_jump_idx;
+        public int menu_flick_jump_csr = -1;
+        public int menu_flick_jump_idx = -1;
         public int menu_idx_start;
         public bool menu_memo_jump;
         public int menu_open_flg;

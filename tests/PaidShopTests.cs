@@ -221,6 +221,16 @@ public class PaidShopTests
 	}
 
 	[Fact]
+	public void the_gacha_turns_its_first_page_on_a_visit_without_the_first_visits_save()
+	{
+		gameSystem.GameLib app = field(0, false);
+		app.sys_save[gameSystem.KEY_DIR_ASTER] = 1;
+		press(KeyCode.Menu, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return, KeyCode.RightArrow);
+		GameScene.Run(20);
+		Assert.Equal(1, app.itemIdxSta);
+	}
+
+	[Fact]
 	public void gacha_eleven_pull_takes_its_points_and_gives_every_prize()
 	{
 		gameSystem.GameLib app = field(400);
