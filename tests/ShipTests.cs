@@ -92,13 +92,16 @@ public class ShipTests
 
 	// The warp on (19, 15) leads to map 2 (its warp character, 3, was map 2's switch before).
 	[Fact]
-	public void the_warp_on_the_shore_leads_to_map_2()
+	public void the_warp_on_the_shore_leads_to_map_2_and_each_map_has_its_place()
 	{
 		gameSystem.GameLib app = world_map();
+		// Map 2's warp names the world map's place (0, no escape), this one map 2's (2).
+		Assert.Equal(0, app.scr_hensu[421]);
 		press(KeyCode.RightArrow, KeyCode.RightArrow);
 		Assert.Empty(GameScene.Run(120));
 		Assert.Equal(2, app.scr_hensu[460]);
 		Assert.Equal((2, 2), cell(app));
+		Assert.Equal(2, app.scr_hensu[421]);
 	}
 
 	// Left on (15, 14), the ship is made there and boarded there again.
