@@ -411,8 +411,9 @@ public partial class gameSystem {
 
     // The party on the loaded map: every character cleared, then the leader made at the warp
     // point (chr_make_pos_typ 1), at the cell it was saved on when that is on this map, else at the
-    // map's start cell, with the heights there, its followers on its cell, with one view following
-    // it. The script's characters (char_make_ctrl) follow it.
+    // map's start cell, with the heights there, its followers on its cell (a partner left on this
+    // map by a split on the cell kept for it), with one view following it. The script's characters
+    // (char_make_ctrl) follow it.
     private void gctrl_party_make(GameLib app) {
         int        map = (app.scr_hensu[460] & 63) << 2 | app.scr_hensu[461];
         int        idx = gctrl_map_idx_get(app, app.scr_hensu[460], app.scr_hensu[461]);
@@ -431,6 +432,10 @@ public partial class gameSystem {
         gctrl_play_make(app, app.plyIdx);
         chr_height_set(app, app.plyIdx);
         fairy_init(app);
+        if ((app.scr_hensu[4084] & 2) != 0 && app.scr_hensu[3890 + app.ply_sub_num] == map) {
+            app.fairy_x[0] = app.fairy_obj_x[0] = app.scr_hensu[3874 + app.ply_sub_num];
+            app.fairy_y[0] = app.fairy_obj_y[0] = app.scr_hensu[3876 + app.ply_sub_num];
+        }
         app.eveChrCnt = app.plyIdx + 1;
         v2_scr_cnt_set(app, 0);
         v2_scr_data_set(app, 0, app.plyIdx, 0, 0, (screen_width + 59) / 60, (screen_height + 59) / 60);

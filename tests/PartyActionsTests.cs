@@ -29,7 +29,7 @@ public class PartyActionsTests
 	}
 
 	[Fact]
-	public void the_party_splits_leaving_the_follower_and_rejoins_only_on_its_cell()
+	public void the_party_splits_leaving_the_follower_on_its_cell_even_when_the_map_is_loaded_again_and_rejoins_only_there()
 	{
 		gameSystem.GameLib app = party();
 		Assert.Empty(GameScene.Tap(911, 468));
@@ -41,6 +41,12 @@ public class PartyActionsTests
 		// Too far from the partner: the key rejoins nobody.
 		Assert.Empty(GameScene.Tap(911, 468));
 		Assert.Equal(2, app.scr_hensu[4084] & 2);
+		// The map loaded again (as a loaded save) keeps the partner on its cell.
+		Assert.Empty(GameScene.Run(30));
+		app.gamPha = 11;
+		Assert.Empty(GameScene.Run(100));
+		Assert.Equal((3, 2), cell(app, app.plyIdx));
+		Assert.Equal((360, 120), (app.fairy_x[0], app.fairy_y[0]));
 		for (int i = 0; i < 3; i++)
 		{
 			GameScene.Press(KeyCode.RightArrow);
