@@ -5,7 +5,8 @@ public partial class gameSystem : MonoBehaviour
 {
 	/// <summary>
 	/// Indexed by skill number. btl_target_set_sub reads column 2 for skillIdxSta. The sources give
-	/// columns 0-2; the others the code reads (3-13) are 0.
+	/// columns 0-2; of the others the code reads (3-13), column 5 (the reaction base, shown less
+	/// 100 after ten times it) is 10, the rest 0.
 	/// </summary>
 	short[][] skill_data_tbl = skill_data_columns(new short[][]{
 		// 0 必要MP 1種別  2属性
@@ -252,6 +253,7 @@ public partial class gameSystem : MonoBehaviour
 		for (int i = 0; i < tbl.Length; i++)
 		{
 			System.Array.Resize(ref tbl[i], 14);
+			tbl[i][5] = 10;
 		}
 		return tbl;
 	}

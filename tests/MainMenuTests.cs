@@ -88,6 +88,8 @@ public class MainMenuTests
 		Assert.Equal(0, app.have_item_list[0]);
 		Assert.Contains("skill_name0", GameScene.DrawnText());
 		Assert.Contains("skill_setumei0", GameScene.DrawnText());
+		// Its reaction, shown less 100, at the base: 0.
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("no55020no5503"));
 		press(KeyCode.Escape);
 		Assert.Equal(32, app.mnuFlg);
 	}
