@@ -237,6 +237,7 @@ private void menu_setting_ctrl( GameLib app ) //★
 								key_pos_chg(app.selEqu, app.genCnt);
 								key_pos_save(app, app.selEqu, app.genCnt);
 								data_idx_save(app, app.sys_save, 0, 0, 356);
+								app.selEqu = app.genCnt = 0;
 								
 							}
 							else

@@ -128,6 +128,24 @@ public class TitleScreensTests
 	}
 
 	[Fact]
+	public void the_key_layout_kept_from_the_title_options_leaves_them_showing_the_version()
+	{
+		gameSystem.GameLib app = title();
+		press(KeyCode.DownArrow);
+		press(KeyCode.Return);
+		press(KeyCode.RightArrow, 2);
+		press(KeyCode.DownArrow);
+		// The key layout, its keys moved, kept with Yes.
+		press(KeyCode.Return);
+		press(KeyCode.LeftArrow);
+		press(KeyCode.RightArrow, 3);
+		press(KeyCode.Escape);
+		press(KeyCode.Return);
+		Assert.Equal(19, app.gamPha);
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("Ver."));
+	}
+
+	[Fact]
 	public void the_controller_config_is_reached_from_the_options_and_back_returns_there()
 	{
 		gameSystem.GameLib app = title();
