@@ -322,6 +322,7 @@ public partial class gameSystem {
 								app.game_end_flg = 4;
 								if(app.gamPha == 7) {
 									sys_key_work_init();
+									icade_key_csr_init();
 									check_dem_key_csr_pos_set(app.selNum,-1);
 								}
 							}

@@ -898,6 +898,7 @@ public partial class gameSystem {
 					
 					if(gameLibWork.gamPha == 7) {		//ゲーム中なら
 						sys_key_work_init();
+						icade_key_csr_init();
 						check_dem_key_csr_pos_set(gameLibWork.selNum, -1);
 					}
 				}	

@@ -107,9 +107,11 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void back_opens_the_quit_dialog_and_back_again_closes_it()
+	public void back_opens_the_quit_dialog_and_back_again_closes_it_leaving_the_cursor()
 	{
 		gameSystem.GameLib app = title_menu();
+		GameScene.Press(KeyCode.DownArrow);
+		Assert.Equal(3, app.selNum);
 		Assert.Empty(GameScene.Press(KeyCode.Escape));
 		Assert.Contains("End game?", GameScene.DrawnText());
 		Assert.Contains("No  Yes", GameScene.DrawnText());
@@ -117,6 +119,10 @@ public class TitleTests
 		Assert.Equal(0, app.game_end_flg);
 		Assert.Contains("no97  no98  no99", GameScene.DrawnText());
 		Assert.False(Application.QuitRequested);
+		// The title's cursor, shown and acting, is where it was: the options.
+		Assert.Equal(3, app.selNum);
+		Assert.Empty(GameScene.Press(KeyCode.Return, 20));
+		Assert.Equal(19, app.gamPha);
 	}
 
 	[Fact]
