@@ -67,6 +67,23 @@ public class FloorsSwitchesTests
 		Assert.Equal((2, 4), cell(app, app.plyIdx));
 	}
 
+	// The quick save made on the way (the leader standing still) keeps a place between cells; the
+	// map loaded again puts the leader on the cell it holds, the floor's, whence it walks on.
+	[Fact]
+	public void a_map_loaded_after_a_quick_save_on_the_way_puts_the_leader_on_a_cell()
+	{
+		gameSystem.GameLib app = switched_on();
+		walk(KeyCode.LeftArrow, KeyCode.DownArrow);
+		Assert.Empty(GameScene.Run(50));
+		Assert.Equal(315, app.scr_hensu[3894]);
+		app.gamPha = 11;
+		Assert.Empty(GameScene.Run(100));
+		FieldTests.read_messages(app);
+		Assert.Equal((120, 300), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		walk(KeyCode.UpArrow);
+		Assert.Equal((2, 4), cell(app, app.plyIdx));
+	}
+
 	// The pit lets nobody in where no floor rests; a floor that arrived keeps its rider until it
 	// steps off (no ride back on its own), and the pit beside it stays shut.
 	[Fact]
