@@ -321,11 +321,12 @@ public partial class gameSystem {
 	}
 
 	// Stores name for the save: a length byte and up to 19 UTF-8 bytes at scr_flg[1272 + chr * 20],
-	// as the save summaries read them.
+	// as the save summaries read them, ending at a whole character.
 	void name_data_set(GameLib app, string name, int chr)
 	{
 		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(name ?? string.Empty);
 		int len = System.Math.Min(bytes.Length, 19);
+		while (len < bytes.Length && (bytes[len] & 0xC0) == 0x80) len--;
 		app.scr_flg[1272 + chr * 20] = (sbyte)len;
 		for (int i = 0; i < len; i++)
 		{

@@ -187,15 +187,16 @@ public class MenuEntriesTests
 		TextInput.InputText = "";
 		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 		Assert.Equal(1, TextInput.Mode);
-		TextInput.InputText = "Aki";
+		// Seven kana, 21 bytes: the 19 kept end at the last whole one.
+		TextInput.InputText = "あいうえおかき";
 		press(KeyCode.Return);
 		Assert.Equal(2, TextInput.Mode);
 		// The question's second button, under the birthday lists, stores it.
 		Assert.Empty(GameScene.Tap(352, 468));
 		Assert.Null(TextInput.Object);
-		Assert.Equal("Aki", app.ply_name_tbl[0]);
-		Assert.Equal(3, app.scr_flg[1272]);
-		Assert.Contains("Aki  Lv 1", GameScene.DrawnText());
+		Assert.Equal("あいうえおか", app.ply_name_tbl[0]);
+		Assert.Equal(18, app.scr_flg[1272]);
+		Assert.Contains("あいうえおか  Lv 1", GameScene.DrawnText());
 	}
 
 	[Fact]
