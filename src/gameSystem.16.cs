@@ -1011,6 +1011,8 @@ partial class gameSystem
 	void menu_name_input_init(GameLib app, int chr)
 	{
 		app.sftKeyChg = 3;//編成用のフラグを利用して入力させる
+		// The back key is the entry's own (name_input_ctrl1/2): the menu's back does not close it.
+		menu_ret_cancel_flg = 1;
 		
 		TextInput.Init(get_chr_name(app, chr));
 

@@ -69,6 +69,7 @@ public partial class gameSystem
     }
     void menu_name_input_ret(GameLib app)
     {
+        menu_ret_cancel_flg = 0;
         app.sftKeyChg = 3;
         app.sftKeyChg2 = 0;
         app.not_flip_cnt = 1;

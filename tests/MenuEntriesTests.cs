@@ -178,7 +178,7 @@ public class MenuEntriesTests
 	}
 
 	[Fact]
-	public void renaming_from_the_status_member_refuses_an_empty_name_and_stores_a_typed_one()
+	public void renaming_from_the_status_member_refuses_an_empty_name_and_back_asks_to_store_a_typed_one()
 	{
 		gameSystem.GameLib app = menu(SystemLanguage.Japanese);
 		press(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return);
@@ -187,9 +187,15 @@ public class MenuEntriesTests
 		TextInput.InputText = "";
 		press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 		Assert.Equal(1, TextInput.Mode);
-		// Seven kana, 21 bytes: the 19 kept end at the last whole one.
+		// The back key warns of the empty name and, again, closes the warning, not the entry.
+		press(KeyCode.Escape);
+		Assert.Equal(1, app.selUse);
+		press(KeyCode.Escape);
+		Assert.Equal(0, app.selUse);
+		Assert.Equal(1, TextInput.Mode);
+		// Seven kana, 21 bytes: the 19 kept end at the last whole one. The back key asks.
 		TextInput.InputText = "あいうえおかき";
-		press(KeyCode.Return);
+		press(KeyCode.Escape);
 		Assert.Equal(2, TextInput.Mode);
 		// The question's second button, under the birthday lists, stores it.
 		Assert.Empty(GameScene.Tap(352, 468));
