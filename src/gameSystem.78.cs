@@ -401,7 +401,8 @@ public partial class gameSystem {
 	// auto is on (auto_brain_set) and not asked off, an enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
 	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
-	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38).
+	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38);
+	// either end frees the battle's effects.
 	void btl_main(GameLib app)
 	{
 		int a = app.btl_act_que_tbl[0];
@@ -568,7 +569,11 @@ public partial class gameSystem {
 				app.result_start_flg = true;
 				app.btl_result_flg = true;
 			}
-			else if (living_chr_get(app, 0) == 0) app.gamPha = 38;
+			else if (living_chr_get(app, 0) == 0)
+			{
+				efe_all_reset(0, 0);
+				app.gamPha = 38;
+			}
 			else app.btl_pha = 0;
 			break;
 		case 9:
@@ -604,6 +609,8 @@ public partial class gameSystem {
 			app.result_lvup_short_cut_flg = true;
 			btl_pha_result_draw(app);
 			app.btl_end_flg = true;
+			// The effects the battle asked for (a fallen enemy's, effect_request2) end with it.
+			efe_all_reset(0, 0);
 			app.gamPha = 47;
 			break;
 		}
@@ -959,6 +966,7 @@ public partial class gameSystem {
 		}
 		shared_data.effect_req_cnt = 0;
 		shared_data.efe_req_idx_start = 0;
+		req_efe_idx = req_efe_idx2 = 0;
 	}
 
 	// Draws the running effect over the screen: a fade (13 in, 14 out) as black of the alpha its

@@ -99,6 +99,29 @@ public class BattleTests
 		Assert.True(app.btl_chr_hp[1] < app.btl_chr_hp_max[1] || app.btl_chr_hp[2] < app.btl_chr_hp_max[2]);
 	}
 
+	// The fallen enemies' effects end with the battle: the field's messages show again.
+	[Fact]
+	public void after_a_won_battle_the_fields_messages_show()
+	{
+		gameSystem.GameLib app = battle(0, 30);
+		for (int i = 0; i < 10 && app.btl_pha != 9; i++)
+		{
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		for (int i = 0; i < 5 && app.gamPha != 13; i++)
+		{
+			Assert.Empty(GameScene.Press(KeyCode.Return));
+			Assert.Empty(GameScene.Run(40));
+		}
+		Assert.Equal(13, app.gamPha);
+		// Down to (2, 4), facing the chest (the first key after the battle may be taken).
+		for (int i = 0; i < 3 && app.gchr_y[app.plyIdx] < 240; i++) GameScene.Press(KeyCode.DownArrow);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+	}
+
 	[Fact]
 	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member_from_the_item_list()
 	{
