@@ -397,8 +397,8 @@ public partial class gameSystem {
 
 	// The battle's step each frame (pha_btl). btl_pha: 0 the actor at the queue's head
 	// (btl_act_que_tbl[0]) takes its turn: a party member by the keys (2 command, 7 target, where the
-	// back key's label makes it return) unless
-	// auto is on (auto_brain_set) and not asked off, an enemy by its target think; 4 the attack plays (btlaniTime) and
+	// back key's label makes it return) unless auto is on (auto_brain_set) and not asked off, an
+	// enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
 	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
 	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38);
