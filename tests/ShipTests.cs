@@ -81,6 +81,24 @@ public class ShipTests
 		Assert.Equal((16, 15), cell(app));
 	}
 
+	// Sailed west, the ship stops at the land of column 12 (inside the loop's wrap, 12 cells from
+	// the edge): left there, the leader stands beside it and boards it again.
+	[Fact]
+	public void the_ship_left_on_the_west_shore_is_boarded_again()
+	{
+		gameSystem.GameLib app = aboard();
+		press(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow);
+		Assert.Equal((13, 15), cell(app));
+		press(KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Equal(0, app.scr_flg[gameSystem.KEY_DIR_23]);
+		press(KeyCode.LeftArrow);
+		Assert.Equal((12, 15), cell(app));
+		press(KeyCode.RightArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return);
+		Assert.Empty(GameScene.Run(30));
+		Assert.Equal(1, app.scr_flg[gameSystem.KEY_DIR_23]);
+		Assert.Equal((13, 15), cell(app));
+	}
+
 	// The world map's clouds (top_obj_make_tbl): one is made every 600 frames.
 	[Fact]
 	public void the_world_map_makes_a_cloud_every_600_frames()
