@@ -596,6 +596,7 @@ public partial class gameSystem
             app.player_max = (sbyte)player_num_get(app);
 
             app.battle_end_flg = false;
+            app.battle_flg = false;
             if ((app.scr_flg[142] != 0) || (app.scr_flg[198] != 0))
             {
                 game_q_save_flg = 1;

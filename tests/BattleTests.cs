@@ -99,9 +99,10 @@ public class BattleTests
 		Assert.True(app.btl_chr_hp[1] < app.btl_chr_hp_max[1] || app.btl_chr_hp[2] < app.btl_chr_hp_max[2]);
 	}
 
-	// The fallen enemies' effects end with the battle: the field's messages show again.
+	// The fallen enemies' effects and the battle's flag end with it: the field's messages show
+	// again, and its menu is the field's.
 	[Fact]
-	public void after_a_won_battle_the_fields_messages_show()
+	public void after_a_won_battle_the_fields_messages_and_menu_are_the_fields()
 	{
 		gameSystem.GameLib app = battle(0, 30);
 		for (int i = 0; i < 10 && app.btl_pha != 9; i++)
@@ -120,6 +121,13 @@ public class BattleTests
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Empty(GameScene.Press(KeyCode.Return));
 		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+		// Out of battle, the status screen reaches its member row, whose key opens the name entry.
+		FieldTests.read_messages(app);
+		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return })
+		{
+			Assert.Empty(GameScene.Press(key));
+		}
+		Assert.Equal(1, TextInput.Mode);
 	}
 
 	[Fact]
