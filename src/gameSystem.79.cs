@@ -802,7 +802,8 @@ public partial class gameSystem {
 	}
 
 	// The item tabs (touch keys 14-17) and the held items of the tab, two columns of four (keys
-	// 20-27), with the cursor while the list has it.
+	// 20-27), with the cursor while the list has it; the weapons (group 1) drawn as the owned
+	// weapons item_list_make keeps in shop_item_list (draw type 9).
 	void menu_item_draw(GameLib app)
 	{
 		for (int i = 0; i < item_grp_tbl.Length; i++)
@@ -810,7 +811,7 @@ public partial class gameSystem {
 			menu_button_draw(app, 60 + i * 210, 20, 200, 60, (app.selGrp == i && app.selSys == 0) ? 1 : 0, (app.selGrp == i) ? 100 : KEY_DIR_ANA_ALL, 14 + i, 1, "");
 		}
 		window_draw(app, 50, 90, 860, 420, 16, 0, 100, 100);
-		item_list_draw2(app, 70, 100, 400, 90, 410, 100, app.have_item_list, item_nam_tbl, app.itemIdxSta, 8, app.have_item_list_max, 2, (app.selSys == 1) ? app.itemIdx : -1, -1, 0, 0, 20);
+		item_list_draw2(app, 70, 100, 400, 90, 410, 100, app.have_item_list, item_nam_tbl, app.itemIdxSta, 8, app.have_item_list_max, 2, (app.selSys == 1) ? app.itemIdx : -1, -1, item_grp_tbl[app.selGrp] == 1 ? 9 : 0, 0, 20);
 	}
 
 	/// <summary>

@@ -113,6 +113,15 @@ public class MainMenuTests
 		Assert.Equal(1, app.scr_flg[720]);
 	}
 
+	// The weapons tab names each weapon held by its own number (the owned weapon it is).
+	[Fact]
+	public void the_item_lists_weapons_tab_names_the_weapons_held()
+	{
+		gameSystem.GameLib app = menu(91, 1);
+		press(KeyCode.Return, KeyCode.UpArrow, KeyCode.RightArrow);
+		Assert.Contains(GameScene.DrawnText(), line => line.Contains("item_nam91"));
+	}
+
 	// Map 1's damage floor on (1, 3) costs 15 HP on entering; the heal from the menu mends it.
 	[Fact]
 	public void damage_floor_hurts_the_leader_and_a_healing_item_mends_it()
