@@ -820,7 +820,6 @@ public partial class gameSystem {
 	void menu_work_init()
 	{
 		kill_menu_all();
-		gameLibWork.mnuFlg = 0;
 	}
 
 	// The counters the trophy ranks scr_flg[160 + i] are earned on (trophy_data_chk), which
@@ -1075,9 +1074,13 @@ public partial class gameSystem {
 		app.itemIdxSta = app.itemIdx / (kind * cols) * (kind * cols);
 	}
 
+	// Every menu screen closed, the menu flag cleared, and the main menu's drawing (cptDrw's menu
+	// bits, which mnuFlg gives it) with them.
 	void kill_menu_all()
 	{
 		delegate_idx = 0;
+		gameLibWork.mnuFlg = 0;
+		gameLibWork.cptDrw &= ~(KEY_DIR_18 | KEY_DIR_2);
 	}
 
 	// Entry 2 (tactics) sets the members' tactics: locked while the leader is alone.

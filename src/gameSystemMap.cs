@@ -411,7 +411,8 @@ public partial class gameSystem {
 
     // The party on the loaded map: every character cleared, then the leader made at the warp
     // point (chr_make_pos_typ 1), at the cell it was saved on when that is on this map (snapped down
-    // to it, as game_load snaps the kept places, from a save made on a moving floor), else at the
+    // to it, as game_load snaps the kept places, from a save made on a moving floor) facing the way
+    // the save kept (scr_hensu[1271]), else at the
     // map's start cell, with the heights there, its followers on its cell (a partner left on this
     // map by a split on the cell kept for it), with one view following it. The script's characters
     // (char_make_ctrl) follow it.
@@ -423,6 +424,7 @@ public partial class gameSystem {
         if (app.scr_hensu[3890 + app.plyIdx] == map) {
             app.gchr_x[app.plyIdx] = (short)(app.scr_hensu[3892 + app.plyIdx] / 60 * 60);
             app.gchr_y[app.plyIdx] = (short)(app.scr_hensu[3894 + app.plyIdx] / 60 * 60);
+            app.gchr_muki[app.plyIdx] = (sbyte)app.scr_hensu[1271];
         }else {
             app.gchr_x[app.plyIdx] = (short)(map_start_pos_tbl[idx][0] * 60);
             app.gchr_y[app.plyIdx] = (short)(map_start_pos_tbl[idx][1] * 60);

@@ -97,6 +97,33 @@ public class SaveLoadTests
 		Assert.Equal(bag, items(app));
 	}
 
+	// Loaded from the field's menu (System, Load, File 1, Yes), the game comes back with the menu
+	// closed, its panel gone, the leader facing the way it was saved.
+	[Fact]
+	public void a_save_loaded_from_the_field_menu_closes_it_and_keeps_the_facing()
+	{
+		gameSystem.GameLib app = field(StartTests.fresh_folder());
+		GameScene.Press(KeyCode.DownArrow, 30);
+		GameScene.Press(KeyCode.UpArrow, 30);
+		int muki = app.gchr_muki[app.plyIdx];
+		save_to_file_1(app);
+		for (int i = 0; i < 4; i++) GameScene.Press(KeyCode.Escape, 20);
+		GameScene.Press(KeyCode.RightArrow, 30);
+		Assert.NotEqual(muki, app.gchr_muki[app.plyIdx]);
+		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return })
+		{
+			Assert.Empty(GameScene.Press(key, 20));
+		}
+		foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.RightArrow, KeyCode.Return })
+		{
+			Assert.Empty(GameScene.Press(key, 20));
+		}
+		Assert.Empty(GameScene.Run(200));
+		Assert.Equal(13, app.gamPha);
+		Assert.DoesNotContain(GameScene.DrawnText(), line => line.Contains("Lv 1"));
+		Assert.Equal(muki, app.gchr_muki[app.plyIdx]);
+	}
+
 	[Fact]
 	public void the_ring_menus_save_icon_opens_the_save_screen_which_back_leaves()
 	{
