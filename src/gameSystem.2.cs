@@ -323,6 +323,8 @@ public partial class gameSystem
 			name_str_set(app, i);
 		}
 		name_str_set(app, 4);
+		// The screen effects of the map left (its fog) end, as on the way back to the title.
+		ResetVortex();
 		app.fldNum = -1;
 		app.plaNum = -1;
 		app.continue_flg = 1;

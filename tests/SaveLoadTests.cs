@@ -97,10 +97,11 @@ public class SaveLoadTests
 		Assert.Equal(bag, items(app));
 	}
 
-	// Loaded from the field's menu (System, Load, File 1, Yes), the game comes back with the menu
-	// closed, its panel gone, the leader facing the way it was saved.
+	// Loaded on the foggy second map from the field's menu (System, Load, File 1, Yes), the save of
+	// the first comes back with the menu closed, its panel gone, no fog, the leader facing the way
+	// it was saved.
 	[Fact]
-	public void a_save_loaded_from_the_field_menu_closes_it_and_keeps_the_facing()
+	public void a_save_loaded_from_the_field_menu_closes_it_clears_the_fog_and_keeps_the_facing()
 	{
 		gameSystem.GameLib app = field(StartTests.fresh_folder());
 		GameScene.Press(KeyCode.DownArrow, 30);
@@ -108,7 +109,8 @@ public class SaveLoadTests
 		int muki = app.gchr_muki[app.plyIdx];
 		save_to_file_1(app);
 		for (int i = 0; i < 4; i++) GameScene.Press(KeyCode.Escape, 20);
-		GameScene.Press(KeyCode.RightArrow, 30);
+		FieldTests.second_map(app);
+		Assert.True(Glb.Wk.game_system.GetCamera<WaveFog>().enabled);
 		Assert.NotEqual(muki, app.gchr_muki[app.plyIdx]);
 		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return })
 		{
@@ -120,7 +122,9 @@ public class SaveLoadTests
 		}
 		Assert.Empty(GameScene.Run(200));
 		Assert.Equal(13, app.gamPha);
+		Assert.Equal(1, app.scr_hensu[460]);
 		Assert.DoesNotContain(GameScene.DrawnText(), line => line.Contains("Lv 1"));
+		Assert.False(Glb.Wk.game_system.GetCamera<WaveFog>().enabled);
 		Assert.Equal(muki, app.gchr_muki[app.plyIdx]);
 	}
 
