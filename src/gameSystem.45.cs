@@ -4,7 +4,7 @@ public partial class gameSystem {
 
     private int[] mon_taisei_set = { };	// the monster flags (monster_dat_tbl[20]) of those resistances
 
-    private sbyte[][] zoku_pw_chk;
+    private sbyte[][] zoku_pw_chk = { };	// element pairs (the hit's, the target's) that strengthen a hit (plainest: none)
 
     private void jskill_chk(gameSystem.GameLib app, int idx, int mode = 0)
     {

@@ -210,6 +210,22 @@ public class BattleTests
 		Assert.False(app.btl_auto_flg);
 	}
 
+	// Member 1's first skill (2, an element's kind) strikes the first standing enemy for its SP.
+	[Fact]
+	public void the_second_members_skill_of_a_kind_strikes_for_its_sp()
+	{
+		gameSystem.GameLib app = battle(0, 0, 0, 1, true);
+		for (int i = 0; i < 4 && app.btl_act_que_tbl[0] != 1; i++) turn(app, KeyCode.DownArrow, KeyCode.Return);
+		turn(app, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Equal(1, app.btl_pha);
+		Assert.Equal(2, app.have_item_list[0]);
+		int sp = app.btl_chr_sp[1];
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		for (int i = 0; i < 60 && app.btl_pha != 5; i++) Assert.Empty(GameScene.Run(1));
+		Assert.True(app.btl_chr_sp[1] < sp);
+		Assert.True(app.btl_chr_hp[2] < app.btl_chr_hp_max[2] || app.btl_chr_hp[3] < app.btl_chr_hp_max[3]);
+	}
+
 	[Fact]
 	public void a_member_with_the_chain_weapon_joins_the_attack()
 	{
