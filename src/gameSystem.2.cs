@@ -323,8 +323,10 @@ public partial class gameSystem
 			name_str_set(app, i);
 		}
 		name_str_set(app, 4);
-		// The screen effects of the map left (its fog) end, as on the way back to the title.
+		// The screen effects of the map left (its fog) and the effects still asked for (a battle
+		// left for the title) end, as on the way back to the title and at a new game.
 		ResetVortex();
+		effect_work_init();
 		app.fldNum = -1;
 		app.plaNum = -1;
 		app.continue_flg = 1;

@@ -130,6 +130,37 @@ public class BattleTests
 		Assert.Equal(1, TextInput.Mode);
 	}
 
+	// Left for the title after an enemy fell (the back key's question, yes), the game resumed
+	// from its quick save shows the field's messages.
+	[Fact]
+	public void a_game_resumed_after_leaving_a_battle_for_the_title_shows_the_fields_messages()
+	{
+		gameSystem.GameLib app = battle();
+		for (int i = 0; i < 10; i++)
+		{
+			turn(app);
+			if (app.btl_chr_hp[1] <= 0 || app.btl_chr_hp[2] <= 0) break;
+			turn(app, KeyCode.Return);
+			if (app.btl_pha == 7) Assert.Empty(GameScene.Press(KeyCode.Return));
+		}
+		Assert.Equal(2, app.btl_pha);
+		foreach (KeyCode key in new[] { KeyCode.Escape, KeyCode.RightArrow, KeyCode.Return })
+		{
+			Assert.Empty(GameScene.Press(key, 20));
+		}
+		Assert.Empty(GameScene.Run(200));
+		Assert.Equal(7, app.gamPha);
+		// Resume, under the cursor.
+		GameScene.Press(KeyCode.Return);
+		GameScene.Press(KeyCode.Return);
+		Assert.Empty(GameScene.Run(60));
+		Assert.Equal(13, app.gamPha);
+		for (int i = 0; i < 3 && app.gchr_y[app.plyIdx] < 240; i++) GameScene.Press(KeyCode.DownArrow);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+	}
+
 	[Fact]
 	public void the_item_command_is_refused_with_an_empty_bag_and_else_heals_the_member_from_the_item_list()
 	{
