@@ -401,8 +401,8 @@ public partial class gameSystem {
 	// enemy by its target think; 4 the attack plays (btlaniTime) and
 	// resolves through btl_efe_draw into the damage queue; 32 the popups show, then btl_act_end
 	// settles them; 5 the actor goes back in the queue, then the end checks: no enemy standing but
-	// treasure (emy_zenmetu_chk's counts) → the result (9), the whole party down → game over (38);
-	// either end frees the battle's effects.
+	// treasure (emy_zenmetu_chk's counts) → the result (9), which frees the battle's effects as it
+	// ends, the whole party down → game over (38).
 	void btl_main(GameLib app)
 	{
 		int a = app.btl_act_que_tbl[0];
@@ -569,11 +569,7 @@ public partial class gameSystem {
 				app.result_start_flg = true;
 				app.btl_result_flg = true;
 			}
-			else if (living_chr_get(app, 0) == 0)
-			{
-				efe_all_reset(0, 0);
-				app.gamPha = 38;
-			}
+			else if (living_chr_get(app, 0) == 0) app.gamPha = 38;
 			else app.btl_pha = 0;
 			break;
 		case 9:

@@ -42,6 +42,17 @@ public class BattleTests
 		foreach (KeyCode key in keys) Assert.Empty(GameScene.Press(key));
 	}
 
+	// On map 1's field after a battle: down to (2, 4), facing the chest (the first key may be
+	// taken), whose message shows on the key.
+	static void chest_talks(gameSystem.GameLib app)
+	{
+		Assert.Equal(13, app.gamPha);
+		for (int i = 0; i < 3 && app.gchr_y[app.plyIdx] < 240; i++) GameScene.Press(KeyCode.DownArrow);
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Empty(GameScene.Press(KeyCode.Return));
+		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+	}
+
 	static int gold(gameSystem.GameLib app)
 	{
 		return (app.scr_hensu[469] & 65535) | (app.scr_hensu[470] << 16);
@@ -115,12 +126,7 @@ public class BattleTests
 			Assert.Empty(GameScene.Press(KeyCode.Return));
 			Assert.Empty(GameScene.Run(40));
 		}
-		Assert.Equal(13, app.gamPha);
-		// Down to (2, 4), facing the chest (the first key after the battle may be taken).
-		for (int i = 0; i < 3 && app.gchr_y[app.plyIdx] < 240; i++) GameScene.Press(KeyCode.DownArrow);
-		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+		chest_talks(app);
 		// Out of battle, the status screen reaches its member row, whose key opens the name entry.
 		FieldTests.read_messages(app);
 		foreach (KeyCode key in new[] { KeyCode.Menu, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return })
@@ -154,11 +160,7 @@ public class BattleTests
 		GameScene.Press(KeyCode.Return);
 		GameScene.Press(KeyCode.Return);
 		Assert.Empty(GameScene.Run(60));
-		Assert.Equal(13, app.gamPha);
-		for (int i = 0; i < 3 && app.gchr_y[app.plyIdx] < 240; i++) GameScene.Press(KeyCode.DownArrow);
-		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.Empty(GameScene.Press(KeyCode.Return));
-		Assert.Contains("You open the chest and find an item.", GameScene.DrawnText());
+		chest_talks(app);
 	}
 
 	[Fact]
