@@ -773,9 +773,9 @@ public partial class gameSystem
 				{
 					k = get_sc_key_idx(app.joyOldOffTrg & 0x1FC000L);
 					reset_flg = 1;
-					// Keys 4 and above open the yes/no confirmation instead of choosing an
+					// Keys 5 and above open the yes/no confirmation instead of choosing an
 					// equipment slot.
-					if (k >= 4)
+					if (k >= 5)
 					{
 						snd_req_sub(app, KEY_DIR_10, 1);
 						app.selAsk = 1;
