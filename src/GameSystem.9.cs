@@ -536,7 +536,7 @@ public partial class gameSystem {
 		short [] tmp = new short[210];
 		len = 0;
 		for(i = 0; i < app.scr_hensu[1498]; i++) {
-			if (app.scr_hensu[1499+i] < 90) {
+			if (app.scr_hensu[1499+i] < 330) {
 				dat = app.scr_flg[720 + app.scr_hensu[1499+i]];
 			} else {
 				dat = app.scr_flg[600 + (app.scr_hensu[1499+i] - 330)];
