@@ -430,11 +430,14 @@ public class ParticleScript2 : MonoBehaviour {
                 for (k = 0; k < max; k++)
                 {
                     GameObject tempObj = childTrlit[k].gameObject as GameObject;
-                	// This assumes every Light child also carries a Lighting component. Both are
+                	// A Light child may also carry a Lighting component. Both are
                 	// disabled to save cost at low quality.
                 	jsScriptlit = (Lighting)tempObj.GetComponent("Lighting");
 					
-					jsScriptlit.enabled = false;
+					if (jsScriptlit != null)
+					{
+						jsScriptlit.enabled = false;
+					}
 					childTrlit[k].enabled = false;
                 }
             }
@@ -712,8 +715,12 @@ public class parts_stalker : MonoBehaviour {
     void Update() {
         if (Glb.Wk.game_system.now_act_ply_obj != null)
         {
-            // trans is null if no acting object existed at Start, and it would throw here if one
+            // trans is null if no acting object existed at Start, so it is filled here once one
             // appears later.
+            if (trans == null)
+            {
+                trans = Glb.Wk.game_system.now_act_ply_obj.GetComponentsInChildren<Transform>();
+            }
             int max = trans.Length;
             for (int k = 0; k < max; k++)
             {
