@@ -99,6 +99,7 @@ public class chr_rot : MonoBehaviour
 					if( !body_pos_get_flg ){
 						body_pos_get_flg = true;
 						kp_qua = kp_act_obj.transform.rotation;
+						kp_pos = kp_act_obj.transform.position;
 					}
 					float angle = r_dat[i].angle;
 					// A positive time sweeps from 0 to angle, reapplied from kp_qua each frame so
@@ -119,6 +120,10 @@ public class chr_rot : MonoBehaviour
 					if( r_dat[i].x == 0.0f && r_dat[i].y != 0.0f && r_dat[i].z == 0.0f ){
 						kp_act_obj.transform.Rotate( new Vector3( r_dat[i].x,r_dat[i].y,r_dat[i].z ), angle );
 					}else{
+						// An orbit moves the object too, so a positive time also starts it from kp_pos.
+						if( r_dat[i].time > 0.0f ){
+							kp_act_obj.transform.position = kp_pos;
+						}
 						kp_act_obj.transform.RotateAround( body_pos , new Vector3( r_dat[i].x,r_dat[i].y,r_dat[i].z ), angle );
 					}
 					if( r_dat[i].time > 0.0f ){
