@@ -516,6 +516,7 @@ public partial class gameSystem
 								work = num;
 								if (work > 3)
 								{
+									work -= 4;
 									work %= 3;
 								}
 								app.face_type[work] = 0;
@@ -606,8 +607,8 @@ public partial class gameSystem
 										num -= 7;
 										bupPos = num;
 										bupTere = 2;
-										bupFaceSub = (sbyte)(bupFaceSub / 10);
-										bupMouthSub = (sbyte)(bupMouthSub / 10);
+										bupFaceSub = (sbyte)(bupFace / 10);
+										bupMouthSub = (sbyte)(bupMouth / 10);
 										bupFace %= 10;
 										bupMouth %= 10;
 									}
@@ -1463,7 +1464,7 @@ public partial class gameSystem
 								{
 									if (app.scr_hensu[430 + slot] == app.msg_num[0])
 									{
-										app.scr_hensu[1201 + slot] = 0;
+										app.scr_hensu[1201 + app.msg_num[0]] = 0;
 										break;
 									}
 								}
