@@ -129,7 +129,7 @@ public partial class gameSystem {
 		        }
 		        else if (app.scr_flg[KEY_DIR_23] == 5)
 		        {	// 飛行機
-		            test_hit = app.map_data_put[mx][my]&0xffff;
+		            test_hit = ( mx < 0 || my < 0 || mx >= app.map_size_x || my >= app.map_size_y ) ? 0 : app.map_data_put[mx][my]&0xffff;
 		            if ((hit1 >= (int)(app.atrWlk[KEY_DIR_7]) && hit1 <= (int)(app.atrWlk[3])) ||
 		                (hit1 >= app.atrWlk[8] && hit1 <= (int)(app.atrWlk[KEY_DIR_5])) ||
 		                (test_hit == 0x80))
