@@ -51,6 +51,7 @@ public partial class gameSystem {
 				speed = 0;
 			}
 			code = app.gchr_old_move[num];
+			mukiCode = code;
 
 		}
 		app.gchr_spd[num] = (short)speed;
