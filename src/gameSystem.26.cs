@@ -9,11 +9,11 @@ public partial class gameSystem
 	// Fields first used in this file (their declarations were missing).
 	int player_old_mov;
 	/// <summary>
-	/// Each row is 1,2,4,8 rotated by the facing (gchr_muki &amp; 3). land_hit_chk uses the value
+	/// Each row is 0,1,2,3 rotated by the facing (gchr_muki &amp; 3). land_hit_chk uses the value
 	/// to pick a probe corner and also to index gchr_height[num], so the values must stay within
 	/// that array's range.
 	/// </summary>
-	sbyte[][] move_point_tbl2 = new sbyte[ /*4*/][] { new sbyte[ /*4*/] { 1, 2, 4, 8 }, new sbyte[ /*4*/] { 8, 1, 2, 4 }, new sbyte[ /*4*/] { 4, 8, 1, 2 }, new sbyte[ /*4*/] { 2, 4, 8, 1 } };
+	sbyte[][] move_point_tbl2 = new sbyte[ /*4*/][] { new sbyte[ /*4*/] { 0, 1, 2, 3 }, new sbyte[ /*4*/] { 3, 0, 1, 2 }, new sbyte[ /*4*/] { 2, 3, 0, 1 }, new sbyte[ /*4*/] { 1, 2, 3, 0 } };
 
 	/// <summary>
 	/// Steps character num toward gchr_object_x/y. Returns 255 while still moving, 2 on arrival and
@@ -705,7 +705,7 @@ public partial class gameSystem
 			top_y = y;
 			ch_x = app.gchr_x[num];
 			ch_y = app.gchr_y[num];
-			// Value 1 probes the right edge, 2 the bottom edge, and 4 or 8 the top-left corner.
+			// Value 1 probes the right edge, 2 the bottom edge, 3 the bottom-right corner, and 0 the top-left corner.
 			switch (move_point_tbl2[muki][loop_cnt]) {
 				case 1:
 					top_x += w;

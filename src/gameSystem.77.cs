@@ -584,13 +584,14 @@ public partial class gameSystem {
 	}
 
 	// The map heights (low four bits of map_dat_height) under the four corners of character
-	// chr's box at x, y, by corner bit: 1 top left, 2 top right, 4 bottom right, 8 bottom left.
+	// chr's box at x, y, by corner as land_hit_chk probes them: 0 top left, 1 top right, 2 bottom
+	// left, 3 bottom right.
 	void gchr_hig_get(GameLib app, int chr, int x, int y)
 	{
 		int w = System.Math.Max(60, app.gchr_atr_size_x[chr]) - 1;
 		int h = System.Math.Max(60, app.gchr_atr_size_y[chr]) - 1;
-		app.gchr_height[chr] ??= new sbyte[9];
-		int[][] corner = { new int[] { 1, 0, 0 }, new int[] { 2, w, 0 }, new int[] { 4, w, h }, new int[] { 8, 0, h } };
+		app.gchr_height[chr] ??= new sbyte[4];
+		int[][] corner = { new int[] { 0, 0, 0 }, new int[] { 1, w, 0 }, new int[] { 2, 0, h }, new int[] { 3, w, h } };
 		foreach (int[] c in corner)
 		{
 			int cx = (x + c[1]) / 60;
