@@ -753,6 +753,10 @@ private void menu_setting_ret( GameLib app ) //★
 									if(app.help_idx_sta + 450 > help[app.help_sub_idx].Length * 30)
 									{
 										app.help_idx_sta = (short)(help[app.help_sub_idx].Length * 30 - 450);
+										if(app.help_idx_sta < 0)
+										{
+											app.help_idx_sta = 0;
+										}
 									}
 								}
 							}
@@ -788,6 +792,10 @@ private void menu_setting_ret( GameLib app ) //★
 									if(app.help_idx_sta + 450 > help[app.help_sub_idx].Length * 30)
 									{
 										app.help_idx_sta = (short)(help[app.help_sub_idx].Length * 30 - 450);
+										if(app.help_idx_sta < 0)
+										{
+											app.help_idx_sta = 0;
+										}
 									}
 								}
 							}
