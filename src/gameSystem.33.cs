@@ -597,6 +597,8 @@ public partial class gameSystem
 					snd_req_sub(app, KEY_DIR_10, 1);
 					if (SubQuestGetItem(app, app.have_item_list[app.itemIdx]-100)) {
 						app.selSubQuest = 3;
+						//クリア処理
+						app.scr_flg[400 + app.have_item_list[app.itemIdx]] = 3;
 					} else {
 						app.selSubQuest = 4;
 					}

@@ -859,8 +859,8 @@ public partial class gameSystem {
 	}
 
 	// Claims the reward of sub-quest quest_idx (quest 100 + quest_idx): the items it asks for are
-	// handed over and its reward item (sub_quest_tbl[2]) given, the quest marked done (3). Refused
-	// while it is not cleared or the bag holds 99 of the reward.
+	// handed over and its reward item (sub_quest_tbl[2]) given; the caller marks it done (3).
+	// Refused while it is not cleared or the bag holds 99 of the reward.
 	bool SubQuestGetItem(GameLib app, int quest_idx)
 	{
 		if (!SubQuestClearCheck(app, quest_idx) || get_have_item_num(app, sub_quest_tbl[quest_idx][2], 0) >= 99)
@@ -871,7 +871,6 @@ public partial class gameSystem {
 		item_chk(app, sub_quest_tbl[quest_idx][0], 0);
 		app.item_chk_cnt = 1;
 		item_chk(app, sub_quest_tbl[quest_idx][2], 1);
-		app.scr_flg[500 + quest_idx] = 3;
 		return true;
 	}
 
