@@ -677,7 +677,7 @@ public partial class gameSystem
                                             // afterwards, but skillIdxSta stays at KEY_DIR_13.
                                             app.btl_damage_point = app.btl_damage_point * bskill_pw_get(app, app.scr_hensu[1211 + work1], app.skillIdxSta, skill_data_tbl[app.skillIdxSta][7], 0) / 100;
                                             app.btl_damage_point = damage_counter_stop(app, app.btl_damage_point, 0);
-                                            dam_draw_req_sub(app, idx, app.btl_damage_point * -1, tmpc + KEY_DIR_16, 0);
+                                            dam_draw_req_sub(app, work2, app.btl_damage_point * -1, tmpc + KEY_DIR_16, 0);
                                             app.btl_com_dat = 1;
                                         }
                                     }
