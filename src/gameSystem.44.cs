@@ -80,7 +80,7 @@ public partial class gameSystem : MonoBehaviour
 				stat_counter_set(app,tag,4,3,3);
 				// Must run before effect_request2, which reads the position from app.efe_pos.
 				efe_pos_set(app,tag,i);
-				effect_request2(14,app.efe_pos[0],app.efe_pos[1],app.efe_pos[2],tag+1,wait,btl_efe_size_get(app,tag),new Vector3(0,0,0),new Vector3(0,0,0),1);
+				effect_request2(13,app.efe_pos[0],app.efe_pos[1],app.efe_pos[2],tag+1,wait,btl_efe_size_get(app,tag),new Vector3(0,0,0),new Vector3(0,0,0),1);
 			}
 			else if(miss_flg != 0){
 			}
