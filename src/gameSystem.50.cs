@@ -54,6 +54,7 @@ public partial class gameSystem{
                         }
                     }
                     app.area_check += 1;
+                    if(app.area_check < num) chr = btl_area_chr_get(app, app.area_check);
                     // Once area_check reaches num with no pick, every area is rescanned with a
                     // looser rule and no front-row check. The break below then ends the search
                     // even if nothing matched, leaving selUse unchanged.
