@@ -517,7 +517,7 @@ public partial class gameSystem{
 					}
 				}
 				else if( 4 == mov_efe_tbl[i][1] ){	
-					if( tag >= gameLibWork.btl_ply_max  ){ 
+					if( tag < gameLibWork.btl_ply_max  ){ 
 						epos[0] = 350; 
 						epos[1] = 0; 
 						epos[2] = 1130; 
