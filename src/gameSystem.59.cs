@@ -413,10 +413,8 @@ public partial class gameSystem {
 		// AspectFill, which crops.
 		if (Glb.Wk.mv_nexus_flg != 0){	//ネクサス
 			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput , FullScreenMovieScalingMode.Fill );
-			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput , FullScreenMovieScalingMode.Fill );
 
 		}else{
-			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput , FullScreenMovieScalingMode.AspectFill);
 			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput , FullScreenMovieScalingMode.AspectFill);
 		}
 	}
