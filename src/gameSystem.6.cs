@@ -62,7 +62,7 @@ public partial class gameSystem
 			}
 		}
 		// The main view is checked only after every area misses, and only when scr_flg[13] is set.
-		return app.scr_flg[13] != 0 && x + num2 > app.scr_x - ofs - 60 && x < app.view_x + ofs + app.scr_put_dot_size_x + 60 && y + num3 > app.scr_y - ofs - 60 && y < app.scr_y + ofs + app.scr_put_dot_size_y + 60;
+		return app.scr_flg[13] != 0 && x + num2 > app.scr_x - ofs - 60 && x < app.scr_x + ofs + app.scr_put_dot_size_x + 60 && y + num3 > app.scr_y - ofs - 60 && y < app.scr_y + ofs + app.scr_put_dot_size_y + 60;
 	}
 	private void bonus_status_up(gameSystem.GameLib app, int up_no, int idx)
 	{
@@ -172,7 +172,7 @@ public partial class gameSystem
 			{
 				this.image_ptn_set_name_png(app, "set1", 11, null, -1, 20, 120);
 			}
-			if (this.top_obj_make_area_tbl[app.scr_hensu[460] - 1][0] == 2)
+			if (app.scr_hensu[460] != 0 && this.top_obj_make_area_tbl[app.scr_hensu[460] - 1][0] == 2)
 			{
 				this.image_ptn_set_name_png(app, "set1", 49, this.kumo02_ptn, 570, 26, 120);
 			}
