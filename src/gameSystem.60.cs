@@ -421,7 +421,7 @@ public partial class gameSystem
         dynamic_font_pos_recalc();
         mesh.Clear();
         // In mode 0, each request gets a sort key. Bit 25 marks translucent or additive, bit 24
-        // marks textured, bits 12 to 23 hold the texture number, and the low 12 bits hold the
+        // marks textured, bits 13 to 23 hold the texture number, and the low 13 bits hold the
         // request index. Sorting then puts opaque before translucent and untextured before
         // textured, groups requests by texture, and keeps request order within a group.
         if (mode == 0)
@@ -447,7 +447,7 @@ public partial class gameSystem
                 if (flg == 1)
                 {
                     idx2 |= (1 << 24);
-                    idx2 |= (req_tno[i] << 12);
+                    idx2 |= (req_tno[i] << 13);
                 }
                 idx2 |= (i << 0);
                 index[i] = idx2;
@@ -458,11 +458,11 @@ public partial class gameSystem
         {
             if (mode == 0)
             {
-                // The low 12 bits recover the request index from the sorted key.
-                i = (index[k] & 0xfff) >> 0;
+                // The low 13 bits recover the request index from the sorted key.
+                i = (index[k] & 0x1fff) >> 0;
                 if (k < req_cnt - 1)
                 {
-                    idx_nex = (index[k + 1] & 0xfff) >> 0;
+                    idx_nex = (index[k + 1] & 0x1fff) >> 0;
                 }
             }
             else
@@ -513,7 +513,7 @@ public partial class gameSystem
         {
             if (mode == 0)
             {
-                i = (index[k] & 0xfff) >> 0;
+                i = (index[k] & 0x1fff) >> 0;
             }
             else
             {
