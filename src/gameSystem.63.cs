@@ -179,9 +179,10 @@ public partial class gameSystem
                 if (an < 0) { an *= -1; }
                 an *= 100.0f;
                 // The trigger reports a press only while bit 10 of l2r2_flg is clear. This method
-                // never sets that bit, and Input_GetButtonUp clears it on release.
+                // sets that bit on a press, and Input_GetButtonUp clears it on release.
                 if (an >= 20.0f && (l2r2_flg & (1 << no)) == 0)
                 {
+                    l2r2_flg |= (1 << no);
                     // 押された
                     return true;
                 }
