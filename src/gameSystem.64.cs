@@ -173,6 +173,7 @@ public partial class gameSystem {
 		_katamuki_key_work.mv_degz = 
 		(short)0;
 		_katamuki_key_work._katamuki_key = 0;
+		_katamuki_key_work._key_asobix = asobix;
 		_katamuki_key_work._key_asobiy = asobiy;
 		_katamuki_key_work._katamuki_key_pos.x = _katamuki_key_work._katamuki_key_pos.y = _katamuki_key_work._katamuki_key_pos.z = (float)9999;
 		_katamuki_key_work._katamuki_key_pos_old.x = _katamuki_key_work._katamuki_key_pos_old.y = _katamuki_key_work._katamuki_key_pos_old.z = (float)9999;
