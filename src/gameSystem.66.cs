@@ -1142,9 +1142,9 @@ public partial class gameSystem
 						}
 						else
 						{
-							// Once the window has expired, it restarts from now and the state
-							// stays 1.
-							double_touch_stat[tid] = 1;
+							// Once the window has expired, a new touch restarts it from now;
+							// otherwise the state is cleared.
+							double_touch_stat[tid] = (byte)(began ? 1 : 0);
 							double_touch_chk_time[tid] = Time.realtimeSinceStartup;
 						}
 					}
