@@ -994,7 +994,7 @@ public partial class gameSystem
 					}
 					if (selected && this.icade_not_flip_flg == 0)
 					{
-						int bit = 1 << (int)this.sys_button_key[i, 11];
+						long bit = 1L << (int)this.sys_button_key[i, 11];
 						// Bits reach joy only while icade_btn_on_cnt > 0, but icade_joy_mem
 						// records the hit either way.
 						if (this.icade_btn_on_cnt > 0)
@@ -1280,7 +1280,7 @@ public partial class gameSystem
 				// A column-11 value of 0 gives no bit.
 				if (btnNum != 0)
 				{
-					joy = (long)(1 << btnNum);
+					joy = 1L << btnNum;
 				}
 			}
 		}
