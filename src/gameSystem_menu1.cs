@@ -1263,7 +1263,7 @@ public partial class gameSystem
 										npval[0] = npval[1] = cur_heal_hp / 2;
 										for (i = 0; i < 1; i++)
 										{
-											int no_add = app.scr_hensu[1211 + app.selUse + (i * 4)];
+											int no_add = app.scr_hensu[1211 + alv + (i * 4)];
 											if (no_add != -1)
 											{
 												if (npval[i] > (chr_para_get(app, no_add, 8) - sint_get2(app, app.scr_hensu, 555 + no_add, 1276 + no_add)))
@@ -1287,7 +1287,7 @@ public partial class gameSystem
 										}
 										for (i = 0; i < 1; i++)
 										{
-											int no_add = app.scr_hensu[1211 + app.selUse + (i * 4)];
+											int no_add = app.scr_hensu[1211 + alv + (i * 4)];
 											if ((no_add == -1) || (sint_get2(app, app.scr_hensu, 555 + no_add, 1276 + no_add) <= 0))
 											{
 												continue;
