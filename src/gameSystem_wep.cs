@@ -156,7 +156,7 @@ public partial class gameSystem
         // Draws the level digit by digit from the highest place, 21 pixels apart in Japanese text
         // and 12 otherwise. Example: 47 gives kazu 2, so 4 is drawn at /10 and then 7 at /1.
         // keta_tbl only covers 1 to 3 digits.
-        if (wep_param != 0)
+        if (wep_param > 0)
         {
             int[] keta_tbl = { 1, 10, 100 };
             draw_num_x = 0;
