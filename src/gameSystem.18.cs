@@ -235,7 +235,7 @@ void tougijyou_draw( GameLib app )
         back_mesh_draw(app);
         msg_window_draw( app, -screen_ofx,490+screen_ofy,0 );
         setFont( 0,KEY_DIR_12 );
-        drawString_sub( app,GTEXT.TEXT.no536,-screen_ofx+KEY_ALL_WORK_IDX,490+screen_ofy+KEY_DIR_11, 0 );//#40496
+        drawString_sub( app,GTEXT.TEXT.no536,-screen_ofx+KEY_ALL_WORK_IDX,490+screen_ofy+KEY_DIR_11, 0 );
         setFont( 0,KEY_DIR_6 );
     }else{
 		draw_menu_back( app );
@@ -279,9 +279,9 @@ void tougijyou_draw( GameLib app )
             ofl      = draw_win_cur_area( app,ww3,hh3,x3,y3,alpha,3, alph,sel_no );
             ww3     += ofl;
             hh3     += ofl;
-            draw_ptn( app,no_name_cur[idx],480-get_ptn_width( app,no_name_cur[idx] )/2+ofl,hh3+22 );//#40496
-            draw_ptn( app,no_name_ptn[idx],ww3+34,hh3+8 );//#40496
-            draw_ptn( app,no_name_ptn[idx],ww3+34+550,hh3+8 );//#40496
+            draw_ptn( app,no_name_cur[idx],480-get_ptn_width( app,no_name_cur[idx] )/2+ofl,hh3+22 );
+            draw_ptn( app,no_name_ptn[idx],ww3+34,hh3+8 );
+            draw_ptn( app,no_name_ptn[idx],ww3+34+550,hh3+8 );
         }
     }
     else{
@@ -317,7 +317,7 @@ void tougijyou_draw( GameLib app )
         y3          =  100;
         color3      = KEY_DIR_18;
         window_draw( app,ww3,hh3,x3,y3,color3, 0,100,100 );
-        ww3        += KEY_DIR_30;//#40496
+        ww3        += KEY_DIR_30;
         hh3        +=  14;
         x3          = 300;
         y3          =  30;
@@ -326,7 +326,7 @@ void tougijyou_draw( GameLib app )
         int color7  =  3;
         __setColor( app, 0xffffff );
         window_draw( app,ww3,hh3,x3,y3,color3, 0,100,100 );
-        drawString_sub( app,GTEXT.TEXT.no538,ww3+color6,hh3+color7, 0 );//#40496
+        drawString_sub( app,GTEXT.TEXT.no538,ww3+color6,hh3+color7, 0 );
         __setColor( app, 0xffffff );
         draw_ptn_sub( app,236,ww3+KEY_ALL_WORK_IDX,hh3-1,100,100,0 );
         
@@ -337,13 +337,13 @@ void tougijyou_draw( GameLib app )
         	hit=4;
         }
         yy          = tougijyou_syouhin_coin_num[app.selEqu*3 + app.selMnu] * hit;
-        drawString_sub( app,String.Format(GTEXT.TEXT.no539,yy),ww3+color6+150,hh3+color7, 0 );//#40496
+        drawString_sub( app,String.Format(GTEXT.TEXT.no539,yy),ww3+color6+150,hh3+color7, 0 );
         hh3        += 42;
         x3          = 590;
         window_draw( app,ww3,hh3,x3,y3,color3, 0,100,100 );
-        drawString_sub( app,GTEXT.TEXT.no540,ww3+color6,hh3+color7, 0 );//#40496
+        drawString_sub( app,GTEXT.TEXT.no540,ww3+color6,hh3+color7, 0 );
         __setColor( app, 0xffffff );
-        drawString_sub( app,tougijyou_jyouken_list[app.selEqu*3 + app.selMnu],ww3+color6+KEY_ALL_WORK_IDX,hh3+color7, 0 );//#40496
+        drawString_sub( app,tougijyou_jyouken_list[app.selEqu*3 + app.selMnu],ww3+color6+KEY_ALL_WORK_IDX,hh3+color7, 0 );
 
         shared_data.sprite_hanten_flg = 1;
         draw_ptn_sub( app,515,48,200,100,100, 0 );
@@ -387,8 +387,8 @@ void tougijyou_draw( GameLib app )
             drawString_sub( app,todoke_gold[idx],x0+KEY_DIR_22+85, y+KEY_DIR_2+2, 1 );
 			setFont( 0,KEY_DIR_4 );
 
-            str = String.Format(GTEXT.TEXT.no544,get_str_large_num(app,tougijyou_info_tbl[app.selEqu*3 + idx,0],1));//#40496
-            mochi_gold = String.Format(GTEXT.TEXT.no545,tougijyou_info_tbl[app.selEqu*3 + idx,1]);//#40496
+            str = String.Format(GTEXT.TEXT.no544,get_str_large_num(app,tougijyou_info_tbl[app.selEqu*3 + idx,0],1));
+            mochi_gold = String.Format(GTEXT.TEXT.no545,tougijyou_info_tbl[app.selEqu*3 + idx,1]);
 			
             //それぞれの名前入れ
             window_draw( app,x0+KEY_DIR_22, y+KEY_DIR_ANA_ALL, 170, KEY_DIR_MENU, SYS_KEY_BUTTON_ON, 0, 100, 100 );
@@ -410,14 +410,14 @@ void tougijyou_draw( GameLib app )
                     __setColor( app,0xffff00 );
                 }
                 __setColor( app,0xff0000 );
-				string[] ask_bar = { GTEXT.TEXT.no546, GTEXT.TEXT.no547 };//#40496
+				string[] ask_bar = { GTEXT.TEXT.no546, GTEXT.TEXT.no547 };
                 sel_window_draw( app,5, 220, ask_bar, ask_str, 2, app.selAsk, 14, 0, 0xffffff );
             }
         }else if( app.selGrp == 3 ){
             back_mesh_draw(app);
             window_draw( app,0,205,960,216,0x20,0,100,100 );
             __setColor( app,0xffffff );
-			drawString_sub( app,GTEXT.TEXT.no548,480,200+307-200, 9 );//#40496
+			drawString_sub( app,GTEXT.TEXT.no548,480,200+307-200, 9 );
 			draw_ptn( app,217,860,200+321-200+app.sysTim/4%5 );
             
             sys_key_req(14,-screen_ofx,-screen_ofy,screen_width,640+screen_ofy*2,1,2 );
@@ -534,7 +534,7 @@ void rireki_draw(GameLib app)
 		if( app.scr_keep_name_idx[i+idx] != -1 ){
 			__setColor(app,0xffff00);	//名前
 		}
-		_drawString( app.scr_keep_msg[i+idx],124,28+i*32-sum );//#40496
+		_drawString( app.scr_keep_msg[i+idx],124,28+i*32-sum );
 	}
 	setClipPop();
 
@@ -648,8 +648,8 @@ void rireki_draw(GameLib app)
 		    }
 		    
 		}else if( (app.joy & _KEY_DIR_ANA_ALL3) != 0 ){
-			dat2 = get_analog_item_bar_cur_pos( app,bar_y,bar_h-10,0,2 );//#40496
-			dat5 = dat2*65535/(bar_h-10);//#40496
+			dat2 = get_analog_item_bar_cur_pos( app,bar_y,bar_h-10,0,2 );
+			dat5 = dat2*65535/(bar_h-10);
 			// Maps the analog bar position to the scroll range 0..(lines-17)*32.
 			app.itemIdxSta = (app.scr_keep_msg_idx-17)*32*dat5/65535;
 			if( app.itemIdxSta<0 ){
