@@ -999,18 +999,18 @@ public partial class gameSystem
 						// records the hit either way.
 						if (this.icade_btn_on_cnt > 0)
 						{
-							this.gameLibWork.joy |= (long)bit;
-							this.gameLibWork.joyAdd |= (long)bit;
+							this.gameLibWork.joy |= bit;
+							this.gameLibWork.joyAdd |= bit;
 							if (action == 1)
 							{
-								this.gameLibWork.joyTrg |= (long)bit;
-								this.gameLibWork.joyAddTrg |= (long)bit;
-								this.gameLibWork.joyNowTrg |= (long)bit;
+								this.gameLibWork.joyTrg |= bit;
+								this.gameLibWork.joyAddTrg |= bit;
+								this.gameLibWork.joyNowTrg |= bit;
 								this.shared_data.menu_select_flg = 1;
 							}
 							hitCount++;
 						}
-						this.icade_joy_mem |= (long)bit;
+						this.icade_joy_mem |= bit;
 					}
 				}
 			}
