@@ -1,11 +1,11 @@
 // FogControl: the game's battle fog over the scene's fog settings: linear fog from a start to an
-// end distance in one colour (gameSystem.55.cs passes btl_fog_tbl rows: start, end, then red,
+// end distance in one colour (gameSystem.battle_phase.cs passes btl_fog_tbl rows: start, end, then red,
 // green and blue in 0..255).
 using UnityEngine;
 
 public static class FogControl
 {
-	// The battle waves the end distance each frame (gameSystem.55.cs).
+	// The battle waves the end distance each frame (gameSystem.battle_phase.cs).
 	public static float FogEndDistance
 	{
 		get { return RenderSettings.fogEndDistance; }

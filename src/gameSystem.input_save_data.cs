@@ -71,7 +71,7 @@ public partial class gameSystem
 	{
 		// Facing 0-3 for one direction key and 4-7 for the diagonal between facings n-4 and n-3
 		// (mod 4), -1 for none or any other mix. ply_next_pos_key_get gives 64 for +x, 1 for -y,
-		// 128 for -x and 8 for +y, the facings of muki_pos_get; the pad sprites of gameSystem.15.cs
+		// 128 for -x and 8 for +y, the facings of muki_pos_get; the pad sprites of gameSystem.cockpit_icons.cs
 		// go round in the same order, 64, 65, 1, 129, 128, 136, 8, 72.
 		return Array.IndexOf(new long[] { 64, 1, 128, 8, 65, 129, 136, 72 }, joy & DEF_KEY_MOVE);
 	}

@@ -61,12 +61,12 @@ public partial class gameSystem : MonoBehaviour
     // Key masks of the 64-bit key words (joy, joyTrg, joyCnt ...): 1L << bit.
     public const long DEF_KEY_MOVE = 201;  // _KEY_DIR_UP | _KEY_DIR_DOWN | _KEY_DIR_RIGHT | _KEY_DIR_LEFT
     // Directions as the game's code reads the key bits: 1 is -y (up), 8 +y (down), 64 +x (right),
-    // 128 -x (left). ply_next_pos_key_get (gameSystem.16.cs) turns ofs_y < 0 into 1, ofs_y > 0 into 8,
-    // ofs_x > 0 into 64 and ofs_x < 0 into 128; gctrl_player_main (gameSystem.27.cs) makes 64/1/128/8
-    // moves 0/1/2/3, which gctrl_gchr_move (gameSystem.25.cs) applies as x+, y-, x-, y+; hard_key_ctrl
-    // (gameSystem.36.cs) moves the cursor x-1 on 128, x+1 on 64, y-1 on 1, y+1 on 8; gameSystem.66.cs
-    // marks (key & 1) "上" (up). The stick sectors of dim_key_move_ctrl (gameSystem.67.cs) go round
-    // 64, 72, 8, 136, 128, 129, 1, 65 like RIGHT, RIGHT|DOWN, DOWN ... of key_on_proc_ana (gameSystem.64.cs).
+    // 128 -x (left). ply_next_pos_key_get (gameSystem.touch_move.cs) turns ofs_y < 0 into 1, ofs_y > 0 into 8,
+    // ofs_x > 0 into 64 and ofs_x < 0 into 128; gctrl_player_main (gameSystem.player_main.cs) makes 64/1/128/8
+    // moves 0/1/2/3, which gctrl_gchr_move (gameSystem.gchr_move.cs) applies as x+, y-, x-, y+; hard_key_ctrl
+    // (gameSystem.hard_key_cursor.cs) moves the cursor x-1 on 128, x+1 on 64, y-1 on 1, y+1 on 8; gameSystem.dram_button_ctrl.cs
+    // marks (key & 1) "上" (up). The stick sectors of dim_key_move_ctrl (gameSystem.dim_key_csr.cs) go round
+    // 64, 72, 8, 136, 128, 129, 1, 65 like RIGHT, RIGHT|DOWN, DOWN ... of key_on_proc_ana (gameSystem.katamuki_key_ctrl.cs).
     public const long _KEY_DIR_UP = 1L << 0;
     public const long _KEY_DIR_DOWN = 1L << 3;
     public const long _KEY_DIR_RIGHT = 1L << 6;
@@ -114,7 +114,7 @@ public partial class gameSystem : MonoBehaviour
     public const long _KEY_DIR_ANA_ALL3 = 1L << KEY_DIR_ANA_ALL3;
     public const long _KEY_DIR_ANA_ALL4 = 1L << KEY_DIR_ANA_ALL4;
 
-    // sys_key_proc kinds (gameSystem.63.cs:768-770 dispatch).
+    // sys_key_proc kinds (gameSystem.sys_key_req.cs:768-770 dispatch).
     public const int KEY_PROC_NON = 0;
     public const int KEY_PROC_MENU = 1;
     public const int KEY_PROC_NORMAL = 2;
@@ -126,27 +126,27 @@ public partial class gameSystem : MonoBehaviour
     public const int COLOR_BLACK = 0x000000;
     public const int COLOR_RED = 0xFF0000;
 
-    public const int DRAG_MODE_ORG = 0;  // drag_mode when not dragging (1 while dragging, gameSystem.65.cs:42/165)
-    // Value unknown: achievement tiers ">= 50 / >= KEY_MANUVA / >= 11" (GameSystem.9.cs:881-902) need 12..49;
-    // 30 mirrors the 15/30/50 tiers just above (GameSystem.9.cs:861-865). Also the combo divisor (gameSystem.48.cs:641).
+    public const int DRAG_MODE_ORG = 0;  // drag_mode when not dragging (1 while dragging, gameSystem.drag_button.cs:42/165)
+    // Value unknown: achievement tiers ">= 50 / >= KEY_MANUVA / >= 11" (gameSystem.encounter_stats.cs:881-902) need 12..49;
+    // 30 mirrors the 15/30/50 tiers just above (gameSystem.encounter_stats.cs:861-865). Also the combo divisor (gameSystem.para_hosei_dam.cs:641).
     public const int KEY_MANUVA = 30;
-    // Radians to degrees in the tilt code (gameSystem.64.cs: line_rad_get(...) * 180 / PI).
+    // Radians to degrees in the tilt code (gameSystem.katamuki_key_ctrl.cs: line_rad_get(...) * 180 / PI).
     public const float PI = 3.14159265f;
     // Widths of the diagonal (8DIR) and orthogonal (4DIR) stick sectors in 4096-unit angles
-    // (search_deg4096, gameSystem.64.cs:548-562): 4 * (E_DIR_8DIR + E_DIR_4DIR) = 4096; equal split assumed.
+    // (search_deg4096, gameSystem.katamuki_key_ctrl.cs:548-562): 4 * (E_DIR_8DIR + E_DIR_4DIR) = 4096; equal split assumed.
     public const int E_DIR_8DIR = 512;
     public const int E_DIR_4DIR = 512;
     // Ring size of the per-frame touch event buffer sys_touch_on_buff[2, SYS_TOUCH_MAX, 3]
-    // (gameSystem.62.cs:551); value unknown, chosen large enough for several fingers a frame.
+    // (gameSystem.touch_game_exec.cs:551); value unknown, chosen large enough for several fingers a frame.
     public const int SYS_TOUCH_MAX = 64;
-    // Touch slots: touch_posi_idx_chk returns only 0 (KEY_DIR_MOVE pad) or 1 (gameSystem.63.cs:340-350).
+    // Touch slots: touch_posi_idx_chk returns only 0 (KEY_DIR_MOVE pad) or 1 (gameSystem.sys_key_req.cs:340-350).
     public const int TOUCH_CTRL_MAX = 2;
-    // Mode passed to sys_key_button_on/move/off; they act only when mode != 0 ("プレイ中のみ", gameSystem.64.cs:15).
+    // Mode passed to sys_key_button_on/move/off; they act only when mode != 0 ("プレイ中のみ", gameSystem.katamuki_key_ctrl.cs:15).
     public const int _IF_MODE_PLAY = 1;
 
     /// <summary>
-    /// Logical pad keys of Input_GetButton / Input_GetButtonDown (gameSystem.63.cs:42): 0 up, 1 down,
-    /// 2 right, 3 left, 4 and above buttons. Int constants, not an enum: gameSystem.67.cs:193-209
+    /// Logical pad keys of Input_GetButton / Input_GetButtonDown (gameSystem.sys_key_req.cs:42): 0 up, 1 down,
+    /// 2 right, 3 left, 4 and above buttons. Int constants, not an enum: gameSystem.dim_key_csr.cs:193-209
     /// passes them to Input_GetButton(int) without a cast. Not the gameSystem.KEY_DIR_* values.
     /// dim_key_move_ctrl sets real_ana_key 1 for KEY_DIR_2, 8 for KEY_DIR_8, 64 for KEY_DIR_4 and 128
     /// for KEY_DIR_6, and its stick code gives 1 up, 8 down, 64 right, 128 left (the key bits above),
@@ -160,7 +160,7 @@ public partial class gameSystem : MonoBehaviour
         public const int KEY_DIR_4 = 2;
         public const int KEY_DIR_6 = 3;
         // Value unknown (a button, >= 4). 12 (keyboard H) is the only plain button slot no other
-        // caller reads (gameSystem.68.cs reads 4-9; 10 and 11 are special), and it equals the
+        // caller reads (gameSystem.icade_key.cs reads 4-9; 10 and 11 are special), and it equals the
         // key-table index gameSystem.KEY_DIR_SC_UP.
         public const int KEY_DIR_SC_UP = 12;
     }
@@ -172,16 +172,16 @@ public partial class gameSystem : MonoBehaviour
         id_ticket_kakin_normal = 367,
     }
 
-    /// <summary>Row of gatya_non_weapon_item_list (gameSystem.20.cs:18): KAKIN when
-    /// kakin_gatya_flg == 1, EVENT otherwise (gameSystem.19.cs:631).</summary>
+    /// <summary>Row of gatya_non_weapon_item_list (gameSystem.kakin_menu_top.cs:18): KAKIN when
+    /// kakin_gatya_flg == 1, EVENT otherwise (gameSystem.kakin_shop_ctrl.cs:631).</summary>
     public enum KAKIN_GATYA_KIND
     {
         KAKIN = 0,
         EVENT = 1,
     }
 
-    /// <summary>Codes of IsButtonDownSoftKey (gameSystem.68.cs:703): the cursor up/down checks in
-    /// gameSystem.19.cs:892/909 are the same pattern as gameSystem.14.cs:134/149, which pass 104 / 105.</summary>
+    /// <summary>Codes of IsButtonDownSoftKey (gameSystem.icade_key.cs:703): the cursor up/down checks in
+    /// gameSystem.kakin_shop_ctrl.cs:892/909 are the same pattern as gameSystem.app_mem_init.cs:134/149, which pass 104 / 105.</summary>
     public enum ACTION_BTN
     {
         BT_CARSOR_UP = 104,
@@ -189,7 +189,7 @@ public partial class gameSystem : MonoBehaviour
     }
 
     /// <summary>Bits of app.cptDrw. Value unknown: CODE is set while the paid shop runs
-    /// (gameSystem.19.cs:25, cleared at :610). 0x1000 is one of the bits of the "menu-like screen"
+    /// (gameSystem.kakin_shop_ctrl.cs:25, cleared at :610). 0x1000 is one of the bits of the "menu-like screen"
     /// mask 5128 (0x1408, gameSystem.cs:2069) that no literal sets elsewhere.</summary>
     public enum CPT_DRW
     {
@@ -204,14 +204,14 @@ public partial class gameSystem : MonoBehaviour
     }
 
     /// <summary>Groups (selGrp) of the paid-shop top menu: 0 item shop, 1 gacha (selGrp == 1 sets
-    /// kakin_gatya_flg = 1 and calls changePhaseKakinShop, gameSystem.19.cs:115-142), 2 points.</summary>
+    /// kakin_gatya_flg = 1 and calls changePhaseKakinShop, gameSystem.kakin_shop_ctrl.cs:115-142), 2 points.</summary>
     public enum GAM_SHOP_SYS
     {
         GACHA = 1,
     }
 
     /// <summary>app.selSys of the paid shop: TOP (top menu, also the reset value 0 at
-    /// gameSystem.19.cs:603) and SELECT (a group confirmed, gameSystem.19.cs:95).</summary>
+    /// gameSystem.kakin_shop_ctrl.cs:603) and SELECT (a group confirmed, gameSystem.kakin_shop_ctrl.cs:95).</summary>
     public enum phaseSelShopSelect
     {
         TOP = 0,

@@ -122,7 +122,7 @@ public partial class gameSystem : MonoBehaviour
         public int btl_jump;
         public int btl_keep_sp;
         public short btl_last_flg;
-        // holds particle_obj_req(...) results (GameObject), passed to GameObject.Destroy / g3d_req(GameObject): gameSystem.37.cs:713, 39.cs:135
+        // holds particle_obj_req(...) results (GameObject), passed to GameObject.Destroy / g3d_req(GameObject): gameSystem.battle_chr_tween.cs:713, gameSystem.battle_fbx_load.cs:135
         public GameObject btl_map_efe;
         public int btl_mayose_next_btl_flg;
         public bool btl_menu_flg;
@@ -187,7 +187,7 @@ public partial class gameSystem : MonoBehaviour
         public sbyte chr_ind_muki;
         public int chr_ind_spd;
         public int chr_make_pos_typ;
-        // sbyte: passed as gchr_move(..., sbyte code, ...) (gameSystem.5.cs:1060)
+        // sbyte: passed as gchr_move(..., sbyte code, ...) (gameSystem.gchr_move_hit.cs:1060)
         public sbyte chr_mov_cod;
         public int chr_mov_dis;
         public int chr_mov_flg;
@@ -350,7 +350,7 @@ public partial class gameSystem : MonoBehaviour
         public int gpst_disp_flg;
         public sbyte hard_key_idx;
         public short hard_key_now;
-        // assigned whole: app.hard_key_tbl_clone = new short[(int)app.hard_max_y][] (gameSystem.36.cs:550), so left null
+        // assigned whole: app.hard_key_tbl_clone = new short[(int)app.hard_max_y][] (gameSystem.hard_key_cursor.cs:550), so left null
         public short[][] hard_key_tbl_clone;
         public sbyte hard_key_x;
         public sbyte hard_key_y;
@@ -420,7 +420,7 @@ public partial class gameSystem : MonoBehaviour
         public int kaiwa_sel_flg;
         public int kaiwa_time;
         public sbyte kaiwa_time_add;
-        // byte: passed as gatya_play(GameLib, byte mode, ...) (gameSystem.19.cs:378); only 0/1/2 assigned
+        // byte: passed as gatya_play(GameLib, byte mode, ...) (gameSystem.kakin_shop_ctrl.cs:378); only 0/1/2 assigned
         public byte kakin_gatya_flg;
         public int kakin_gatya_level;
         public byte kakin_gatya_mode;
@@ -922,7 +922,7 @@ public partial class gameSystem : MonoBehaviour
         public bool stan_moji_draw_flg;
         public long startGameTime;
         public bool stat_msg_set;
-        // char, not ushort: assigned from string indexers and read into `char key` (gameSystem.12.cs:2394-2396)
+        // char, not ushort: assigned from string indexers and read into `char key` (gameSystem.code_draw_string.cs:2394-2396)
         public char str_end_cod;
         public int str_num_car;
         public int str_num_dec;
@@ -1035,18 +1035,18 @@ public partial class gameSystem : MonoBehaviour
         public int zukan_taisuu_max;
 
         // Pad START / SELECT masks of the 64-bit key words (joyTrg, joyCnt, joyCntPad), only ever OR-ed
-        // together and AND-ed with them (gameSystem.10.cs:814-879, 1146).
-        // USER_KEY_SELECT is the select bit 10 (0x400 = _KEY_DIR_SELECT): gameSystem.10.cs:841 drops a
+        // together and AND-ed with them (gameSystem.script_exec.cs:814-879, 1146).
+        // USER_KEY_SELECT is the select bit 10 (0x400 = _KEY_DIR_SELECT): gameSystem.script_exec.cs:841 drops a
         // confirm by clearing joyTrg & ~0x400 right before testing (START | SELECT), and the pad
-        // repeat stores only _KEY_DIR_SELECT into joyCntPad (gameSystem.67.cs:433/439), which
-        // gameSystem.10.cs:1146 tests against (START | SELECT).
+        // repeat stores only _KEY_DIR_SELECT into joyCntPad (gameSystem.dim_key_csr.cs:433/439), which
+        // gameSystem.script_exec.cs:1146 tests against (START | SELECT).
         // USER_KEY_START: value unknown; bit 58 was chosen because nothing else uses it (0-13 pad,
         // soft, select and scroll keys, 14-45 touch tags KEY_DIR_0..31, 46-56 MENU..MAX).
         public const long USER_KEY_START = 1L << 58;
         public const long USER_KEY_SELECT = 1L << 10;
 
         // Bits of btl_chr_flg2 (battle state flags), used as (int)GameLib.UR_FLG2.SILFEED
-        // (gameSystem.51.cs:83: with it set and equipment effect 281, gun recoil is capped at 100).
+        // (gameSystem.skill_count.cs:83: with it set and equipment effect 281, gun recoil is capped at 100).
         // Value unknown: 0x00800000 (bit 23) is a bit of btl_chr_flg2 that no other code reads or writes.
         public enum UR_FLG2
         {

@@ -22,7 +22,7 @@ public partial class gameSystem
 	sbyte[] icade_joy_act_chk = new sbyte[12];
 	sbyte[] icade_joy_data_idx = new sbyte[12];
 	long icade_joy_mem;
-	// Joy bits of icade_joy_data_idx rows, column act - 1 (column 0 when no request is needed); -2 is back, -3 menu. Rows 0-3 are buttons 0-3 (up, right, down, left: icade_setState moves the cursor y-1, x+1, y+1, x-1) as the joy direction bits; rows 4-10 are the functions of sys_save[102..108]: 102 SELECT (icade_setState), 103 SOFT1 (back), 104 SOFT2, 106 SOFT2 (its only request, gameSystem.15.cs, sits by the tag-9 = SOFT2 button), 105/107/108 have no request in the sources.
+	// Joy bits of icade_joy_data_idx rows, column act - 1 (column 0 when no request is needed); -2 is back, -3 menu. Rows 0-3 are buttons 0-3 (up, right, down, left: icade_setState moves the cursor y-1, x+1, y+1, x-1) as the joy direction bits; rows 4-10 are the functions of sys_save[102..108]: 102 SELECT (icade_setState), 103 SOFT1 (back), 104 SOFT2, 106 SOFT2 (its only request, gameSystem.cockpit_icons.cs, sits by the tag-9 = SOFT2 button), 105/107/108 have no request in the sources.
 	int[][] icade_joy_tbl = { new int[] { 1 }, new int[] { 64 }, new int[] { 8 }, new int[] { 128 }, new int[] { 1024 }, new int[] { 256 }, new int[] { 512 }, new int[] { 0 }, new int[] { 512 }, new int[] { 0 }, new int[] { 0 } };
 	int icade_not_flip_flg;
 	int icade_opt_chg_btn;
@@ -42,7 +42,7 @@ public partial class gameSystem
 	long real_ana_key_trg;
 	long reset_gpad_key;
 	long st_select_key;
-	long[,] sys_button_key = new long[KEY_ALL_WORK_IDX, 15];	// per touch key: 0-3 grown rect, 4-7 rect, 8-9 clip offsets, 11 key_dir, 12 number, 13 tag, 14 lifetime (gameSystem.63.cs sys_key_req)
+	long[,] sys_button_key = new long[KEY_ALL_WORK_IDX, 15];	// per touch key: 0-3 grown rect, 4-7 rect, 8-9 clip offsets, 11 key_dir, 12 number, 13 tag, 14 lifetime (gameSystem.sys_key_req.cs sys_key_req)
 	int sys_key_req_num;
 	int sys_key_req_tag;
 	int sys_menu_csr_select_idx;

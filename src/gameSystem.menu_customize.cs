@@ -11,7 +11,7 @@ public partial class gameSystem
 	static string[] item_nam_tbl = names("item_nam", 392);
 	static string[] item_setumei_tbl = names("item_setumei", 392 * 2);
 	public static bool japan;
-	static long[] sc_key_tbl = { 1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21, 1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27, 1L << 28, 1L << 29, 1L << 30, 1L << 31, 1L << 32, 1L << 33, 1L << 34, 1L << 35, 1L << 36, 1L << 37, 1L << 38, 1L << 39, 1L << 40, 1L << 41, 1L << 42, 1L << 43, 1L << 44, 1L << 45 };	// index i is touch key 14 + i (tap_key_get, gameSystem.16.cs): the key bits _KEY_DIR_0 .. _KEY_DIR_31
+	static long[] sc_key_tbl = { 1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21, 1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27, 1L << 28, 1L << 29, 1L << 30, 1L << 31, 1L << 32, 1L << 33, 1L << 34, 1L << 35, 1L << 36, 1L << 37, 1L << 38, 1L << 39, 1L << 40, 1L << 41, 1L << 42, 1L << 43, 1L << 44, 1L << 45 };	// index i is touch key 14 + i (tap_key_get, gameSystem.touch_move.cs): the key bits _KEY_DIR_0 .. _KEY_DIR_31
 	int screen_ofx;
 	int screen_ofy;
 	static string[] skill_name_tbl = names("skill_name", 237);	// one name for each row of skill_data_tbl
