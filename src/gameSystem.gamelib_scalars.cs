@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// Members of GameLib that the code uses but no file declared (fields.md section B1, 1020 names),
-// plus the static key masks USER_KEY_START / USER_KEY_SELECT (section B4) and the enum UR_FLG2.
+// Members of GameLib that the code uses but no file declared,
+// plus the static key masks USER_KEY_START / USER_KEY_SELECT and the enum UR_FLG2.
 // Types were inferred from the uses; the sizes/nulls of arrays follow the code (see comments).
 public partial class gameSystem : MonoBehaviour
 {
