@@ -769,7 +769,7 @@ public partial class gameSystem
 								// The other key raises the quantity by one. When a limit is hit it
 								// resets the row to 0 and takes its cost back out of the total and
 								// weapon counts, so it wraps to empty.
-								if (app.shop_mode != 1 && priceCmp >= 0 && (((this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && (int)this.get_have_item_num(app, (int)app.shop_item_list[app.menu_csr], 0) + (int)app.shop_buy_num_list[app.menu_csr] * stepNum < limitNum) || ((this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && limitNum == 99 && (int)this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < (int)this.get_now_wep_have_max(app)) || ((this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && limitNum != 99 && (int)this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < (int)this.get_now_wep_have_max(app) && (int)app.shop_buy_num_list[app.menu_csr] * stepNum < limitNum)))
+								if (app.shop_mode != 1 && priceCmp >= 0 && (((this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && (int)this.get_have_item_num(app, (int)app.shop_item_list[app.menu_csr], 0) + (int)app.shop_buy_num_list[app.menu_csr] * stepNum < limitNum) || ((this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && (int)this.get_have_wep_num(app) + (int)app.shop_buy_all_wepon < (int)this.get_now_wep_have_max(app) && (limitNum == 99 || (int)app.shop_buy_num_list[app.menu_csr] * stepNum < limitNum))))
 								{
 									app.shop_buy_num_list[app.menu_csr]++;
 									app.shop_all_price += (int)app.shop_price_list[app.menu_csr];
