@@ -1253,7 +1253,7 @@ public partial class gameSystem
         }
         x += shared_data.sys_2d_ofs_x;
         y += shared_data.sys_2d_ofs_y;
-        drawRect(x, y, w, h);
+        drawRect(x, y, w, h, req_col2);
     }
 
     short get_s_data_buff(byte[] buff, int pos)
