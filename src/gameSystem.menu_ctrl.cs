@@ -1209,6 +1209,7 @@ public partial class gameSystem
 							ec = skill_data_tbl[mpimem][2];
 							mpabval = skill_data_tbl[mpimem][8];
 							mpacud = skill_data_tbl[mpimem][9];
+							mpival = ace_shouhi_sp_get(app, btl_tidx_get(app, chrvv), skill_data_tbl[mpimem][0], mpimem);
 							int cur_heal_hp = heal_hp_damage_get(
 												app,
 												( app.scr_hensu[659 + app.use_item_chr] +
